@@ -1,0 +1,18 @@
+using System.Windows.Forms;
+
+namespace SelbeNo
+{
+	sealed class gclsUsbScale
+	{
+		public GlobalInfo.hidDevice[] DeviceList;
+		public string DebugData;
+		public GlobalInfo.scaleWeightType WeightType;
+
+		/// <summary>
+		/// Does nothing; no weight is read and the control is left unchanged.
+		/// </summary>
+		public void GetWeight(string deviceName, Control textBox)
+        {
+        }
+	}
+}
