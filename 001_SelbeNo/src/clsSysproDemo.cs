@@ -52,10 +52,8 @@ namespace SelbeNo
             string sResult = string.Empty;
             try
             {
-                // The file name is built from the sBO field, not the BO parameter, so every
-                // request reads the same "Demo_<sBO>.xml" in the working directory whatever
-                // business object is asked for.
-                using (StreamReader sr = new StreamReader("Demo_" + sBO + ".xml"))
+                // Each business object answers from "Demo_<BO>.xml" in the working directory.
+                using (StreamReader sr = new StreamReader("Demo_" + BO + ".xml"))
                 {
                     sResult = sr.ReadToEnd();
                     sr.Close();

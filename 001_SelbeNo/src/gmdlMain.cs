@@ -5,7 +5,6 @@ using System.Threading;
 using System.Xml;
 
 using System.IO;
-using Intermec.DataCollection;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using SelbeNo.My;
@@ -367,6 +366,16 @@ namespace SelbeNo
             {
                 Window.mBoxError("Unable to load wireless signal images", "System Initialization");
             }
+        }
+
+        [STAThread]
+        static void Main(string[] args)
+        {
+            SetCmdOptions(args);
+            if (!SetDataDirectory()) return;
+            AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
+            Application.ApplicationExit += ExitingSystem;
+            RunApp();
         }
 
         private static void RunApp()
