@@ -1110,7 +1110,7 @@ namespace SelbeNo
                         PanelRef = Panel;
                         tbRef = (TextBox)c;
                         break;
-                    case eFieldType.Note:
+                    case eFieldType.Notation:
                         PanelNote = Panel;
                         tbNote = (TextBox)c;
                         break;
@@ -1134,11 +1134,11 @@ namespace SelbeNo
                         break;
                     case eFieldType.Operator:
                         break;
-                    case eFieldType.LPParent:
+                    case eFieldType.ParentPlate:
                         tbParentPlate = (myTextbox)c;
                         break;
                     // The first plate field is Plate1 and any later one is Plate2.
-                    case eFieldType.LP:
+                    case eFieldType.Plate:
                         if (tbPlate1 == null)
                         {
                             tbPlate1 = (myTextbox)c;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using myRuleExecution;
 
 namespace SelbeNo
 {
@@ -152,7 +151,7 @@ namespace SelbeNo
 			// is still sized.
 			switch (FieldType)
 			{
-				case eFieldType.WhseCode:
+				case eFieldType.Warehouse:
 					tName = "Whse";
 					tMsg = "Warehouse:";
 					// ERP version 7 and later uses wider codes, so warehouse, bin, PO and order
@@ -254,12 +253,12 @@ namespace SelbeNo
 					tMsg = "Shipment:";
 					tWidth = 100;
 					break;
-				case eFieldType.LoadPlate:
+				case eFieldType.Plate:
 					tName = "LP";
 					tMsg = "Plate:";
 					tWidth = 130;
 					break;
-				case eFieldType.ParentLoadPlate:
+				case eFieldType.ParentPlate:
 					tName = "LPParent";
 					tMsg = "Parent Plate:";
 					tWidth = 130;
@@ -279,7 +278,7 @@ namespace SelbeNo
 					tMsg = "Line:";
 					tWidth = 80;
 					break;
-				case eFieldType.IReference:
+				case eFieldType.InspectionRef:
 					tName = "IRef";
 					tMsg = "Reference:";
 					tWidth = 100;

@@ -468,6 +468,11 @@ namespace SelbeNo
 
     public class Scanning
     {
+        /// <summary>
+        /// What a scan turned out to be; SSCC is a GS1 serial shipping container code.
+        /// </summary>
+        public enum ScanType { Unknown, SSCC }
+
         private static gclsInfo.eScanner ScannerType = gclsInfo.eScanner.None;
         private static IScanner Scanner;
 

@@ -449,7 +449,7 @@ namespace SelbeNo
 
         public bool Validate(ref string Item)
         {
-            if (GlobalInfo.Info.Key == gclsInfo.eKey.Numeric)
+            if (GlobalInfo.Info.JobKey.Key == gclsInfo.eKey.Numeric)
             {
                 if (!GlobalInfo.TryParseInt32(Item))
                 {

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Data.SqlServerCe;
 using System.Xml;
 using System.IO;
-using Symbol.Barcode;
 
 namespace SelbeNo
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Scaling = System.Drawing.Scaling;
 using System.Data.SqlServerCe;
 
 namespace SelbeNo

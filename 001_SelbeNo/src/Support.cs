@@ -14,7 +14,8 @@ namespace SelbeNo
 	public enum eFieldType {
 		Unknown, Warehouse, StockCode, Quantity, Bin, Serial, 
 		Lot, Reference, Notation, Job, Operation, PO, SO, ClearButton, Other,
-		Shipment, Plate, ParentPlate, Dispatch, Issue, Line, Customer, Location, InspectionRef, WavePick
+		Shipment, Plate, ParentPlate, Dispatch, Issue, Line, Customer, Location, InspectionRef, WavePick,
+		Operator, Not_Used_1, OnHand, Button, DocNum, Password, Description, Date, Email, EmployeeName
 	}
 
 	public enum eEntryType {

@@ -873,19 +873,19 @@ namespace SelbeNo
                 LotInView = i;
             }
             // Bin is not shown when BinCapture is any option other than No, AskOnce or Track.
-            if ((GlobalInfo.Options.BinCapture == clsOptions.eCapture.No) || (GlobalInfo.Options.BinCapture == clsOptions.eCapture.AskOnce) || (GlobalInfo.Options.BinCapture == clsOptions.eCapture.Track))
+            if ((GlobalInfo.Options.BinCapture == clsOptions.eCapture.DoNotAsk) || (GlobalInfo.Options.BinCapture == clsOptions.eCapture.AskOnce) || (GlobalInfo.Options.BinCapture == clsOptions.eCapture.Track))
             {
                 cSQL += ", Details.Bin";
                 i++;
                 BinInView = i;
             }
-            if (GlobalInfo.Options.SerialCapture != clsOptions.eSerial.No)
+            if (GlobalInfo.Options.SerialCapture != clsOptions.eSerials.No)
             {
                 cSQL += ", Details.Serial";
                 i++;
                 SerialInView = i;
             }
-            if ((GlobalInfo.Info.ScanInterface != gclsInfo.eScan.NoScan) && (GlobalInfo.Options.ScanInterface != clsOptions.eScan.NoScan))
+            if ((GlobalInfo.Info.ScanInterface != gclsInfo.eScanInterface.ScanInterfaceNone) && (GlobalInfo.Options.ScanInterface != clsOptions.eScanInterface.eScanInterfaceNo))
             {
                 cSQL += ", Details.TareScan, Details.PackScan, Details.StockScan";
                 // ScanInView is the first of three adjacent scan columns, and i moves past all

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using SelbeNo.My;
 using SelbeNo.myControls;
-using SysProCtl;
 
 namespace SelbeNo
 {

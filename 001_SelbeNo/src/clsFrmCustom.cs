@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SelbeNo.myControls;
-using SelbeNo.BasicFuncs;
-using SelbeNo.Edits;
 
 namespace SelbeNo
 {

@@ -693,7 +693,7 @@ namespace SelbeNo
 					}
 					
 					if (sLineWH != "**") {
-						gclsStockCodes stock = GlobalInfo.StockLookup.Lookup(sLineStk);
+						bool stock = GlobalInfo.StockLookup.Lookup(sLineStk);
 						cChain.SetSerialLotECC(stock);
 					}
 				}

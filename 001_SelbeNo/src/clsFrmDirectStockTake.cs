@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using ControlChain2;
 using SelbeNo.myControls;
-using SymbolWindows;
 namespace SelbeNo
 {
     /// <summary>

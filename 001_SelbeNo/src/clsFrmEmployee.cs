@@ -4,6 +4,7 @@ using System.IO;
 using System.Xml;
 using System.Drawing;
 using System.Windows.Forms;
+using Scaling = System.Drawing.Scaling;
 
 namespace SelbeNo
 {

@@ -1,4 +1,3 @@
-using Symbol.Barcode;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

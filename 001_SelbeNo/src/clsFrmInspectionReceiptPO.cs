@@ -2,10 +2,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Xml;
 using System;
-using SelbeNo.BasicFuncs;
 using SelbeNo.myControls;
-using SelbeNo.Edits;
-using SelbeNo.Opts;
 using System.Windows.Forms;
 using SelbeNo.My;
 
@@ -266,7 +263,7 @@ namespace SelbeNo
 				if (tbSerial.Text.Length > 0) {
 					Post.AddSerial(tbSerial.Text, Post.Quantity);
 				}
-			} else if (sAutoSerial.Length > 0 && GlobalInfo.StockLookup.Serials != gclsStockCodes.eSerials.No) {
+			} else if (sAutoSerial.Length > 0 && GlobalInfo.StockLookup.Serials != gclsStockCodes.eSerials.None) {
 				Post.AutoSerial = true;
 				Post.AddSerial(sAutoSerial, Post.Quantity);
 			}
@@ -802,7 +799,7 @@ namespace SelbeNo
 			{
 				return;
 			}
-			if (GlobalInfo.StockLookup.Serials != gclsStockCodes.eSerials.No)
+			if (GlobalInfo.StockLookup.Serials != gclsStockCodes.eSerials.None)
 			{
 				Window.mBox("Stock code is serialized");
 				return;

@@ -2,12 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Xml;
 
-using VelnoviaUtilities;
-using VelnoviaUtilities.Authority;
-using VelnoviaUtilities.Misc;
-using Version;
 
-using SysproWCF;
 using SelbeNo.myControls;
 
 namespace SelbeNo

@@ -5,7 +5,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
-using SelbeNo.LSDetail;
+using static SelbeNo.LSDetail;
 using System.Threading;
 using SelbeNo.My;
 using SelbeNo.myControls;
@@ -908,7 +908,7 @@ namespace SelbeNo
 
 					if (Job.AutoIssueLotsSerialsFlag == "Skip")
 					{
-						if ((MyLS.ComponentInfo.Lots == gclsStockCodes.eLots.Traceable) || (MyLS.ComponentInfo.Serials != gclsStockCodes.eSerials.NotSerial))
+						if ((MyLS.ComponentInfo.Lots == gclsStockCodes.eLots.Traceable) || (MyLS.ComponentInfo.Serials != gclsStockCodes.eSerials.None))
 						{
 							NodesToRemove.Add(node);
 							// A fresh info object per item keeps lot and serial data from one
@@ -918,7 +918,7 @@ namespace SelbeNo
 						}
 					}
 
-					if (Job.AutoIssueAskBin || (MyLS.ComponentInfo.Lots == gclsStockCodes.eLots.Traceable || MyLS.ComponentInfo.Serials != gclsStockCodes.eSerials.NotSerial))
+					if (Job.AutoIssueAskBin || (MyLS.ComponentInfo.Lots == gclsStockCodes.eLots.Traceable || MyLS.ComponentInfo.Serials != gclsStockCodes.eSerials.None))
 					{
 						MyProject.Forms.frmLots.LSInfo = MyLS;
 						MyProject.Forms.frmLots.ParentQty = 1;

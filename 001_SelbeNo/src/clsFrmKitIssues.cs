@@ -247,7 +247,7 @@ namespace SelbeNo
 					// this item's children, since the variables keep the previous item's values
 					// when a tag is absent.
 					LSInfo.AddItem(Job.StockCode, sStockCode, dQty, sUOM);
-					if (LSInfo.ComponentInfo.Lots == gclsStockCodes.eLots.Traceable || LSInfo.ComponentInfo.Serials != gclsStockCodes.eSerials.Not)
+					if (LSInfo.ComponentInfo.Lots == gclsStockCodes.eLots.Traceable || LSInfo.ComponentInfo.Serials != gclsStockCodes.eSerials.None)
 					{
 
 						SelbeNo.My.MyProject.Forms.frmLots.LSInfo = LSInfo;

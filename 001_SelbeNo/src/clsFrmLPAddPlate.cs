@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using CadCommon;
 using System.Windows.Forms;
 namespace SelbeNo {
     public partial class clsFrmLPAddPlate : DirectForm {
@@ -179,7 +178,7 @@ namespace SelbeNo {
     /// through to the next. Returns as soon as one prompt is shown; LastInput ends as None only
     /// when every step is done.
     /// </summary>
-    private void AskNextInput() {
+    internal override void AskNextInput() {
     // Ask next input
         if (LastInput == eInputs.None) {
             sContainer = sDefaultContainer;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Symbol.Barcode;
 using System.Windows.Forms;
 using System.Xml;
 using SelbeNo;
@@ -332,7 +331,7 @@ namespace SelbeNo
             return false;
         }
 
-        private void AskNextInput()
+        internal override void AskNextInput()
         {
             if (LastInput == eInputs.None)
             {
@@ -784,7 +783,7 @@ namespace SelbeNo
                 return;
             }
 
-            if (bLPInUse && GlobalInfo.StockLookup.LPRequired == gclsStock.eLPRequired.NotRequired)
+            if (bLPInUse && GlobalInfo.StockLookup.LPRequired == gclsStockCodes.eYesNo.No)
             {
                 Window.mBoxError("Stock code is not license plated!");
                 ChainAddToPost = false;

@@ -244,8 +244,8 @@ namespace SelbeNo
 
 	        // Setup Main Chain
 
-	        tbLP = cChain.CreateTB(SelbeNo.DirectForm.eFieldType.Plate);
-	        tbBin = cChain.CreateTB(SelbeNo.DirectForm.eFieldType.Bin, "Bin", "To Bin");
+	        tbLP = cChain.CreateTB(SelbeNo.eFieldType.Plate);
+	        tbBin = cChain.CreateTB(SelbeNo.eFieldType.Bin, "Bin", "To Bin");
 
 	        // The default-bin checkbox is created only when DisplayDefault is "Ask". Everywhere
 	        // else it must be null-checked.
@@ -253,8 +253,8 @@ namespace SelbeNo
 	        {
 	        	cbDefaultBin = cChain.CreateCB("cbDefaultBin", "Transfer to default bin?");
 	        }
-            bf = cChain.CreateTB(SelbeNo.DirectForm.eFieldType.Reference);
-	        tbNote = cChain.CreateTB(SelbeNo.DirectForm.eFieldType.Notation);
+            bf = cChain.CreateTB(SelbeNo.eFieldType.Reference);
+	        tbNote = cChain.CreateTB(SelbeNo.eFieldType.Notation);
 
 	        Panel panelparent = AddListBox("Selected LPs");
 	        // In Post mode the plate list panel is hidden by giving it zero height.

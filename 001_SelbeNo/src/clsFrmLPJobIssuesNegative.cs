@@ -140,12 +140,12 @@ namespace SelbeNo
             bQty = GlobalInfo.Info.IsValue("Operator", "Quantity", string.Empty, EProgram);
             bLPIssuedFlag = GlobalInfo.Info.IsYes("LPIssuedOnly", EProgram);
             bLPJobMatch = GlobalInfo.Info.IsYes("LPJobMatch", EProgram);
-            tbJob = cChain.CreateTB(DirectForm.eFieldType.Job, "Job", "Job");
-            tbLP = cChain.CreateTB(DirectForm.eFieldType.Plate);
+            tbJob = cChain.CreateTB(eFieldType.Job, "Job", "Job");
+            tbLP = cChain.CreateTB(eFieldType.Plate);
             if (bQty) tbQuantity = cChain.CreateQty();
 
-            bf = cChain.CreateTB(DirectForm.eFieldType.Reference);
-            tbNote = cChain.CreateTB(DirectForm.eFieldType.Notation);
+            bf = cChain.CreateTB(eFieldType.Reference);
+            tbNote = cChain.CreateTB(eFieldType.Notation);
             EndLoad();
 
             frm_Activated(sender, e);

@@ -3,7 +3,6 @@ using System.Xml;
 using System.IO;
 using System.Windows.Forms;
 using SelbeNo;
-using Symbol.Barcode;
 
 namespace SelbeNo
 {

@@ -151,9 +151,9 @@ namespace SelbeNo
         private void frm_Load(object sender, System.EventArgs e)
         {
             if (!StartLoad()) return;
-            tbLP = cChain.CreateTB(DirectForm.eFieldType.Plate);
-            tbInspectionReference = cChain.CreateTB(DirectForm.eFieldType.InspectionRef);
-            tbNote = cChain.CreateTB(DirectForm.eFieldType.Notation);
+            tbLP = cChain.CreateTB(eFieldType.Plate);
+            tbInspectionReference = cChain.CreateTB(eFieldType.InspectionRef);
+            tbNote = cChain.CreateTB(eFieldType.Notation);
 
             Panel MyList = AddListBox("Selected LPs");
             // In Post mode the list is hidden by giving it zero height.

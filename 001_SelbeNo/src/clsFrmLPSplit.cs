@@ -97,7 +97,7 @@ public class clsFrmLPSplit : DirectForm
 			// when none was entered. Lines are matched on serial only when serials are tracked.
 			if (LD.StockCode == sStk)
 			{
-				if ((GlobalInfo.StockLookup.Serials == gclsStockLookup.Scan.None) ||
+				if ((GlobalInfo.StockLookup.Serials == gclsStockCodes.eSerials.None) ||
 					(LD.Serial == sSerial))
 				{
 					if (string.IsNullOrEmpty(sLot)) { sLot = LD.Lot; }

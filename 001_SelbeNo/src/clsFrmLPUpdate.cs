@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using SelbeNo.myControls;
-using Symbol.Barcode;
 
 
 namespace SelbeNo

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using SelbeNo.myControls;
-using Symbol.Barcode;
 
 
 namespace SelbeNo
@@ -126,7 +125,7 @@ namespace SelbeNo
             if ( GlobalInfo.StockLookup.Lots == gclsStockCodes.eLots.Traceable )
                 Post.Lot = Lot;
 
-            if ( GlobalInfo.StockLookup.Serials != gclsStockCodes.eSerials.NotTracked )
+            if ( GlobalInfo.StockLookup.Serials != gclsStockCodes.eSerials.None )
                 Post.Serial = Serial;
 
             Post.PerformINVTMA();

@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using SelbeNo.myControls;
-using Symbol.Fusion;
-using Symbol.Barcode;
 
 namespace SelbeNo
 {

@@ -285,7 +285,7 @@ namespace SelbeNo
             // set only so the bins test below can run.
             if (this.OnLots)
             {
-                if (cList.Serials == gclsStockCodes.eSerials.Untraceable)
+                if (cList.Serials == gclsStockCodes.eSerials.None)
                 {
                     this.OnSerials = true;
                 }
@@ -314,7 +314,7 @@ namespace SelbeNo
                     return;
                 }
 
-                if (cList.Serials != gclsStockCodes.eSerials.Untraceable)
+                if (cList.Serials != gclsStockCodes.eSerials.None)
                 {
                     SetForSerials();
                     return;

@@ -190,7 +190,7 @@ namespace SelbeNo
             DialogResult r = 0;
 
             //Perform employee check if we have one.
-            if ((GlobalInfo.Info.EmployeeCheck != eCheckType.eNever) & (!AskedEmployee))
+            if ((GlobalInfo.Info.EmployeeCheck != gclsInfo.eEmployeeCheck.DoNotAsk) & (!AskedEmployee))
             {
                 // Cancelling the employee dialog ends the whole program.
                 if (MyProject.Forms.frmEmployee.ShowDialog() == DialogResult.Cancel)
@@ -260,7 +260,7 @@ namespace SelbeNo
                 GlobalInfo.Info.Program = GlobalInfo.gblProgram;
                 GlobalInfo.Info.Read();
                 //Open relevant databases.
-                if (!GlobalInfo.OpenDatabases())
+                if (!GlobalInfo.OpenDatabases(false))
                     return true;
             }
             ;

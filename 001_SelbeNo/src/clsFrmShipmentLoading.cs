@@ -228,8 +228,8 @@ namespace SelbeNo
 			bStatusLoaded = GlobalInfo.Info.IsYes("StatusLoaded", EProgram);
 			sRelease = GlobalInfo.Info.FindIfExists("Release", EProgram, string.Empty);
 
-			tbShipment = cChain.CreateTB(myFieldInfo.eFieldType.Shipment, "Shipment", "Shipment:");
-			tbPallet = cChain.CreateTB(myFieldInfo.eFieldType.Unknown, "Pallet", "Pallet:");
+			tbShipment = cChain.CreateTB(eFieldType.Shipment, "Shipment", "Shipment:");
+			tbPallet = cChain.CreateTB(eFieldType.Unknown, "Pallet", "Pallet:");
 			cChain.MoveAfterDirectScan = true;
 			AddListBox("Pallets to load :");
 			base.Controls.Add(cChain.AddButtons());

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using SelbeNo.myControls;
-using ControlChain2;
-using SymbolWindows;
 
 namespace SelbeNo
 {

@@ -164,7 +164,7 @@ namespace SelbeNo
 
             Post.Quantity = -Post.Quantity;
             // Serialised stock also needs the serial movement posted before the receipt.
-            if (GlobalInfo.StockLookup.Serials != gclsStockCodes.eSerials.eNoSerials)
+            if (GlobalInfo.StockLookup.Serials != gclsStockCodes.eSerials.None)
             {
                 if (!Post.PerformEDIGSP())
                 {

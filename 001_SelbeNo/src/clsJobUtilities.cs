@@ -4,7 +4,6 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Windows.Forms;
 using SelbeNo.myControls;
-using Intermec.DataCollection;
 using SelbeNo.My;
 
 namespace SelbeNo
@@ -810,7 +809,7 @@ namespace SelbeNo
                     // The lot and serial form is shown per item only when a bin is asked for or
                     // the component tracks lots or serials. Cancelling aborts the whole issue with
                     // nothing posted.
-                    if (AutoIssueAskBin || LSInfo.ComponentInfo.Lots == gclsStockCodes.eLots.Traceable || LSInfo.ComponentInfo.Serials != gclsStockCodes.eSerials.NonTraceable)
+                    if (AutoIssueAskBin || LSInfo.ComponentInfo.Lots == gclsStockCodes.eLots.Traceable || LSInfo.ComponentInfo.Serials != gclsStockCodes.eSerials.None)
                     {
                         My.MyProject.Forms.frmLots.LSInfo = LSInfo;
                         My.MyProject.Forms.frmLots.ParentQty = 1;

@@ -20,7 +20,7 @@ namespace SelbeNo
         private bool bStatusComplete;
         private bool bStatusPosted;
         private const string SaveDateFormat = "MM/dd/yyyy HH:mm:ss";
-        public  enum eState : int {eStateUnknown, eStateNew, eStateInProcess, eStateSaved , eStateComplete , eStatePosted, eStateImported , eStateError,eStateQueued}
+        public  enum eState : int {eStateUnknown, eStateNew, eStateInProcess, eStateSaved , eStateComplete , eStatePosted, eStateImported , eStateError,eStateQueued, Completing, Ready, Suspending}
         public static readonly string ColSID = "ID";
         public static readonly string ColIID = "iID";
         public static readonly string ColEXTRA = "Extra";

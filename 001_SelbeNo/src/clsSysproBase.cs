@@ -38,9 +38,9 @@ namespace SelbeNo
         protected bool bBuildToPost;
         protected bool bEmbedded;
         protected bool bWCF;
-        protected Language eLanguage;
+        protected SelbeNo.Utility.Language eLanguage;
         protected SelbeNo.Utility.LogDetail elogDetail;
-        protected Instance eInstance;
+        protected SelbeNo.Utility.Instance eInstance;
         protected bool bErrorSevere;
         protected bool bLogon;
         protected bool bAutoLogon;
@@ -143,9 +143,9 @@ namespace SelbeNo
             xml = "<HandheldTracking>";
 
             xml = xml + "<GUID>" + sGUID + "</GUID>";
-            xml = xml + "<Handheld>" + this.EncodeXML(Utility.gmdlUtility.DeviceUserName) + "</Handheld>";
+            xml = xml + "<Handheld>" + this.EncodeXML(gmdlUtility.DeviceUserName) + "</Handheld>";
             if (GlobalInfo.Info.Employee.Length > 0)
-                xml = xml + "<Employee>" + this.EncodeXML(Utility.GlobalInfo.Info.Employee) + "</Employee>";
+                xml = xml + "<Employee>" + this.EncodeXML(GlobalInfo.Info.Employee) + "</Employee>";
 
             xml = xml + "<Object>" + this.sBO + "</Object>";
             xml = xml + "<Method>" + Method + "</Method>";
@@ -715,7 +715,7 @@ namespace SelbeNo
             if (GlobalInfo.gblDemo != GlobalInfo.Demo.Setup)
                 return;
 
-            Utility.gmdlSave.SaveToFile(XML, "Demo_" + BO, "xml");
+            gmdlSave.SaveToFile(XML, "Demo_" + BO, "xml");
         }
 
         /// <summary>
@@ -786,7 +786,7 @@ namespace SelbeNo
         public bool RegistrationCheck()
         {
             string GUID;
-            SelbeNo.Utility.gclsXML XMLRequest;
+            gclsXML XMLRequest;
             string[] Strings;
             string ReturnString;
             System.Xml.XmlDocument XMLReturn;
@@ -819,11 +819,11 @@ namespace SelbeNo
                 return true;
 
             GUID = Guid.NewGuid().ToString();
-            XMLRequest = new Utility.gclsXML("RegistrationCheck", true);
+            XMLRequest = new gclsXML("RegistrationCheck", true);
 
             // EDISCE calls leave out the employee tag. Otherwise it is sent only when the employee
             // check mode is Verify.
-            if (this.sBO != "EDISCE" && GlobalInfo.Info.EmployeeCheck == Utility.gclsInfo.eEmployeeCheck.Verify)
+            if (this.sBO != "EDISCE" && GlobalInfo.Info.EmployeeCheck == gclsInfo.eEmployeeCheck.Verify)
                 XMLRequest.AddTag("Employee", GlobalInfo.Info.Employee);
 
             XMLRequest.AddTag("Parameters", GlobalInfo.Info.FindInfoString("ParametersFrom"));
@@ -968,9 +968,9 @@ namespace SelbeNo
             // On success the device clock is set from the server's date and time, and the device
             // name and comment are stored.
             this.bProduction = true;
-            Utility.gmdlUtility.SetHandheldDate(sSystemDate, sSystemTime);
-            Utility.GlobalInfo.Info.DeviceName = sDeviceName;
-            Utility.GlobalInfo.Info.DeviceComment = sDeviceComment;
+            gmdlUtility.SetHandheldDate(sSystemDate, sSystemTime);
+            GlobalInfo.Info.DeviceName = sDeviceName;
+            GlobalInfo.Info.DeviceComment = sDeviceComment;
 
             this.iRegCheck = this.iRegRecheck;
             return true;
@@ -1099,7 +1099,7 @@ namespace SelbeNo
             }
             else
             {
-                using (sw = new StreamWriter(Utility.gmdlMain.SystemDir + "errors-" + DateTime.Now.ToString("yyyyMMdd") + ".txt", true))
+                using (sw = new StreamWriter(gmdlMain.SystemDir + "errors-" + DateTime.Now.ToString("yyyyMMdd") + ".txt", true))
                 {
                     sw.WriteLine("Error occuring at " + DateTime.Now.ToLongDateString());
                     CurrentError = ex;
@@ -1107,7 +1107,7 @@ namespace SelbeNo
                     {
                         if (this.sErrorLong.Length > 0)
                         {
-                            this.sErrorLong = this.sErrorLong + Utility.GlobalInfo.CrLf;
+                            this.sErrorLong = this.sErrorLong + GlobalInfo.CrLf;
                         }
                         sw.WriteLine(CurrentError.GetType().ToString());
                         sw.WriteLine(CurrentError.Message);

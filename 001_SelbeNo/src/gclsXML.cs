@@ -289,7 +289,7 @@ namespace SelbeNo {
 
         public void AddTransactionDate(DateTime TransactionDate) {   // Use this Value if set else use current value
             if (!AddDate("TransactionDate", TransactionDate)) {
-                if (GlobalInfo.Info.GetDateToUse == gclsInfo.DateTypes.ePostDate) {
+                if (GlobalInfo.Info.GetDateToUse == gclsInfo.eDateToUse.ePostDate) {
                     AddTag("TransactionDate", DateTime.Now);
                 }
             }

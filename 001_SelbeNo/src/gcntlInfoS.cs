@@ -73,7 +73,7 @@ namespace SelbeNo
             this.BackColor = System.Drawing.SystemColors.Window;
             this.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.llMain.LayoutMargin = new System.Windows.Forms.Padding(0, 0, 0, 0);
-            this.llMain.AddControl(this.lblmsg, LinearLayoutPanel.LayoutModes.Percent, 100, LinearLayoutPanel.LayoutModes.AbsoluteMinimum, System.Drawing.Scaling.Scaled(new System.Drawing.Size(0, 21)).Height);
+            this.llMain.AddControl(this.lblmsg, LinearLayoutPanel.LayoutModes.Percent, 100, LinearLayoutPanel.LayoutModes.Fixed, System.Drawing.Scaling.Scaled(new System.Drawing.Size(0, 21)).Height);
             this.llMain.AddControl(this.dgInfo, LinearLayoutPanel.LayoutModes.Percent, 100, LinearLayoutPanel.LayoutModes.FillEvenly, 0);
             this.llMain.Dock = System.Windows.Forms.DockStyle.Fill;
             this.Controls.Add(llMain);

@@ -158,6 +158,11 @@ namespace SelbeNo
     		CallShow callShow = new CallShow(Show);
     		BeginInvoke(callShow);
     	}
+
+    	internal void InvokeRefresh()
+    	{
+    		BeginInvoke(new MethodInvoker(Refresh));
+    	}
     	
         /// <summary>
         /// Unlike Hide and the Message setters, this does not check InvokeRequired, so call it only

@@ -801,7 +801,7 @@ namespace SelbeNo
                     sQueryType = "RecommendedBin";
                     xmlIn = AskQuery.RecommendedBinQuery(Warehouse, sInfo);
                     break;
-                case gfrmQuery.eQueryType.BinBuckets:
+                case gfrmQuery.eQueryType.FIFOBuckets:
                     sQueryType = "FIFOBuckets";
                     xmlIn = AskQuery.WhereReferenced(sInfo, "FIFOBuckets");
                     break;
@@ -1056,8 +1056,8 @@ namespace SelbeNo
             cChain.AddTB((System.Windows.Forms.Control)tbInfo, eFieldType.Other);
             #endregion
 
-            this.lblInfo.Font = new System.Drawing.Font(this.lblInfo.Font.Name, Convert.ToSingle(this.lblInfo.Font.Size * GlobalInfo.gblDisplayMultiplier), System.Drawing.FontStyle.Regular);
-            this.tbInfo.Font = new System.Drawing.Font(this.tbInfo.Font.Name, Convert.ToSingle(this.tbInfo.Font.Size * GlobalInfo.gblDisplayMultiplier), System.Drawing.FontStyle.Regular);
+            this.lblInfo.Font = new System.Drawing.Font(this.lblInfo.Font.Name, Convert.ToSingle(this.lblInfo.Font.Size * (float)GlobalInfo.gblDisplayMultiplier), System.Drawing.FontStyle.Regular);
+            this.tbInfo.Font = new System.Drawing.Font(this.tbInfo.Font.Name, Convert.ToSingle(this.tbInfo.Font.Size * (float)GlobalInfo.gblDisplayMultiplier), System.Drawing.FontStyle.Regular);
 
             btnPost = cChain.CreateBTN(PanelBtns, "btnPost", "Show");
             btnBack = cChain.CreateBTN(PanelBtns, "btnBack", "Back");  btnBack.Enabled = false;

@@ -65,13 +65,13 @@ namespace SelbeNo
 			
 			switch (GlobalInfo.Status.State) {
 				
-				case clsStatus.eState.Completed:
+				case clsStatus.eState.eStateComplete:
 					if (VerifiedEvent != null)
 						VerifiedEvent();
 					return;
 				case clsStatus.eState.Completing:
 					break;
-				case clsStatus.eState.Suspended:
+				case clsStatus.eState.eStateSaved:
 				case clsStatus.eState.Ready:
 					if (!mdlRecall.Recall()) {
 						if (CancelledEvent != null)

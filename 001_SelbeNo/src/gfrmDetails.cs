@@ -1,5 +1,3 @@
-using global::Velnovia.General;
-using global::Velnovia.GuiGeneral;
 using global::System.Diagnostics;
 using global::System.Drawing;
 using global::System.Windows.Forms;
@@ -50,10 +48,10 @@ namespace SelbeNo
 			Window.Top(lblHeader);
 			// The exit button sits at the bottom and the grid fills the space between the header
 			// and the button.
-			btnExit.Top = ClientRectangle.Height - Velnovia.GuiGeneral.GlobalInfo.HeightBorder - btnExit.Height;
+			btnExit.Top = ClientRectangle.Height - GlobalInfo.HeightBorder - btnExit.Height;
 			Window.Center(btnExit);
 			dgDetails.Top = Window.Below(lblHeader);
-			dgDetails.Height = btnExit.Top - Velnovia.GuiGeneral.GlobalInfo.HeightBorder - dgDetails.Top;
+			dgDetails.Height = btnExit.Top - GlobalInfo.HeightBorder - dgDetails.Top;
 			dgDetails.Left = 0;
 			dgDetails.Width = Width;
 		}
@@ -76,7 +74,7 @@ namespace SelbeNo
 
         private void LoadDetails()
 		{
-			switch (Velnovia.General.GlobalInfo.gblProgram) {
+			switch (GlobalInfo.gblProgram) {
 				case gclsInfo.eProgram.eReceiving:
 					lblHeader.Text = GlobalInfo.Translation.Translate("Receiver");
 					break;
@@ -289,9 +287,9 @@ namespace SelbeNo
 			ProcessingScans = true;
 			try
 			{
-				while (Convert.ToBoolean(Velnovia.General.GlobalInfo.gblScans.Count))
+				while (Convert.ToBoolean(GlobalInfo.gblScans.Count))
 				{
-					ProcessInput(Velnovia.General.GlobalInfo.gblScans.Dequeue().ToString());
+					ProcessInput(GlobalInfo.gblScans.Dequeue().ToString());
 				}
 			}
 			finally

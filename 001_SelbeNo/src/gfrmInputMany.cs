@@ -7,8 +7,6 @@ namespace SelbeNo
     using System.Drawing;
     using System.Data.SqlServerCe;
 
-    using R = gcTmp.ResStrings;
-    using C = gcTmp.CmnStrings;
 
     using SelbeNo.myControls;
     #endregion
@@ -77,13 +75,13 @@ namespace SelbeNo
             this.btnCancel = new System.Windows.Forms.Button();
             this.btnReset = new System.Windows.Forms.Button();
 
-            Size ButtonSize = myInputSupervisor.Scaled(new System.Drawing.Size(75, 23));
-            Font ButtonFont = myInputSupervisor.Scaled(btnAccept.Font);
+            Size ButtonSize = new System.Drawing.Size(75, 23).Scaled();
+            Font ButtonFont = btnAccept.Font.Scaled();
 
             this.SuspendLayout();
 
             this.llItems.AutoScroll = true;
-            this.llMain.LayoutMargin = myInputSupervisor.Scaled(new Padding(3, 3, 3, 0));
+            this.llMain.LayoutMargin = new Padding(3, 3, 3, 0).Scaled();
             this.llMain.Dock = DockStyle.Fill;
 
             this.llCommands.Dock = DockStyle.Bottom;
@@ -141,7 +139,7 @@ namespace SelbeNo
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
             this.AutoScroll = true;
             this.BackColor = System.Drawing.SystemColors.Window;
-            this.ClientSize = gfrmInputMany.Scaled(new System.Drawing.Size(240, 268));
+            this.ClientSize = new System.Drawing.Size(240, 268).Scaled();
             this.ControlBox = false;
             this.Controls.Add(this.llMain);
             this.Name = "gfrmInputMany";
@@ -346,7 +344,7 @@ namespace SelbeNo
         private void InputForm_Load(object sender, EventArgs e)
         {
             Window.GlobalFormSetup(this);
-            gClasses.gmdlMenus.AddContextMenu(this);
+            gmdlMenus.AddContextMenu(this);
             // Set at Load, before the first Activated runs, so activation hands the scanner a
             // handler.
             ScanEventHandler = HandleScan;

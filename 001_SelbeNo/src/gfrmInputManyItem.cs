@@ -5,10 +5,8 @@ namespace SelbeNo
     using System.Drawing;
     using System.IO;
     using System.Data.SqlServerCe;
-    using SelbeNo.myControls.myTextbox;
+    using static SelbeNo.myControls.myTextbox;
 
-    using R = gcTmp.ResStrings;
-    using C = gcTmp.CmnStrings;
     using System.ComponentModel;
 
     /// <summary>
@@ -97,15 +95,15 @@ namespace SelbeNo
         /// </summary>
         private void Initialize()
         {
-            Size cSize = myInputSupervisor.Scaled(new Size(181, 20));
+            Size cSize = new Size(181, 20).Scaled();
             controlHeight = cSize.Height;
 
-            Font fontLabel = myInputSupervisor.Scaled(itemLabel.Font);
+            Font fontLabel = itemLabel.Font.Scaled();
 
             this.itemControl.Validating += Validate;
             this.itemControl.KeyPress += Handle_Keypress;
-            this.itemControl.Size = myInputSupervisor.Scaled(new Size(181, controlHeight));
-            this.itemLabel.Size = myInputSupervisor.Scaled(new Size(100, controlHeight));
+            this.itemControl.Size = new Size(181, controlHeight).Scaled();
+            this.itemLabel.Size = new Size(100, controlHeight).Scaled();
             this.itemLabel.Font = fontLabel;
             this.itemLabel.TextAlign = ContentAlignment.MiddleRight;
             this.itemControl.Font = fontLabel;
@@ -248,7 +246,7 @@ namespace SelbeNo
                 return;
             if (lookup != null && lookup.Type != gfrmLookup.eLookupType.None)
             {
-                if (File.Exists(gClasses.gmdlMain.DataDir + Path.DirectorySeparatorChar + "Query" +
+                if (File.Exists(gmdlMain.DataDir + Path.DirectorySeparatorChar + "Query" +
                                 Path.DirectorySeparatorChar + "LookupList.xsl"))
                 {
                     gfrmLookup LookupForm = new gfrmLookup(lookup.Type, this.itemControl, lookup.FilterValue());

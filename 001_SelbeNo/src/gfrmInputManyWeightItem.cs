@@ -3,7 +3,6 @@ namespace SelbeNo
     using System;
     using System.Windows.Forms;
     using SelbeNo.myControls;
-    using SelbeNo.myControls.myTextbox;
 
     /// <summary>
     /// Field item with a scale-weight button; constructors add the button after the base item is

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
-using Symbol.Fusion;
-using Symbol.Barcode;
 
 namespace SelbeNo {
 	public partial class gfrmItems : FormBase, IWideMode {
@@ -535,11 +533,11 @@ namespace SelbeNo {
                     GlobalInfo.Info.DefaultQty = gclsInfo.eDefaultQty.One;
                     break;
 
-                case clsOptions.eQtyOptions.QtyAUOM:
+                case clsOptions.eQtyOptions.QtyAUM:
                     GlobalInfo.Info.DefaultQty = gclsInfo.eDefaultQty.AUOM;
                     break;
 
-                case clsOptions.eQtyOptions.QtyOUOM:
+                case clsOptions.eQtyOptions.QtyOUM:
                     GlobalInfo.Info.DefaultQty = gclsInfo.eDefaultQty.OUOM;
                     break;
             }

@@ -138,7 +138,7 @@ namespace SelbeNo
             string s = GlobalInfo.Status.Header();
             if (GlobalInfo.gblProgram == gclsInfo.eProgram.eStagedBinTransfers)
             {
-                if (GlobalInfo.gblDirection == gclsInfo.eDirection.ePulling)
+                if (GlobalInfo.gblDirection == GlobalInfo.Direction.Pulling)
                 {
                     s = s + " - Pulling";
                 }
@@ -377,7 +377,7 @@ namespace SelbeNo
             SubCode = GlobalInfo.Options.CurrentTare.ToString();
             PalletInput = new gfrmInputMany(this, "Enter Pallet Information", delegate ()
             {
-                SaveInputOptions();
+                SaveInputOptions(closeTare, onReturn);
             }, delegate ()
             {
                 PalletInput = null;
@@ -442,6 +442,87 @@ namespace SelbeNo
                     CloseTare(CLOSE);
                 }
 
+                onReturn?.Invoke();
+            }
+        }
+
+        /// <summary>
+        /// The pallet details were saved by their own items when accepted. What is left is what
+        /// EndTareAsync does when there is nothing to ask: close the tare, then carry on.
+        /// </summary>
+        private void SaveInputOptions(bool closeTare, Action onReturn)
+        {
+            if (closeTare)
+            {
+                CloseTare(CLOSE);
+            }
+
+            onReturn?.Invoke();
+        }
+
+        /// <summary>
+        /// Ends the open pack: asks the pack details set to be captured at close (tracking when
+        /// packages are tracked, then mark, code, weight and dimensions), as the Input chain in
+        /// Input_Accepted does, then closes the pack and runs onReturn. A closed pack needs
+        /// nothing more.
+        /// </summary>
+        private void EndPackAsync(Action onReturn)
+        {
+            if (GlobalInfo.Options.PackStatus == clsOptions.eStatus.eStatusClosed)
+            {
+                onReturn?.Invoke();
+                return;
+            }
+
+            string SubCode = GlobalInfo.Options.CurrentPack.ToString();
+            gfrmInputMany PackInput = null;
+            PackInput = new gfrmInputMany(this, "Enter Pack Information", delegate ()
+            {
+                ClosePack();
+                onReturn?.Invoke();
+            }, delegate ()
+            {
+                PackInput = null;
+            });
+            PackInput.Text = GlobalInfo.Translation.Translate("Pack Details");
+
+            gfrmInputManyItem newItem;
+            if (bPackageTracking)
+            {
+                newItem = new gfrmInputManyItem("Tracking Number", true, null, eFieldType.Plate, s => GlobalInfo.Options.SaveOption("PackTracking", SubCode, s), null);
+                newItem.OnValidate = PackTrackingInput_Validating;
+                PackInput.Items.Add(newItem);
+            }
+
+            if (IfNotExists("PackMark", SubCode) && sPackMark == CLOSE)
+            {
+                newItem = new gfrmInputManyItem("Mark", true, null, eFieldType.Other, s => GlobalInfo.Options.SaveOption("PackMark", SubCode, s), null);
+                newItem.OnValidate = PackMarkInput_Validating;
+                PackInput.Items.Add(newItem);
+            }
+
+            if (sPackCode == CLOSE)
+            {
+                PackInput.Items.Add(new gfrmInputManyItem("Code", true, null, eFieldType.Other, s => GlobalInfo.Options.SaveOption("PackCode", SubCode, s), null));
+            }
+
+            if (sPackWeight == CLOSE)
+            {
+                PackInput.Items.Add(new gfrmInputManyItem("Weight", true, null, eFieldType.Other, s => GlobalInfo.Options.SaveOption("PackWeight", SubCode, s), null));
+            }
+
+            if (sPackDimensions == CLOSE)
+            {
+                PackInput.Items.Add(new gfrmInputManyItem("Dimensions", true, null, eFieldType.Other, DimensionsInput_Accepted, null));
+            }
+
+            if (PackInput.Items.Count > 0)
+            {
+                PackInput.Show();
+            }
+            else
+            {
+                ClosePack();
                 onReturn?.Invoke();
             }
         }
@@ -842,7 +923,7 @@ namespace SelbeNo
                 SaveQuantity();
             }, delegate ()
             {
-                GlobalInfo.gblMessage.DisplayMessage("Entry Cancelled");
+                GlobalInfo.gblMessage.ShowMessage("Entry Cancelled");
             });
             AskBinInputs(InputBox);
             AskLotInputs(InputBox);
@@ -885,8 +966,49 @@ namespace SelbeNo
             return false;
         }
 
+        /// <summary>
+        /// AskBinInputs, AskLotInputs and AskTareInputs add the bin, lot and pallet number to the
+        /// item details box when AskBin, AskLot and AskTare say they are needed, like
+        /// AskSerialInputs below.
+        /// </summary>
+        private void AskBinInputs(gfrmInputMany InputBox)
+        {
+            if (AskBin(false))
+            {
+                gfrmInputManyItem input = new gfrmInputManyItem("Enter Bin", true, bAssumeBin ? GlobalInfo.Items.Bin : string.Empty, eFieldType.Bin, BinInput_Accepted, BinInput_Cancelled);
+                input.OnValidateTB = BinInput_Validating;
+                InputBox.Items.Add(input);
+            }
+        }
+
+        private void AskLotInputs(gfrmInputMany InputBox)
+        {
+            if (AskLot(false))
+            {
+                gfrmInputManyItem input = new gfrmInputManyItem("Enter Lot", true, string.Empty, eFieldType.Lot, LotInput_Accepted, LotInput_Cancelled);
+                input.OnValidateTB = LotInput_Validating;
+                InputBox.Items.Add(input);
+            }
+        }
+
+        private void AskTareInputs(gfrmInputMany InputBox)
+        {
+            if (AskTare(false))
+            {
+                gfrmInputManyItem input = new gfrmInputManyItem("Enter pallet number", true, string.Empty, eFieldType.Other, TareNumberInput_Accepted, NoOpTareNumber);
+                input.OnValidate = TareNumberInput_Validating;
+                InputBox.Items.Add(input);
+            }
+        }
+
+        /// <summary>
+        /// Serials already chosen in the current item details box.
+        /// </summary>
+        private System.Collections.Generic.List<string> sSerialCheck = new System.Collections.Generic.List<string>();
+
         private void AskSerialInputs(gfrmInputMany InputBox, decimal simpleQty)
         {
+            sSerialCheck.Clear();
 
             if (AskSerial(false))
             {
@@ -921,10 +1043,10 @@ namespace SelbeNo
                         SetFocus();
                         if (SerialInput is object)
                             // reset serial entry box when cancelled
-                            SerialInput.SetInput(string.Empty, true);
+                            SerialInput.Text = string.Empty;
                     }
                     );
-                    input.OnValidateTB = (TextBoxStyled tb, CancelEventArgs e) => e.Cancel = !SerialInput.IsValid(tb, "");
+                    input.OnValidateTB = (TextBoxStyled tb, CancelEventArgs e) => e.Cancel = !gmdlChecks.CheckSerial(tb);
                     InputBox.Items.Add(input);
                 }
                 while (simpleQty > 0m & simpleQty > dSimpleCount);

@@ -4,10 +4,8 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Intermec.DataCollection;
 
 using SelbeNo;
-using Services;
 
 namespace SelbeNo
 {
@@ -21,8 +19,8 @@ namespace SelbeNo
 
             // Both the item's serial flag and the global capture option must allow serials; either
             // one set to No skips the prompt and returns false.
-            if (GlobalInfo.Items.Serials == gclsStockCodes.eYesNo.No) return false;
-            if (GlobalInfo.Options.SerialCapture == clsOptions.eYesNo.No) return false;
+            if (GlobalInfo.Items.Serials == clsItem.eSerialType.None) return false;
+            if (GlobalInfo.Options.SerialCapture == clsOptions.eSerials.No) return false;
 
             // CurrentField is set to SerialInput even when the box is not shown, so the next scan
             // goes straight to SerialInput.Accept in ProcessInput.
@@ -109,7 +107,7 @@ namespace SelbeNo
         {
             DisableMenu();
             CurrentField = eCurrentField.Dimensions;
-            Input.Field = Input.eHHField.FLength;
+            Input.Field = (int)eCurrentField.Dimensions;
             Input.Show("Enter Dimensions :");
         }
 
@@ -1075,7 +1073,7 @@ namespace SelbeNo
                 GlobalInfo.Items.NextMatch();
             }
 
-            EndPackAsync(fr);
+            EndPackAsync(null);
         }
 
         private void btnClose_Click(object sender, EventArgs e)
@@ -1109,28 +1107,6 @@ namespace SelbeNo
             mdlPost.CheckCompleteAsync(blockRetry, blockOnCancel, blockOnOk);
         }
 
-        private void CheckCloseOptionsAsync(Action Ok, Action Cancel)
-        {
-            Action OnReturnFromEndTare = () =>
-            {
-                CheckCloseOptionsAsync(Ok, Cancel);
-            };
-
-            Action endPackComplete = () =>
-            {
-                Ok.Invoke();
-            };
-
-            if (bClosePack)
-            {
-                EndPackAsync(endPackComplete);
-            }
-            else
-            {
-                endPackComplete.Invoke();
-            }
-        }
-
         private void Close_Selected()
         {
             gmdlUtility.WriteDebug("gfrmItems.Close_Selected", "Start");
@@ -1149,17 +1125,17 @@ namespace SelbeNo
 
             CheckCloseAsync(() =>
             {
-                DisableForm(true);
+                EnableForm();
             },
             () =>
             {
                 CheckCloseOptionsAsync(() =>
                 {
-                    CloseGo();
+                    CloseConfirmed();
                 },
                 () =>
                 {
-                    DisableForm(true);
+                    EnableForm();
                 });
             });
         }

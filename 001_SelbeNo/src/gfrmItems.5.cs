@@ -245,7 +245,7 @@ namespace SelbeNo
                             bInRightClick = true;
                             GlobalInfo.Items.Current = Convert.ToInt32(dgItems[ClickRow, GlobalInfo.Items.ItemColumn]);
                             bool LotOK = true, SerialOK = true;
-                            if (GlobalInfo.Options.LotCapture != clsOptions.eCaptureLots.eDoNotCapture)
+                            if (GlobalInfo.Options.LotCapture != clsOptions.eLots.No)
                             {
                                 // Changing the quantity is allowed only for items without lots or
                                 // serials when those are being captured. A change would otherwise
@@ -253,7 +253,7 @@ namespace SelbeNo
                                 LotOK = GlobalInfo.Items.Lots == gclsInfo.eYesNo.No;
                             }
 
-                            if (GlobalInfo.Options.SerialCapture != clsOptions.eCaptureSerials.eDoNotCapture || GlobalInfo.Options.BinCapture == clsOptions.eCaptureBins.eDoNotCapture)
+                            if (GlobalInfo.Options.SerialCapture != clsOptions.eSerials.No || GlobalInfo.Options.BinCapture == clsOptions.eCapture.DoNotAsk)
                             {
                                 SerialOK = GlobalInfo.Items.Serials == clsItem.eSerialType.None;
                             }
@@ -382,10 +382,10 @@ namespace SelbeNo
             DisableForm();
             Controls.Add(TarePack);
             TarePack.Setup();
-            TarePack.Accepted += (val) =>
+            TarePack.Accepted += () =>
                 {
                     EnableMenu();
-                    if (TarePackValue(Tare, val, true))
+                    if (TarePackValue(Tare, TarePack.Text, true))
                     {
                         if (txtInput is not null)
                         {
@@ -502,7 +502,7 @@ namespace SelbeNo
                 return;
             }
 
-            if (GlobalInfo.Options.PackStatus == clsOptions.eStatus.eStatusWillProcess)
+            if (GlobalInfo.Options.PackStatus == clsOptions.eStatus.eStatusClosed)
             {
                 if (GlobalInfo.Options.HighestPack > 0)
                 {
@@ -512,7 +512,7 @@ namespace SelbeNo
                 return;
             }
 
-            if (GlobalInfo.Options.PackStatus != clsOptions.eStatus.eStatusWillProcess)
+            if (GlobalInfo.Options.PackStatus != clsOptions.eStatus.eStatusClosed)
             {
                 EndPackAsync(null);
             }
@@ -531,7 +531,7 @@ namespace SelbeNo
                 return;
             }
 
-            if (GlobalInfo.Options.TareStatus == clsOptions.eStatus.eStatusWillProcess)
+            if (GlobalInfo.Options.TareStatus == clsOptions.eStatus.eStatusClosed)
             {
                 // When the tare button is in its "open" state, a new tare is set to in-process
                 // before it ends asynchronously, and the header is refreshed without waiting for
@@ -556,7 +556,7 @@ namespace SelbeNo
                 return;
             }
 
-            if (GlobalInfo.Options.PackStatus != clsOptions.eStatus.eStatusWillProcess)
+            if (GlobalInfo.Options.PackStatus != clsOptions.eStatus.eStatusClosed)
             {
                 // An open pack is ended first. The tare ends only in the pack-end completion
                 // callback.
@@ -604,7 +604,7 @@ namespace SelbeNo
 
         private void ClearXStatus()
         {
-            if (GlobalInfo.Info.XFlag == clsInfo.eXFlag.eEachTime)
+            if (GlobalInfo.Info.XFlag == gclsInfo.eXFlag.StartOff)
             {
                 XStatus = false;
                 btnX.Text = "X";
@@ -820,11 +820,7 @@ namespace SelbeNo
                     cQuery.Closed += cQuery_Closed;
                     // The resize handler is attached only once, when the query control is first
                     // created.
-                    llRight.Resize += (s, ee) =>
-                        {
-                            cQuery.Resize(s, ee);
-                            cQuery.ResizeAll(llRight.ClientSize);
-                        };
+                    llRight.Resize += llRight_Resize;
                 }
 
                 cQuery.QueryType = Type;
@@ -994,13 +990,6 @@ namespace SelbeNo
             ProcessSaveAsync();
         }
 
-        /// <summary>
-        /// The guard is static rather than per form. It stops a focus event raised by the save
-        /// itself from starting yet another save. It is reset only by the save's completion
-        /// callback, or at once when no save is needed.
-        /// </summary>
-        private static bool static_tbQty_GotFocus_bInRoutine;
-
         private void tbQty_GotFocus(System.Object sender, System.EventArgs e)
         {
             if (static_tbQty_GotFocus_bInRoutine)
@@ -1035,62 +1024,14 @@ namespace SelbeNo
             }
         }
 
+        private void ProcessSaveAsync()
+        {
+            ProcessSaveAsync(() => { });
+        }
+
         private void ProcessSaveAsync(Action isTrueOrFalse)
         {
             ProcessSaveAsync(isTrueOrFalse, isTrueOrFalse);
-        }
-
-        private void ProcessSaveAsync(Action isTrue, Action isFalse)
-        {
-            Action a = null;
-            Action p = null;
-            // Refuses to start a save while another is still running, or when the stock, bin,
-            // quantity and lot boxes are all null or empty. A null box counts the same as an empty
-            // one. When all four are blank and no save is running, the inputs are cleared instead.
-            // In both cases the caller's failure callback still runs, so a caller waiting on it is
-            // released.
-            if (static_ProcessSave_inProcess || (tbStock is null || string.IsNullOrEmpty(tbStock.Text)) && (tbBin is null || string.IsNullOrEmpty(tbBin.Text)) && (tbQty is null || string.IsNullOrEmpty(tbQty.Text)) && (tbLot is null || string.IsNullOrEmpty(tbLot.Text)))
-            {
-                gmdlUtility.WriteDebug($"{nameof(gfrmItems)}.{nameof(ProcessSaveAsync)}", "Abort Start");
-                if (static_ProcessSave_inProcess == false)
-                {
-                    btnClear_Click(null, null);
-                }
-
-                isFalse();
-                return;
-            }
-
-            if (bTareOpenFlag && GlobalInfo.Options.TareStatus != clsOptions.eStatus.eStatusInProcess)
-            {
-                DisplayError("No tare open!");
-                isFalse();
-                return;
-            }
-
-            gmdlUtility.WriteDebug($"{nameof(gfrmItems)}.{nameof(ProcessSaveAsync)}", "Start ***000");
-            // The in-process flag is static, so it blocks a second save even if it was started
-            // from another instance of this form. Keyboard input and the post button are switched
-            // off here, before the save begins. Scans that arrive during the save cannot then
-            // start a second one.
-            static_ProcessSave_inProcess = true;
-            cChain.IgnoreKeyboard = true;
-            btnSave.Enabled = false;
-            cChain.PostActive = false;
-            try
-            {
-                // Each outcome callback is wrapped in a new delegate before it is handed on. When
-                // the single-callback overload is used, the same action runs whichever way the
-                // save ends.
-                ActualProcessSaveAsync(a ?? (a = () => isTrue()), p ?? (p = () => isFalse()));
-            }
-            finally
-            {
-                // This runs as soon as the async save has been started, not when it finishes. The
-                // button can come back on while the save is still under way. Repeat saves are held
-                // off by the static in-process flag, not by this button.
-                btnSave.Enabled = true;
-            }
         }
 
         private bool LookupStockInItems(string Code, out string msg, out string NewCode)

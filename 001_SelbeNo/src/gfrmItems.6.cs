@@ -179,29 +179,13 @@ namespace SelbeNo
                                                          // the stocking quantity as typed. Both per-unit
                                                          // values stay 0 because nothing in this method
                                                          // assigns them.
+                                                         // SaveRecord reports the saved line through the callback below, so the
+                                                         // pallet check runs after the record is written.
                                                          int ret = this.SaveRecord(tmpCode, Bin, lot, tmpQty,
                                                                                    tmpCartons * tmpStkQty, tmpQtyPer,
-                                                                                   tmpStkQtyPer, this.cChain.DateValue,
-                                                                                   ref tmpMsg, isTrue, isFalse);
-
-                                                         #endregion
-
-                                                         #region Ret Code
-
-                                                         // A negative return means the record was not
-                                                         // written; tmpMsg then holds the reason set through
-                                                         // the ref parameter.
-                                                         if (ret < 0)
+                                                                                   tmpStkQtyPer, ref tmpMsg, () =>
                                                          {
-                                                             this.DisplayError(tmpMsg);
-                                                             isFalse();
-                                                             return;
-                                                         }
-
-                                                         #endregion
-
                                                          #region Clear
-
                                                          // On a pick order, the current pallet item is
                                                          // flagged loaded once the total loaded reaches its
                                                          // quantity. Both sides are rounded to 4 places so
@@ -221,6 +205,24 @@ namespace SelbeNo
                                                          }
                                                          isTrue();
                                                          #endregion
+                                                         }, isFalse);
+
+                                                         #endregion
+
+                                                         #region Ret Code
+
+                                                         // A negative return means the record was not
+                                                         // written; tmpMsg then holds the reason set through
+                                                         // the ref parameter.
+                                                         if (ret < 0)
+                                                         {
+                                                             this.DisplayError(tmpMsg);
+                                                             isFalse();
+                                                             return;
+                                                         }
+
+                                                         #endregion
+
                                                      }
                         ,
                         () =>                                           // Check Serial
@@ -367,7 +369,7 @@ namespace SelbeNo
                 return true;
             }
 
-            if (GlobalInfo.StockLookup.Lots == gclsStockCodes.eYesNoOptional.No)
+            if (GlobalInfo.StockLookup.Lots == gclsStockCodes.eLots.None)
             {
                 return true;
             }
@@ -416,7 +418,7 @@ namespace SelbeNo
                 Serial = this.tbSerial.Text.Trim();
             }
 
-            if (GlobalInfo.Items.Serials == gclsInfo.eYesNo.No && GlobalInfo.Options.SerialCapture != clsOptions.eSerials.Accept)
+            if (GlobalInfo.Items.Serials == clsItem.eSerialType.None && GlobalInfo.Options.SerialCapture != clsOptions.eSerials.Accept)
             {
                 isTrue();
                 return;
@@ -497,7 +499,7 @@ namespace SelbeNo
                 Serial = this.tbSerial.Text.Trim();
             }
 
-            if (GlobalInfo.Items.Serials == gclsInfo.eYesNo.No &&
+            if (GlobalInfo.Items.Serials == clsItem.eSerialType.None &&
                 GlobalInfo.Options.SerialCapture != clsOptions.eSerials.Accept)
             {
                 return true;
@@ -911,7 +913,7 @@ namespace SelbeNo
                 CurrentGridDatatable = dv.ToTable();
             }
 
-            Action action = () => this.HilightStockCode(CurrentGridDatatable);
+            Action action = () => this.DoHighlightStock(CurrentGridDatatable);
 
             String StockCode = this.tbStock.Text.Trim().ToUpper();
 
@@ -943,7 +945,7 @@ namespace SelbeNo
                 gfrmSelectRecord grmSelectRecord = new gfrmSelectRecord(this, "Please Select", dt
                     , (row, index) =>
                     {
-                        ((DataView) this.dgItems.DataSource).Sort = "";
+                        ((DataTable) this.dgItems.DataSource).DefaultView.Sort = "";
                         // Sorted rows are copied back into the grid's source by Line before the
                         // chosen line is located by Line in the sorted table.
                         foreach (DataRow sourceRow in CurrentGridDatatable.Rows)
@@ -963,7 +965,7 @@ namespace SelbeNo
 
                         if (srchRow.Length == 1)
                         {
-                            this.dgItems.SetLine(CurrentGridDatatable.Rows.IndexOf(srchRow[0]));
+                            this.dgItems.CurrentRowIndex = CurrentGridDatatable.Rows.IndexOf(srchRow[0]);
                             // Once the user chooses a line, later scans are treated as stock code
                             // first.
                             GlobalInfo.Info.FirstScan = gclsInfo.eFirstScan.eStockCode;

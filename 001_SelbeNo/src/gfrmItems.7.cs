@@ -281,7 +281,7 @@ namespace SelbeNo
             sSourceBin = GlobalInfo.Options.ReadSubCode("PalletTracking", ID);
             if (!string.IsNullOrEmpty(sSourceBin))
                 GlobalInfo.Options.GoToTare(int.Parse(sSourceBin));
-            else if ((int)GlobalInfo.Options.TareStatus == (int)clsOptions.eStatus.eStatusNotOpen)
+            else if ((int)GlobalInfo.Options.TareStatus == (int)clsOptions.eStatus.eStatusClosed)
             {
                 GlobalInfo.Options.TareStatus = clsOptions.eStatus.eStatusInProcess;
                 GlobalInfo.Options.SaveOption("PalletTracking", GlobalInfo.Options.CurrentTare.ToString(), ID);
@@ -338,7 +338,7 @@ namespace SelbeNo
                 else
                     GlobalInfo.Options.GoToPack(int.Parse(sSourceBin));
             }
-            else if ((int)eCurrentStatus == (int)clsOptions.eStatus.eStatusNotOpen)
+            else if ((int)eCurrentStatus == (int)clsOptions.eStatus.eStatusClosed)
                 bCloseOption = true;
             else
             {
@@ -567,12 +567,6 @@ namespace SelbeNo
             GlobalInfo.Details.Lot = Lot;
         }
 
-        private void LotInput_Cancelled()
-        {
-            Lot = string.Empty;
-            GlobalInfo.Details.Lot = string.Empty;
-        }
-
         /// <summary>
         /// Lot entry cannot be left empty. The value goes through ValidateLot and may be changed by
         /// it; upper case is applied only when the lot is valid. The box is always rewritten with
@@ -595,12 +589,6 @@ namespace SelbeNo
             else if (GlobalInfo.Info.GetCaseFlag)
                 s = s.ToUpper();
             inputTB.Text = s;
-        }
-
-        private void SerialInput_Cancelled()
-        {
-            Serial = string.Empty;
-            GlobalInfo.Details.Serial = string.Empty;
         }
 
         private static void TareNumberInput_Accepted(string inputString)
@@ -638,10 +626,10 @@ namespace SelbeNo
 
         private void CloseIfNothingOpen()
         {
-            if ((int)GlobalInfo.Options.TareStatus == (int)clsOptions.eStatus.eStatusNotOpen)
+            if ((int)GlobalInfo.Options.TareStatus == (int)clsOptions.eStatus.eStatusClosed)
             {
                 // An open pack blocks closing only when package tracking is on.
-                if ((int)GlobalInfo.Options.PackStatus == (int)clsOptions.eStatus.eStatusNotOpen || !bPackageTracking)
+                if ((int)GlobalInfo.Options.PackStatus == (int)clsOptions.eStatus.eStatusClosed || !bPackageTracking)
                     Close_Selected();
             }
         }

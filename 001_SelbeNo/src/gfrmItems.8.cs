@@ -1,6 +1,5 @@
 using SelbeNo;
 using SelbeNo.My;
-using SelbeNo.ServiceReference;
 using System;
 using System.Collections.Concurrent;
 using System.Data;
@@ -26,6 +25,21 @@ namespace SelbeNo
 			{
 				gmdlUtility.WriteDebug("gfrmItems.ProcessSaveAsync", new string[] { "End Abort" });
 				isTrue.Invoke();
+				return;
+			}
+			// With the stock, bin, quantity and lot boxes all null or empty there is nothing to
+			// save: the inputs are cleared and the caller's failure callback runs.
+			if ((tbStock is null || string.IsNullOrEmpty(tbStock.Text)) && (tbBin is null || string.IsNullOrEmpty(tbBin.Text)) && (tbQty is null || string.IsNullOrEmpty(tbQty.Text)) && (tbLot is null || string.IsNullOrEmpty(tbLot.Text)))
+			{
+				gmdlUtility.WriteDebug($"{nameof(gfrmItems)}.{nameof(ProcessSaveAsync)}", "Abort Start");
+				btnClear_Click(null, null);
+				isFalse();
+				return;
+			}
+			if (bTareOpenFlag && GlobalInfo.Options.TareStatus != clsOptions.eStatus.eStatusInProcess)
+			{
+				DisplayError("No tare open!");
+				isFalse();
 				return;
 			}
 			this.static_ProcessSave_inProcess = true;
@@ -65,10 +79,17 @@ namespace SelbeNo
 		/// <summary>
 		/// Checks cartons, bin, lot and serial in that order, then writes the line. Each check that
 		/// fails shows its message, sets the field to return to, and calls isFalse exactly once.
+		/// An invalid carton quantity returns -1 with the reason in Msg instead.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		private void ActualProcessSaveAsync(Action isTrue, Action isFalse)
+		private int SaveRecord(string Code, string bin, string lot, decimal Qty, decimal StkQty, decimal QtyPer, decimal StkQtyPer, ref string Msg, Action isTrue, Action isFalse)
 		{
+			this.tmpCode = Code;
+			this.tmpQty = Qty;
+			this.tmpStkQty = StkQty;
+			this.tmpQtyPer = QtyPer;
+			this.tmpStkQtyPer = StkQtyPer;
+			this.tmpCartons = 1m;
 			string tmpMsg = string.Empty;
 			if (this.tbCartons != null)
 			{
@@ -81,10 +102,9 @@ namespace SelbeNo
 					}
 					if (!string.IsNullOrEmpty(tmpMsg))
 					{
-						this.DisplayError(tmpMsg);
+						Msg = tmpMsg;
 						this.tbCartons.Focus();
-						isFalse();
-						return;
+						return -1;
 					}
 					// A blank carton box leaves tmpCartons as it was, and that value multiplies
 					// both quantities below.
@@ -102,8 +122,9 @@ namespace SelbeNo
 					this.tmpQty = 1m;
 				}
 			}
-			else
+			else if (this.tbStkQty == null)
 			{
+				// Without a stocking quantity box (SplitUOM) there is no stocking quantity.
 				this.tmpStkQty = 0m;
 			}
 			string tmpBin = string.Empty;
@@ -252,6 +273,7 @@ namespace SelbeNo
 										// result, so this path skips the clear-and-reload steps
 										// below.
 										inputMany.Show();
+										return;
 									}
 									else
 									{
@@ -321,11 +343,16 @@ namespace SelbeNo
 				this.NextField = gfrmItems.eCurrentField.Bin;
 				isFalse();
 			});
+			return 0;
 		}
 
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		private void CheckCloseOptionsAsync(Action okIsTrue, Action cancelIsFalse)
 		{
+			// Once the release and optional questions are answered, the ClosePack option ends the
+			// open pack before the caller closes the form.
+			Action closeOk = okIsTrue;
+			okIsTrue = () => { if (bClosePack) EndPackAsync(closeOk); else closeOk(); };
 			// Button3 means no stored release preference. In that case the release prompt is
 			// skipped and "Yes" is used.
 			MessageBoxDefaultButton tmpDefault = MessageBoxDefaultButton.Button3;
@@ -420,13 +447,6 @@ namespace SelbeNo
 
 		#region "Classes"
 
-		private enum DisplayComments
-		{
-			No,
-			OnRequest,
-			Automatic
-		}
-
 		private enum eCurrentField
 		{
 			NoField,
@@ -437,13 +457,17 @@ namespace SelbeNo
 			Serial,
 			Qty,
 			StkQty,
+			SimpleQty,
+			OrderQty,
+			OrderQtyRem,
+			eFieldLastInput,
 			PopupInputs,
 			BinInput,
 			LotInput,
 			SerialInput,
 			QtyInput,
 			Dimensions,
-			PackageTracking,
+			PackTracking,
 			PackMark,
 			PackCode,
 			PackDimensions,
@@ -452,12 +476,20 @@ namespace SelbeNo
 			PalletCode,
 			PalletDimensions,
 			TareNumber,
-			PackNumber
+			PackNumber,
+			FLengthInput,
+			FWidthInput,
+			FHeightInput,
+			LLengthInput,
+			LWidthInput,
+			LHeightInput,
+			WeightInput,
+			VolumenInput
 		}
 
 		private enum eLPCheck
 		{
-			No,
+			None,
 			Yes,
 			Order
 		}
@@ -482,10 +514,5 @@ namespace SelbeNo
 
 		#endregion
 
-		#region "Inputs"
-
-		private bool static_ProcessSave_inProcess;
-
-		#endregion
 	}
 }

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Data.SqlServerCe;
 using System.Web.Services.Protocols;
-using SelbeNo.DataAccess;
-using SelbeNo.Helpers;
 
 namespace SelbeNo
 {
@@ -266,7 +264,7 @@ namespace SelbeNo
 		private bool bInRightClick = false;
 
 		private bool frmLoaded = false;
-		private gclsInfo.eProgram lclProgram;
+		private gclsInfo.eProgram lclProgram = gclsInfo.eProgram.eNotAssigned;
 		private bool cntlActive = false;
 		private Color GoodBackColor;
 
@@ -396,7 +394,7 @@ namespace SelbeNo
 		}
 
 		private string lastItemId = "";
-		private System.Collections.Generic.List<string> hasViewedList;
+		private System.Collections.Generic.List<string> hasViewedList = new System.Collections.Generic.List<string>();
 		private System.Action OnTareReturn;
 		private System.Action OnTareCancel;
 
@@ -412,6 +410,30 @@ namespace SelbeNo
 		private bool static_ProcessSave_inProcess = false;
 
 		/// <summary>
+		/// The line being saved: SaveRecord takes it from ActualProcessSaveAsync, and its callbacks
+		/// read it after the bin check returns.
+		/// </summary>
+		private string tmpCode;
+		private decimal tmpQty;
+		private decimal tmpQtyPer;
+		private decimal tmpStkQty;
+		private decimal tmpStkQtyPer;
+		private decimal tmpCartons = 1m;
+
+		/// <summary>
+		/// Pallet loading by pick order: the pallet item being filled and the quantity loaded on it.
+		/// </summary>
+		private string sPickOrder = string.Empty;
+		private PalletItem currentPalletItem;
+		private decimal sTotalLoaded;
+
+		private class PalletItem
+		{
+			public decimal Quantity;
+			public bool Loaded;
+		}
+
+		/// <summary>
 		/// Starts at -1, which is outside any valid row index.
 		/// </summary>
 		private int HoldSelectedItem = -1;
@@ -420,6 +442,16 @@ namespace SelbeNo
 
 		//Required by the Windows Form Designer
 		private System.ComponentModel.IContainer components;
+
+		/// <summary>
+		/// Created through My.MyProject.Forms for the program that gfrmMain is running.
+		/// </summary>
+		public gfrmItems() : base(GlobalInfo.gblProgram)
+		{
+			Load += frm_Load;
+			Deactivate += frm_Deactivate;
+			InitializeComponent();
+		}
 
 		//Form overrides dispose to clean up the component list.
 		protected override void Dispose(bool disposing)
@@ -460,6 +492,11 @@ namespace SelbeNo
 			this.displayComments = new gcntlInfoS();
 			this.mainPanelHolder = new System.Windows.Forms.Panel();
 			this.PanelBtns = new System.Windows.Forms.Panel();
+			this.llMain = new LinearLayoutPanel(Orientation.Horizontal);
+			this.llLeft = new LinearLayoutPanel(Orientation.Vertical);
+			this.llRight = new LinearLayoutPanel(Orientation.Vertical);
+			this.llImages = new LinearLayoutPanel(Orientation.Vertical);
+			this.llComments = new LinearLayoutPanel(Orientation.Vertical);
 			this.PanelInput.SuspendLayout();
 			this.SuspendLayout();
 			this.displayWebImage.DocumentCompleted += new System.Windows.Forms.WebBrowserDocumentCompletedEventHandler(this.displayWebImage_DocumentCompleted);
@@ -835,6 +872,32 @@ namespace SelbeNo
 			}
 		}
 		private ControlChain withEventsField_cChain;
+		/// <summary>
+		/// The entry fields of full text entry. The chain's Post, FunctionKey and StockEvent go to
+		/// btnPost, FunctionKey and cChain_StockEvent, and move with the chain when SetupForm
+		/// replaces it.
+		/// </summary>
+		private ControlChain cChain
+		{
+			get { return withEventsField_cChain; }
+			set
+			{
+				if (withEventsField_cChain != null)
+				{
+					withEventsField_cChain.Post -= btnPost;
+					withEventsField_cChain.FunctionKey -= FunctionKey;
+					withEventsField_cChain.StockEvent -= cChain_StockEvent;
+				}
+
+				withEventsField_cChain = value;
+				if (withEventsField_cChain != null)
+				{
+					withEventsField_cChain.Post += btnPost;
+					withEventsField_cChain.FunctionKey += FunctionKey;
+					withEventsField_cChain.StockEvent += cChain_StockEvent;
+				}
+			}
+		}
 
 		internal System.Windows.Forms.MainMenu mainMenu;
 		internal System.Windows.Forms.MenuItem MenuView;

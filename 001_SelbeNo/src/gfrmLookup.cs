@@ -9,7 +9,6 @@ using System.Text;
 using System.Web;
 using System.Windows;
 using System.Windows.Forms;
-using Velnovia;
 
 namespace SelbeNo
 {
@@ -558,11 +557,11 @@ namespace SelbeNo
             cChain = new ControlChain(this);
             cChain.AddTB((Control)tbInfo, eFieldType.Other);
 
-            ((Control)lblInfo).Font = new Font(((Control)lblInfo).Font.Name, Convert.ToSingle(((Control)lblInfo).Font.Size * GlobalInfo.gblDisplayMultiplier), FontStyle.Regular);
-            ((Control)tbInfo).Font = new Font(((Control)tbInfo).Font.Name, Convert.ToSingle(((Control)tbInfo).Font.Size * GlobalInfo.gblDisplayMultiplier), FontStyle.Regular);
+            ((Control)lblInfo).Font = new Font(((Control)lblInfo).Font.Name, Convert.ToSingle(((Control)lblInfo).Font.Size * (float)GlobalInfo.gblDisplayMultiplier), FontStyle.Regular);
+            ((Control)tbInfo).Font = new Font(((Control)tbInfo).Font.Name, Convert.ToSingle(((Control)tbInfo).Font.Size * (float)GlobalInfo.gblDisplayMultiplier), FontStyle.Regular);
 
             // Setup the buttons at the bottom of the screen
-            btnExit = cChain.CreateBTN(PanelBtns, "btnExit", Velnovia.R.gcCancel);
+            btnExit = cChain.CreateBTN(PanelBtns, "btnExit", R.gcCancel);
             btnExit.DialogResult = DialogResult.OK;
 
             // get height, and set it for all controlls on the line

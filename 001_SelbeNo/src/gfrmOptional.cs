@@ -1,5 +1,3 @@
-using global::Velnovia.General;
-using global::Velnovia.GuiGeneral;
 using global::System.Diagnostics;
 using global::System.Drawing;
 using global::System.Windows.Forms;
@@ -97,10 +95,10 @@ namespace SelbeNo
 		private void SetupForm()
 		{
 			Window.Top(lblHeader);
-			Velnovia.General.GlobalInfo.Options.ID = GlobalInfo.Status.ID;
-			lclID = Velnovia.General.GlobalInfo.Options.ID;
+			GlobalInfo.Options.ID = GlobalInfo.Status.ID;
+			lclID = GlobalInfo.Options.ID;
 			lclProgram = GlobalInfo.gblProgram;
-			OptionCnt = Velnovia.General.GlobalInfo.Options.OptionalCount;
+			OptionCnt = GlobalInfo.Options.OptionalCount;
 			// The loop stops one short of the end, so the last box is not removed from Controls
 			// here; the list is cleared either way.
 			if (Boxes != null) {
@@ -134,7 +132,7 @@ namespace SelbeNo
 				// Options are numbered from 1 while Boxes is 0-based, so option i is held in
 				// Boxes[i - 1].
 				for (int i = 1; i <= loopTo; i++) {
-					if (GlobalInfo.Options.OptionalItem(i).Type == Velnovia.General.clsOptions.eCodeType.eCTDate)
+					if (GlobalInfo.Options.OptionalItem(i).Type == clsOptions.eCodeType.eCTDate)
 						{
 						Boxes.Add(cChain.CreateDTP(GlobalInfo.Options.OptionalItem(i).Code, GlobalInfo.Options.OptionalItem(i).Prompt + ":"));
 					}
@@ -171,7 +169,7 @@ namespace SelbeNo
 		{
 			// The form is rebuilt only when the status ID or the program has changed since the
 			// last setup, so values being typed survive a plain reactivation.
-			if (lclID != Velnovia.General.GlobalInfo.Status.ID | lclProgram != GlobalInfo.gblProgram) {
+			if (lclID != GlobalInfo.Status.ID | lclProgram != GlobalInfo.gblProgram) {
 				SetupForm();
 			}
 			gmdlMain.CurrentForm = Name;

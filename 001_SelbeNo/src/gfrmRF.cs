@@ -20,7 +20,7 @@ namespace SelbeNo
         bool ProcessingScans;
         EventHandler ScanEventHandler;
 
-        gmdlMain.eLanguage lclLanguage;
+        string lclLanguage;
 
         public gfrmRF()
         {
@@ -149,10 +149,10 @@ namespace SelbeNo
 
             // Translates again only when the global language has changed since the last
             // translation of this form.
-            if (lclLanguage != gmdlMain.gblLanguage)
+            if (lclLanguage != GlobalInfo.Translation.Language)
             {
-                gmdlMain.TranslateForm(this);
-                lclLanguage = gmdlMain.gblLanguage;
+                GlobalInfo.Translation.TranslateForm(this);
+                lclLanguage = GlobalInfo.Translation.Language;
             }
             gmdlMain.CurrentForm = this.Name;
         }

@@ -1,10 +1,7 @@
 using System;
-using Intermec.DataCollection;
 using System.Xml.Xsl;
 using Microsoft.Win32;
-using Symbol.Barcode;
 using System.Threading;
-using Selbenix;
 namespace SelbeNo
 {
     public class gfrmUpdate : System.Windows.Forms.Form
@@ -147,7 +144,7 @@ namespace SelbeNo
         private void frm_Activated(object sender, System.EventArgs e)
         {
             if (gmdlMain.Exiting) return;
-            this.NetworkStatus.Image = this.imgSignal;
+            NetworkStatus.Image = this.imgSignal;
             llCommands.RefreshLayout();
             // Routes shared messages to this form's message control on every activation, even when
             // it is already the current form.
@@ -165,7 +162,7 @@ namespace SelbeNo
         private void frm_Deactivate(object sender, System.EventArgs e)
         {
             if (gmdlMain.Exiting) return;
-            this.NetworkStatus.Image = null;
+            NetworkStatus.Image = null;
         }
 
         private void frm_Load(object sender, System.EventArgs e)

@@ -1,10 +1,7 @@
 using System;
 using System.Windows.Forms; 
 
-using SelbeNo.Entity;
-using SelbeNo.Data;
 using SelbeNo.Transactions;
-using SelbeNo.myClasses;
 using SelbeNo.myControls;
 
 namespace SelbeNo
@@ -930,7 +927,7 @@ namespace SelbeNo
             string Display = string.Empty;
 
             // required if tracked
-            if (GlobalInfo.StockLookup.Serials != gclsInfo.slTracking.etNotTracked
+            if (GlobalInfo.StockLookup.Serials != gclsStockCodes.eSerials.None
                 && string.IsNullOrEmpty(Serial))
             {
                 bValid = false;
@@ -1195,7 +1192,7 @@ namespace SelbeNo
             if (GlobalInfo.Info.ECC == gclsInfo.eECC.DisableECC) return true;
 
             // if stock code doesn't support ECC just return true
-            if (GlobalInfo.StockLookup.ECC == gclsInfo.eECCStock.NotECC) return true;
+            if (GlobalInfo.StockLookup.ECC == gclsStockCodes.eYesNo.No) return true;
 
             string Rev = string.Empty;
 

@@ -149,6 +149,23 @@ namespace SelbeNo
             return true;
         }  // gmdlScan.ValidateScan
 
+        /// <summary>
+        /// Also reports the kind of scan: "00" followed by 18 digits is an SSCC, handed back
+        /// without the "00".
+        /// </summary>
+        public static bool ValidateScan(ref string Code, ref Scanning.ScanType Type)
+        {
+            Type = Scanning.ScanType.Unknown;
+            if (!ValidateScan(ref Code))
+                return false;
+            if (System.Text.RegularExpressions.Regex.IsMatch(Code, "^00[0-9]{18}$"))
+            {
+                Type = Scanning.ScanType.SSCC;
+                Code = Code.Substring(2);
+            }
+            return true;
+        }
+
 
         /// <summary>
         /// Splits input of the form "&lt;A&gt;1&lt;B&gt;2" into {A:"1", B:"2"}. A tag with nothing
@@ -315,7 +332,7 @@ namespace SelbeNo
         public static eCheckScan CheckScanInterface(ref string ScanCode)
         {
             eScanResponse ret;
-            if ((gclsInfo.eScanInterface.ScanInterfaceNone == GlobalInfo.Info.ScanInterface) || (clsOptions.eScanInterface.eScanInterfaceDisabled == GlobalInfo.Options.ScanInterface))
+            if ((gclsInfo.eScanInterface.ScanInterfaceNone == GlobalInfo.Info.ScanInterface) || (clsOptions.eScanInterface.eScanInterfaceNo == GlobalInfo.Options.ScanInterface))
             {
                 return eCheckScan.eCheckScanContinue;
 

@@ -310,7 +310,7 @@ namespace SelbeNo
             }
 
             // Always written, so a reply with only Display nodes still ends in the success state.
-            GlobalInfo.Status.UpdateState = ((!err) ? clsStatus.eState.eStateSuccess : clsStatus.eState.eStateFail);
+            GlobalInfo.Status.UpdateState = ((!err) ? clsStatus.eState.eStatePosted : clsStatus.eState.eStateError);
 
         }
 
@@ -837,21 +837,6 @@ namespace SelbeNo
             return "Feature not available";
         }
 
-    }
-
-    class HashSet<T>
-    {
-        Dictionary<string, string> lclHashSet = new Dictionary<string, string>();
-
-        public void Add(string hash)
-        {
-            lclHashSet.Add(hash, hash);
-        }
-
-        public bool Contains(string hash)
-        {
-            return lclHashSet.ContainsKey(hash);
-        }
     }
 
 }

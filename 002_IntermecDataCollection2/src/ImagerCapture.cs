@@ -441,6 +441,8 @@ namespace Intermec.DataCollection2
             // A private Control gives a window handle that the background threads Invoke on to
             // raise events on the UI thread.
             FormsCtrl = new Control();
+            // The desktop framework creates a window handle only when first asked; Invoke needs it.
+            FormsCtrl.Handle.GetType();
 			CalledDispose = false;
 			// A second live instance is flagged with -1, but initialisation still continues.
 			if (numberOfInstance > 0)

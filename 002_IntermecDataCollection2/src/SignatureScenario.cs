@@ -342,12 +342,12 @@ namespace Intermec.DataCollection2
                 if (!ImagerCapture.SupportSigatureCaptureData) MyHelper.ImgCapResult = -9999;
                 this.SignatureImageConditioning.ColorConversion = value;
                 // Changing the basic color conversion also overwrites the extended setting.
-                // NoColorConversion maps to NoColorConversion, and anything else maps to
+                // None maps to NoColorConversion, and anything else maps to
                 // Grayscale. So ScenarioColorConversionEx must be set after this property, or its
                 // value is replaced.
                 if (ImagerCapture.supportColorConversionExOption)
                 {
-                    if (value == ImageConditioning.ColorConversionValue.NoColorConversion)
+                    if (value == ImageConditioning.ColorConversionValue.None)
                     {
                         this.SignatureImageConditioning.ColorConversionEx = ImageConditioning.ColorConversionExValue.NoColorConversion;
                     }

@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using SelbeNo.Utility;
 using System.Drawing;
-using gfmMessage = SelbeNo.GlobalInfo.msgResult;
-using R = SelbeNo.Resources;
 namespace SelbeNo.myControls
 
 {
@@ -305,10 +303,10 @@ namespace SelbeNo.myControls
         }
 
         /// <summary>Constructs a new myQuantity[Textbox] field.</summary>
-        public QuantityTextBox() : base(myTextbox.eFieldType.Quantity) { }
+        public QuantityTextBox() : base(eFieldType.Quantity) { }
 
         /// <summary>Constructs a new myQuantity[Textbox] field with a name.</summary>
-        public QuantityTextBox(string Name) : base(myTextbox.eFieldType.Quantity, Name) { }
+        public QuantityTextBox(string Name) : base(eFieldType.Quantity, Name) { }
 
         protected override void OnTextChanged(EventArgs e)
         {

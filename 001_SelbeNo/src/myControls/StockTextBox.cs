@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using gfmMessage = SelbeNo.GlobalInfo.msgResult;
-using gfmMessageArgs = SelbeNo.GlobalInfo.messageArgs;
 namespace SelbeNo.myControls
 {
 	/// <summary>
@@ -62,7 +60,7 @@ namespace SelbeNo.myControls
 		}
 
 		/// <summary>Constructs a Stock Code Box</summary>
-		public StockTextBox() : base(myTextbox.eFieldType.StockCode) { }
+		public StockTextBox() : base(eFieldType.StockCode) { }
 
 		// Have the Description display update when the entry changes
 		protected override void OnTextChanged(EventArgs e)

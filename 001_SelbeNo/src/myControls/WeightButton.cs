@@ -1,9 +1,6 @@
 using System;
 using System.Windows.Forms;
 using SelbeNo;
-using gfmMessage = SelbeNo.GlobalInfo.msgResult;
-using gfmMessageArgs = SelbeNo.GlobalInfo.messageArgs;
-using R = SelbeNo.Resources;
 
 namespace SelbeNo.myControls
 {

@@ -256,7 +256,7 @@ namespace SelbeNo.myControls
                 case eFieldType.Quantity:
                 case eFieldType.Customer:
                     return 15;
-                case eFieldType.Order:
+                case eFieldType.SO:
                 case eFieldType.DocNum:
                 case eFieldType.Lot:
                 case eFieldType.Password:

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace SelbeNo
+{
+    public class VMI : Replenishment
+    {
+    }
+}

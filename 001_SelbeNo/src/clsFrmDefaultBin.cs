@@ -1,0 +1,9 @@
+namespace SelbeNo
+{
+    class clsFrmDefaultBin : DirectForm
+    {
+        public clsFrmDefaultBin() : base(gclsInfo.eProgram.eUniversal)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SelbeNo
+{
+    class clsFrmLPAdd : DirectForm
+    {
+        public clsFrmLPAdd() : base(gclsInfo.eProgram.eLPAdd)
+        {
+        }
+    }
+}

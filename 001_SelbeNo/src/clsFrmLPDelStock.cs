@@ -1,0 +1,9 @@
+namespace SelbeNo
+{
+    class clsFrmLPDelStock : DirectForm
+    {
+        public clsFrmLPDelStock() : base(gclsInfo.eProgram.eLPDelStock)
+        {
+        }
+    }
+}

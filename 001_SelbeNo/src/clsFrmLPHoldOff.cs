@@ -1,0 +1,9 @@
+namespace SelbeNo
+{
+    class clsFrmLPHoldOff : DirectForm
+    {
+        public clsFrmLPHoldOff() : base(gclsInfo.eProgram.eLPHoldOff)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SelbeNo
+{
+    class clsFrmLPHoldOn : DirectForm
+    {
+        public clsFrmLPHoldOn() : base(gclsInfo.eProgram.eLPHoldOn)
+        {
+        }
+    }
+}

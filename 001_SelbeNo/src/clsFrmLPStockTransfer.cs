@@ -1,0 +1,9 @@
+namespace SelbeNo
+{
+    class clsFrmLPStockTransfer : DirectForm
+    {
+        public clsFrmLPStockTransfer() : base(gclsInfo.eProgram.eLPStockTransfer)
+        {
+        }
+    }
+}

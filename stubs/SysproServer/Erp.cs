@@ -1,0 +1,356 @@
+// Stand-in for the ERP behind the web services, a host this machine lacks: sessions, a small stock,
+// warehouse, job and load data of its own, the business objects SelbeNo calls on it, and a record of
+// every post it receives. Its registration check (EDIGRC) always refuses.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Security;
+using System.Text;
+using System.Xml;
+
+/// <summary>An error the ERP reports for a call (the services turn it into a fault or an in-band exception).</summary>
+class ErpException : Exception
+{
+    public ErpException(string message) : base(message) { }
+}
+
+class Erp
+{
+    class Stock { public string Description, Uom, SerialMethod = "N"; public Dictionary<string, Dictionary<string, decimal>> Bins = new Dictionary<string, Dictionary<string, decimal>>(); }
+    class Unit { public int Number; public string IC = "", Serial = "", CoilType = "", User = ""; public bool OilTest; }
+
+    readonly object gate = new object();
+    readonly Dictionary<string, string> sessions = new Dictionary<string, string>();
+    readonly Dictionary<string, string> warehouses = new Dictionary<string, string> { { "FG", "Finished goods" }, { "RM", "Raw materials" } };
+    readonly Dictionary<string, Stock> stock = new Dictionary<string, Stock>();
+    readonly Dictionary<string, string[]> jobs = new Dictionary<string, string[]>();  // job -> component, warehouse, qty per
+    readonly Dictionary<string, List<Unit>> loads = new Dictionary<string, List<Unit>>();
+    readonly Dictionary<string, string[]> queue = new Dictionary<string, string[]>();  // id -> BO, parameters, XMLIn, reply
+    readonly Dictionary<string, decimal> scales = new Dictionary<string, decimal>();
+    readonly StringBuilder received = new StringBuilder();
+    int journal = 1000;
+
+    public Erp()
+    {
+        AddStock("A100", "Hex bolt 10mm", "EA", "FG", "A1", 50, "A2", 25);
+        AddStock("A100", null, null, "RM", "", 100);
+        AddStock("B200", "Flat washer 10mm", "EA", "FG", "A1", 200);
+        AddStock("K300", "Bolt kit", "KIT", "FG", "B1", 0);
+        jobs["J00001"] = new[] { "A100", "FG", "2", "B200", "FG", "4" };
+        loads["L100"] = Enumerable.Range(1, 3).Select(n => new Unit { Number = n, Serial = "S100-" + n }).ToList();
+    }
+
+    void AddStock(string code, string description, string uom, string warehouse, params object[] binQty)
+    {
+        if (!stock.ContainsKey(code)) stock[code] = new Stock { Description = description, Uom = uom };
+        var bins = stock[code].Bins[warehouse] = new Dictionary<string, decimal>();
+        for (int i = 0; i < binQty.Length; i += 2) bins[(string)binQty[i]] = Convert.ToDecimal(binQty[i + 1]);
+    }
+
+    // ---- sessions ----
+    public string Logon(string op, string opPassword, string company, string companyPassword)
+    {
+        if (op.Length == 0) throw new ErpException("Operator not supplied");
+        if (company.Length == 0) throw new ErpException("Company not supplied");
+        string id = Guid.NewGuid().ToString("N").ToUpper();
+        lock (gate) sessions[id] = op + "/" + company;
+        return id;
+    }
+
+    public string Logoff(string id)
+    {
+        lock (gate) sessions.Remove(id ?? "");
+        return "0";
+    }
+
+    void CheckUser(string id)
+    {
+        lock (gate) if (!sessions.ContainsKey(id ?? "")) throw new ErpException("UserId is invalid or has expired");
+    }
+
+    // ---- queries ----
+    public string Query(string id, string bo, string xmlIn)
+    {
+        CheckUser(id);
+        if (bo == "EDIBOT") Untrack(ref bo, ref xmlIn);
+        XmlElement q = Parse(xmlIn);
+        switch (bo)
+        {
+            case "EDIGRC":
+                // The licence server's answer: always a refusal, never a registration.
+                throw new ErpException("Registration refused: this stand-in server registers no handhelds");
+            case "EDIQWL":
+                return "<WarehouseListQuery>" + string.Concat(warehouses.Select(w =>
+                    "<Warehouse>" + Tag("WarehouseCode", w.Key) + Tag("Description", w.Value) + Tag("Bins", "Y") + "</Warehouse>")) + "</WarehouseListQuery>";
+            case "INVQRY":
+                {
+                    string code = Text(q, "Key/StockCode");
+                    Stock s = FindStock(code);
+                    XmlElement filter = q.SelectSingleNode("Filter/Warehouse") as XmlElement;
+                    string[] only = filter != null && filter.GetAttribute("FilterType") != "A" ? filter.GetAttribute("FilterValue").Split(',') : null;
+                    var sb = new StringBuilder("<InvQuery><StockItem>" + Tag("StockCode", code) + Tag("Description", s.Description)
+                        + Tag("StockUom", s.Uom) + Tag("SerialMethod", s.SerialMethod));
+                    lock (gate)
+                        foreach (var w in s.Bins.Where(w => only == null || only.Contains(w.Key)))
+                        {
+                            sb.Append("<WarehouseItem>" + Tag("Warehouse", w.Key) + Tag("QtyOnHand", Qty(w.Value.Values.Sum())));
+                            foreach (var b in w.Value.Where(b => b.Key.Length > 0))
+                                sb.Append("<BinItem>" + Tag("Bin", b.Key) + Tag("QtyOnHand", Qty(b.Value)) + "</BinItem>");
+                            sb.Append("</WarehouseItem>");
+                        }
+                    return sb + "</StockItem></InvQuery>";
+                }
+        }
+        throw new ErpException("Business object " + bo + " is not available on this server");
+    }
+
+    public string Fetch(string id, string xmlIn)
+    {
+        CheckUser(id);
+        XmlElement f = Parse(xmlIn);
+        string table = Text(f, "TableName"), code = Text(f, "Key"), warehouse = Text(f, "OptionalKey1");
+        if (table != "InvWarehouse") throw new ErpException("Table " + table + " is not available on this server");
+        Stock s = FindStock(code);
+        Dictionary<string, decimal> bins;
+        if (!s.Bins.TryGetValue(warehouse, out bins)) throw new ErpException("Stock code " + code + " is not stocked in warehouse " + warehouse);
+        lock (gate)
+            return "<InvWarehouse>" + Tag("StockCode", code) + Tag("Warehouse", warehouse) + Tag("DefaultBin", bins.Keys.First())
+                + Tag("QtyOnHand", Qty(bins.Values.Sum())) + "</InvWarehouse>";
+    }
+
+    // ---- transactions ----
+    public string Post(string id, string bo, string parameters, string xmlIn)
+    {
+        CheckUser(id);
+        if (bo == "EDIBOT") Untrack(ref bo, ref parameters);
+        Record("Post", bo, parameters, xmlIn);
+        return DoPost(bo, parameters, xmlIn);
+    }
+
+    string DoPost(string bo, string parameters, string xmlIn)
+    {
+        if (bo == "EDIGCM") return "<Post>" + Tag("Message", "Document " + Text(Parse(parameters), "ID") + " posted") + "</Post>";
+        XmlElement root = Parse(xmlIn);
+        int processed = 0, invalid = 0;
+        var sb = new StringBuilder("<" + root.Name + ">");
+        foreach (XmlElement item in root.SelectNodes("Item"))
+        {
+            sb.Append("<Item>");
+            string error = bo == "INVTMA" ? Adjust(item) : null;
+            if (error == null)
+            {
+                processed++;
+                int j; lock (gate) j = ++journal;
+                sb.Append("<Key>" + Tag("Journal", j.ToString()) + Tag("Warehouse", Text(item, "Warehouse")) + Tag("StockCode", Text(item, "StockCode")) + "</Key>");
+            }
+            else
+            {
+                invalid++;
+                sb.Append(Tag("ErrorNumber", "100001") + Tag("ErrorDescription", error) + Tag("Value", Text(item, "StockCode")));
+            }
+            sb.Append("</Item>");
+        }
+        return sb + "<StatusOfItems>" + Tag("ItemsProcessed", processed.ToString()) + Tag("ItemsInvalid", invalid.ToString()) + "</StatusOfItems></" + root.Name + ">";
+    }
+
+    /// <summary>An inventory adjustment: adds the quantity to the bin; returns the error text, or null.</summary>
+    string Adjust(XmlElement item)
+    {
+        Stock s;
+        string code = Text(item, "StockCode"), warehouse = Text(item, "Warehouse"), bin = Text(item, "BinLocation");
+        decimal qty;
+        if (!stock.TryGetValue(code, out s)) return "Stock code '" + code + "' not found";
+        if (!s.Bins.ContainsKey(warehouse)) return "Stock code '" + code + "' is not stocked in warehouse '" + warehouse + "'";
+        if (!decimal.TryParse(Text(item, "Quantity"), NumberStyles.Number, CultureInfo.InvariantCulture, out qty)) return "Invalid quantity";
+        lock (gate)
+        {
+            var bins = s.Bins[warehouse];
+            decimal now;
+            bins.TryGetValue(bin, out now);
+            if (now + qty < 0) return "Quantity on hand in bin '" + bin + "' would become negative";
+            bins[bin] = now + qty;
+        }
+        return null;
+    }
+
+    public string Build(string id, string bo, string xmlIn)
+    {
+        CheckUser(id);
+        XmlElement b = Parse(xmlIn);
+        if (bo != "WIPRMI") throw new ErpException("Business object " + bo + " is not available on this server");
+        string job = Text(b, "Parameters/Job");
+        string[] m;
+        if (!jobs.TryGetValue(job, out m)) throw new ErpException("Job '" + job + "' not found");
+        decimal kit = decimal.Parse(Text(b, "Parameters/KitQuantity"), CultureInfo.InvariantCulture);
+        var sb = new StringBuilder("<IssueDetails>");
+        for (int i = 0; i < m.Length; i += 3)
+            sb.Append("<Item>" + Tag("Job", job) + Tag("StockCode", m[i]) + Tag("Warehouse", m[i + 1])
+                + Tag("QuantityToIssue", Qty(decimal.Parse(m[i + 2], CultureInfo.InvariantCulture) * kit)) + Tag("UnitOfMeasure", stock[m[i]].Uom) + "</Item>");
+        return sb + "</IssueDetails>";
+    }
+
+    public string Update(string id, string bo, string parameters, string xmlIn)
+    {
+        CheckUser(id);
+        Record("Update", bo, parameters, xmlIn);
+        if (bo != "INVSST") throw new ErpException("Business object " + bo + " is not available on this server");
+        XmlElement root = Parse(xmlIn);
+        var sb = new StringBuilder("<" + root.Name + ">");
+        foreach (XmlElement item in root.SelectNodes("Item"))
+        {
+            string code = Text(item, "Key/StockCode");
+            Stock s = FindStock(code);
+            if (item["SerialMethod"] != null) lock (gate) s.SerialMethod = item["SerialMethod"].InnerText;
+            sb.Append("<Item><Key>" + Tag("StockCode", code) + "</Key>" + Tag("SerialMethod", s.SerialMethod) + "</Item>");
+        }
+        return sb + "</" + root.Name + ">";
+    }
+
+    public string Add(string id, string bo, string parameters, string xmlIn)
+    {
+        CheckUser(id);
+        throw new ErpException("Business object " + bo + " is not available on this server");
+    }
+
+    // ---- queued posts: sent with the logon details instead of a session ----
+    public string QueuePost(string loginDetails, string bo, string parameters, string xmlIn)
+    {
+        XmlElement login = Parse(loginDetails);
+        Logon(Text(login, "Operator"), Text(login, "OperatorPassword"), Text(login, "Company"), Text(login, "CompanyPassword"));
+        Record("QueuePost", bo, parameters, xmlIn);
+        string id = Guid.NewGuid().ToString();
+        lock (gate) queue[id] = new[] { bo, parameters, xmlIn, null };
+        return id;
+    }
+
+    /// <summary>Runs a queued post on its first check; reports Complete with its reply, or Unknown.</summary>
+    public string QueueCheck(string id)
+    {
+        string[] q;
+        lock (gate) queue.TryGetValue(id ?? "", out q);
+        if (q == null) return "<QueueCheck>" + Tag("Status", "Unknown") + "</QueueCheck>";
+        if (q[3] == null)
+        {
+            string reply;
+            try { reply = DoPost(q[0], q[1], q[2]); }
+            catch (ErpException e) { reply = "<Post>" + Tag("Error", e.Message) + "</Post>"; }
+            q[3] = reply;
+        }
+        return "<QueueCheck>" + Tag("Status", "Complete") + Tag("XMLOut", q[3]) + "</QueueCheck>";
+    }
+
+    // ---- scales ----
+    public int Scale(string scale, decimal weight) { lock (gate) scales[scale] = weight; return 1; }
+    public decimal Weight(string scale) { decimal w; lock (gate) scales.TryGetValue(scale, out w); return w; }
+    public void ClearScale(string scale) { lock (gate) scales.Remove(scale); }
+    public string CheckTrigger(string code) { return ""; }
+
+    // ---- LTM service: loads of units carrying IC numbers ----
+    public string Ltm(string op, Func<string, string> p)
+    {
+        lock (gate)
+        {
+            switch (op)
+            {
+                case "Hello":
+                    return "Hello from the LTM stand-in";
+                case "AssignIC":
+                    {
+                        Unit u = LtmUnit(p("LoadNum"), int.Parse(p("UnitNum")));
+                        if (u == null) return LtmRows(1, "Unit " + p("UnitNum") + " not found on load " + p("LoadNum"));
+                        if (u.IC.Length > 0) return LtmRows(1, "Unit already has IC " + u.IC);
+                        if (loads.Values.SelectMany(l => l).Any(x => x.IC == p("ICNum"))) return LtmRows(1, "IC " + p("ICNum") + " is already assigned");
+                        u.IC = p("ICNum"); u.User = p("ScannerUser"); u.OilTest = p("OilTest") == "true"; u.CoilType = p("CoilType");
+                        return LtmRows(0, "IC " + u.IC + " assigned to unit " + u.Number);
+                    }
+                case "UnAssignIC":
+                    {
+                        Unit u = loads.Values.SelectMany(l => l).FirstOrDefault(x => x.IC.Length > 0 && x.IC == p("ICNum"));
+                        if (u == null) return LtmRows(1, "IC " + p("ICNum") + " is not assigned");
+                        u.IC = "";
+                        return LtmRows(0, "IC " + p("ICNum") + " unassigned");
+                    }
+                case "ReviewLoad":
+                    {
+                        List<Unit> l;
+                        if (!loads.TryGetValue(p("LoadNum"), out l)) return LtmRows(1, "Load " + p("LoadNum") + " not found");
+                        return "<NewDataSet>" + string.Concat(l.Select(u => "<Table>" + Tag("error_status", "0") + Tag("return_message", "")
+                            + Tag("load_num", p("LoadNum")) + LtmUnitTags(u) + "</Table>")) + "</NewDataSet>";
+                    }
+                case "ReviewUnit":
+                    {
+                        var found = loads.SelectMany(l => l.Value.Select(u => new { Load = l.Key, Unit = u }))
+                            .FirstOrDefault(x => p("ICNum").Length > 0 ? x.Unit.IC == p("ICNum") : x.Unit.Serial == p("SerialNum"));
+                        if (found == null) return LtmRows(1, "Unit not found");
+                        return "<NewDataSet><Table>" + Tag("error_status", "0") + Tag("return_message", "") + Tag("load_num", found.Load) + LtmUnitTags(found.Unit) + "</Table></NewDataSet>";
+                    }
+            }
+        }
+        return null;
+    }
+
+    Unit LtmUnit(string load, int number)
+    {
+        List<Unit> l;
+        return loads.TryGetValue(load, out l) ? l.FirstOrDefault(u => u.Number == number) : null;
+    }
+
+    static string LtmUnitTags(Unit u)
+    {
+        return Tag("unit_num", u.Number.ToString()) + Tag("ic_num", u.IC) + Tag("serial_num", u.Serial) + Tag("coil_type", u.CoilType) + Tag("oil_test", u.OilTest ? "1" : "0");
+    }
+
+    static string LtmRows(int status, string message)
+    {
+        return "<NewDataSet><Table>" + Tag("error_status", status.ToString()) + Tag("return_message", message) + "</Table></NewDataSet>";
+    }
+
+    /// <summary>Unwraps a call the handheld sent wrapped for tracking (business object EDIBOT).</summary>
+    static void Untrack(ref string bo, ref string xml)
+    {
+        XmlElement t = Parse(xml);
+        bo = Text(t, "Object");
+        xml = t["Details"].InnerXml;
+    }
+
+    // ---- what was received, for whoever runs the stand-in ----
+    void Record(string method, string bo, string parameters, string xmlIn)
+    {
+        lock (gate)
+            received.Append("<Call Method=\"" + method + "\" BusinessObject=\"" + SecurityElement.Escape(bo) + "\">"
+                + Tag("XMLParameters", parameters) + Tag("XMLIn", xmlIn) + "</Call>");
+    }
+
+    public string Received()
+    {
+        lock (gate) return "<Received>" + received + "</Received>";
+    }
+
+    // ---- helpers ----
+    Stock FindStock(string code)
+    {
+        Stock s;
+        if (!stock.TryGetValue(code ?? "", out s)) throw new ErpException("Stock code '" + code + "' not found");
+        return s;
+    }
+
+    static XmlElement Parse(string xml)
+    {
+        var doc = new XmlDocument();
+        if (string.IsNullOrEmpty(xml)) throw new ErpException("No XML supplied");
+        try { doc.LoadXml(xml); }
+        catch (XmlException e) { throw new ErpException("Invalid XML: " + e.Message); }
+        return doc.DocumentElement;
+    }
+
+    static string Text(XmlElement e, string path)
+    {
+        XmlNode n = e.SelectSingleNode(path);
+        return n == null ? "" : n.InnerText.Trim();
+    }
+
+    static string Qty(decimal q) { return q.ToString("0.######", CultureInfo.InvariantCulture); }
+
+    public static string Tag(string name, string value) { return "<" + name + ">" + SecurityElement.Escape(value ?? "") + "</" + name + ">"; }
+}

@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using SelbeNo;
+using Xunit;
+
+namespace SelbeNo.Tests
+{
+    /// <summary>
+    /// A program screen opened as the run loop opens it, driven by scans through the form's own
+    /// scan queue. Message boxes are answered by a timer, which records their text.
+    /// </summary>
+    public class DirectFormTests
+    {
+        static readonly List<string> Boxes = new List<string>();
+
+        static void Start()
+        {
+            if (GlobalInfo.Info != null) { return; }
+            string dir = Path.Combine(Path.GetTempPath(), "selbeno-df-" + Guid.NewGuid().ToString("N"));
+            MethodInfo set = typeof(gmdlMain).GetMethod("SetCmdOptions", BindingFlags.NonPublic | BindingFlags.Static);
+            set.Invoke(null, new object[] { new[] { "/data=" + dir } });
+            typeof(gmdlMain).GetMethod("SetDataDirectory", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            if (GlobalInfo.myAssembly == null) { GlobalInfo.myAssembly = typeof(gmdlMain).Assembly; }
+            gmdlMain.LoadImages();
+            Assert.True(gmdlMain.InitializeSystem());
+        }
+
+        static void Scan(DirectForm frm, string code, string data)
+        {
+            GlobalInfo.gblScans.Enqueue(GlobalInfo.Info.ScanStart + code + GlobalInfo.Info.ScanEnd + data);
+            frm.ProcessScans();
+            Application.DoEvents();
+        }
+
+        /// <summary>
+        /// Shows the screen modally, runs Steps once it is shown, and fails if the screen does
+        /// not close by itself within ten seconds.
+        /// </summary>
+        static void Run(DirectForm frm, Action Steps)
+        {
+            Boxes.Clear();
+            Timer boxes = new Timer();
+            boxes.Interval = 100;
+            boxes.Tick += delegate
+            {
+                foreach (Form f in new List<Form>(EnumerateForms()))
+                {
+                    if (f.GetType().Name != "MessageBoxForm") { continue; }
+                    System.Reflection.FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                    Boxes.Add(text == null ? f.Text : (string)text.GetValue(f));
+                    f.DialogResult = DialogResult.OK;
+                    f.Close();
+                }
+            };
+            bool timedOut = false;
+            Timer guard = new Timer();
+            guard.Interval = 10000;
+            guard.Tick += delegate { guard.Stop(); timedOut = true; frm.Close(); };
+            frm.Shown += delegate { Steps(); };
+            boxes.Start();
+            guard.Start();
+            frm.ShowDialog();
+            boxes.Stop();
+            guard.Stop();
+            Assert.False(timedOut, "the screen did not close from the chain");
+        }
+
+        static IEnumerable<Form> EnumerateForms()
+        {
+            foreach (Form f in Application.OpenForms) { yield return f; }
+        }
+
+        [Fact]
+        public void ScannedFieldIsPostedThroughTheScreensPerformPost()
+        {
+            Start();
+            GlobalInfo.gblProgram = gclsInfo.eProgram.eSOTransfer;
+            clsFrmSOTransfers frm = My.MyProject.Forms.clsFrmSOTransfers;
+            string so = null, posted = null, afterReset = null;
+
+            Run(frm, delegate
+            {
+                Scan(frm, "O", "123");
+                so = frm.tbSO.Text;
+                // Post runs the screen's PerformPost: the order passes its check and goes into
+                // Post, then the order query fails as no server answers.
+                Scan(frm, "P", string.Empty);
+                posted = Post.SO;
+                Scan(frm, "R", string.Empty);
+                afterReset = frm.tbSO.Text;
+                Scan(frm, "E", string.Empty);
+            });
+
+            Assert.Equal("123", so);
+            Assert.EndsWith("123", posted);
+            Assert.Contains("Unable to query sales order", Boxes);
+            Assert.Equal(string.Empty, afterReset);
+        }
+    }
+}
