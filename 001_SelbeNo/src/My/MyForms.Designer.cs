@@ -846,11 +846,11 @@ namespace SelbeNo.My
                 set { SetForm(ref clsFrmKitIssues_instance, value); }
             }
 
-            private clsFrmLPAdd clsFrmLPAdd_instance;
+            private clsFrmLPLabel clsFrmLPAdd_instance;
 
             private bool clsFrmLPAdd_isCreating;
 
-            public clsFrmLPAdd clsFrmLPAdd
+            public clsFrmLPLabel clsFrmLPAdd
             {
                 [DebuggerStepThrough]
                 get { return GetForm(ref clsFrmLPAdd_instance, ref clsFrmLPAdd_isCreating); }
