@@ -1,9 +1,0 @@
-namespace SelbeNo
-{
-    class clsFrmLPAdd : DirectForm
-    {
-        public clsFrmLPAdd() : base(gclsInfo.eProgram.eLPAdd)
-        {
-        }
-    }
-}
