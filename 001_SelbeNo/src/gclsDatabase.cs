@@ -242,7 +242,7 @@ namespace SelbeNo
                 cmd.CommandText = sql;
                 for (int i = 0; i < values.Length; i++)
                 {
-                    cmd.Parameters.Add(new SqlCeParameter("@" + i, (values[i] is decimal) ? SqlDbType.Decimal : SqlDbType.NVarChar)).Value = values[i];
+                    cmd.Parameters.Add(new SqlCeParameter("@" + i, (values[i] is string) ? SqlDbType.NVarChar : (values[i] is int) ? SqlDbType.Int : SqlDbType.Decimal)).Value = values[i];
                 }
                 return Scalar ? cmd.ExecuteScalar() : cmd.ExecuteNonQuery();
             }
@@ -298,13 +298,13 @@ namespace SelbeNo
         public bool ColumnExists(string Table, string Column, int Length)
         {
             return Convert.ToInt32(Execute(true, "SELECT COUNT(*) FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = @0 AND COLUMN_NAME = @1 AND DATA_TYPE = 'nvarchar' AND CHARACTER_MAXIMUM_LENGTH = @2",
-                Table, Column, Length.ToString()) ?? 0) > 0;
+                Table, Column, Length) ?? 0) > 0;
         }
 
         public bool ColumnExists(string Table, string Column, string DataType, int Precision)
         {
             return Convert.ToInt32(Execute(true, "SELECT COUNT(*) FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = @0 AND COLUMN_NAME = @1 AND DATA_TYPE = @2 AND NUMERIC_PRECISION = @3",
-                Table, Column, DataType, Precision.ToString()) ?? 0) > 0;
+                Table, Column, DataType, Precision) ?? 0) > 0;
         }
 
         private static string Numeric(int Precision, int Scale)

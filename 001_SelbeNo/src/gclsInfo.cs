@@ -1035,6 +1035,7 @@ namespace SelbeNo
                 string[] parts = spec.Split(':');
                 int code;
                 if (!int.TryParse(parts[0].Trim(), out code) || ModuleList.ContainsKey(code)) continue;
+                if (code < 1000 && !Enum.IsDefined(typeof(eProgram), code)) continue;
 
                 ModuleStruct m = new ModuleStruct();
                 m.pCode = (eProgram)code;
@@ -1089,11 +1090,14 @@ namespace SelbeNo
             return count;
         }
 
-        /// <summary>True when the module code is in the menu and active for the employee.</summary>
+        /// <summary>
+        /// True when the server's Modules name the code and the employee's list (when he has one)
+        /// does too. Codes that are no program (23 to 26) only grant parts of a screen.
+        /// </summary>
         public bool ModuleAllowed(int Code)
         {
-            ModuleStruct m;
-            return ModuleList.TryGetValue(Code, out m) && m.Active;
+            List<int> employee = ModuleCodes(EmployeeModules);
+            return ModuleCodes(Modules).Contains(Code) && (employee.Count == 0 || employee.Contains(Code));
         }
 
         public void AddCustomQuery(string Name, string Function, string Prompt, string Input)

@@ -1125,7 +1125,7 @@ namespace SelbeNo
 
             CheckCloseAsync(() =>
             {
-                EnableForm();
+                EnableFormAction();
             },
             () =>
             {
@@ -1135,7 +1135,7 @@ namespace SelbeNo
                 },
                 () =>
                 {
-                    EnableForm();
+                    EnableFormAction();
                 });
             });
         }

@@ -140,11 +140,14 @@ namespace SelbeNo {
             }
         }
 
+        // coredll exists only on the handheld; elsewhere (Platform Unknown) the screen is asked.
         public static int ScreenHeight() {
+            if (Platform() == ePlatform.Unknown) return System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height;
             return GetSystemMetrics(SM_CYSCREEN);
         }
 
         public static int ScreenWidth() {
+            if (Platform() == ePlatform.Unknown) return System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
             return GetSystemMetrics(SM_CXSCREEN);
         }
 
@@ -570,6 +573,7 @@ namespace SelbeNo {
         public const int BEEP_INFORMATION = 0x40;
 
         public static void SoundBeep(int Beep) {
+            if (Platform() == ePlatform.Unknown) return;
             MessageBeep(Beep);
         }
 

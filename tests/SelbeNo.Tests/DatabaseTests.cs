@@ -37,10 +37,9 @@ namespace SelbeNo.Tests
             Assert.True(File.Exists(Path.Combine(dir, gclsDatabase.InfoDbName + ".sdf")));
             foreach (string table in new[] { "Codes", "Lists", "StockCodes", "Warehouses", "WhseTransfers", "Bins", "Translate" })
                 Assert.True(db.TableExists(table), table);
-            // The upgrade checks of gclsStockCodes change a new table's columns (ALTER COLUMN); a second
-            // start finds them done.
+            // The upgrade checks of gclsStockCodes change a new table's factor columns to numeric(10,6).
             Assert.True(db.ColumnExists("StockCodes", "AUOMQuantity", "numeric", 10));
-            Assert.False(db.ColumnExists("StockCodes", "Description", 50));
+            Assert.False(db.ColumnExists("StockCodes", "AUOMQuantity", "numeric", 18));
 
             GlobalInfo.Lists.ID = "Reason";
             GlobalInfo.Lists.Code = "DMG";

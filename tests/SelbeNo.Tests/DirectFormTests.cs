@@ -23,8 +23,14 @@ namespace SelbeNo.Tests
             MethodInfo set = typeof(gmdlMain).GetMethod("SetCmdOptions", BindingFlags.NonPublic | BindingFlags.Static);
             set.Invoke(null, new object[] { new[] { "/data=" + dir } });
             typeof(gmdlMain).GetMethod("SetDataDirectory", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            // The handheld's DataWedge scanner service is not on this machine.
+            File.WriteAllText(gmdlMain.DataDir + "Global.ini", "datawedge=no" + Environment.NewLine);
             if (GlobalInfo.myAssembly == null) { GlobalInfo.myAssembly = typeof(gmdlMain).Assembly; }
             gmdlMain.LoadImages();
+            // A Windows machine scans through the keyboard: the setting is stored before the start.
+            GlobalInfo.Translation = new clsTranslate();
+            Assert.True(gmdlMain.InitializeInfoDatabase());
+            GlobalInfo.Info.setScannerType = "Windows";
             Assert.True(gmdlMain.InitializeSystem());
         }
 

@@ -137,7 +137,7 @@ namespace SelbeNo.Tests
         public void MenuComesFromTheServersModulesAndTheEmployeesOwnList()
         {
             gclsInfo Info = GlobalInfo.Info;
-            Setting("<Option Modules='1,6,16=Receive PO,105:0:2=License Plating,31:2,1003=Custom' InitialMenu='0' />");
+            Setting("<Option Modules='1,6,16=Receive PO,23,105:0:2=License Plating,31:2,1003=Custom' InitialMenu='0' />");
             Info.SetModuleList();
 
             Assert.Equal(5, Info.ActiveModules(0));
@@ -151,8 +151,11 @@ namespace SelbeNo.Tests
             Assert.Equal(2, Info.ModuleList[105].NextMenu);
             Assert.Equal(3, Info.ModuleList[1003].CustomCode);
             Assert.Equal("Adjustments", Info.ModuleList[1].Name);
+            // 23 only grants a part of the warehouse transfer screen: allowed, but no button.
             Assert.True(Info.ModuleAllowed(6));
-            Assert.False(Info.ModuleAllowed(23));
+            Assert.True(Info.ModuleAllowed(23));
+            Assert.False(Info.ModuleAllowed(24));
+            Assert.False(Info.ModuleList.ContainsKey(23));
 
             // An employee with a module list of his own sees only those.
             Info.EmployeeModules = "1,31";

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using SelbeNo;
@@ -23,6 +24,7 @@ namespace SelbeNo.Tests
             Call(typeof(gmdlMain), "SetCmdOptions", (object)new[] { "/data=" + dir, "/temp=" + dir + "-temp" });
             Assert.True((bool)Call(typeof(gmdlMain), "SetDataDirectory"));
             GlobalInfo.myAssembly = typeof(gmdlMain).Assembly;
+            gmdlMain.LoadImages();
             GlobalInfo.gblMessage = new clsMessage();
             GlobalInfo.Translation = new clsTranslate();
             Assert.True(gmdlMain.InitializeInfoDatabase());
@@ -64,6 +66,14 @@ namespace SelbeNo.Tests
             Assert.True(GlobalInfo.Items.LookUp("A100"));
             Assert.Equal(3m, GlobalInfo.Items.Counted);
             Assert.Equal(1, GlobalInfo.SystemDB.ExecuteScalerInteger("SELECT COUNT(*) FROM Details WHERE ID='000000001' AND Quantity=3"));
+
+            // Closing the items screen brings back gfrmMain, whose list shows the receiver.
+            typeof(gfrmItems).GetMethod("CloseConfirmed", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(items, null);
+            Application.DoEvents();
+            gfrmMain main = My.MyProject.Forms.gfrmMain;
+            Assert.True(main.Visible);
+            var list = (DataTable)main.dgMain.DataSource;
+            Assert.Contains(list.Rows.Cast<DataRow>(), r => r["ID"].ToString() == "000000001");
         }
     }
 }
