@@ -470,7 +470,7 @@ namespace SelbeNo
         public static ImageList SignalImages = null;
         public static bool ItemsFormLoaded = false;
         public static IIndividualSystem Individual = null;
-        public static System.Reflection.Assembly myAssembly;
+        public static System.Reflection.Assembly myAssembly = typeof(GlobalInfo).Assembly;
         public static System.Diagnostics.Process RunAtExit = null;
         public static bool InstallUpdate = false;
         public static Font gblFont = null;

@@ -14,12 +14,6 @@ namespace SelbeNo
 		public event clsInputBoxEventHandler Accepted;
 		public event clsInputBoxEventHandler Cancelled;
 
-		public enum eHHField
-		{
-			None,
-			FLength
-		}
-
 		private string lclMsg;
 		private bool bRequired;
 		private int iField;

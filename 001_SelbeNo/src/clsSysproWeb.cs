@@ -81,13 +81,14 @@ namespace SelbeNo {
             AsyncCallback AC = new AsyncCallback(LogonCallback);
             IAsyncResult ar = null;
 
+            bLogonFinished = false;
             ar = SYSPROUtilities.BeginLogon(sOperator, sOperatorPassword, sCompanyID, sCompanyPassword, eLanguage,
                 elogDetail, eInstance, LogonXMLIn(), AC, SYSPROUtilities);
 
 
-            // Busy-waits on IsCompleted. The callback sets bLogon, so the result is read only
-            // after the loop ends.
-            while (!ar.IsCompleted)
+            // Busy-waits on IsCompleted and on the callback, which sets bLogon, so the result is
+            // read only after the callback has run.
+            while (!ar.IsCompleted || !bLogonFinished)
             {
                 Application.DoEvents();
             }
@@ -116,7 +117,9 @@ namespace SelbeNo {
                 sErrorString = e.Message;
 
             }
+            bLogonFinished = true;
         }
+        private volatile bool bLogonFinished;
 
         public override void Logoff()
         {

@@ -149,7 +149,7 @@ namespace SelbeNo
             if (!TableExists("Version"))
             {
                 ExecuteNonQuery("CREATE TABLE Version (Version int)");
-                ExecuteNonQuery("INSERT INTO Version (Version) VALUES (" + DbVersion + ")");
+                Execute(false, "INSERT INTO Version (Version) VALUES (@0)", DbVersion);
             }
             int Version = ExecuteScalerInteger("SELECT Version FROM Version");
             if (Exception || Version > DbVersion)
@@ -397,7 +397,7 @@ namespace SelbeNo
         public StringWriter Backup()
         {
             StringWriter sw = new StringWriter();
-            using (XmlWriter xw = XmlWriter.Create(sw, new XmlWriterSettings { Indent = true }))
+            using (XmlWriter xw = XmlWriter.Create(sw, new XmlWriterSettings { Indent = true, OmitXmlDeclaration = true }))
             {
                 xw.WriteStartElement("HandheldDatabase");
                 xw.WriteAttributeString("id", Name);

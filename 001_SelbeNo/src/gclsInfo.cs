@@ -172,7 +172,6 @@ namespace SelbeNo
         {
             public enum ifAuto { Manual }
 
-            public string Name;
             public int ilength;
             public bool bKeySet;
             public eKey Key = eKey.Alpha;
@@ -180,7 +179,6 @@ namespace SelbeNo
 
             public InfoKey(string Name, int Length)
             {
-                this.Name = Name;
                 ilength = Length;
             }
 
@@ -265,6 +263,7 @@ namespace SelbeNo
         private string lclNoteValue = string.Empty;
         private bool lclIgnoreWarnings;
         private ePackFlag lclPackStatus;
+        private eFirstScan lclFirstScan;
 
         #endregion
 
@@ -440,6 +439,7 @@ namespace SelbeNo
             lclCombine = ToEnum(FindInfoString("Combine", string.Empty, lclProgram), eCombine.SeparateItems);
             lclInputAutoSave = CheckYes(FindInfoString("InputAutoSave", string.Empty, lclProgram));
             lclPackStatus = ePackFlag.None;
+            lclFirstScan = ToEnum(FindInfoString("FirstScan"), eFirstScan.eDefault);
             LookupCommonParameters(lclProgram);
             SetWarnings(lclProgram);
         }
@@ -1184,7 +1184,7 @@ namespace SelbeNo
             SaveInfo("InputAutoSave", Program, Value);
         }
 
-        public eCreate Create { get { return ToEnum(FindInfoString("Create", string.Empty, lclProgram), eCreate.No); } }
+        public eCreate Create { get { return ToEnum(FindInfoString("Create", string.Empty, lclProgram), eCreate.AtOpen); } }
 
         public void SetCreate(string Value, eProgram Program)
         {
@@ -1244,7 +1244,6 @@ namespace SelbeNo
 
         public eWarehouseFlags WarehouseFlag
         {
-            get { return ToEnum(FindInfoString("WarehouseFlag"), eWarehouseFlags.WarehouseNoFlags); }
             set { SaveInfo("WarehouseFlag", value.ToString()); }
         }
 
@@ -1478,7 +1477,6 @@ namespace SelbeNo
 
         public int Issue
         {
-            get { return FindIfExists("Issue", eProgram.eUnknown); }
             set { SaveInfo("Issue", value); }
         }
 
@@ -1490,7 +1488,6 @@ namespace SelbeNo
 
         public eYesNo IMClear
         {
-            get { return CheckYesNo(FindInfoString("IMClear")); }
             set { SaveInfo("IMClear", value.ToString()); }
         }
 
@@ -1503,13 +1500,14 @@ namespace SelbeNo
 
         public eFirstScan FirstScan
         {
-            get { return ToEnum(FindInfoString("FirstScan"), eFirstScan.eDefault); }
-            set { SaveInfo("FirstScan", value.ToString()); }
+            get { return lclFirstScan; }
+            set { lclFirstScan = value; }
         }
 
         public void SetFirstScan(string Value)
         {
             SaveInfo("FirstScan", Value);
+            lclFirstScan = ToEnum(Value, eFirstScan.eDefault);
         }
 
         public void setScanFirst(string Value)

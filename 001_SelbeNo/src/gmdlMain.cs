@@ -88,7 +88,7 @@ namespace SelbeNo
         #endregion
         #region Public Variables
 
-        public static bool ExitToProgramForm;
+        public static bool ExitToProgramForm = true;
 
         public static Form ReturnForm = null;
 

@@ -498,6 +498,7 @@ namespace SelbeNo {
         }
 
         public static string GetOemInfo() {
+            if (Platform() == ePlatform.Unknown) return string.Empty;
             System.Text.StringBuilder sb = new System.Text.StringBuilder(200);
 
             SystemParametersInfo(SPI_GETOEMINFO, 200, sb, 0);

@@ -160,7 +160,10 @@ namespace SelbeNo.Tests
             scan.Scan = "PLATE-7";
             scan.StockCode = "WIDGET";
             scan.Quantity = 4;
+            scan.NextCounter();
             Assert.True(scan.Add());
+            scan.NextCounter();
+            Assert.Equal(2, scan.Counter);
             GlobalInfo.Options.SetOptionString("Note", "fragile");
 
             gclsXML xml = new gclsXML();
@@ -203,7 +206,8 @@ namespace SelbeNo.Tests
             Assert.Equal("fragile", GlobalInfo.Options.GetOptionString("Note"));
         }
 
-        // Counted over expected is a fraction even when both sums are whole numbers.
+        // Counting adds to an item's Counted (stamping LastUpdate); counted over expected is a fraction even
+        // when both sums are whole numbers.
         [Fact]
         public void FillRateIsAFraction()
         {
@@ -220,34 +224,43 @@ namespace SelbeNo.Tests
                 items.Line = i;
                 items.Item = i;
                 items.Expected = 4;
-                items.Counted = i;
                 Assert.True(items.Add());
+                Assert.True(items.UpdateNumber("Counted", i, i));
             }
-            Assert.Equal(0.375m, GlobalInfo.Items.FillRate());
+            Assert.Equal(3m, items.FilledQty());
+            Assert.Equal(0.375m, items.FillRate());
         }
 
-        // With history on, a business object call is recorded in the history database.
+        // With history on, each business object call is recorded in the history database; opening it at
+        // start drops the calls older than HistoryDays.
         [Fact]
-        public void HistoryLogRecordsATransaction()
+        public void HistoryLogRecordsTransactionsAndPurgesOldOnes()
         {
             GlobalInfo.StoreHistory = true;
             try
             {
                 Assert.True(gmdlMain.InitializeHistoryDatabase());
                 Assert.True(File.Exists(Path.Combine(dir, gclsDatabase.HistoryDbName + ".sdf")));
-                // As clsSysproBase.TryQuery records a call.
-                gclsHistoryLog log = GlobalInfo.HistoryLog;
-                log.Clear();
-                log.BO = "INVQRY";
-                log.XMLIn = "<Query><Key>WIDGET</Key></Query>";
-                log.StartTime = DateTime.Now;
-                log.XMLOut = "<Reply/>";
-                log.EndTime = DateTime.Now;
-                Assert.True(log.Add());
+                foreach (string bo in new[] { "OLDQRY", "INVQRY" })
+                {
+                    // As clsSysproBase.TryQuery records a call.
+                    gclsHistoryLog log = GlobalInfo.HistoryLog;
+                    log.Clear();
+                    log.BO = bo;
+                    log.XMLIn = "<Query><Key>WIDGET</Key></Query>";
+                    log.StartTime = DateTime.Now.AddDays(bo == "OLDQRY" ? -10 : 0);
+                    log.XMLOut = "<Reply/>";
+                    log.EndTime = log.StartTime;
+                    Assert.True(log.Add());
+                }
+                Assert.True(GlobalInfo.HistoryLog.Lookup("INVQRY"));
+                Assert.Equal("<Query><Key>WIDGET</Key></Query>", GlobalInfo.HistoryLog.XMLIn);
 
-                log.Clear();
-                Assert.True(log.Lookup("INVQRY"));
-                Assert.Equal("<Query><Key>WIDGET</Key></Query>", log.XMLIn);
+                GlobalInfo.Info.SaveInfo("HistoryDays", gclsInfo.eProgram.eUniversal, 5);
+                GlobalInfo.HistoryDB.Close();
+                Assert.True(gmdlMain.InitializeHistoryDatabase());
+                Assert.False(GlobalInfo.HistoryLog.Lookup("OLDQRY"));
+                Assert.True(GlobalInfo.HistoryLog.Lookup("INVQRY"));
             }
             finally
             {

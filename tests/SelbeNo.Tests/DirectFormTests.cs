@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using SelbeNo;
@@ -14,27 +15,34 @@ namespace SelbeNo.Tests
     /// </summary>
     public class DirectFormTests
     {
-        static readonly List<string> Boxes = new List<string>();
+        internal static readonly List<string> Boxes = new List<string>();
 
-        static void Start()
+        /// <summary>
+        /// Starts the program's system in a new data folder, with no server behind it.
+        /// </summary>
+        internal static void Start()
         {
-            if (GlobalInfo.Info != null) { return; }
             string dir = Path.Combine(Path.GetTempPath(), "selbeno-df-" + Guid.NewGuid().ToString("N"));
-            MethodInfo set = typeof(gmdlMain).GetMethod("SetCmdOptions", BindingFlags.NonPublic | BindingFlags.Static);
-            set.Invoke(null, new object[] { new[] { "/data=" + dir } });
-            typeof(gmdlMain).GetMethod("SetDataDirectory", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            typeof(gmdlMain).GetMethod("SetCmdOptions", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new[] { "/data=" + dir } });
+            Assert.True((bool)typeof(gmdlMain).GetMethod("SetDataDirectory", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
             // The handheld's DataWedge scanner service is not on this machine.
             File.WriteAllText(gmdlMain.DataDir + "Global.ini", "datawedge=no" + Environment.NewLine);
-            if (GlobalInfo.myAssembly == null) { GlobalInfo.myAssembly = typeof(gmdlMain).Assembly; }
+            gmdlMain.Exiting = false;
+            gmdlMain.CurrentForm = string.Empty;
+            GlobalInfo.gblDemo = GlobalInfo.Demo.No;
+            GlobalInfo.SYSPRO = null;
             gmdlMain.LoadImages();
-            // A Windows machine scans through the keyboard: the setting is stored before the start.
-            GlobalInfo.Translation = new clsTranslate();
-            Assert.True(gmdlMain.InitializeInfoDatabase());
-            GlobalInfo.Info.setScannerType = "Windows";
             Assert.True(gmdlMain.InitializeSystem());
         }
 
-        static void Scan(DirectForm frm, string code, string data)
+        internal static void Stop()
+        {
+            GlobalInfo.InfoDB.Close();
+            GlobalInfo.Info = null;
+            GlobalInfo.SYSPRO = null;
+        }
+
+        internal static void Scan(DirectForm frm, string code, string data)
         {
             GlobalInfo.gblScans.Enqueue(GlobalInfo.Info.ScanStart + code + GlobalInfo.Info.ScanEnd + data);
             frm.ProcessScans();
@@ -45,14 +53,14 @@ namespace SelbeNo.Tests
         /// Shows the screen modally, runs Steps once it is shown, and fails if the screen does
         /// not close by itself within ten seconds.
         /// </summary>
-        static void Run(DirectForm frm, Action Steps)
+        internal static void Run(DirectForm frm, Action Steps)
         {
             Boxes.Clear();
             Timer boxes = new Timer();
             boxes.Interval = 100;
             boxes.Tick += delegate
             {
-                foreach (Form f in new List<Form>(EnumerateForms()))
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
                 {
                     if (f.GetType().Name != "MessageBoxForm") { continue; }
                     System.Reflection.FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -71,34 +79,36 @@ namespace SelbeNo.Tests
             frm.ShowDialog();
             boxes.Stop();
             guard.Stop();
-            Assert.False(timedOut, "the screen did not close from the chain");
-        }
-
-        static IEnumerable<Form> EnumerateForms()
-        {
-            foreach (Form f in Application.OpenForms) { yield return f; }
+            Assert.False(timedOut, "the screen did not close from the chain: " + string.Join(" / ", Boxes));
         }
 
         [Fact]
         public void ScannedFieldIsPostedThroughTheScreensPerformPost()
         {
             Start();
-            GlobalInfo.gblProgram = gclsInfo.eProgram.eSOTransfer;
-            clsFrmSOTransfers frm = My.MyProject.Forms.clsFrmSOTransfers;
             string so = null, posted = null, afterReset = null;
-
-            Run(frm, delegate
+            try
             {
-                Scan(frm, "O", "123");
-                so = frm.tbSO.Text;
-                // Post runs the screen's PerformPost: the order passes its check and goes into
-                // Post, then the order query fails as no server answers.
-                Scan(frm, "P", string.Empty);
-                posted = Post.SO;
-                Scan(frm, "R", string.Empty);
-                afterReset = frm.tbSO.Text;
-                Scan(frm, "E", string.Empty);
-            });
+                GlobalInfo.gblProgram = gclsInfo.eProgram.eSOTransfer;
+                clsFrmSOTransfers frm = My.MyProject.Forms.clsFrmSOTransfers;
+                Run(frm, delegate
+                {
+                    Scan(frm, "O", "123");
+                    so = frm.tbSO.Text;
+                    // Post runs the screen's PerformPost: the order passes its check and goes
+                    // into Post, then the order query fails as no server answers.
+                    Scan(frm, "P", string.Empty);
+                    posted = Post.SO;
+                    // Reset clears the screen, order included; Exit closes it.
+                    Scan(frm, "R", string.Empty);
+                    afterReset = frm.tbSO.Text;
+                    Scan(frm, "E", string.Empty);
+                });
+            }
+            finally
+            {
+                Stop();
+            }
 
             Assert.Equal("123", so);
             Assert.EndsWith("123", posted);

@@ -79,7 +79,7 @@ namespace SelbeNo.Tests
             Assert.Equal(2, Info.GetBinColumn);
             Assert.Equal(4, Info.Columns);
             Info.Read(gclsInfo.eProgram.eReceiving);
-            Assert.Equal(gclsInfo.eCreate.No, Info.Create);
+            Assert.Equal(gclsInfo.eCreate.AtOpen, Info.Create);
             Assert.Equal(gclsInfo.ePost.Queue, Info.Post);
             Assert.Equal(-1, Info.GetBinColumn);
         }
@@ -115,6 +115,10 @@ namespace SelbeNo.Tests
             Info.Company = "A";
             Info.VelnoviaWCF = true;
             Info.SetPrinter("P1", gclsInfo.eProgram.eUniversal);
+            // What clsFrmEmployee keeps of the employee's reply.
+            Info.SaveInfo("EmployeeLevel", gclsInfo.eProgram.eUniversal, "3");
+            Info.SaveInfoWithSub("Bin", "Receiving", "R-01", true);
+            Assert.Equal("3", Info.FindInfoString("EmployeeLevel"));
             Setting("<Option Bins='Yes' PrinterDefault='P9' />");
             Assert.Equal("P1", Info.Printer);
 
@@ -131,6 +135,8 @@ namespace SelbeNo.Tests
             Assert.NotEqual("secret", Info.FindInfoString("OperatorPassword"));
             Assert.True(Info.VelnoviaWCF);
             Assert.Equal("P1", Info.Printer);
+            Assert.Equal("R-01", Info.FindInfoString("Bin", "Receiving"));
+            Assert.Equal(string.Empty, Info.FindInfoString("EmployeeLevel"));
         }
 
         [Fact]

@@ -25,6 +25,7 @@ namespace SelbeNo.Tests
             Assert.Equal(temp + sep, gmdlMain.TempDir);
             Assert.Equal("Dock 4", GlobalInfo.gblTitle);
             Assert.True(GlobalInfo.gblScreenReset);
+            GlobalInfo.gblScreenReset = false;
             Assert.NotEqual("a=b", GlobalInfo.gblHeader);
             foreach (string sub in new[] { "Query", "Sounds", "Resources" })
                 Assert.True(Directory.Exists(Path.Combine(dir, sub)));

@@ -25,9 +25,10 @@ namespace SelbeNo.Tests
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            string exe = Path.Combine(Path.GetDirectoryName(typeof(SysproServerFixture).Assembly.Location), "SysproServer.exe");
+            // CodeBase, not Location: the runner may shadow-copy the test assembly without the server.
+            string exe = Path.Combine(Path.GetDirectoryName(new Uri(typeof(SysproServerFixture).Assembly.CodeBase).LocalPath), "SysproServer.exe");
             server = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + port) { UseShellExecute = false, RedirectStandardOutput = true });
-            server.StandardOutput.ReadLine();
+            Assert.NotNull(server.StandardOutput.ReadLine());
             Url = "http://127.0.0.1:" + port + "/";
 
             string dir = Path.Combine(Path.GetTempPath(), "selbeno-ws-" + Guid.NewGuid().ToString("N"));
@@ -144,6 +145,7 @@ namespace SelbeNo.Tests
             Assert.Equal(xmlIn, last["XMLIn"].InnerText);
             Assert.Equal(before + 5, new AskQueryClass().StockInWhse("A100", "FG"));
 
+            Post.ShowMessage = false;
             Post.PerformPost("INVTMA", parameters, xmlIn.Replace(">5<", ">-100000<"));
             Assert.True(Post.ErrorsFound);
             Assert.Equal("Quantity on hand in bin 'A1' would become negative (A100)", Post.ErrorMessage);
