@@ -413,6 +413,7 @@ namespace SelbeNo
             {
                 GlobalInfo.gblMenuNumber = Program.NextMenu;
                 GlobalInfo.gblPreviousMenu = Program.Menu;
+                GlobalInfo.gblReloadButtons = true;
             }
         }
 

@@ -57,6 +57,7 @@ static class Program
         }
         byte[] bytes = Encoding.UTF8.GetBytes(reply);
         context.Response.StatusCode = status;
+        context.Response.KeepAlive = false;
         context.Response.ContentType = "text/xml; charset=utf-8";
         context.Response.ContentLength64 = bytes.Length;
         context.Response.OutputStream.Write(bytes, 0, bytes.Length);

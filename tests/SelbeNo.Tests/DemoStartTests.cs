@@ -75,7 +75,8 @@ namespace SelbeNo.Tests
             t.Tick += delegate
             {
                 if (DateTime.Now > end) { t.Stop(); Boxes.Add("timed out"); Application.Exit(); return; }
-                List<Form> forms = Application.OpenForms.Cast<Form>().Where(f => f.Visible && !f.IsDisposed).ToList();
+                // The splash screen another start may have left up takes no part.
+                List<Form> forms = Application.OpenForms.Cast<Form>().Where(f => f.Visible && !f.IsDisposed && !(f is Splash)).ToList();
                 Activated.IntersectWith(forms);
                 foreach (Form f in forms.Where(f => f.GetType().Name == "MessageBoxForm"))
                 {
@@ -85,26 +86,21 @@ namespace SelbeNo.Tests
                     f.Close();
                     return;
                 }
-                foreach (Form f in forms)
+                // Posted, so a dialog a step opens does not hold up this timer; one at a time.
+                if (stepping || forms.Count == 0) { return; }
+                stepping = true;
+                List<Form> fresh = forms.Where(f => Activated.Add(f)).ToList();
+                forms[0].BeginInvoke(new Action(() =>
                 {
-                    // Posted, so a dialog the step opens does not hold up this timer; one at a time.
-                    if (stepping) { continue; }
-                    stepping = true;
-                    Form frm = f;
-                    bool activate = Activated.Add(f);
-                    f.BeginInvoke(new Action(() =>
+                    try
                     {
-                        try
-                        {
-                            if (activate)
-                                typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(frm, new object[] { EventArgs.Empty });
-                            else
-                                Step(frm);
-                        }
-                        finally { stepping = false; }
-                    }));
-                    return;
-                }
+                        foreach (Form f in fresh)
+                            typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { EventArgs.Empty });
+                        if (fresh.Count == 0)
+                            foreach (Form f in forms) { Step(f); }
+                    }
+                    finally { stepping = false; }
+                }));
             };
             return t;
         }

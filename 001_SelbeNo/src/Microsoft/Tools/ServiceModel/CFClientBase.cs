@@ -61,13 +61,15 @@ namespace SelbeNo.Microsoft.Tools.ServiceModel
 			channel.Open();
 			try
 			{
-				Message reply = channel.Request(requestMessage);
-				if (reply.IsFault)
+				using (Message reply = channel.Request(requestMessage))
 				{
-					MessageFault fault = MessageFault.CreateFault(reply, int.MaxValue);
-					throw new CFFaultException(fault.Reason.GetMatchingTranslation().Text);
+					if (reply.IsFault)
+					{
+						MessageFault fault = MessageFault.CreateFault(reply, int.MaxValue);
+						throw new CFFaultException(fault.Reason.GetMatchingTranslation().Text);
+					}
+					return reply.GetBody<TRESPONSE>(new CFContractSerializer(typeof(TRESPONSE)));
 				}
-				return reply.GetBody<TRESPONSE>(new CFContractSerializer(typeof(TRESPONSE)));
 			}
 			finally
 			{
