@@ -125,6 +125,7 @@ namespace SelbeNo.Tests
                 GlobalInfo.InfoDB.Close();
 
                 List<string> modules = null;
+                int[] loaded = null;
                 bool settingsAsked = false;
                 Timer t = Drive(f =>
                 {
@@ -143,9 +144,11 @@ namespace SelbeNo.Tests
                             settingsAsked = true;
                             f.Menu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Services").MenuItems.Cast<MenuItem>().Single(m => m.Text == "Settings").PerformClick();
                         }
-                        else if (buttons.Count > 0)
+                        else if (buttons.Count > 0 && GlobalInfo.Lists.Count() > 0)
                         {
+                            // The menu downloads the reference lists (AutoUpdate); the code lists come near the end.
                             modules = buttons;
+                            loaded = new[] { GlobalInfo.StockLookup.Count(), GlobalInfo.WhseLookup.Count(), GlobalInfo.Codes.Count() };
                             f.DialogResult = DialogResult.Cancel;
                         }
                     }
@@ -162,7 +165,8 @@ namespace SelbeNo.Tests
                 Assert.Equal(new[] { "Adjustments", "Back Flushing", "Bin Transfers", "Job Issues", "Job Receipts", "Warehouse Transfers" }, modules.Take(6));
                 Assert.Contains("Receiving", modules);
                 Assert.Contains("License Plates", modules);
-                Assert.Equal(35, modules.Count);
+                Assert.Equal(30, modules.Count);
+                Assert.Equal(new[] { 2, 2, 1 }, loaded);
             }
             finally
             {
