@@ -512,7 +512,8 @@ namespace SelbeNo
 	        frm.Height = gmdlUtility.ScreenHeight();
 	        frm.Width = gmdlUtility.ScreenWidth();
 	        frm.BackColor = Color.White;
-	        frm.ForeColor = Color.White;
+	        // Here (Platform Unknown) controls inherit the form's ForeColor, which would blank their text.
+	        if (gmdlUtility.Platform() != gmdlUtility.ePlatform.Unknown) frm.ForeColor = Color.White;
 	        SetFormSize(frm);
         }
 

@@ -203,6 +203,8 @@ namespace SelbeNo
         {
             SelbeNo.My.MyProject.Forms.Splash.ContinueButton = true;
             SelbeNo.My.MyProject.Forms.Splash.Hide();
+            // Here the open modal screen has disabled the hidden splash, which cannot then be shown modally.
+            SelbeNo.My.MyProject.Forms.Splash.Enabled = true;
             SelbeNo.My.MyProject.Forms.Splash.ShowDialog();
             SelbeNo.My.MyProject.Forms.Splash.Hide();
             Thread.Sleep(1);
