@@ -54,7 +54,6 @@ namespace SelbeNo
         /// </summary>
         public static PictureBox Image
         {
-            get { return imgSignal; }
             set
             {
                 imgSignal = value;

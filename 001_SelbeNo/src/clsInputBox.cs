@@ -212,10 +212,6 @@ namespace SelbeNo
 			get { return txtInput.Text; }
 			set { txtInput.Text = value; }
 		}
-		public new string ToString
-		{
-			get { return txtInput.Text; }
-		}
 		public new void Show()
 		{
 			Show(string.IsNullOrEmpty(lclMsg) ? DefaultMessage() : lclMsg);

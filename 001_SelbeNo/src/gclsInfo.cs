@@ -233,7 +233,6 @@ namespace SelbeNo
             public string Code;
             public string SubCode;
             public eProgram Program;
-            public bool Permanent;
             public bool InfoBoolean;
             public int InfoNumber;
             public string InfoString;
@@ -311,7 +310,6 @@ namespace SelbeNo
             row.Code = Code ?? string.Empty;
             row.SubCode = SubCode ?? string.Empty;
             row.Program = Program;
-            row.Permanent = Permanent;
             row.InfoBoolean = InfoBoolean;
             row.InfoNumber = InfoNumber;
             row.InfoString = InfoString ?? string.Empty;
@@ -420,7 +418,6 @@ namespace SelbeNo
                     row.Code = dr.IsDBNull(0) ? string.Empty : Convert.ToString(dr[0]);
                     row.SubCode = dr.IsDBNull(1) ? string.Empty : Convert.ToString(dr[1]);
                     row.Program = dr.IsDBNull(2) ? eProgram.eUnknown : (eProgram)Convert.ToInt32(dr[2]);
-                    row.Permanent = !dr.IsDBNull(3) && Convert.ToBoolean(dr[3]);
                     row.InfoBoolean = !dr.IsDBNull(4) && Convert.ToBoolean(dr[4]);
                     row.InfoNumber = dr.IsDBNull(5) ? 0 : Convert.ToInt32(dr[5]);
                     row.InfoString = dr.IsDBNull(6) ? string.Empty : Convert.ToString(dr[6]);
@@ -1150,7 +1147,6 @@ namespace SelbeNo
 
         public eDefaultQty DefaultQty
         {
-            get { return lclDefaultQty; }
             set { lclDefaultQty = value; }
         }
 
@@ -1696,7 +1692,6 @@ namespace SelbeNo
 
         public ePackFlag PackStatus
         {
-            get { return lclPackStatus; }
             set { lclPackStatus = value; }
         }
 

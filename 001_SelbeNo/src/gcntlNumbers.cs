@@ -57,7 +57,6 @@ namespace SelbeNo
 
 		public decimal Value
 		{
-			get { return (sDigits.Length == 0) ? 0m : Convert.ToDecimal(sDigits); }
 			set
 			{
 				sDigits = (value == 0m) ? string.Empty : value.ToString();

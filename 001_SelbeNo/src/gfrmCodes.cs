@@ -29,7 +29,6 @@ namespace SelbeNo
 
 		public eDisplay Display
 		{
-			get { return lclDisplay; }
 			set { lclDisplay = value; }
 		}
 

@@ -18,7 +18,7 @@ class ErpException : Exception
 class Erp
 {
     class Stock { public string Description, Uom, SerialMethod = "N"; public Dictionary<string, Dictionary<string, decimal>> Bins = new Dictionary<string, Dictionary<string, decimal>>(); }
-    class Unit { public int Number; public string IC = "", Serial = "", CoilType = "", User = ""; public bool OilTest; }
+    class Unit { public int Number; public string IC = "", Serial = "", CoilType = ""; public bool OilTest; }
 
     readonly object gate = new object();
     readonly Dictionary<string, string> sessions = new Dictionary<string, string>();
@@ -261,7 +261,7 @@ class Erp
                         if (u == null) return LtmRows(1, "Unit " + p("UnitNum") + " not found on load " + p("LoadNum"));
                         if (u.IC.Length > 0) return LtmRows(1, "Unit already has IC " + u.IC);
                         if (loads.Values.SelectMany(l => l).Any(x => x.IC == p("ICNum"))) return LtmRows(1, "IC " + p("ICNum") + " is already assigned");
-                        u.IC = p("ICNum"); u.User = p("ScannerUser"); u.OilTest = p("OilTest") == "true"; u.CoilType = p("CoilType");
+                        u.IC = p("ICNum"); u.OilTest = p("OilTest") == "true"; u.CoilType = p("CoilType");
                         return LtmRows(0, "IC " + u.IC + " assigned to unit " + u.Number);
                     }
                 case "UnAssignIC":
