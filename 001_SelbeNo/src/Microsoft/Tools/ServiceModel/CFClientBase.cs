@@ -59,6 +59,10 @@ namespace SelbeNo.Microsoft.Tools.ServiceModel
 				new CFContractSerializer(typeof(TREQUEST)));
 			IRequestChannel channel = requestChannelFactory.CreateChannel(remoteAddress);
 			channel.Open();
+			// Mono's HTTP request may post its continuations to the caller's context; a UI thread blocked
+			// in Request would then wait for itself until the timeout, so the request runs without one.
+			System.Threading.SynchronizationContext context = System.Threading.SynchronizationContext.Current;
+			System.Threading.SynchronizationContext.SetSynchronizationContext(null);
 			try
 			{
 				using (Message reply = channel.Request(requestMessage))
@@ -73,6 +77,7 @@ namespace SelbeNo.Microsoft.Tools.ServiceModel
 			}
 			finally
 			{
+				System.Threading.SynchronizationContext.SetSynchronizationContext(context);
 				channel.Close();
 			}
 		}
