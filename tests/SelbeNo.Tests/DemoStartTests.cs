@@ -48,6 +48,8 @@ namespace SelbeNo.Tests
             Assert.True((bool)typeof(gmdlMain).GetMethod("SetDataDirectory", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
             Environment.CurrentDirectory = dir;
             GlobalInfo.SYSPRO = null;
+            // A new process has no program open yet.
+            GlobalInfo.gblProgram = gclsInfo.eProgram.eUnknown;
             GlobalInfo.gblScreenReset = false;
             GlobalInfo.Translation = new clsTranslate();
         }

@@ -74,6 +74,7 @@ namespace SelbeNo.Tests
             Assert.True(main.Visible);
             var list = (DataTable)main.dgMain.DataSource;
             Assert.Contains(list.Rows.Cast<DataRow>(), r => r["ID"].ToString() == "000000001");
+            main.Hide();
         }
     }
 }
