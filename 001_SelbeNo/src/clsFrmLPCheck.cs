@@ -630,7 +630,7 @@ namespace SelbeNo
             LP.CheckStockTake = true;
             LP.CheckTopPlate = false;
             LP.CheckWarehouse = false;
-            bool LPValid = LP.LookupLP(Plate);
+            bool LPValid = LP.LookupLP(Plate, "Plate");
             GlobalInfo.gblMessage.HideMessage();
             if (!LPValid)
             {

@@ -299,7 +299,7 @@ namespace SelbeNo
             SetLPCheck(eLPCheck.Post);
             tbLP = cChain.CreateTB(eFieldType.Plate);
             bd = cChain.CreateTB(eFieldType.Warehouse, "WH", "To Warehouse");
-            tbBin = cChain.CreateTB(eFieldType.Warehouse, "Bin", "To Bin");
+            tbBin = cChain.CreateTB(eFieldType.Bin, "Bin", "To Bin");
 
             bf = cChain.CreateTB(eFieldType.Reference);
             tbNote = cChain.CreateTB(eFieldType.Notation);

@@ -22,7 +22,8 @@ namespace SelbeNo
             return LookupLP(LP, "Summary");
         }
         /// <summary>
-        /// ParseReturn is not used; the query is always parsed as "Summary".
+        /// ParseReturn is the query's return type: "Summary" fills LineDetails, "Plate" also
+        /// fills PlateDetails with the plates on the plate.
         /// </summary>
         public bool LookupLP(string LP, string ParseReturn)
         {
@@ -36,7 +37,7 @@ namespace SelbeNo
             StockTakeInProcess = false;
             Transferred = false;
 
-            if (!AskQuery.ParseLPQuery(LP, "Summary"))
+            if (!AskQuery.ParseLPQuery(LP, ParseReturn))
             {
                 ErrorMessage = AskQuery.ParseError;
                 return false;
