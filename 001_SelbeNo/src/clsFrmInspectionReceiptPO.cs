@@ -682,6 +682,8 @@ namespace SelbeNo
 			// get the job details for labour posting.
 			bNeedLookup = (bDispQty || bDispUOM || AutoJobPost != eAutoJobPost.No);
 			OverageFlag = (gclsInfo.eOverage) GlobalInfo.Info.FindInfoInteger("Overage", string.Empty, EProgram, 0);
+			// The overage check needs the line's outstanding quantity, which only the lookup sets.
+			if (OverageFlag != gclsInfo.eOverage.eOverageAllowed) { bNeedLookup = true; }
 			OveragePct = GlobalInfo.Info.FindInfoInteger("OveragePct", string.Empty, EProgram, 0);
 
 			tbPO = cChain.CreateTB(eFieldType.PO);

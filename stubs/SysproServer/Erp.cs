@@ -25,6 +25,7 @@ class Erp
     readonly Dictionary<string, string> warehouses = new Dictionary<string, string> { { "FG", "Finished goods" }, { "RM", "Raw materials" } };
     readonly Dictionary<string, Stock> stock = new Dictionary<string, Stock>();
     readonly Dictionary<string, string[]> jobs = new Dictionary<string, string[]>();  // job -> component, warehouse, qty per
+    readonly Dictionary<string, string[]> orders = new Dictionary<string, string[]>();  // purchase order -> stock, warehouse, outstanding qty
     readonly Dictionary<string, List<Unit>> loads = new Dictionary<string, List<Unit>>();
     readonly Dictionary<string, string[]> queue = new Dictionary<string, string[]>();  // id -> BO, parameters, XMLIn, reply
     readonly Dictionary<string, decimal> scales = new Dictionary<string, decimal>();
@@ -38,6 +39,7 @@ class Erp
         AddStock("B200", "Flat washer 10mm", "EA", "FG", "A1", 200);
         AddStock("K300", "Bolt kit", "KIT", "FG", "B1", 0);
         jobs["J00001"] = new[] { "A100", "FG", "2", "B200", "FG", "4" };
+        orders["P00001"] = new[] { "B200", "FG", "10" };
         loads["L100"] = Enumerable.Range(1, 3).Select(n => new Unit { Number = n, Serial = "S100-" + n }).ToList();
     }
 
@@ -83,6 +85,17 @@ class Erp
             case "EDIQWL":
                 return "<WarehouseListQuery>" + string.Concat(warehouses.Select(w =>
                     "<Warehouse>" + Tag("WarehouseCode", w.Key) + Tag("Description", w.Value) + Tag("Bins", "Y") + "</Warehouse>")) + "</WarehouseListQuery>";
+            case "PORQRY":
+                {
+                    string po = Text(q, "Key/PurchaseOrder");
+                    string[] l;
+                    if (!orders.TryGetValue(po, out l)) throw new ErpException("Purchase order '" + po + "' not found");
+                    var sb = new StringBuilder("<PorDetail>" + Tag("PurchaseOrder", po));
+                    for (int i = 0; i < l.Length; i += 3)
+                        sb.Append("<PurchaseOrderLine><Merchandise>" + Tag("Line", (i / 3 + 1).ToString()) + Tag("MStockCode", l[i]) + Tag("MWarehouse", l[i + 1])
+                            + Tag("MOutstandingQty", l[i + 2]) + Tag("MOrderUom", stock[l[i]].Uom) + Tag("MStockingUom", stock[l[i]].Uom) + "</Merchandise></PurchaseOrderLine>");
+                    return sb + "</PorDetail>";
+                }
             case "INVQRY":
                 {
                     string code = Text(q, "Key/StockCode");
