@@ -13,7 +13,7 @@ namespace SelbeNo.Tests
     {
         readonly SysproServerFixture server;
 
-        public JobSweepATests(SysproServerFixture server)
+        public InspectionReceiptTests(SysproServerFixture server)
         {
             this.server = server;
         }
