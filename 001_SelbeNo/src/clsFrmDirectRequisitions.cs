@@ -63,7 +63,7 @@ namespace SelbeNo
             if (tbSupplier != null && !gmdlChecks.CheckSupplier(tbSupplier)) {return Exit;}
             // A blank requisition is only rejected when requisition keys are manual; otherwise the
             // post creates one.
-            if (string.IsNullOrEmpty(tbRequisition.Text.Trim()) && GlobalInfo.Info.ReqKey.Auto == gclsInfo.InfoKey.ifAuto.Manual) { Window.mBoxPostError("Requisition is required"); return Exit; }
+            if (string.IsNullOrEmpty(tbRequisition.Text.Trim()) && GlobalInfo.Info.ReqKey.Auto == gclsInfo.InfoKey.ifAuto.Manual) { Window.mBoxError("Requisition is required"); return Exit; }
             Post.PO = tbRequisition.Text.Trim();
             // Post.PO is set before CheckReq, so it holds the trimmed text even when the check
             // fails.
