@@ -19,6 +19,7 @@ class Erp
 {
     class Stock { public string Description, Uom, SerialMethod = "N"; public Dictionary<string, Dictionary<string, decimal>> Bins = new Dictionary<string, Dictionary<string, decimal>>(); }
     class Unit { public int Number; public string IC = "", Serial = "", CoilType = ""; public bool OilTest; }
+    class Plate { public string Status = "A", Warehouse, Bin, Parent = "", Job = "", Order = ""; public List<string[]> Lines = new List<string[]>(); }  // line: stock, qty
 
     readonly object gate = new object();
     readonly Dictionary<string, string> sessions = new Dictionary<string, string>();
@@ -27,6 +28,7 @@ class Erp
     readonly Dictionary<string, string[]> jobs = new Dictionary<string, string[]>();  // job -> component, warehouse, qty per
     readonly Dictionary<string, string[]> orders = new Dictionary<string, string[]>();  // purchase order -> stock, warehouse, outstanding qty
     readonly Dictionary<string, List<Unit>> loads = new Dictionary<string, List<Unit>>();
+    readonly Dictionary<string, Plate> plates = new Dictionary<string, Plate>();
     readonly Dictionary<string, string[]> queue = new Dictionary<string, string[]>();  // id -> BO, parameters, XMLIn, reply
     readonly Dictionary<string, decimal> scales = new Dictionary<string, decimal>();
     readonly StringBuilder received = new StringBuilder();
@@ -41,6 +43,13 @@ class Erp
         jobs["J00001"] = new[] { "A100", "FG", "2", "B200", "FG", "4" };
         orders["P00001"] = new[] { "B200", "FG", "10" };
         loads["L100"] = Enumerable.Range(1, 3).Select(n => new Unit { Number = n, Serial = "S100-" + n }).ToList();
+        AddPlate(1, "", "FG", "A1", "A100", "10");
+        AddPlate(2, "", "FG", "A1", "B200", "5");
+        AddPlate(3, LicensePlate(1), "FG", "A1", "A100", "4");
+        AddPlate(4, "", "RM", "", "A100", "5");
+        Plate issued = AddPlate(5, "", "FG", "A1", "A100", "2"), enRoute = AddPlate(6, "", "FG", "", "B200", "10");
+        issued.Status = "J"; issued.Job = "J00001";
+        enRoute.Status = "E"; enRoute.Order = "P00001";
     }
 
     void AddStock(string code, string description, string uom, string warehouse, params object[] binQty)
@@ -48,6 +57,42 @@ class Erp
         if (!stock.ContainsKey(code)) stock[code] = new Stock { Description = description, Uom = uom };
         var bins = stock[code].Bins[warehouse] = new Dictionary<string, decimal>();
         for (int i = 0; i < binQty.Length; i += 2) bins[(string)binQty[i]] = Convert.ToDecimal(binQty[i + 1]);
+    }
+
+    static string LicensePlate(int n) { return n.ToString("D15"); }
+
+    Plate AddPlate(int n, string parent, string warehouse, string bin, params string[] stockQty)
+    {
+        var p = plates[LicensePlate(n)] = new Plate { Warehouse = warehouse, Bin = bin, Parent = parent };
+        for (int i = 0; i < stockQty.Length; i += 2) p.Lines.Add(new[] { stockQty[i], stockQty[i + 1] });
+        return p;
+    }
+
+    /// <summary>A plate query (EDILPQ): the plate with its stock and the plates on it; for a
+    /// NegativeAdjustment the inventory adjustment that takes its stock out of its bin, for a
+    /// StockTake the stock take of its stock.</summary>
+    string PlateQuery(XmlElement q)
+    {
+        string lp = Text(q, "Plate"), ret = Text(q, "Return");
+        Plate p;
+        lock (gate)
+        {
+            if (!plates.TryGetValue(lp, out p)) throw new ErpException("License plate '" + lp + "' not found");
+            if (ret == "NegativeAdjustment")
+                return "<PostInvAdjustments>" + string.Concat(p.Lines.Select(l => "<Item>" + Tag("Warehouse", p.Warehouse) + Tag("StockCode", l[0])
+                    + Tag("Quantity", "-" + l[1]) + Tag("BinLocation", p.Bin) + "</Item>")) + "</PostInvAdjustments>";
+            if (ret == "StockTake")
+                return "<PostStockTake>" + string.Concat(p.Lines.Select(l => "<Item>" + Tag("WarehouseCode", p.Warehouse) + Tag("StockCode", l[0])
+                    + Tag("Bin", p.Bin) + Tag("Quantity", l[1]) + "</Item>")) + "</PostStockTake>";
+            var sb = new StringBuilder("<LicensePlateQuery><LicensePlate>" + Tag("Plate", lp) + Tag("StatusCode", p.Status) + Tag("Warehouse", p.Warehouse)
+                + Tag("Bin", p.Bin) + Tag("Parent", p.Parent) + Tag("Job", p.Job) + Tag("OriginalPO", p.Order));
+            if (ret == "Plate")
+                sb.Append("<Item>" + string.Concat(p.Lines.Select(l => "<StockDetail>" + Tag("Stock", l[0]) + Tag("Quantity", l[1]) + Tag("Warehouse", p.Warehouse) + "</StockDetail>"))
+                    + string.Concat(plates.Where(c => c.Value.Parent == lp).Select(c => "<PlateDetail>" + Tag("Plate", c.Key) + Tag("Warehouse", c.Value.Warehouse) + Tag("Bin", c.Value.Bin) + "</PlateDetail>")) + "</Item>");
+            else
+                sb.Append(string.Concat(p.Lines.Select(l => "<Item>" + Tag("Stock", l[0]) + Tag("Quantity", l[1]) + "</Item>")));
+            return sb + "</LicensePlate></LicensePlateQuery>";
+        }
     }
 
     // ---- sessions ----
@@ -82,6 +127,8 @@ class Erp
             case "EDIGRC":
                 // The licence server's answer: always a refusal, never a registration.
                 throw new ErpException("Registration refused: this stand-in server registers no handhelds");
+            case "EDILPQ":
+                return PlateQuery(q);
             case "EDIQWL":
                 return "<WarehouseListQuery>" + string.Concat(warehouses.Select(w =>
                     "<Warehouse>" + Tag("WarehouseCode", w.Key) + Tag("Description", w.Value) + Tag("Bins", "Y") + "</Warehouse>")) + "</WarehouseListQuery>";

@@ -1,0 +1,317 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using SelbeNo;
+using Xunit;
+
+namespace SelbeNo.Tests
+{
+    /// <summary>
+    /// The license plate jobs, each screen opened as the run loop opens it, its plates looked up on
+    /// the ERP stand-in (plates 1 and 2 in FG bin A1, plate 3 on plate 1, plate 4 in RM) and its posts checked there.
+    /// </summary>
+    public class LicensePlateJobTests : IClassFixture<SysproServerFixture>
+    {
+        readonly SysproServerFixture server;
+        int seen;
+
+        public LicensePlateJobTests(SysproServerFixture server)
+        {
+            this.server = server;
+        }
+
+        /// <summary>Opens the screen of the program on the stand-in, runs the steps, posts, and closes it.</summary>
+        void Run(gclsInfo.eProgram program, Func<DirectForm> form, Action<DirectForm> steps)
+        {
+            DirectFormTests.Start();
+            try
+            {
+                GlobalInfo.Info.VelnoviaWCF = true;
+                GlobalInfo.Info.WebServices = server.Url + "VelnoviaWCFService/";
+                GlobalInfo.Info.OperatorCode = "ADMIN";
+                GlobalInfo.Info.Company = "0";
+                GlobalInfo.SYSPRO = null;
+                GlobalInfo.Info.InitializeSyspro();
+                GlobalInfo.SYSPRO.DisableRegistrationCheck();
+                GlobalInfo.Info.SetStockTable("Ask");
+                // A site that keeps stock in bins.
+                GlobalInfo.Info.Bins = true;
+                GlobalInfo.gblProgram = program;
+                seen = server.Received().SelectNodes("//Call").Count;
+                DirectForm frm = form();
+                DirectFormTests.Run(frm, delegate
+                {
+                    steps(frm);
+                    DirectFormTests.Scan(frm, "E", string.Empty);
+                });
+            }
+            finally
+            {
+                DirectFormTests.Stop();
+            }
+        }
+
+        static void Scans(DirectForm frm, params string[] scans)
+        {
+            for (int i = 0; i < scans.Length; i += 2)
+                DirectFormTests.Scan(frm, scans[i], scans[i + 1]);
+        }
+
+        static void ScansAndPost(DirectForm frm, params string[] scans)
+        {
+            Scans(frm, scans);
+            DirectFormTests.Scan(frm, "P", string.Empty);
+        }
+
+        /// <summary>The posts of this test, in order, as business object names.</summary>
+        string[] Posts()
+        {
+            return server.Received().SelectNodes("//Call").Cast<XmlElement>().Skip(seen).Select(c => c.GetAttribute("BusinessObject")).ToArray();
+        }
+
+        /// <summary>The last post of the business object in this test.</summary>
+        XmlElement Call(string bo)
+        {
+            var call = server.Received().SelectNodes("//Call").Cast<XmlElement>().Skip(seen).LastOrDefault(c => c.GetAttribute("BusinessObject") == bo);
+            Assert.True(call != null, bo + " not posted; posts: " + string.Join(",", Posts()) + "; boxes: " + string.Join(" / ", DirectFormTests.Boxes));
+            return call;
+        }
+
+        static string Text(XmlElement call, string part, string path)
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml(call[part].InnerText);
+            return doc.SelectSingleNode(path)?.InnerText;
+        }
+
+        static decimal Number(string s)
+        {
+            return decimal.Parse(s, CultureInfo.InvariantCulture);
+        }
+
+        [Fact]
+        public void CheckRemovesThePlateMissingFromTheParent()
+        {
+            // Plate 2 is scanned though not on plate 1; plate 3 is on plate 1 but not scanned.
+            Run(gclsInfo.eProgram.eLPCheck, () => My.MyProject.Forms.clsFrmLPCheck, frm =>
+            {
+                ScansAndPost(frm, "1", "1", "1", "2");
+                Button accept = (Button)frm.GetType().GetProperty("btnAccept", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(frm);
+                WaitFor(() => accept.Enabled);
+                // Accept sits under the list, off the panel in view; its click is raised directly.
+                typeof(Button).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(accept, new object[] { EventArgs.Empty });
+                Application.DoEvents();
+            });
+            Assert.Contains("Problems with plate check found", DirectFormTests.Boxes);
+            XmlElement remove = Call("EDILPD");
+            Assert.Equal("Remove", Text(remove, "XMLParameters", "//Action"));
+            Assert.EndsWith("1", Text(remove, "XMLIn", "//ParentPlate"));
+            Assert.EndsWith("3", Text(remove, "XMLIn", "//Item/Plate"));
+            XmlElement adjust = Call("INVTMA");
+            Assert.Equal("A100", Text(adjust, "XMLIn", "//Item/StockCode"));
+            Assert.Equal(-4m, Number(Text(adjust, "XMLIn", "//Item/Quantity")));
+            XmlElement master = Call("EDILPM");
+            Assert.EndsWith("3", Text(master, "XMLIn", "//LicensePlate/Plate"));
+            Assert.Equal("I", Text(master, "XMLIn", "//LicensePlate/Status[last()]"));
+        }
+
+        [Fact]
+        public void BinTransferMovesThePlateToTheNewBin()
+        {
+            Run(gclsInfo.eProgram.eLPBinTransfer, () => My.MyProject.Forms.clsFrmLPBinTransfers, frm => ScansAndPost(frm, "1", "2", "B", "A2"));
+            Call("INVTMB");
+            XmlElement master = Call("EDILPM");
+            Assert.EndsWith("2", Text(master, "XMLIn", "//LicensePlate/Plate"));
+            Assert.Equal("A2", Text(master, "XMLIn", "//LicensePlate/Bin"));
+        }
+
+        [Fact]
+        public void WarehouseTransferMovesThePlateToTheNewWarehouse()
+        {
+            Run(gclsInfo.eProgram.eLPWhseTransfer, () => My.MyProject.Forms.clsFrmLPWhseTransfers, frm =>
+            {
+                Scans(frm, "1", "2");
+                All(frm).First(c => c.Name == "tbWH").Text = "RM";
+                All(frm).First(c => c.Name == "tbBin").Text = "R1";
+                DirectFormTests.Scan(frm, "P", string.Empty);
+            });
+            Call("INVTMO");
+            XmlElement master = Call("EDILPM");
+            Assert.EndsWith("2", Text(master, "XMLIn", "//LicensePlate/Plate"));
+            Assert.Equal("RM", Text(master, "XMLIn", "//LicensePlate/Warehouse"));
+            Assert.Equal("R1", Text(master, "XMLIn", "//LicensePlate/Bin"));
+        }
+
+        [Theory]
+        [InlineData(gclsInfo.eProgram.eLPAddPlate, "Move")]
+        [InlineData(gclsInfo.eProgram.eLPDelPlate, "Remove")]
+        [InlineData(gclsInfo.eProgram.eLPMerge, "Merge")]
+        public void PlateOnPlateJobsPostThePlateWithTheirAction(gclsInfo.eProgram program, string action)
+        {
+            Func<DirectForm> form = () => program == gclsInfo.eProgram.eLPAddPlate ? (DirectForm)My.MyProject.Forms.clsFrmLPAddPlate
+                : program == gclsInfo.eProgram.eLPDelPlate ? (DirectForm)My.MyProject.Forms.clsFrmLPDelPlate : My.MyProject.Forms.clsFrmLPMerge;
+            Run(program, form, frm => ScansAndPost(frm, "1", "1", "1", "2"));
+            XmlElement detail = Call("EDILPD");
+            Assert.Equal(action, Text(detail, "XMLParameters", "//Action"));
+            Assert.EndsWith("1", Text(detail, "XMLIn", "//ParentPlate"));
+            Assert.EndsWith("2", Text(detail, "XMLIn", "//Item/Plate"));
+        }
+
+        [Fact]
+        public void AddStockPostsTheStockPutOnThePlate()
+        {
+            Run(gclsInfo.eProgram.eLPAddStock, () => My.MyProject.Forms.clsFrmLPAddStock, frm => ScansAndPost(frm, "1", "2", "S", "B200", "Q", "3"));
+            XmlElement detail = Call("EDILPD");
+            Assert.Equal("Move", Text(detail, "XMLParameters", "//Action"));
+            Assert.EndsWith("2", Text(detail, "XMLIn", "//ParentPlate"));
+            Assert.Equal("B200", Text(detail, "XMLIn", "//Item/StockCode"));
+            Assert.Equal(3m, Number(Text(detail, "XMLIn", "//Item/Quantity")));
+        }
+
+        [Fact]
+        public void JobIssueIssuesThePlateToTheJob()
+        {
+            Run(gclsInfo.eProgram.eLPJobIssues, () => My.MyProject.Forms.clsFrmLPJobIssues, frm => ScansAndPost(frm, "J", "J00001", "1", "2"));
+            Call("WIPTMI");
+            XmlElement master = Call("EDILPM");
+            Assert.Equal("Issue", Text(master, "XMLParameters", "//Action"));
+            Assert.EndsWith("2", Text(master, "XMLIn", "//LicensePlate/Plate"));
+            Assert.EndsWith("J00001", Text(master, "XMLIn", "//LicensePlate/Job"));
+        }
+
+        [Fact]
+        public void AdjustmentAddsTheStockToThePlatesBin()
+        {
+            Run(gclsInfo.eProgram.eLPAdjustments, () => My.MyProject.Forms.clsFrmLPAdjustments, frm => ScansAndPost(frm, "1", "2", "S", "B200", "Q", "2"));
+            XmlElement adjust = Call("INVTMA");
+            Assert.Equal("B200", Text(adjust, "XMLIn", "//Item/StockCode"));
+            Assert.Equal(2m, Number(Text(adjust, "XMLIn", "//Item/Quantity")));
+            Assert.Equal("A1", Text(adjust, "XMLIn", "//Item/BinLocation"));
+            XmlElement detail = Call("EDILPD");
+            Assert.EndsWith("2", Text(detail, "XMLIn", "//ParentPlate"));
+            Assert.Equal(2m, Number(Text(detail, "XMLIn", "//Item/Quantity")));
+        }
+
+        [Fact]
+        public void VerifyAdjustsThePlateDownToTheCountedQuantity()
+        {
+            // Plate 4 holds 5 of A100 in RM; 2 are counted.
+            Run(gclsInfo.eProgram.eLPVerify, () => My.MyProject.Forms.clsFrmLPVerify, frm => ScansAndPost(frm, "1", "4", "S", "A100", "Q", "2"));
+            XmlElement adjust = Call("INVTMA");
+            Assert.Equal("A100", Text(adjust, "XMLIn", "//Item/StockCode"));
+            Assert.Equal(-3m, Number(Text(adjust, "XMLIn", "//Item/Quantity")));
+            XmlElement detail = Call("EDILPD");
+            Assert.Equal("Remove", Text(detail, "XMLParameters", "//Action"));
+            Assert.Equal(3m, Number(Text(detail, "XMLIn", "//Item/Quantity")));
+        }
+
+        [Fact]
+        public void StockTakeTakesThePlate()
+        {
+            Run(gclsInfo.eProgram.eLPStockTakeBinSummary, () => My.MyProject.Forms.clsFrmLPStockTake, frm => ScansAndPost(frm, "1", "2"));
+            XmlElement take = Call("INVTSC");
+            Assert.Equal("FG", Text(take, "XMLIn", "//Item/WarehouseCode"));
+            Assert.Equal("B200", Text(take, "XMLIn", "//Item/StockCode"));
+            XmlElement master = Call("EDILPM");
+            Assert.Equal("Take", Text(master, "XMLParameters", "//Action"));
+            Assert.EndsWith("2", Text(master, "XMLIn", "//LicensePlate/Plate"));
+        }
+
+        [Fact]
+        public void NegativeJobIssueReturnsThePlateFromTheJob()
+        {
+            // Plate 5 is issued to job J00001.
+            Run(gclsInfo.eProgram.eLPJobIssuesNegative, () => My.MyProject.Forms.clsFrmLPJobIssuesNegative, frm => ScansAndPost(frm, "J", "J00001", "1", "5"));
+            Call("WIPTMI");
+            XmlElement master = Call("EDILPM");
+            Assert.Equal("NegativeIssue", Text(master, "XMLParameters", "//Action"));
+            Assert.EndsWith("5", Text(master, "XMLIn", "//LicensePlate/Plate"));
+            Assert.EndsWith("J00001", Text(master, "XMLIn", "//LicensePlate/Job"));
+        }
+
+        [Fact]
+        public void PurchaseOrderReceiptReceivesThePlateEnRouteIntoTheBin()
+        {
+            // Plate 6 is en route on purchase order P00001.
+            Run(gclsInfo.eProgram.eLPPOReceiptByLP, () => My.MyProject.Forms.clsFrmLPPOReceiptByLP, frm => ScansAndPost(frm, "O", "P00001", "1", "6", "B", "A2"));
+            Call("PORTOR");
+            XmlElement master = Call("EDILPM");
+            Assert.Equal("Receive", Text(master, "XMLParameters", "//Action"));
+            Assert.EndsWith("6", Text(master, "XMLIn", "//LicensePlate/Plate"));
+            Assert.EndsWith("P00001", Text(master, "XMLIn", "//LicensePlate/PurchaseOrder"));
+            Assert.Equal("A2", Text(master, "XMLIn", "//LicensePlate/Bin"));
+        }
+
+        [Fact]
+        public void StatusChangePostsTheChosenStatusAndReason()
+        {
+            Run(gclsInfo.eProgram.eLPStatusChange, () => My.MyProject.Forms.clsFrmLPStatusChange, frm =>
+            {
+                ((ComboBox)All(frm).First(c => c.Name == "boxStatus")).SelectedIndex = 1;
+                All(frm).First(c => c.Name == "tbReason").Text = "Damaged";
+                ScansAndPost(frm, "1", "2");
+            });
+            XmlElement master = Call("EDILPM");
+            Assert.Equal("Status", Text(master, "XMLParameters", "//Action"));
+            Assert.EndsWith("2", Text(master, "XMLIn", "//LicensePlate/Plate"));
+            Assert.Equal("I", Text(master, "XMLIn", "//LicensePlate/Status"));
+            Assert.Equal("Damaged", Text(master, "XMLIn", "//LicensePlate/StatusMessage"));
+        }
+
+        [Fact]
+        public void InterCompanyTransfersThePlateToTheCompany()
+        {
+            Run(gclsInfo.eProgram.eLPInterCompany, () => My.MyProject.Forms.clsFrmLPInterCompany, frm =>
+            {
+                All(frm).First(c => c.Name == "tbCompany").Text = "2";
+                ScansAndPost(frm, "1", "2");
+            });
+            XmlElement transfer = Call("EDILPT");
+            Assert.EndsWith("2", Text(transfer, "XMLIn", "//Plate"));
+            Assert.Equal("2", Text(transfer, "XMLIn", "//Company"));
+        }
+
+        [Fact]
+        public void LabelCreatesAPlateInTheContainer()
+        {
+            Run(gclsInfo.eProgram.eLPLabel, () => My.MyProject.Forms.clsFrmLPLabel, frm =>
+            {
+                All(frm).First(c => c.Name == "tbContainer").Text = "CARTON";
+                All(frm).First(c => c.Name == "tbLPQty").Text = "1";
+                DirectFormTests.Scan(frm, "P", string.Empty);
+            });
+            XmlElement master = Call("EDILPM");
+            Assert.Equal("CARTON", Text(master, "XMLIn", "//LicensePlate/Container"));
+        }
+
+        [Fact]
+        public void ReceiptFromInspectionPostsThePlatesInspectionReceipt()
+        {
+            Run(gclsInfo.eProgram.eLPReceiptFromInspection, () => My.MyProject.Forms.clsFrmLPReceiptFromInspection, frm => ScansAndPost(frm, "1", "2"));
+            XmlElement receipt = Call("WIPTAI");
+            Assert.EndsWith("2", Text(receipt, "XMLIn", "//Plate"));
+        }
+
+        /// <summary>Lets the screen work until the condition holds, for at most five seconds.</summary>
+        static void WaitFor(Func<bool> condition)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition() && clock.ElapsedMilliseconds < 5000)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> All(Control c)
+        {
+            foreach (Control k in c.Controls)
+            {
+                yield return k;
+                foreach (Control d in All(k)) yield return d;
+            }
+        }
+    }
+}
