@@ -22,14 +22,7 @@ namespace SelbeNo.Tests
         public void InspectionReceiptPostsWithinTheLinesOutstandingQuantity()
         {
             DirectFormTests.Start();
-            GlobalInfo.Info.VelnoviaWCF = true;
-            GlobalInfo.Info.WebServices = server.Url + "VelnoviaWCFService/";
-            GlobalInfo.Info.OperatorCode = "ADMIN";
-            GlobalInfo.Info.Company = "0";
-            GlobalInfo.SYSPRO = null;
-            GlobalInfo.Info.InitializeSyspro();
-            GlobalInfo.SYSPRO.DisableRegistrationCheck();
-            GlobalInfo.Info.SetStockTable("Ask");
+            server.ConnectScreens();
             GlobalInfo.gblProgram = gclsInfo.eProgram.eInspectionReceiptPO;
             DirectForm frm = My.MyProject.Forms.frmInspectionReceiptPO;
             DirectFormTests.Run(frm, delegate

@@ -28,14 +28,7 @@ namespace SelbeNo.Tests
             DirectFormTests.Start();
             try
             {
-                GlobalInfo.Info.VelnoviaWCF = true;
-                GlobalInfo.Info.WebServices = server.Url + "VelnoviaWCFService/";
-                GlobalInfo.Info.OperatorCode = "ADMIN";
-                GlobalInfo.Info.Company = "0";
-                GlobalInfo.SYSPRO = null;
-                GlobalInfo.Info.InitializeSyspro();
-                GlobalInfo.SYSPRO.DisableRegistrationCheck();
-                GlobalInfo.Info.SetStockTable("Ask");
+                server.ConnectScreens();
                 // A site that keeps stock in bins.
                 GlobalInfo.Info.Bins = true;
                 GlobalInfo.gblProgram = program;

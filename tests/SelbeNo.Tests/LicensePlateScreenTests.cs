@@ -22,15 +22,7 @@ namespace SelbeNo.Tests
         void Open(gclsInfo.eProgram program)
         {
             DirectFormTests.Start();
-            GlobalInfo.Info.VelnoviaWCF = true;
-            GlobalInfo.Info.WebServices = server.Url + "VelnoviaWCFService/";
-            GlobalInfo.Info.OperatorCode = "ADMIN";
-            GlobalInfo.Info.Company = "0";
-            GlobalInfo.SYSPRO = null;
-            GlobalInfo.Info.InitializeSyspro();
-            GlobalInfo.SYSPRO.DisableRegistrationCheck();
-            // A site whose stock codes are not all held on the handheld.
-            GlobalInfo.Info.SetStockTable("Ask");
+            server.ConnectScreens();
             GlobalInfo.gblProgram = program;
         }
 

@@ -50,6 +50,22 @@ namespace SelbeNo.Tests
             return doc;
         }
 
+        /// <summary>
+        /// Points the stored connection settings at the stand-in's WCF endpoint and lets the program make
+        /// its client, behind the registration check; stock codes unknown on the handheld are accepted.
+        /// </summary>
+        public void ConnectScreens()
+        {
+            GlobalInfo.Info.VelnoviaWCF = true;
+            GlobalInfo.Info.WebServices = Url + "VelnoviaWCFService/";
+            GlobalInfo.Info.OperatorCode = "ADMIN";
+            GlobalInfo.Info.Company = "0";
+            GlobalInfo.SYSPRO = null;
+            GlobalInfo.Info.InitializeSyspro();
+            GlobalInfo.SYSPRO.DisableRegistrationCheck();
+            GlobalInfo.Info.SetStockTable("Ask");
+        }
+
         public void Dispose()
         {
             server.Kill();
