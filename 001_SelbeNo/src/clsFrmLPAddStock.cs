@@ -893,7 +893,7 @@ namespace SelbeNo
                 }
 
                 CheckList(ListItemDetail.eItemType.Plate);
-                Clear(false);
+                base.Clear(false);
                 if (bLPCheck == eLPCheck.Post)
                 {
                     PerformPost();

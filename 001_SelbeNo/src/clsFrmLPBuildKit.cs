@@ -305,6 +305,8 @@ namespace SelbeNo
             }
 
             GlobalInfo.gblMessage.HideMessage();
+            // Listed as the post reads a scanned plate: "C:", then the plate after the "/".
+            AddToList("C: " + AskQuery.Container + " / " + tbLP.Text);
         
             bool Valid = true;
             // Every plate that passes the checks triggers a full post of the carton at once.

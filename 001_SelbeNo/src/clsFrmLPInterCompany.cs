@@ -129,11 +129,11 @@ namespace SelbeNo
                 LP.AskQuery = AskQuery;
             }
 
-            // Reprocess relaxes the transfer, active and hold checks together, while stock, stock
-            // take, top plate and warehouse checks always apply.
+            // Reprocess relaxes the transfer and active checks together (a plate on hold is not
+            // active), while stock, stock take, top plate and warehouse checks always apply.
             LP.CheckTransfer = !cbReprocess.Checked;
             LP.CheckActive = LP.CheckTransfer;
-            LP.CheckHold = LP.CheckTransfer;
+            LP.CheckHold = false;
             LP.CheckStock = true;
             LP.CheckStockTake = true;
             LP.CheckTopPlate = true;

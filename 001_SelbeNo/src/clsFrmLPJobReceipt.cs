@@ -112,6 +112,7 @@ namespace SelbeNo
 				if(!gmdlChecks.CheckQty(tbQuantity)) return false;
 				if(Post.Quantity > dQtyRemaining) { Window.mBoxError("Quantity entered over quantity remaining"); return false; }
 			}
+			else Post.Quantity = 1;
 			if(!gmdlChecks.CheckSerial(tbSerial)) return false;
 			if(tbSerial != null && tbSerial.Text.Length > 0) Post.AddSerial(tbSerial.Text, Post.Quantity);
 			if(!gmdlChecks.CheckLot(tbLot)) return false;

@@ -45,8 +45,8 @@ namespace SelbeNo
         {
             Post.ParentPlate = string.Empty;
             Post.Plate = string.Empty;
-            // A listed batch takes priority over the text box; the box is checked only when the
-            // list is empty.
+            // A listed batch takes priority over the text box; the box is checked, and posted,
+            // only when the list is empty.
             if (lbList.Items.Count > 0)
             {
                 for (int i = 1, loopTo = lbList.Items.Count; i <= loopTo; i++)
@@ -58,6 +58,8 @@ namespace SelbeNo
             }
             else if (!gmdlChecks.CheckLP(this.tbLP))
                 return false;
+            else
+                Post.PlateList.Add(new Post.PlateInfo { Plate = Post.Plate });
             GlobalInfo.gblMessage.ShowMessage("Updating License Plate");
             // Any other selection, including none, leaves Post.Status at whatever Post.Clear set.
             switch (this.cBoxStatus.Text)
