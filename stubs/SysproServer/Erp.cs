@@ -19,13 +19,15 @@ class Erp
 {
     class Stock { public string Description, Uom, SerialMethod = "N"; public Dictionary<string, Dictionary<string, decimal>> Bins = new Dictionary<string, Dictionary<string, decimal>>(); }
     class Unit { public int Number; public string IC = "", Serial = "", CoilType = ""; public bool OilTest; }
-    class Plate { public string Status = "A", Warehouse, Bin, Parent = "", Job = "", Order = ""; public List<string[]> Lines = new List<string[]>(); }  // line: stock, qty
+    class Plate { public string Status = "A", Container = "PALLET", Warehouse, Bin, Parent = "", Job = "", Order = ""; public List<string[]> Lines = new List<string[]>(); }  // line: stock, qty
 
     readonly object gate = new object();
     readonly Dictionary<string, string> sessions = new Dictionary<string, string>();
     readonly Dictionary<string, string> warehouses = new Dictionary<string, string> { { "FG", "Finished goods" }, { "RM", "Raw materials" } };
     readonly Dictionary<string, Stock> stock = new Dictionary<string, Stock>();
     readonly Dictionary<string, string[]> jobs = new Dictionary<string, string[]>();  // job -> component, warehouse, qty per
+    readonly Dictionary<string, string[]> made = new Dictionary<string, string[]>();  // job -> stock made, warehouse, qty to make, qty made
+    readonly Dictionary<string, string[]> boms = new Dictionary<string, string[]>();  // parent -> component, qty per
     readonly Dictionary<string, string[]> orders = new Dictionary<string, string[]>();  // purchase order -> stock, warehouse, outstanding qty
     readonly Dictionary<string, List<Unit>> loads = new Dictionary<string, List<Unit>>();
     readonly Dictionary<string, Plate> plates = new Dictionary<string, Plate>();
@@ -41,6 +43,8 @@ class Erp
         AddStock("B200", "Flat washer 10mm", "EA", "FG", "A1", 200);
         AddStock("K300", "Bolt kit", "KIT", "FG", "B1", 0);
         jobs["J00001"] = new[] { "A100", "FG", "2", "B200", "FG", "4" };
+        made["J00001"] = new[] { "K300", "FG", "10", "0" };
+        boms["K300"] = new[] { "A100", "1", "B200", "2" };
         orders["P00001"] = new[] { "B200", "FG", "10" };
         loads["L100"] = Enumerable.Range(1, 3).Select(n => new Unit { Number = n, Serial = "S100-" + n }).ToList();
         AddPlate(1, "", "FG", "A1", "A100", "10");
@@ -50,6 +54,7 @@ class Erp
         Plate issued = AddPlate(5, "", "FG", "A1", "A100", "2"), enRoute = AddPlate(6, "", "FG", "", "B200", "10");
         issued.Status = "J"; issued.Job = "J00001";
         enRoute.Status = "E"; enRoute.Order = "P00001";
+        AddPlate(7, "", "FG", "A1", "A100", "3").Job = "J00001";
     }
 
     void AddStock(string code, string description, string uom, string warehouse, params object[] binQty)
@@ -84,7 +89,7 @@ class Erp
             if (ret == "StockTake")
                 return "<PostStockTake>" + string.Concat(p.Lines.Select(l => "<Item>" + Tag("WarehouseCode", p.Warehouse) + Tag("StockCode", l[0])
                     + Tag("Bin", p.Bin) + Tag("Quantity", l[1]) + "</Item>")) + "</PostStockTake>";
-            var sb = new StringBuilder("<LicensePlateQuery><LicensePlate>" + Tag("Plate", lp) + Tag("StatusCode", p.Status) + Tag("Warehouse", p.Warehouse)
+            var sb = new StringBuilder("<LicensePlateQuery><LicensePlate>" + Tag("Plate", lp) + Tag("StatusCode", p.Status) + Tag("Container", p.Container) + Tag("Warehouse", p.Warehouse)
                 + Tag("Bin", p.Bin) + Tag("Parent", p.Parent) + Tag("Job", p.Job) + Tag("OriginalPO", p.Order));
             if (ret == "Plate")
                 sb.Append("<Item>" + string.Concat(p.Lines.Select(l => "<StockDetail>" + Tag("Stock", l[0]) + Tag("Quantity", l[1]) + Tag("Warehouse", p.Warehouse) + "</StockDetail>"))
@@ -92,6 +97,31 @@ class Erp
             else
                 sb.Append(string.Concat(p.Lines.Select(l => "<Item>" + Tag("Stock", l[0]) + Tag("Quantity", l[1]) + "</Item>")));
             return sb + "</LicensePlate></LicensePlateQuery>";
+        }
+    }
+
+    /// <summary>A plate added (EDILPM Add): the number given or the next one, in the container, warehouse and bin given.</summary>
+    string NewPlate(XmlElement master)
+    {
+        string lp = Text(master, "LicensePlate/Plate");
+        lock (gate)
+        {
+            if (lp.Length == 0) lp = LicensePlate(plates.Count + 1);
+            plates[lp] = new Plate { Container = Text(master, "LicensePlate/Container"), Warehouse = Text(master, "LicensePlate/Warehouse"), Bin = Text(master, "LicensePlate/Bin") };
+        }
+        return lp;
+    }
+
+    /// <summary>The items on the parent plate of a plate detail post once it is done: its stock lines and plates, with the post's items added or taken off.</summary>
+    int Count(XmlElement detail, string action)
+    {
+        Plate p;
+        string lp = Text(detail, "LicensePlate/ParentPlate");
+        int items = detail.SelectNodes("LicensePlate/Item").Count;
+        lock (gate)
+        {
+            int now = plates.TryGetValue(lp, out p) ? p.Lines.Count + plates.Values.Count(c => c.Parent == lp) : 0;
+            return Math.Max(0, action == "Remove" ? now - items : now + items);
         }
     }
 
@@ -129,6 +159,27 @@ class Erp
                 throw new ErpException("Registration refused: this stand-in server registers no handhelds");
             case "EDILPQ":
                 return PlateQuery(q);
+            case "WIPQRY":
+                {
+                    string job = Text(q, "Key/Job");
+                    string[] h, m;
+                    if (!made.TryGetValue(job, out h) || !jobs.TryGetValue(job, out m)) throw new ErpException("Job '" + job + "' not found");
+                    var sb = new StringBuilder("<WipQuery><JobHeader>" + Tag("Job", job) + Tag("StockCode", h[0]) + Tag("Warehouse", h[1]) + Tag("QtyToMake", h[2])
+                        + Tag("StockingQtyToMake", h[2]) + Tag("QtyManufactured", h[3]) + Tag("JobUnitOfMeasure", stock[h[0]].Uom) + Tag("Complete", "N") + "</JobHeader>");
+                    for (int i = 0; i < m.Length; i += 3)
+                        sb.Append("<MaterialAlloc>" + Tag("StockCode", m[i]) + Tag("Warehouse", m[i + 1]) + Tag("UnitQtyReqd", m[i + 2]) + Tag("Uom", stock[m[i]].Uom) + "</MaterialAlloc>");
+                    return sb + "</WipQuery>";
+                }
+            case "BOMQRY":
+                {
+                    string parent = Text(q, "Key/StockCode");
+                    string[] c;
+                    if (!boms.TryGetValue(parent, out c)) throw new ErpException("Stock code '" + parent + "' has no bill of materials");
+                    var sb = new StringBuilder("<BomQuery><Parent>" + Tag("StockCode", parent));
+                    for (int i = 0; i < c.Length; i += 2)
+                        sb.Append("<Component>" + Tag("Component", c[i]) + Tag("QtyPer", c[i + 1]) + Tag("StockUom", stock[c[i]].Uom) + "</Component>");
+                    return sb + "</Parent></BomQuery>";
+                }
             case "EDIQWL":
                 return "<WarehouseListQuery>" + string.Concat(warehouses.Select(w =>
                     "<Warehouse>" + Tag("WarehouseCode", w.Key) + Tag("Description", w.Value) + Tag("Bins", "Y") + "</Warehouse>")) + "</WarehouseListQuery>";
@@ -194,6 +245,8 @@ class Erp
         XmlElement root = Parse(xmlIn);
         int processed = 0, invalid = 0;
         var sb = new StringBuilder("<" + root.Name + ">");
+        if (bo == "EDILPM" && Text(Parse(parameters), ".//Action") == "Add") sb.Append(Tag("Plate", NewPlate(root)));
+        if (bo == "EDILPD" && Text(Parse(parameters), ".//Return") == "Count") sb.Append(Tag("Count", Count(root, Text(Parse(parameters), ".//Action")).ToString()));
         foreach (XmlElement item in root.SelectNodes("Item"))
         {
             sb.Append("<Item>");

@@ -39,6 +39,8 @@ namespace SelbeNo.Tests
                     steps(frm);
                     DirectFormTests.Scan(frm, "E", string.Empty);
                 });
+                // The next test of the screen opens a new one.
+                frm.Dispose();
             }
             finally
             {
@@ -70,6 +72,12 @@ namespace SelbeNo.Tests
             var call = server.Received().SelectNodes("//Call").Cast<XmlElement>().Skip(seen).LastOrDefault(c => c.GetAttribute("BusinessObject") == bo);
             Assert.True(call != null, bo + " not posted; posts: " + string.Join(",", Posts()) + "; boxes: " + string.Join(" / ", DirectFormTests.Boxes));
             return call;
+        }
+
+        /// <summary>The posts of the business object in this test, in order.</summary>
+        XmlElement[] Calls(string bo)
+        {
+            return server.Received().SelectNodes("//Call").Cast<XmlElement>().Skip(seen).Where(c => c.GetAttribute("BusinessObject") == bo).ToArray();
         }
 
         static string Text(XmlElement call, string part, string path)
@@ -244,7 +252,9 @@ namespace SelbeNo.Tests
             {
                 ((ComboBox)All(frm).First(c => c.Name == "boxStatus")).SelectedIndex = 1;
                 All(frm).First(c => c.Name == "tbReason").Text = "Damaged";
-                ScansAndPost(frm, "1", "2");
+                // The plate stays in its field: no list.
+                frm.tbLP.Text = "2";
+                DirectFormTests.Scan(frm, "P", string.Empty);
             });
             XmlElement master = Call("EDILPM");
             Assert.Equal("Status", Text(master, "XMLParameters", "//Action"));
@@ -259,8 +269,11 @@ namespace SelbeNo.Tests
             Run(gclsInfo.eProgram.eLPInterCompany, () => My.MyProject.Forms.clsFrmLPInterCompany, frm =>
             {
                 All(frm).First(c => c.Name == "tbCompany").Text = "2";
+                // Leaving the plate field looks the plate up.
+                frm.tbLP.Focus();
                 ScansAndPost(frm, "1", "2");
             });
+            Assert.Empty(DirectFormTests.Boxes);
             XmlElement transfer = Call("EDILPT");
             Assert.EndsWith("2", Text(transfer, "XMLIn", "//Plate"));
             Assert.Equal("2", Text(transfer, "XMLIn", "//Company"));
@@ -285,6 +298,124 @@ namespace SelbeNo.Tests
             Run(gclsInfo.eProgram.eLPReceiptFromInspection, () => My.MyProject.Forms.clsFrmLPReceiptFromInspection, frm => ScansAndPost(frm, "1", "2"));
             XmlElement receipt = Call("WIPTAI");
             Assert.EndsWith("2", Text(receipt, "XMLIn", "//Plate"));
+        }
+
+        [Fact]
+        public void AddPlateWithCreateNewParentMovesThePlateOntoANewParent()
+        {
+            Run(gclsInfo.eProgram.eLPAddPlate, () => My.MyProject.Forms.clsFrmLPAddPlate, frm =>
+            {
+                frm.cbCreateParent.Checked = true;
+                frm.tbLP.Text = "2";
+                DirectFormTests.Scan(frm, "P", string.Empty);
+            });
+            XmlElement master = Call("EDILPM");
+            Assert.Equal("PALLET", Text(master, "XMLIn", "//LicensePlate/Container"));
+            XmlElement detail = Call("EDILPD");
+            Assert.Equal("Move", Text(detail, "XMLParameters", "//Action"));
+            Assert.NotEqual(string.Empty, Text(detail, "XMLIn", "//ParentPlate"));
+            Assert.EndsWith("2", Text(detail, "XMLIn", "//Item/Plate"));
+        }
+
+        [Fact]
+        public void AddStockWithCreateNewParentPutsTheStockOnANewParent()
+        {
+            Run(gclsInfo.eProgram.eLPAddStock, () => My.MyProject.Forms.clsFrmLPAddStock, frm =>
+            {
+                frm.cbCreateParent.Checked = true;
+                ScansAndPost(frm, "S", "B200", "Q", "3");
+            });
+            Call("EDILPM");
+            XmlElement detail = Call("EDILPD");
+            Assert.Equal("Move", Text(detail, "XMLParameters", "//Action"));
+            Assert.NotEqual(string.Empty, Text(detail, "XMLIn", "//ParentPlate"));
+            Assert.Equal("B200", Text(detail, "XMLIn", "//Item/StockCode"));
+            Assert.Equal(3m, Number(Text(detail, "XMLIn", "//Item/Quantity")));
+        }
+
+        [Fact]
+        public void AddStockPostsAPlateScannedAsStock()
+        {
+            Run(gclsInfo.eProgram.eLPAddStock, () =>
+            {
+                // Stock codes are looked up on the ERP, so a plate is no stock code.
+                GlobalInfo.Info.SetStockTable("Query");
+                return My.MyProject.Forms.clsFrmLPAddStock;
+            }, frm => ScansAndPost(frm, "1", "1", "S", "2"));
+            XmlElement detail = Call("EDILPD");
+            Assert.EndsWith("1", Text(detail, "XMLIn", "//ParentPlate"));
+            Assert.EndsWith("2", Text(detail, "XMLIn", "//Item/Plate"));
+        }
+
+        [Fact]
+        public void BuildKitPutsTheScannedPlateAndTheBomPartsOnACarton()
+        {
+            // Kit K300 takes 1 of A100 and 2 of B200 a kit; plate 1 holds A100.
+            Run(gclsInfo.eProgram.eLPBuildKit, () => My.MyProject.Forms.clsFrmLPBuildKit, frm =>
+            {
+                frm.be.Focus();
+                Scans(frm, "S", "K300");
+                frm.tbExtra1.Text = "3";
+                frm.tbExtra2.Text = "QA";
+                Scans(frm, "1", "1");
+                All(frm).OfType<Button>().First(b => b.Text == "Add Plate").PerformClick();
+            });
+            XmlElement master = Call("EDILPM");
+            Assert.Equal("CARTON", Text(master, "XMLIn", "//LicensePlate/Container"));
+            XmlElement[] details = Calls("EDILPD");
+            Assert.Contains(details, d => (Text(d, "XMLIn", "//Item/Plate") ?? "").EndsWith("1"));
+            Assert.Contains(details, d => Text(d, "XMLIn", "//Item/StockCode") == "B200" && Number(Text(d, "XMLIn", "//Item/Quantity")) == 6m);
+        }
+
+        [Fact]
+        public void JobReceiptReceivesOneIntoTheCarton()
+        {
+            Run(gclsInfo.eProgram.eLPJobReceipt, () =>
+            {
+                GlobalInfo.Info.SaveInfo("CartonContainer", gclsInfo.eProgram.eUnknown, "CARTON");
+                return My.MyProject.Forms.clsFrmLPJobReceipt;
+            }, frm =>
+            {
+                frm.tbJob.Focus();
+                ScansAndPost(frm, "J", "J00001", "B", "B1");
+            });
+            XmlElement receipt = Call("WIPTJR");
+            Assert.EndsWith("J00001", Text(receipt, "XMLIn", "//Item/Job"));
+            Assert.Equal(1m, Number(Text(receipt, "XMLIn", "//Item/Quantity")));
+            XmlElement detail = Call("EDILPD");
+            Assert.Equal("K300", Text(detail, "XMLIn", "//Item/StockCode"));
+            Assert.Equal(1m, Number(Text(detail, "XMLIn", "//Item/Quantity")));
+        }
+
+        [Fact]
+        public void JobReceiptByPlateReceivesThePlatesJob()
+        {
+            // Plate 7 holds 3 of A100 made on job J00001.
+            Run(gclsInfo.eProgram.eLPJobReceiptByLP, () =>
+            {
+                // A site that issues the job's materials on its own.
+                GlobalInfo.Info.SaveInfo("AutoIssue", gclsInfo.eProgram.eJobReceipts, "No");
+                return My.MyProject.Forms.clsFrmLPJobReceiptByLP;
+            }, frm => ScansAndPost(frm, "1", "7", "B", "A2"));
+            XmlElement receipt = Call("EDITJR");
+            Assert.EndsWith("J00001", Text(receipt, "XMLIn", "//Job"));
+            Assert.Equal(3m, Number(Text(receipt, "XMLIn", "//Quantity")));
+            XmlElement detail = Call("EDILPD");
+            Assert.Equal("Update", Text(detail, "XMLParameters", "//Action"));
+            Assert.EndsWith("7", Text(detail, "XMLIn", "//ParentPlate"));
+        }
+
+        [Fact]
+        public void SplitMovesTheStockToANewPlate()
+        {
+            Run(gclsInfo.eProgram.eLPSplit, () => My.MyProject.Forms.clsFrmLPSplit, frm => ScansAndPost(frm, "1", "1", "S", "A100", "Q", "4"));
+            XmlElement master = Call("EDILPM");
+            Assert.Equal("PALLET", Text(master, "XMLIn", "//LicensePlate/Container"));
+            XmlElement[] details = Calls("EDILPD");
+            Assert.Equal(new[] { "Remove", "Add" }, details.Select(d => Text(d, "XMLParameters", "//Action")));
+            Assert.EndsWith("1", Text(details[0], "XMLIn", "//ParentPlate"));
+            Assert.NotEqual(Text(details[0], "XMLIn", "//ParentPlate"), Text(details[1], "XMLIn", "//ParentPlate"));
+            Assert.All(details, d => Assert.Equal(4m, Number(Text(d, "XMLIn", "//Item/Quantity"))));
         }
 
         /// <summary>Lets the screen work until the condition holds, for at most five seconds.</summary>
