@@ -418,6 +418,26 @@ namespace SelbeNo.Tests
             Assert.All(details, d => Assert.Equal(4m, Number(Text(d, "XMLIn", "//Item/Quantity"))));
         }
 
+        [Fact]
+        public void UpdateChangesThePlatesBin()
+        {
+            Run(gclsInfo.eProgram.eLPUpdate, () =>
+            {
+                GlobalInfo.Info.SaveInfo("AskBin", gclsInfo.eProgram.eLPUpdatePlate, "Yes");
+                return My.MyProject.Forms.clsFrmLPUpdate;
+            }, frm =>
+            {
+                frm.tbLP.Focus();
+                Scans(frm, "1", "2");
+                frm.tbBin.Text = "A2";
+                DirectFormTests.Scan(frm, "P", string.Empty);
+            });
+            XmlElement master = Call("EDILPM");
+            Assert.Equal("Update", Text(master, "XMLParameters", "//Action"));
+            Assert.EndsWith("2", Text(master, "XMLIn", "//LicensePlate/Plate"));
+            Assert.Equal("A2", Text(master, "XMLIn", "//LicensePlate/Bin"));
+        }
+
         /// <summary>Lets the screen work until the condition holds, for at most five seconds.</summary>
         static void WaitFor(Func<bool> condition)
         {
