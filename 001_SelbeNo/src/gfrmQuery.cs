@@ -277,6 +277,8 @@ namespace SelbeNo
 		/// </summary>
 		private void br(object s, EventArgs e)
 		{
+			// No longer current, so the next opening resets the prompt for its query type.
+			gmdlMain.CurrentForm = string.Empty;
 			this.DialogResult = DialogResult.OK;
 			this.Close();
 		}

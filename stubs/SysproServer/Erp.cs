@@ -27,6 +27,11 @@ class Erp
     readonly Dictionary<string, Stock> stock = new Dictionary<string, Stock>();
     readonly Dictionary<string, string[]> jobs = new Dictionary<string, string[]>();  // job -> component, warehouse, qty per
     readonly Dictionary<string, string[]> orders = new Dictionary<string, string[]>();  // purchase order -> stock, warehouse, outstanding qty
+    readonly Dictionary<string, string[]> salesOrders = new Dictionary<string, string[]>();  // sales order -> stock, warehouse, ordered qty
+    readonly Dictionary<string, string> dispatches = new Dictionary<string, string>();  // dispatch note -> sales order
+    readonly Dictionary<string, string> shipments = new Dictionary<string, string>();  // shipment -> dispatch note
+    readonly Dictionary<string, string[]> lots = new Dictionary<string, string[]>();  // lot -> stock, warehouse, bin, qty
+    readonly Dictionary<string, string[]> serials = new Dictionary<string, string[]>();  // serial -> stock, warehouse
     readonly Dictionary<string, List<Unit>> loads = new Dictionary<string, List<Unit>>();
     readonly Dictionary<string, Plate> plates = new Dictionary<string, Plate>();
     readonly Dictionary<string, string[]> queue = new Dictionary<string, string[]>();  // id -> BO, parameters, XMLIn, reply
@@ -42,7 +47,12 @@ class Erp
         AddStock("K300", "Bolt kit", "KIT", "FG", "B1", 0);
         jobs["J00001"] = new[] { "A100", "FG", "2", "B200", "FG", "4" };
         orders["P00001"] = new[] { "B200", "FG", "10" };
-        loads["L100"] = Enumerable.Range(1, 3).Select(n => new Unit { Number = n, Serial = "S100-" + n }).ToList();
+        salesOrders["S00001"] = new[] { "A100", "FG", "5", "B200", "FG", "20" };
+        dispatches["D00001"] = "S00001";
+        shipments["1"] = "D00001";
+        lots["LOT001"] = new[] { "B200", "FG", "A1", "50" };
+        serials["SN0001"] = new[] { "K300", "FG" };
+        loads["100"] = Enumerable.Range(1, 3).Select(n => new Unit { Number = n, Serial = "S100-" + n }).ToList();
         AddPlate(1, "", "FG", "A1", "A100", "10");
         AddPlate(2, "", "FG", "A1", "B200", "5");
         AddPlate(3, LicensePlate(1), "FG", "A1", "A100", "4");
@@ -93,6 +103,136 @@ class Erp
                 sb.Append(string.Concat(p.Lines.Select(l => "<Item>" + Tag("Stock", l[0]) + Tag("Quantity", l[1]) + "</Item>")));
             return sb + "</LicensePlate></LicensePlateQuery>";
         }
+    }
+
+    /// <summary>A handheld query (EDIQRY): a page of this server's data for the key asked, by the
+    /// query the parameters name; an unknown key is the query's error.</summary>
+    string QueryPage(string type, XmlElement q)
+    {
+        string key, title;
+        var rows = new List<string[]>();  // the first row holds the column heads
+        lock (gate)
+            switch (type)
+            {
+                case "InvQuery":
+                    {
+                        key = Text(q, "Key/StockCode");
+                        Stock s = FindStock(key);
+                        string[] only = Filter(q, "Warehouse");
+                        title = "Stock code " + key + " " + s.Description;
+                        rows.Add(new[] { "Warehouse", "Bin", "On hand" });
+                        foreach (var w in s.Bins.Where(w => only == null || only.Contains(w.Key)))
+                            rows.AddRange(w.Value.Select(b => new[] { w.Key, b.Key, Qty(b.Value) }));
+                        break;
+                    }
+                case "BinQuery":
+                    key = Text(q, "Key/Bin");
+                    title = "Bin " + key;
+                    rows.Add(new[] { "Stock code", "Warehouse", "On hand" });
+                    foreach (var s in stock)
+                        rows.AddRange(s.Value.Bins.Where(w => w.Value.ContainsKey(key)).Select(w => new[] { s.Key, w.Key, Qty(w.Value[key]) }));
+                    if (rows.Count == 1) throw new ErpException("Bin '" + key + "' not found");
+                    break;
+                case "SoQuery":
+                    key = Text(q, "Key/SalesOrder");
+                    title = "Sales order " + key;
+                    rows = OrderLines(Find(salesOrders, key, "Sales order"));
+                    break;
+                case "PoQuery":
+                    key = Text(q, "Key/PurchaseOrder");
+                    title = "Purchase order " + key;
+                    rows = OrderLines(Find(orders, key, "Purchase order"));
+                    break;
+                case "DispatchQuery":
+                    {
+                        key = Text(q, "Key/DispatchNote");
+                        string so = Find(dispatches, key, "Dispatch note");
+                        title = "Dispatch note " + key + " for sales order " + so;
+                        rows = OrderLines(salesOrders[so]);
+                        break;
+                    }
+                case "Shipment":
+                    {
+                        key = Text(q, "Key/Shipment").TrimStart('0');
+                        string note = Find(shipments, key, "Shipment");
+                        title = "Shipment " + key + " with dispatch note " + note;
+                        rows = OrderLines(salesOrders[dispatches[note]]);
+                        break;
+                    }
+                case "JobQuery":
+                    {
+                        key = Text(q, "Key/Job");
+                        string[] m = Find(jobs, key, "Job");
+                        title = "Job " + key;
+                        rows.Add(new[] { "Component", "Warehouse", "Qty per" });
+                        for (int i = 0; i < m.Length; i += 3) rows.Add(new[] { m[i], m[i + 1], m[i + 2] });
+                        break;
+                    }
+                case "LotQuery":
+                    key = Text(q, "Key/LotJob");
+                    title = "Lot " + key;
+                    rows.Add(new[] { "Stock code", "Warehouse", "Bin", "On hand" });
+                    rows.Add(Find(lots, key, "Lot"));
+                    break;
+                case "SerialQuery":
+                    {
+                        string[] serial = Filter(q, "SerialNumber"), code = Filter(q, "StockCode");
+                        key = serial != null ? serial[0] : code != null ? code[0] : "";
+                        title = "Serial " + key;
+                        rows.Add(new[] { "Serial", "Stock code", "Warehouse" });
+                        rows.AddRange(serials.Where(x => (serial == null || x.Key == serial[0]) && (code == null || x.Value[0] == code[0]))
+                            .Select(x => new[] { x.Key, x.Value[0], x.Value[1] }));
+                        if (rows.Count == 1) throw new ErpException("Serial '" + key + "' not found");
+                        break;
+                    }
+                case "PalletCartonQuery":
+                case "LPSummary":
+                case "LPDetail":
+                case "LPList":
+                    {
+                        key = Text(q, type == "PalletCartonQuery" ? "Key/PalletCarton" : "Plate");
+                        Plate p = Find(plates, key, "License plate");
+                        title = "License plate " + key + " in " + p.Warehouse + " " + p.Bin;
+                        rows.Add(new[] { "Stock code / plate", "Quantity" });
+                        rows.AddRange(p.Lines.Select(l => new[] { l[0], l[1] }));
+                        rows.AddRange(plates.Where(c => c.Value.Parent == key).Select(c => new[] { c.Key, "" }));
+                        break;
+                    }
+                case "LPListBySO":
+                case "LPStockCode":
+                    key = Text(q, type == "LPListBySO" ? "SalesOrder" : "StockCode");
+                    title = "License plates for " + key;
+                    rows.Add(new[] { "Plate", "Warehouse", "Bin" });
+                    rows.AddRange(plates.Where(p => type == "LPListBySO" ? p.Value.Order == key : p.Value.Lines.Any(l => l[0] == key))
+                        .Select(p => new[] { p.Key, p.Value.Warehouse, p.Value.Bin }));
+                    if (rows.Count == 1) throw new ErpException("No license plates for '" + key + "'");
+                    break;
+                default:
+                    throw new ErpException("Query " + type + " is not available on this server");
+            }
+        return "<html><head><title>" + SecurityElement.Escape(title) + "</title></head><body><h3>" + SecurityElement.Escape(title) + "</h3><table>"
+            + string.Concat(rows.Select(r => "<tr>" + string.Concat(r.Select(c => Tag("td", c))) + "</tr>")) + "</table></body></html>";
+    }
+
+    static List<string[]> OrderLines(string[] l)
+    {
+        var rows = new List<string[]> { new[] { "Line", "Stock code", "Warehouse", "Quantity" } };
+        for (int i = 0; i < l.Length; i += 3) rows.Add(new[] { (i / 3 + 1).ToString(), l[i], l[i + 1], l[i + 2] });
+        return rows;
+    }
+
+    static T Find<T>(Dictionary<string, T> data, string key, string what)
+    {
+        T found;
+        if (!data.TryGetValue(key, out found)) throw new ErpException(what + " '" + key + "' not found");
+        return found;
+    }
+
+    /// <summary>The values a query's filter on the field asks for; null where it asks for all.</summary>
+    static string[] Filter(XmlElement q, string field)
+    {
+        XmlElement filter = q.SelectSingleNode("Filter/" + field) as XmlElement;
+        return filter != null && filter.GetAttribute("FilterType") != "A" ? filter.GetAttribute("FilterValue").Split(',') : null;
     }
 
     // ---- sessions ----
@@ -147,8 +287,7 @@ class Erp
                 {
                     string code = Text(q, "Key/StockCode");
                     Stock s = FindStock(code);
-                    XmlElement filter = q.SelectSingleNode("Filter/Warehouse") as XmlElement;
-                    string[] only = filter != null && filter.GetAttribute("FilterType") != "A" ? filter.GetAttribute("FilterValue").Split(',') : null;
+                    string[] only = Filter(q, "Warehouse");
                     var sb = new StringBuilder("<InvQuery><StockItem>" + Tag("StockCode", code) + Tag("Description", s.Description)
                         + Tag("StockUom", s.Uom) + Tag("SerialMethod", s.SerialMethod));
                     lock (gate)
@@ -191,6 +330,7 @@ class Erp
     string DoPost(string bo, string parameters, string xmlIn)
     {
         if (bo == "EDIGCM") return "<Post>" + Tag("Message", "Document " + Text(Parse(parameters), "ID") + " posted") + "</Post>";
+        if (bo == "EDIQRY") return QueryPage(Text(Parse(parameters), "Query"), Parse(xmlIn));
         XmlElement root = Parse(xmlIn);
         int processed = 0, invalid = 0;
         var sb = new StringBuilder("<" + root.Name + ">");
@@ -319,6 +459,7 @@ class Erp
                     {
                         Unit u = LtmUnit(p("LoadNum"), int.Parse(p("UnitNum")));
                         if (u == null) return LtmRows(1, "Unit " + p("UnitNum") + " not found on load " + p("LoadNum"));
+                        if (p("Assign_IC") == "no") return LtmRows(0, u.Serial);  // the lookup: the unit's serial
                         if (u.IC.Length > 0) return LtmRows(1, "Unit already has IC " + u.IC);
                         if (loads.Values.SelectMany(l => l).Any(x => x.IC == p("ICNum"))) return LtmRows(1, "IC " + p("ICNum") + " is already assigned");
                         u.IC = p("ICNum"); u.OilTest = p("OilTest") == "true"; u.CoilType = p("CoilType");
@@ -328,6 +469,7 @@ class Erp
                     {
                         Unit u = loads.Values.SelectMany(l => l).FirstOrDefault(x => x.IC.Length > 0 && x.IC == p("ICNum"));
                         if (u == null) return LtmRows(1, "IC " + p("ICNum") + " is not assigned");
+                        if (p("Unassign_IC") == "no") return LtmRows(0, u.Serial);  // the lookup: the serial of the IC's unit
                         u.IC = "";
                         return LtmRows(0, "IC " + p("ICNum") + " unassigned");
                     }

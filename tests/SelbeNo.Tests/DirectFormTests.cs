@@ -50,10 +50,10 @@ namespace SelbeNo.Tests
         }
 
         /// <summary>
-        /// Shows the screen modally, runs Steps once it is shown, and fails if the screen does
-        /// not close by itself within ten seconds.
+        /// Shows the screen modally (or runs Show, which shows it), runs Steps once it is shown, and
+        /// fails if the screen does not close by itself within ten seconds.
         /// </summary>
-        internal static void Run(DirectForm frm, Action Steps)
+        internal static void Run(Form frm, Action Steps, Action Show = null)
         {
             Boxes.Clear();
             Timer boxes = new Timer();
@@ -76,7 +76,7 @@ namespace SelbeNo.Tests
             frm.Shown += delegate { Steps(); };
             boxes.Start();
             guard.Start();
-            frm.ShowDialog();
+            if (Show == null) frm.ShowDialog(); else Show();
             boxes.Stop();
             guard.Stop();
             Assert.False(timedOut, "the screen did not close from the chain: " + string.Join(" / ", Boxes));

@@ -226,9 +226,9 @@ namespace SelbeNo.Tests
         {
             var ltm = new ltmCls();
             ltm.Server = server.Url;
-            Assert.True(ltm.AssignIC("L100", 3, "IC-T1", "tester", "HH01", false, "Y", "C"), ltm.ErrorString);
+            Assert.True(ltm.AssignIC("100", 3, "IC-T1", "tester", "HH01", false, "Y", "C"), ltm.ErrorString);
             Assert.Equal("IC IC-T1 assigned to unit 3", ltm.ReturnMessage);
-            Assert.False(ltm.AssignIC("L100", 1, "IC-T1", "tester", "HH01", false, "Y", "C"));
+            Assert.False(ltm.AssignIC("100", 1, "IC-T1", "tester", "HH01", false, "Y", "C"));
             Assert.Equal("IC IC-T1 is already assigned", ltm.ReturnMessage);
 
             Assert.True(ltm.ReviewUnit("IC-T1", ""));
