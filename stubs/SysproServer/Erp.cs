@@ -17,7 +17,7 @@ class ErpException : Exception
 
 class Erp
 {
-    class Stock { public string Description, Uom, SerialMethod = "N"; public Dictionary<string, Dictionary<string, decimal>> Bins = new Dictionary<string, Dictionary<string, decimal>>(); }
+    class Stock { public string Description, Uom, SerialMethod = "N"; public decimal Cost; public Dictionary<string, Dictionary<string, decimal>> Bins = new Dictionary<string, Dictionary<string, decimal>>(); }
     class Unit { public int Number; public string IC = "", Serial = "", CoilType = ""; public bool OilTest; }
     class Plate { public string Status = "A", Warehouse, Bin, Parent = "", Job = "", Order = ""; public List<string[]> Lines = new List<string[]>(); }  // line: stock, qty
 
@@ -32,6 +32,7 @@ class Erp
     readonly Dictionary<string, string> shipments = new Dictionary<string, string>();  // shipment -> dispatch note
     readonly Dictionary<string, string[]> lots = new Dictionary<string, string[]>();  // lot -> stock, warehouse, bin, qty
     readonly Dictionary<string, string[]> serials = new Dictionary<string, string[]>();  // serial -> stock, warehouse
+    readonly Dictionary<string, string[]> transits = new Dictionary<string, string[]>();  // GIT reference -> from and to warehouse, stock, outstanding qty
     readonly Dictionary<string, List<Unit>> loads = new Dictionary<string, List<Unit>>();
     readonly Dictionary<string, Plate> plates = new Dictionary<string, Plate>();
     readonly Dictionary<string, string[]> queue = new Dictionary<string, string[]>();  // id -> BO, parameters, XMLIn, reply
@@ -45,6 +46,7 @@ class Erp
         AddStock("A100", null, null, "RM", "", 100);
         AddStock("B200", "Flat washer 10mm", "EA", "FG", "A1", 200);
         AddStock("K300", "Bolt kit", "KIT", "FG", "B1", 0);
+        stock["A100"].Cost = 0.25m; stock["B200"].Cost = 0.05m; stock["K300"].Cost = 3m;
         jobs["J00001"] = new[] { "A100", "FG", "2", "B200", "FG", "4" };
         orders["P00001"] = new[] { "B200", "FG", "10" };
         salesOrders["S00001"] = new[] { "A100", "FG", "5", "B200", "FG", "20" };
@@ -52,6 +54,7 @@ class Erp
         shipments["1"] = "D00001";
         lots["LOT001"] = new[] { "B200", "FG", "A1", "50" };
         serials["SN0001"] = new[] { "K300", "FG" };
+        transits["GIT001"] = new[] { "FG", "RM", "A100", "5" };
         loads["100"] = Enumerable.Range(1, 3).Select(n => new Unit { Number = n, Serial = "S100-" + n }).ToList();
         AddPlate(1, "", "FG", "A1", "A100", "10");
         AddPlate(2, "", "FG", "A1", "B200", "5");
@@ -272,6 +275,18 @@ class Erp
             case "EDIQWL":
                 return "<WarehouseListQuery>" + string.Concat(warehouses.Select(w =>
                     "<Warehouse>" + Tag("WarehouseCode", w.Key) + Tag("Description", w.Value) + Tag("Bins", "Y") + "</Warehouse>")) + "</WarehouseListQuery>";
+            case "INVQGT":
+                {
+                    string gtr = Text(q, "Key/GtrReference");
+                    string[] t;
+                    lock (gate)
+                    {
+                        t = Find(transits, gtr, "GIT reference");
+                        return "<GoodsInTransitQuery><GoodsInTransitItem>" + Tag("GtrReference", gtr) + Tag("SourceWarehouse", t[0]) + Tag("TargetWarehouse", t[1])
+                            + string.Concat(Enumerable.Range(0, (t.Length - 2) / 2).Select(i => "<GoodsInTransitDetail>" + Tag("Line", (i + 1).ToString())
+                                + Tag("StockCode", t[2 + 2 * i]) + Tag("OutstandingQty", t[3 + 2 * i]) + "</GoodsInTransitDetail>")) + "</GoodsInTransitItem></GoodsInTransitQuery>";
+                    }
+                }
             case "PORQRY":
                 {
                     string po = Text(q, "Key/PurchaseOrder");
@@ -293,7 +308,7 @@ class Erp
                     lock (gate)
                         foreach (var w in s.Bins.Where(w => only == null || only.Contains(w.Key)))
                         {
-                            sb.Append("<WarehouseItem>" + Tag("Warehouse", w.Key) + Tag("QtyOnHand", Qty(w.Value.Values.Sum())));
+                            sb.Append("<WarehouseItem>" + Tag("Warehouse", w.Key) + Tag("QtyOnHand", Qty(w.Value.Values.Sum())) + Tag("Current", Qty(s.Cost)));
                             foreach (var b in w.Value.Where(b => b.Key.Length > 0))
                                 sb.Append("<BinItem>" + Tag("Bin", b.Key) + Tag("QtyOnHand", Qty(b.Value)) + "</BinItem>");
                             sb.Append("</WarehouseItem>");

@@ -30,13 +30,19 @@ namespace SelbeNo.Tests
             GlobalInfo.OpenDatabases(false);
         }
 
-        /// <summary>Runs the scans on the screen, posts, closes it, and returns the last post of the business object.</summary>
+        /// <summary>
+        /// Runs the scans on the screen (a code starting "tb" names a box typed into instead), posts,
+        /// closes it, and returns the last post of the business object.
+        /// </summary>
         XmlElement Posted(DirectForm frm, string bo, params string[] scans)
         {
             DirectFormTests.Run(frm, delegate
             {
                 for (int i = 0; i < scans.Length; i += 2)
-                    DirectFormTests.Scan(frm, scans[i], scans[i + 1]);
+                    if (scans[i].StartsWith("tb"))
+                        frm.Controls.Find(scans[i], true).Single().Text = scans[i + 1];
+                    else
+                        DirectFormTests.Scan(frm, scans[i], scans[i + 1]);
                 DirectFormTests.Scan(frm, "P", string.Empty);
                 DirectFormTests.Scan(frm, "E", string.Empty);
             });
@@ -56,6 +62,82 @@ namespace SelbeNo.Tests
         static decimal Number(XmlElement call, string path)
         {
             return decimal.Parse(Text(call, "XMLIn", path), CultureInfo.InvariantCulture);
+        }
+
+        [Fact]
+        public void CycleCountPostsTheQuantityCounted()
+        {
+            Open(gclsInfo.eProgram.eDirectCycleCounting);
+            XmlElement call = Posted(My.MyProject.Forms.frmDirectCycleCounting, "INVTCR", "tbCycleCount", "CC01", "W", "FG", "S", "A100", "Q", "7");
+            Assert.Equal("CC01", Text(call, "XMLParameters", "//Key/CycleCount"));
+            Assert.Equal("A100", Text(call, "XMLIn", "//PostCycleCountCapture/Item/StockCode"));
+            Assert.Equal(7m, Number(call, "//Item/QtyCaptured"));
+        }
+
+        [Fact]
+        public void RequisitionPostsTheStockRequested()
+        {
+            Open(gclsInfo.eProgram.eRequisitions);
+            XmlElement call = Posted(My.MyProject.Forms.frmDirectRequisitions, "PORTRQ", "tbRequisition", "R0001", "S", "B200", "Q", "4");
+            Assert.Equal("R0001", Text(call, "XMLIn", "//PostRequisition/Item/RequisitionNumber"));
+            Assert.Equal("B200", Text(call, "XMLIn", "//Item/StockCode"));
+            Assert.Equal(4m, Number(call, "//Item/Quantity"));
+        }
+
+        [Fact]
+        public void StockChangeMovesTheQuantityToTheNewCode()
+        {
+            Open(gclsInfo.eProgram.eStockChange);
+            XmlElement call = Posted(My.MyProject.Forms.frmStockChange, "INVTMR", "W", "FG", "S", "B200", "Q", "2", "tbtbNewStock", "A100");
+            XmlElement taken = server.Received().SelectNodes("//Call[@BusinessObject='INVTMA']").Cast<XmlElement>().Last();
+            Assert.Equal("B200", Text(taken, "XMLIn", "//Item/StockCode"));
+            Assert.Equal(-2m, decimal.Parse(Text(taken, "XMLIn", "//Item/Quantity"), CultureInfo.InvariantCulture));
+            Assert.Equal("A100", Text(call, "XMLIn", "//PostInvReceipts/Item/StockCode"));
+            Assert.Equal(2m, Number(call, "//Item/Quantity"));
+            // At the old code's cost.
+            Assert.Equal(0.05m, Number(call, "//Item/UnitCost"));
+        }
+
+        [Fact]
+        public void WarehouseTransferPostsToTheOtherWarehouse()
+        {
+            Open(gclsInfo.eProgram.eWarehouse);
+            XmlElement call = Posted(My.MyProject.Forms.frmWarehouse, "INVTMO", "W", "FG", "S", "A100", "Q", "3", "tbToWhse", "RM");
+            Assert.Equal("FG", Text(call, "XMLIn", "//PostInvWhTransferOut/Item/FromWarehouse"));
+            Assert.Equal("RM", Text(call, "XMLIn", "//Item/ToWarehouse"));
+            Assert.Equal("A100", Text(call, "XMLIn", "//Item/StockCode"));
+            Assert.Equal(3m, Number(call, "//Item/Quantity"));
+        }
+
+        [Fact]
+        public void GITInReceivesTheTransferOfItsReference()
+        {
+            Open(gclsInfo.eProgram.eWIPReceipt);
+            // The GIT reference is the screen's first field, which a scan with no code fills.
+            XmlElement call = Posted(My.MyProject.Forms.frmGITIn, "INVTMI", "", "GIT001", "S", "A100", "Q", "3");
+            Assert.Equal("GIT001", Text(call, "XMLIn", "//PostInvWhTransferIn/Item/Reference"));
+            Assert.Equal("A100", Text(call, "XMLIn", "//Item/StockCode"));
+            Assert.Equal(3m, Number(call, "//Item/Quantity"));
+        }
+
+        [Fact]
+        public void LabelPrintsTheLabelsAsked()
+        {
+            Open(gclsInfo.eProgram.eLabels);
+            XmlElement call = Posted(My.MyProject.Forms.frmLabels, "EDISCL", "S", "A100", "Q", "2", "tbLabelQty", "3");
+            Assert.Equal("A100", Text(call, "XMLParameters", "/LabelPrint/StockCode"));
+            Assert.Equal("2", Text(call, "XMLParameters", "/LabelPrint/Quantity"));
+            Assert.Equal("3", Text(call, "XMLParameters", "/LabelPrint/LabelCount"));
+        }
+
+        [Fact]
+        public void DocumentPrintsForTheStockCode()
+        {
+            Open(gclsInfo.eProgram.eDocuments);
+            XmlElement call = Posted(My.MyProject.Forms.frmDocuments, "EDISCL", "S", "B200", "Q", "5", "tbDocumentCode", "PACK");
+            Assert.Equal("B200", Text(call, "XMLParameters", "/LabelPrint/StockCode"));
+            Assert.Equal("5", Text(call, "XMLParameters", "/LabelPrint/Quantity"));
+            Assert.Equal("PACK", Text(call, "XMLParameters", "/LabelPrint/LabelCode"));
         }
 
         [Fact]
