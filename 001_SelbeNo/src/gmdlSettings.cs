@@ -808,8 +808,8 @@ namespace SelbeNo
                     GlobalInfo.Info.SaveInfo("Script", program, action2, "Active", false);
                     break;
                 // Each Release element is one question for ship release, stored in three rows
-                // under the key "Q" plus the counter. Counter 3 gives "Q3", and a missing counter
-                // gives plain "Q". DisplayOnly is saved with the Line row, Required with the
+                // under the key "Q" plus the counter in five digits, as the release screen reads
+                // them. Counter 3 gives "Q00003". DisplayOnly is saved with the Line row, Required with the
                 // Question row, and the Location row always has false.
                 case "Release":
                     string Cnumber = string.Empty;
@@ -841,6 +841,7 @@ namespace SelbeNo
                     // Both a line and a question are needed. Otherwise nothing for this counter is
                     // written.
                     if (string.IsNullOrEmpty(Cline) || string.IsNullOrEmpty(Cquestion)) break;
+                    Cnumber = Cnumber.PadLeft(5, '0');
                     GlobalInfo.Info.SaveInfo("Q" + Cnumber, "Line", gclsInfo.eProgram.eShipRelease, false, CdisplayOnly, 0, Cline);
                     GlobalInfo.Info.SaveInfo("Q" + Cnumber, "Question", gclsInfo.eProgram.eShipRelease, false, Crequired, 0, Cquestion);
                     GlobalInfo.Info.SaveInfo("Q" + Cnumber, "Location", gclsInfo.eProgram.eShipRelease, false, false, 0, Clocation);
