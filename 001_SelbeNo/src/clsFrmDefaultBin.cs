@@ -59,7 +59,12 @@ namespace SelbeNo
 				tbBin.Focus();
 				return false;
 			}
-			if (!Post.PerformEDIGSW() || Window.mBoxPostError())
+			if (!Post.PerformEDIGSW())
+			{
+				Window.mBoxError("Unable to update the default bin");
+				return false;
+			}
+			if (Window.mBoxPostError())
 				return false;
 			Clear(false);
 			return true;
@@ -73,7 +78,12 @@ namespace SelbeNo
 			tbBin.Text = "";
 			if (!CheckFields())
 				return;
-			if (!Post.PerformEDIGSW() || Window.mBoxPostError())
+			if (!Post.PerformEDIGSW())
+			{
+				Window.mBoxError("Unable to query the default bin");
+				return;
+			}
+			if (Window.mBoxPostError())
 				return;
 			XmlNodeList Bins = Post.XMLReturn.GetElementsByTagName("DefaultBin");
 			if (Bins.Count > 0)
