@@ -22,7 +22,7 @@ namespace SelbeNo.Tests
         readonly List<string> Boxes = new List<string>();
         readonly HashSet<Form> Activated = new HashSet<Form>();
 
-        static string DemoFolder()
+        internal static string DemoFolder()
         {
             for (DirectoryInfo d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
             {
@@ -167,7 +167,7 @@ namespace SelbeNo.Tests
                 Assert.Equal(new[] { "Adjustments", "Back Flushing", "Bin Transfers", "Job Issues", "Job Receipts", "Warehouse Transfers" }, modules.Take(6));
                 Assert.Contains("Receiving", modules);
                 Assert.Contains("License Plates", modules);
-                Assert.Equal(30, modules.Count);
+                Assert.Equal(31, modules.Count);
                 Assert.Equal(new[] { 2, 2, 1 }, loaded);
             }
             finally
