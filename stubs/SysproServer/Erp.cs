@@ -1,6 +1,6 @@
 // Stand-in for the ERP behind the web services, a host this machine lacks: sessions, a small stock,
-// warehouse, job and load data of its own, the business objects SelbeNo calls on it, and a record of
-// every post it receives. Its registration check (EDIGRC) always refuses.
+// warehouse, job, sales order, shipment and load data of its own, the business objects SelbeNo calls on
+// it, and a record of every post it receives. Its registration check (EDIGRC) always refuses.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -27,6 +27,9 @@ class Erp
     readonly Dictionary<string, Stock> stock = new Dictionary<string, Stock>();
     readonly Dictionary<string, string[]> jobs = new Dictionary<string, string[]>();  // job -> component, warehouse, qty per
     readonly Dictionary<string, string[]> orders = new Dictionary<string, string[]>();  // purchase order -> stock, warehouse, outstanding qty
+    readonly Dictionary<string, decimal[]> salesLines = new Dictionary<string, decimal[]>();  // sales order -> order, ship, back order qty of its one line
+    readonly Dictionary<string, string[]> salesOrders = new Dictionary<string, string[]>();  // sales order -> customer, line stock, line warehouse
+    readonly Dictionary<string, string> shipments = new Dictionary<string, string>();  // shipment -> status code
     readonly Dictionary<string, List<Unit>> loads = new Dictionary<string, List<Unit>>();
     readonly Dictionary<string, Plate> plates = new Dictionary<string, Plate>();
     readonly Dictionary<string, string[]> queue = new Dictionary<string, string[]>();  // id -> BO, parameters, XMLIn, reply
@@ -42,6 +45,11 @@ class Erp
         AddStock("K300", "Bolt kit", "KIT", "FG", "B1", 0);
         jobs["J00001"] = new[] { "A100", "FG", "2", "B200", "FG", "4" };
         orders["P00001"] = new[] { "B200", "FG", "10" };
+        salesOrders["100"] = new[] { "C001", "A100", "FG" };
+        salesLines["100"] = new decimal[] { 5, 2, 3 };
+        salesOrders["101"] = new[] { "C001", "B200", "FG" };
+        salesLines["101"] = new decimal[] { 4, 4, 0 };
+        shipments["1"] = "I";
         loads["L100"] = Enumerable.Range(1, 3).Select(n => new Unit { Number = n, Serial = "S100-" + n }).ToList();
         AddPlate(1, "", "FG", "A1", "A100", "10");
         AddPlate(2, "", "FG", "A1", "B200", "5");
@@ -143,6 +151,28 @@ class Erp
                             + Tag("MOutstandingQty", l[i + 2]) + Tag("MOrderUom", stock[l[i]].Uom) + Tag("MStockingUom", stock[l[i]].Uom) + "</Merchandise></PurchaseOrderLine>");
                     return sb + "</PorDetail>";
                 }
+            case "SORQRY":
+                {
+                    string so = Text(q, "Key/SalesOrder").TrimStart('0');
+                    string[] o;
+                    if (!salesOrders.TryGetValue(so, out o)) throw new ErpException("Sales order '" + so + "' not found");
+                    decimal[] l;
+                    lock (gate) l = (decimal[])salesLines[so].Clone();
+                    return "<SorDetail>" + Tag("SalesOrder", so) + Tag("Customer", o[0]) + Tag("OrderStatus", "1") + "<SalesOrderLine><Merchandise>" + Tag("SalesOrderLine", "1")
+                        + Tag("MStockCode", o[1]) + Tag("MWarehouse", o[2]) + Tag("MOrderQty", Qty(l[0])) + Tag("MShipQty", Qty(l[1])) + Tag("MStockQtyToShp", Qty(l[1]))
+                        + Tag("MBackOrderQty", Qty(l[2])) + "</Merchandise></SalesOrderLine></SorDetail>";
+                }
+            case "EDIQSH":
+                {
+                    string number = Text(q, "Key/Shipment").TrimStart('0'), code;
+                    lock (gate) if (!shipments.TryGetValue(number, out code)) throw new ErpException("Shipment '" + number + "' not found");
+                    return "<ShipmentQuery><Shipment><Header>" + Tag("Number", number) + Tag("Status", code == "I" ? "Open" : "Released") + Tag("StatusCode", code)
+                        + "</Header></Shipment></ShipmentQuery>";
+                }
+            case "EDIQCV":
+                // A custom form's post: the fields go to the named script, which this stand-in runs as a record of them.
+                Record("Query", bo, "", xmlIn);
+                return "<CustomValidation>" + Tag("Status", "Success") + Tag("Message", "Function " + Text(q, "Function") + " received") + "</CustomValidation>";
             case "INVQRY":
                 {
                     string code = Text(q, "Key/StockCode");
@@ -197,7 +227,7 @@ class Erp
         foreach (XmlElement item in root.SelectNodes("Item"))
         {
             sb.Append("<Item>");
-            string error = bo == "INVTMA" ? Adjust(item) : null;
+            string error = bo == "INVTMA" ? Adjust(item) : bo == "SORTBO" ? ReleaseBackOrder(item) : bo == "EDISRB" ? ReleaseShipment(item) : null;
             if (error == null)
             {
                 processed++;
@@ -230,6 +260,33 @@ class Erp
             bins.TryGetValue(bin, out now);
             if (now + qty < 0) return "Quantity on hand in bin '" + bin + "' would become negative";
             bins[bin] = now + qty;
+        }
+        return null;
+    }
+
+    /// <summary>A back order release: moves the quantity from the line's back order to its ship quantity; returns the error text, or null.</summary>
+    string ReleaseBackOrder(XmlElement item)
+    {
+        decimal[] l;
+        decimal qty;
+        lock (gate)
+        {
+            if (!salesLines.TryGetValue(Text(item, "SalesOrder").TrimStart('0'), out l) || Text(item, "SalesOrderLine") != "1") return "Sales order line not found";
+            if (!decimal.TryParse(Text(item, "Quantity"), NumberStyles.Number, CultureInfo.InvariantCulture, out qty) || qty > l[2]) return "Quantity exceeds the back order";
+            l[1] += qty; l[2] -= qty;
+        }
+        return null;
+    }
+
+    /// <summary>A shipment release: an open shipment becomes released; returns the error text, or null.</summary>
+    string ReleaseShipment(XmlElement item)
+    {
+        string number = Text(item, "Shipment").TrimStart('0'), code;
+        lock (gate)
+        {
+            if (!shipments.TryGetValue(number, out code)) return "Shipment '" + number + "' not found";
+            if (code != "I") return "Shipment '" + number + "' is not open";
+            shipments[number] = "R";
         }
         return null;
     }
