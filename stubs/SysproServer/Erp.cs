@@ -170,7 +170,7 @@ class Erp
                         + "</Header></Shipment></ShipmentQuery>";
                 }
             case "EDIQCV":
-                // A custom form's post: the fields go to the named script, which this stand-in runs as a record of them.
+                // A custom form's post to its script function: this stand-in has no scripts, so it records the call and accepts it.
                 Record("Query", bo, "", xmlIn);
                 return "<CustomValidation>" + Tag("Status", "Success") + Tag("Message", "Function " + Text(q, "Function") + " received") + "</CustomValidation>";
             case "INVQRY":
