@@ -77,6 +77,9 @@ namespace SelbeNo.Tests
             boxes.Start();
             guard.Start();
             frm.ShowDialog();
+            // The program keeps the screen for its next opening; with no window manager to activate
+            // it then, a test opening it again gets it made afresh.
+            frm.Dispose();
             boxes.Stop();
             guard.Stop();
             Assert.False(timedOut, "the screen did not close from the chain: " + string.Join(" / ", Boxes));

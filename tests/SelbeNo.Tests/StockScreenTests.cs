@@ -186,8 +186,6 @@ namespace SelbeNo.Tests
         {
             Open(gclsInfo.eProgram.eSOTransfer);
             Settings("<SOTransfers FromWarehouse=\"RM\"/>");
-            // A screen made before the setting came (DirectFormTests) is dropped, as a settings download drops it.
-            My.MyProject.Forms.clsFrmSOTransfers = null;
             XmlElement call = Posted(My.MyProject.Forms.clsFrmSOTransfers, "INVTMO", "O", "101");
             Assert.Equal("RM", Text(call, "XMLIn", "//Item/FromWarehouse"));
             Assert.Equal("FG", Text(call, "XMLIn", "//Item/ToWarehouse"));
