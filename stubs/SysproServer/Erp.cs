@@ -1,6 +1,6 @@
 // Stand-in for the ERP behind the web services, a host this machine lacks: sessions, a small stock,
-// warehouse, job and load data of its own, the business objects SelbeNo calls on it, and a record of
-// every post it receives. Its registration check (EDIGRC) always refuses.
+// warehouse, job, sales order, shipment and load data of its own, the business objects SelbeNo calls on
+// it, and a record of every post it receives. Its registration check (EDIGRC) always refuses.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -27,9 +27,10 @@ class Erp
     readonly Dictionary<string, Stock> stock = new Dictionary<string, Stock>();
     readonly Dictionary<string, string[]> jobs = new Dictionary<string, string[]>();  // job -> component, warehouse, qty per
     readonly Dictionary<string, string[]> orders = new Dictionary<string, string[]>();  // purchase order -> stock, warehouse, outstanding qty
-    readonly Dictionary<string, string[]> salesOrders = new Dictionary<string, string[]>();  // sales order -> stock, warehouse, ordered qty
+    readonly Dictionary<string, decimal[]> salesLines = new Dictionary<string, decimal[]>();  // sales order -> order, ship, back order qty of its one line
+    readonly Dictionary<string, string[]> salesOrders = new Dictionary<string, string[]>();  // sales order -> customer, line stock, line warehouse
     readonly Dictionary<string, string> dispatches = new Dictionary<string, string>();  // dispatch note -> sales order
-    readonly Dictionary<string, string> shipments = new Dictionary<string, string>();  // shipment -> dispatch note
+    readonly Dictionary<string, string> shipments = new Dictionary<string, string>();  // shipment -> status code
     readonly Dictionary<string, string[]> lots = new Dictionary<string, string[]>();  // lot -> stock, warehouse, bin, qty
     readonly Dictionary<string, string[]> serials = new Dictionary<string, string[]>();  // serial -> stock, warehouse
     readonly Dictionary<string, string[]> transits = new Dictionary<string, string[]>();  // GIT reference -> from and to warehouse, stock, outstanding qty
@@ -49,9 +50,12 @@ class Erp
         stock["A100"].Cost = 0.25m; stock["B200"].Cost = 0.05m; stock["K300"].Cost = 3m;
         jobs["J00001"] = new[] { "A100", "FG", "2", "B200", "FG", "4" };
         orders["P00001"] = new[] { "B200", "FG", "10" };
-        salesOrders["S00001"] = new[] { "A100", "FG", "5", "B200", "FG", "20" };
-        dispatches["D00001"] = "S00001";
-        shipments["1"] = "D00001";
+        salesOrders["100"] = new[] { "C001", "A100", "FG" };
+        salesLines["100"] = new decimal[] { 5, 2, 3 };
+        salesOrders["101"] = new[] { "C001", "B200", "FG" };
+        salesLines["101"] = new decimal[] { 4, 4, 0 };
+        dispatches["D00001"] = "100";
+        shipments["1"] = "I";
         lots["LOT001"] = new[] { "B200", "FG", "A1", "50" };
         serials["SN0001"] = new[] { "K300", "FG" };
         transits["GIT001"] = new[] { "FG", "RM", "A100", "5" };
@@ -137,9 +141,9 @@ class Erp
                     if (rows.Count == 1) throw new ErpException("Bin '" + key + "' not found");
                     break;
                 case "SoQuery":
-                    key = Text(q, "Key/SalesOrder");
+                    key = Text(q, "Key/SalesOrder").TrimStart('0');
                     title = "Sales order " + key;
-                    rows = OrderLines(Find(salesOrders, key, "Sales order"));
+                    rows = SalesLines(key);
                     break;
                 case "PoQuery":
                     key = Text(q, "Key/PurchaseOrder");
@@ -151,15 +155,15 @@ class Erp
                         key = Text(q, "Key/DispatchNote");
                         string so = Find(dispatches, key, "Dispatch note");
                         title = "Dispatch note " + key + " for sales order " + so;
-                        rows = OrderLines(salesOrders[so]);
+                        rows = SalesLines(so);
                         break;
                     }
                 case "Shipment":
                     {
                         key = Text(q, "Key/Shipment").TrimStart('0');
-                        string note = Find(shipments, key, "Shipment");
-                        title = "Shipment " + key + " with dispatch note " + note;
-                        rows = OrderLines(salesOrders[dispatches[note]]);
+                        title = "Shipment " + key;
+                        rows.Add(new[] { "Status" });
+                        rows.Add(new[] { Find(shipments, key, "Shipment") == "I" ? "Open" : "Released" });
                         break;
                     }
                 case "JobQuery":
@@ -222,6 +226,15 @@ class Erp
         var rows = new List<string[]> { new[] { "Line", "Stock code", "Warehouse", "Quantity" } };
         for (int i = 0; i < l.Length; i += 3) rows.Add(new[] { (i / 3 + 1).ToString(), l[i], l[i + 1], l[i + 2] });
         return rows;
+    }
+
+    /// <summary>A sales order's line as query rows.</summary>
+    List<string[]> SalesLines(string so)
+    {
+        string[] o = Find(salesOrders, so, "Sales order");
+        decimal[] l = salesLines[so];
+        return new List<string[]> { new[] { "Customer", "Stock code", "Warehouse", "Ordered", "To ship", "Back order" },
+            new[] { o[0], o[1], o[2], Qty(l[0]), Qty(l[1]), Qty(l[2]) } };
     }
 
     static T Find<T>(Dictionary<string, T> data, string key, string what)
@@ -298,6 +311,28 @@ class Erp
                             + Tag("MOutstandingQty", l[i + 2]) + Tag("MOrderUom", stock[l[i]].Uom) + Tag("MStockingUom", stock[l[i]].Uom) + "</Merchandise></PurchaseOrderLine>");
                     return sb + "</PorDetail>";
                 }
+            case "SORQRY":
+                {
+                    string so = Text(q, "Key/SalesOrder").TrimStart('0');
+                    string[] o;
+                    if (!salesOrders.TryGetValue(so, out o)) throw new ErpException("Sales order '" + so + "' not found");
+                    decimal[] l;
+                    lock (gate) l = (decimal[])salesLines[so].Clone();
+                    return "<SorDetail>" + Tag("SalesOrder", so) + Tag("Customer", o[0]) + Tag("OrderStatus", "1") + "<SalesOrderLine><Merchandise>" + Tag("SalesOrderLine", "1")
+                        + Tag("MStockCode", o[1]) + Tag("MWarehouse", o[2]) + Tag("MOrderQty", Qty(l[0])) + Tag("MShipQty", Qty(l[1])) + Tag("MStockQtyToShp", Qty(l[1]))
+                        + Tag("MBackOrderQty", Qty(l[2])) + "</Merchandise></SalesOrderLine></SorDetail>";
+                }
+            case "EDIQSH":
+                {
+                    string number = Text(q, "Key/Shipment").TrimStart('0'), code;
+                    lock (gate) if (!shipments.TryGetValue(number, out code)) throw new ErpException("Shipment '" + number + "' not found");
+                    return "<ShipmentQuery><Shipment><Header>" + Tag("Number", number) + Tag("Status", code == "I" ? "Open" : "Released") + Tag("StatusCode", code)
+                        + "</Header></Shipment></ShipmentQuery>";
+                }
+            case "EDIQCV":
+                // A custom form's post to its script function: this stand-in has no scripts, so it records the call and accepts it.
+                Record("Query", bo, "", xmlIn);
+                return "<CustomValidation>" + Tag("Status", "Success") + Tag("Message", "Function " + Text(q, "Function") + " received") + "</CustomValidation>";
             case "INVQRY":
                 {
                     string code = Text(q, "Key/StockCode");
@@ -352,7 +387,7 @@ class Erp
         foreach (XmlElement item in root.SelectNodes("Item"))
         {
             sb.Append("<Item>");
-            string error = bo == "INVTMA" ? Adjust(item) : null;
+            string error = bo == "INVTMA" ? Adjust(item) : bo == "SORTBO" ? ReleaseBackOrder(item) : bo == "EDISRB" ? ReleaseShipment(item) : null;
             if (error == null)
             {
                 processed++;
@@ -385,6 +420,33 @@ class Erp
             bins.TryGetValue(bin, out now);
             if (now + qty < 0) return "Quantity on hand in bin '" + bin + "' would become negative";
             bins[bin] = now + qty;
+        }
+        return null;
+    }
+
+    /// <summary>A back order release: moves the quantity from the line's back order to its ship quantity; returns the error text, or null.</summary>
+    string ReleaseBackOrder(XmlElement item)
+    {
+        decimal[] l;
+        decimal qty;
+        lock (gate)
+        {
+            if (!salesLines.TryGetValue(Text(item, "SalesOrder").TrimStart('0'), out l) || Text(item, "SalesOrderLine") != "1") return "Sales order line not found";
+            if (!decimal.TryParse(Text(item, "Quantity"), NumberStyles.Number, CultureInfo.InvariantCulture, out qty) || qty > l[2]) return "Quantity exceeds the back order";
+            l[1] += qty; l[2] -= qty;
+        }
+        return null;
+    }
+
+    /// <summary>A shipment release: an open shipment becomes released; returns the error text, or null.</summary>
+    string ReleaseShipment(XmlElement item)
+    {
+        string number = Text(item, "Shipment").TrimStart('0'), code;
+        lock (gate)
+        {
+            if (!shipments.TryGetValue(number, out code)) return "Shipment '" + number + "' not found";
+            if (code != "I") return "Shipment '" + number + "' is not open";
+            shipments[number] = "R";
         }
         return null;
     }

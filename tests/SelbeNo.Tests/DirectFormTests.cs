@@ -29,6 +29,7 @@ namespace SelbeNo.Tests
             File.WriteAllText(gmdlMain.DataDir + "Global.ini", "datawedge=no" + Environment.NewLine);
             gmdlMain.Exiting = false;
             gmdlMain.CurrentForm = string.Empty;
+            gmdlMain.ReturnForm = null;
             GlobalInfo.gblDemo = GlobalInfo.Demo.No;
             GlobalInfo.SYSPRO = null;
             gmdlMain.LoadImages();
@@ -77,6 +78,9 @@ namespace SelbeNo.Tests
             boxes.Start();
             guard.Start();
             if (Show == null) frm.ShowDialog(); else Show();
+            // The program keeps the screen for its next opening; with no window manager to activate
+            // it then, a test opening it again gets it made afresh.
+            frm.Dispose();
             boxes.Stop();
             guard.Stop();
             Assert.False(timedOut, "the screen did not close from the chain: " + string.Join(" / ", Boxes));
