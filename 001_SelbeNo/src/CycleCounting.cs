@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+
 namespace SelbeNo
 {
     public class CycleCounting : IIndividualSystem
@@ -24,17 +27,19 @@ namespace SelbeNo
             // A value of -1 marks a column as unused in this program.
             GlobalInfo.Items.ExtraColumn = -1;
 
-            GlobalInfo.Items.StockCodeColumn = GlobalInfo.Info.GetStockCodeColumn;
-            GlobalInfo.Items.QuantityColumn = GlobalInfo.Info.GetQtyColumn;
-            GlobalInfo.Items.BinColumn = GlobalInfo.Info.GetBinColumn;
-            GlobalInfo.Items.WhseColumn = GlobalInfo.Info.GetWhseColumn;
-            GlobalInfo.Items.DescColumn = GlobalInfo.Info.GetDescColumn;
+            // The order column is not selected here, so the selected columns are numbered in their
+            // configured order without its place, and the item column follows the last of them.
+            int[] cols = { GlobalInfo.Info.GetStockCodeColumn, GlobalInfo.Info.GetQtyColumn, GlobalInfo.Info.GetBinColumn, GlobalInfo.Info.GetWhseColumn, GlobalInfo.Info.GetDescColumn };
+            Func<int, int> col = c => c < 0 ? -1 : cols.Where(x => x >= 0 && x < c).Distinct().Count();
+            GlobalInfo.Items.StockCodeColumn = col(GlobalInfo.Info.GetStockCodeColumn);
+            GlobalInfo.Items.QuantityColumn = col(GlobalInfo.Info.GetQtyColumn);
+            GlobalInfo.Items.BinColumn = col(GlobalInfo.Info.GetBinColumn);
+            GlobalInfo.Items.WhseColumn = col(GlobalInfo.Info.GetWhseColumn);
+            GlobalInfo.Items.DescColumn = col(GlobalInfo.Info.GetDescColumn);
 
             GlobalInfo.Items.CodeColumn = -1;
             GlobalInfo.Items.LotColumn = -1;
-            // The item column goes one past the last configured column, because it takes the value
-            // of Columns.
-            GlobalInfo.Items.ItemColumn = GlobalInfo.Info.Columns;
+            GlobalInfo.Items.ItemColumn = col(int.MaxValue);
 
             GlobalInfo.Items.StockCodeSort = 0;
             GlobalInfo.Items.BinSort = 1;

@@ -538,6 +538,7 @@ namespace SelbeNo
                     break;
 
                 case gclsInfo.eProgram.eJobIssues:
+                case gclsInfo.eProgram.eBulkJobIssues:
                     Individual = new JobIssues();
                     break;
 

@@ -311,6 +311,22 @@ namespace SelbeNo
                     break;
                 case gclsInfo.eProgram
                     .eReceipt:
+                case gclsInfo.eProgram
+                    .eShipping:
+                case gclsInfo.eProgram
+                    .eVerify:
+                case gclsInfo.eProgram
+                    .eWavePicking:
+                case gclsInfo.eProgram
+                    .eLCTVerification:
+                case gclsInfo.eProgram
+                    .eReplenishment:
+                case gclsInfo.eProgram
+                    .eVMI:
+                case gclsInfo.eProgram
+                    .ePickToLP:
+                case gclsInfo.eProgram
+                    .eBulkJobIssues:
                     r = MyProject.Forms.gfrmMain.ShowDialog();
                     break;
                 case gclsInfo.eProgram

@@ -1083,28 +1083,30 @@ namespace SelbeNo
         }
 
         /// <summary>
-        /// The completion check's callbacks are swapped. Its OK action runs Canceled and its cancel
-        /// action runs Closed. Retry repeats the whole check.
+        /// Yes closes the screen with the document completed (CloseConfirmed saves and posts it),
+        /// No closes it with the document left in process, and Cancel runs Canceled.
         /// </summary>
         private void CheckCloseAsync(Action Canceled, Action Closed)
         {
 
-            Action blockRetry = () =>
+            Action blockOnYes = () =>
             {
-                CheckCloseAsync(Canceled, Closed);
-            };
-
-            Action blockOnOk = () =>
-            {
-                Canceled.Invoke();
+                bCompleteOnClose = true;
+                Closed.Invoke();
             };
 
             Action blockOnCancel = () =>
             {
+                Canceled.Invoke();
+            };
+
+            Action blockOnNo = () =>
+            {
+                bCompleteOnClose = false;
                 Closed.Invoke();
             };
 
-            mdlPost.CheckCompleteAsync(blockRetry, blockOnCancel, blockOnOk);
+            mdlPost.CheckCompleteAsync(blockOnYes, blockOnNo, blockOnCancel);
         }
 
         private void Close_Selected()

@@ -642,6 +642,8 @@ namespace SelbeNo
         private void CloseConfirmed()
         {
             gmdlUtility.WriteDebug("gfrmItems.Close_Selected", "CheckClose OK");
+            if (bCompleteOnClose)
+                mdlPost.SavePostPrint(true);
             // Column widths are saved only if the grid has a table style, and they are stored per
             // form name and system.
             if (dgItems is object && dgItems.TableStyles.Count > 0)
@@ -652,7 +654,7 @@ namespace SelbeNo
             SelbeNo.My.MyProject.Forms.gfrmMain.TopMost = true;
             SelbeNo.My.MyProject.Forms.gfrmMain.Show();
             SelbeNo.My.MyProject.Forms.gfrmMain.TopMost = false;
-            Hide();
+            Close();
             EnableForm();
             gmdlUtility.WriteDebug("gfrmItems.Close_Selected", "End");
         }

@@ -243,6 +243,7 @@ namespace SelbeNo
 		private bool XStatus = false;
 		private bool lclShowExpected = false;
 		private bool lclShowCompleted = false;
+		private bool bCompleteOnClose = false;
 
 		private bool bAlternateLot;
 		private bool bAutoAccept;

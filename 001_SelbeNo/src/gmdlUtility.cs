@@ -153,10 +153,11 @@ namespace SelbeNo {
 
         /// <summary>
         /// Returns true only when the shell reports a tap-and-hold (the context menu gesture) at
-        /// the given point; the Button argument is not used.
+        /// the given point; off the handheld (no aygshell) the right button is that gesture.
         /// </summary>
         public static bool RecognizeGesture(int hWnd, int X, int Y,
                    System.Windows.Forms.MouseButtons Button) {
+            if (Platform() == ePlatform.Unknown) return Button == System.Windows.Forms.MouseButtons.Right;
             Int32 TapAndHold = GN_CONTEXTMENU;
             SHRGINFO shrg = new SHRGINFO();
             shrg.cbSize = System.Runtime.InteropServices.Marshal.SizeOf(shrg);

@@ -167,7 +167,7 @@ namespace SelbeNo.Tests
                 Assert.Equal(new[] { "Adjustments", "Back Flushing", "Bin Transfers", "Job Issues", "Job Receipts", "Warehouse Transfers" }, modules.Take(6));
                 Assert.Contains("Receiving", modules);
                 Assert.Contains("License Plates", modules);
-                Assert.Equal(30, modules.Count);
+                Assert.Equal(38, modules.Count);
                 Assert.Equal(new[] { 2, 2, 1 }, loaded);
             }
             finally
