@@ -27,6 +27,10 @@ class Erp
     readonly Dictionary<string, Stock> stock = new Dictionary<string, Stock>();
     readonly Dictionary<string, string[]> jobs = new Dictionary<string, string[]>();  // job -> component, warehouse, qty per
     readonly Dictionary<string, string[]> orders = new Dictionary<string, string[]>();  // purchase order -> stock, warehouse, outstanding qty
+    readonly Dictionary<string, string[]> sales = new Dictionary<string, string[]>();  // sales order -> stock, warehouse, ship qty
+    readonly Dictionary<string, string> files = new Dictionary<string, string>();  // export and saved files by name
+    readonly Dictionary<string, string> stored = new Dictionary<string, string>();  // system/document -> saved file
+    int document;
     readonly Dictionary<string, List<Unit>> loads = new Dictionary<string, List<Unit>>();
     readonly Dictionary<string, Plate> plates = new Dictionary<string, Plate>();
     readonly Dictionary<string, string[]> queue = new Dictionary<string, string[]>();  // id -> BO, parameters, XMLIn, reply
@@ -42,6 +46,7 @@ class Erp
         AddStock("K300", "Bolt kit", "KIT", "FG", "B1", 0);
         jobs["J00001"] = new[] { "A100", "FG", "2", "B200", "FG", "4" };
         orders["P00001"] = new[] { "B200", "FG", "10" };
+        sales["S00001"] = new[] { "A100", "FG", "5", "B200", "FG", "10" };
         loads["L100"] = Enumerable.Range(1, 3).Select(n => new Unit { Number = n, Serial = "S100-" + n }).ToList();
         AddPlate(1, "", "FG", "A1", "A100", "10");
         AddPlate(2, "", "FG", "A1", "B200", "5");
@@ -129,6 +134,32 @@ class Erp
                 throw new ErpException("Registration refused: this stand-in server registers no handhelds");
             case "EDILPQ":
                 return PlateQuery(q);
+            case "EDISCO":
+                {
+                    string so = Text(q, "Order");
+                    return "<CheckOrderReturn>" + (sales.ContainsKey(so) ? "" : Tag("Error", "Sales order '" + so + "' not found")) + "</CheckOrderReturn>";
+                }
+            case "EDIGCO":
+                {
+                    string job = Text(q, "Job");
+                    return "<Check>" + (jobs.ContainsKey(job) ? "" : Tag("Error", "Job '" + job + "' not found")) + "</Check>";
+                }
+            case "EDIQVF":
+                {
+                    // A pallet to verify is a sales order with the quantities to ship.
+                    string so = Text(q, "Key/ID");
+                    string[] l;
+                    if (!sales.TryGetValue(so, out l)) throw new ErpException("Pallet '" + so + "' not found");
+                    var sb = new StringBuilder("<VerifyQuery>" + Tag("SalesOrder", so) + Tag("Status", "Saved"));
+                    for (int i = 0; i < l.Length; i += 3) sb.Append("<Item>" + Tag("StockCode", l[i]) + Tag("Quantity", l[i + 2]) + "</Item>");
+                    return sb + "</VerifyQuery>";
+                }
+            case "EDIRX2":
+                {
+                    string name = Text(q, "FileName"), data;
+                    lock (gate) if (!files.TryGetValue(name, out data)) throw new ErpException("File '" + name + "' does not exist");
+                    return "<ReadFileResponse>" + Tag("Status", "Found") + "<FileData><![CDATA[" + data + "]]></FileData></ReadFileResponse>";
+                }
             case "EDIQWL":
                 return "<WarehouseListQuery>" + string.Concat(warehouses.Select(w =>
                     "<Warehouse>" + Tag("WarehouseCode", w.Key) + Tag("Description", w.Value) + Tag("Bins", "Y") + "</Warehouse>")) + "</WarehouseListQuery>";
@@ -190,7 +221,43 @@ class Erp
 
     string DoPost(string bo, string parameters, string xmlIn)
     {
-        if (bo == "EDIGCM") return "<Post>" + Tag("Message", "Document " + Text(Parse(parameters), "ID") + " posted") + "</Post>";
+        if (bo == "EDIGCM") return "<Post>" + Tag("Display", "Document " + Text(Parse(parameters), "ID") + " posted") + "</Post>";
+        XmlElement p = new[] { "EDISCX", "EDIGCX", "EDILSX", "EDISCA", "EDISXF", "EDIGCS", "EDIGCU" }.Contains(bo) ? Parse(parameters) : null;
+        switch (bo)
+        {
+            case "EDISCX":
+                return "<ShipmentReturn>" + Export("Shipment", "Order", "ShipQty", p.SelectNodes("Order"), sales) + "</ShipmentReturn>";
+            case "EDIGCX":
+                if (p.Name == "CreateWavePick")
+                    return "<WavePickReturn>" + Export("WavePick", "Order", "ShipQty", p.SelectNodes("WavePick"), sales) + "</WavePickReturn>";
+                return "<Get>" + Export("JobIssue", "Order", "Quantity", p.SelectNodes("Order"), jobs) + "</Get>";
+            case "EDILSX":
+                return "<LCTReturn>" + Export("LCT", "Shipment", "Quantity", p.SelectNodes("Shipment"), sales) + "</LCTReturn>";
+            case "EDISCA":
+                lock (gate) files.Remove(Text(p, "File"));
+                return "<ArchiveFile />";
+            case "EDISXF":
+                {
+                    // A saved document, sent in parts: the first part names the file, later parts append to it.
+                    string name = Text(p, "FileName");
+                    lock (gate)
+                    {
+                        if (Text(p, "Append") != "Yes") name = "Save" + (++document).ToString("D9") + ".xml";
+                        else if (!files.ContainsKey(name)) throw new ErpException("File '" + name + "' does not exist");
+                        files[name] = (Text(p, "Append") == "Yes" ? files[name] : "") + xmlIn;
+                    }
+                    return "<SaveXMLResponse>" + Tag("FileName", name) + "</SaveXMLResponse>";
+                }
+            case "EDIGCS":
+                lock (gate)
+                {
+                    if (!files.ContainsKey(Text(p, "File"))) throw new ErpException("File '" + Text(p, "File") + "' does not exist");
+                    stored[Text(p, "System") + "/" + Text(p, "ID")] = Text(p, "File");
+                }
+                return "<Store>" + Tag("Status", "Stored") + "</Store>";
+            case "EDIGCU":
+                return "<UpdateStatus>" + Tag("Status", Text(p, "Status")) + "</UpdateStatus>";
+        }
         XmlElement root = Parse(xmlIn);
         int processed = 0, invalid = 0;
         var sb = new StringBuilder("<" + root.Name + ">");
@@ -212,6 +279,32 @@ class Erp
             sb.Append("</Item>");
         }
         return sb + "<StatusOfItems>" + Tag("ItemsProcessed", processed.ToString()) + Tag("ItemsInvalid", invalid.ToString()) + "</StatusOfItems></" + root.Name + ">";
+    }
+
+    /// <summary>
+    /// A new document for the orders (sales orders or jobs) asked, written as an export file in the
+    /// form the handheld loads (kinds/kind/group/Line); returns the File, or the Error, of the reply.
+    /// </summary>
+    string Export(string kind, string group, string qtyTag, XmlNodeList asked, Dictionary<string, string[]> source)
+    {
+        var sb = new StringBuilder();
+        lock (gate)
+        {
+            foreach (XmlNode a in asked)
+            {
+                string[] l;
+                if (!source.TryGetValue(a.InnerText.Trim(), out l)) return Tag("Error", group + " '" + a.InnerText.Trim() + "' not found");
+                sb.Append("<" + group + " Number=\"" + SecurityElement.Escape(a.InnerText.Trim()) + "\">");
+                for (int i = 0; i < l.Length; i += 3)
+                    sb.Append("<Line Number=\"" + (i / 3 + 1) + "\">" + Tag("StockCode", l[i]) + Tag("Warehouse", l[i + 1]) + Tag("Description", stock[l[i]].Description)
+                        + Tag(qtyTag, l[i + 2]) + Tag("UOM", stock[l[i]].Uom) + "</Line>");
+                sb.Append("</" + group + ">");
+            }
+            if (sb.Length == 0) return Tag("Error", "No " + group.ToLower() + " given");
+            string number = (++document).ToString("D9"), name = kind + number + ".xml";
+            files[name] = "<" + kind + "s><" + kind + " Number=\"" + number + "\">" + Tag("Company", "0") + sb + "</" + kind + "></" + kind + "s>";
+            return Tag("File", name);
+        }
     }
 
     /// <summary>An inventory adjustment: adds the quantity to the bin; returns the error text, or null.</summary>

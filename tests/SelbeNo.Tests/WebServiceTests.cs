@@ -215,7 +215,7 @@ namespace SelbeNo.Tests
             var doc = new XmlDocument();
             doc.LoadXml(erp.QueuedCheck(id));
             Assert.Equal("Complete", doc.SelectSingleNode("//Status").InnerText);
-            Assert.Equal("<Post><Message>Document 42 posted</Message></Post>", doc.SelectSingleNode("//XMLOut").InnerText);
+            Assert.Equal("<Post><Display>Document 42 posted</Display></Post>", doc.SelectSingleNode("//XMLOut").InnerText);
 
             doc.LoadXml(erp.QueuedCheck(Guid.NewGuid().ToString()));
             Assert.Equal("Unknown", doc.SelectSingleNode("//Status").InnerText);
