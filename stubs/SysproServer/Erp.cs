@@ -46,6 +46,7 @@ class Erp
         AddStock("K300", "Bolt kit", "KIT", "FG", "B1", 0);
         jobs["J00001"] = new[] { "A100", "FG", "2", "B200", "FG", "4" };
         orders["P00001"] = new[] { "B200", "FG", "10" };
+        orders["P00002"] = new[] { "A100", "FG", "10", "B200", "FG", "20" };
         sales["S00001"] = new[] { "A100", "FG", "5", "B200", "FG", "10" };
         loads["L100"] = Enumerable.Range(1, 3).Select(n => new Unit { Number = n, Serial = "S100-" + n }).ToList();
         AddPlate(1, "", "FG", "A1", "A100", "10");
@@ -134,6 +135,16 @@ class Erp
                 throw new ErpException("Registration refused: this stand-in server registers no handhelds");
             case "EDILPQ":
                 return PlateQuery(q);
+            case "EDIRCO":
+                {
+                    string po = Text(q, "PurchaseOrder");
+                    return "<CheckOrderReturn>" + (orders.ContainsKey(po) ? "" : Tag("Error", "Purchase order '" + po + "' not found")) + "</CheckOrderReturn>";
+                }
+            case "EDITCO":
+                {
+                    string wh = Text(q, "Warehouse");
+                    return "<WarehouseCheckReturn>" + (warehouses.ContainsKey(wh) ? "" : Tag("Error", "Warehouse '" + wh + "' not found")) + "</WarehouseCheckReturn>";
+                }
             case "EDISCO":
                 {
                     string so = Text(q, "Order");
@@ -222,9 +233,13 @@ class Erp
     string DoPost(string bo, string parameters, string xmlIn)
     {
         if (bo == "EDIGCM") return "<Post>" + Tag("Display", "Document " + Text(Parse(parameters), "ID") + " posted") + "</Post>";
-        XmlElement p = new[] { "EDISCX", "EDIGCX", "EDILSX", "EDISCA", "EDISXF", "EDIGCS", "EDIGCU" }.Contains(bo) ? Parse(parameters) : null;
+        XmlElement p = new[] { "EDISCX", "EDIGCX", "EDILSX", "EDIRCX", "EDITCX", "EDISCA", "EDISXF", "EDIGCS", "EDIGCU" }.Contains(bo) ? Parse(parameters) : null;
         switch (bo)
         {
+            case "EDIRCX":
+                return "<ReceiverReturn>" + Export("Receiver", "Order", "Quantity", p.SelectNodes("Order"), orders) + "</ReceiverReturn>";
+            case "EDITCX":
+                return "<CreateTakeReturn>" + Take(Text(p, "Warehouse")) + "</CreateTakeReturn>";
             case "EDISCX":
                 return "<ShipmentReturn>" + Export("Shipment", "Order", "ShipQty", p.SelectNodes("Order"), sales) + "</ShipmentReturn>";
             case "EDIGCX":
@@ -303,6 +318,21 @@ class Erp
             if (sb.Length == 0) return Tag("Error", "No " + group.ToLower() + " given");
             string number = (++document).ToString("D9"), name = kind + number + ".xml";
             files[name] = "<" + kind + "s><" + kind + " Number=\"" + number + "\">" + Tag("Company", "0") + sb + "</" + kind + "></" + kind + "s>";
+            return Tag("File", name);
+        }
+    }
+
+    /// <summary>A stock take of the warehouse: an export file with each stock code stocked there and its
+    /// quantity on hand; returns the File, or the Error, of the reply.</summary>
+    string Take(string warehouse)
+    {
+        if (!warehouses.ContainsKey(warehouse)) return Tag("Error", "Warehouse '" + warehouse + "' not found");
+        lock (gate)
+        {
+            string number = (++document).ToString("D9"), name = "Take" + number + ".xml";
+            files[name] = "<Takes><Take Number=\"" + number + "\" Warehouse=\"" + SecurityElement.Escape(warehouse) + "\">" + Tag("Company", "0")
+                + string.Concat(stock.Where(s => s.Value.Bins.ContainsKey(warehouse)).Select(s => "<Item>" + Tag("StockCode", s.Key) + Tag("Description", s.Value.Description)
+                    + Tag("Quantity", Qty(s.Value.Bins[warehouse].Values.Sum())) + Tag("UOM", s.Value.Uom) + "</Item>")) + "</Take></Takes>";
             return Tag("File", name);
         }
     }
