@@ -1347,6 +1347,10 @@ namespace SelbeNo {
 			My.MyProject.Forms.gfrmItems.ShowDialog( );
 
 			My.MyProject.Forms.gfrmItems.AllowTap = 0;
+
+			// Under Mono this form gets no Activated when the items dialog closes, so the list is
+			// reloaded here to show the document's new state.
+			LoadData( );
 		}
 
 		private void DoAction( eAction Which ) {

@@ -73,6 +73,8 @@ namespace SelbeNo.Tests
                 main.Close();
             });
             DirectFormTests.Stop();
+            My.MyProject.Forms.gfrmMain = null;
+            My.MyProject.Forms.gfrmItems = null;
             // The wrong stock code is refused, and Close asks before it completes the document.
             Assert.Equal(new[] { "No Match Found", "Input Complete?", "Confirm completion with open items?" }, DirectFormTests.Boxes.Take(3));
             XmlDocument received = server.Received();
