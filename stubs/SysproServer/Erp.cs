@@ -165,6 +165,16 @@ class Erp
                     for (int i = 0; i < l.Length; i += 3) sb.Append("<Item>" + Tag("StockCode", l[i]) + Tag("Quantity", l[i + 2]) + "</Item>");
                     return sb + "</VerifyQuery>";
                 }
+            case "EDIGCR":
+                {
+                    // The document's saved file, as its last save stored it.
+                    string doc = Text(q, "ID"), split = Text(q, "Split"), file, data = null;
+                    lock (gate) if (stored.TryGetValue(Text(q, "System") + "/" + doc, out file)) files.TryGetValue(file, out data);
+                    if (data == null) return "<FileInformation>" + Tag("Error", "NoFile") + "</FileInformation>";
+                    XmlElement saved = Parse(data);
+                    return "<FileInformation><Info>" + Tag("ID", split.Length > 0 ? doc + "/" + split : doc) + Tag("Date", saved.GetAttribute("Date"))
+                        + Tag("Handheld", saved.GetAttribute("Handheld")) + Tag("File", file) + Tag("Bytes", data.Length.ToString()) + "</Info></FileInformation>";
+                }
             case "EDIRX2":
                 {
                     string name = Text(q, "FileName"), data;
@@ -267,7 +277,7 @@ class Erp
                 lock (gate)
                 {
                     if (!files.ContainsKey(Text(p, "File"))) throw new ErpException("File '" + Text(p, "File") + "' does not exist");
-                    stored[Text(p, "System") + "/" + Text(p, "ID")] = Text(p, "File");
+                    if (Text(p, "Type") == "Save") stored[Text(p, "System") + "/" + Text(p, "ID")] = Text(p, "File");
                 }
                 return "<Store>" + Tag("Status", "Stored") + "</Store>";
             case "EDIGCU":
