@@ -77,10 +77,11 @@ namespace SelbeNo.Tests
             My.MyProject.Forms.gfrmItems = null;
             // The wrong stock code is refused, and Close asks before it completes the document.
             Assert.Equal(new[] { "No Match Found", "Input Complete?", "Confirm completion with open items?" }, DirectFormTests.Boxes.Take(3));
-            XmlDocument received = server.Received();
-            Assert.NotNull(received.SelectSingleNode("//Call[@BusinessObject='EDIGCM']"));
-            var posted = new XmlDocument();
+            // The document is stored for posting, then posted.
+            XmlDocument received = server.Received(), posted = new XmlDocument(), post = new XmlDocument();
             posted.LoadXml(received.SelectNodes("//Call[@BusinessObject='EDISXF']/XMLIn").Cast<XmlElement>().Last().InnerText);
+            post.LoadXml(received.SelectNodes("//Call[@BusinessObject='EDIGCM']/XMLParameters").Cast<XmlElement>().Last().InnerText);
+            Assert.Equal(posted.DocumentElement.GetAttribute("Number"), post.SelectSingleNode("//ID").InnerText);
             return posted.DocumentElement;
         }
 
