@@ -45,9 +45,15 @@ namespace SelbeNo
             return RetrieveNew(null);
         }
 
+        /// <summary>
+        /// A new replenishment has no lines yet, so the codes entered are checked against the stock
+        /// list rather than against the document's lines.
+        /// </summary>
         public bool RetrieveNew(List<string> cNew)
         {
-            return Retrieved.Create(cNew, "Line");
+            if (!Retrieved.Create(cNew, "Line")) return false;
+            GlobalInfo.Options.StockCheck = false;
+            return true;
         }
 
         public bool RetrieveAndLoad(string XMLFile)

@@ -61,7 +61,7 @@ namespace SelbeNo
             }
             GlobalInfo.gblSystemNameLocal = "Visual Wave Picking";
             GlobalInfo.gblName = "Visual Wave Picking";
-            GlobalInfo.gblSystem = "Wave Picking";
+            GlobalInfo.gblSystem = "WavePicking";
             GlobalInfo.gblNewInfo = "Waves";
             GlobalInfo.gblMsg = "Wave Picking";
             GlobalInfo.gblInfoName = "Wave";

@@ -30,6 +30,9 @@ namespace SelbeNo
         /// </summary>
         public static bool PostData(bool IgnoreWarnings, bool ReImport, bool ForcePost)
         {
+            // A mode with a post of its own (Verify) posts that instead.
+            if (GlobalInfo.Individual != null && GlobalInfo.Individual.AlternatePost()) return true;
+
             string LableText = GlobalInfo.gblMsg + " " + GlobalInfo.Status.BaseID;
 
             GlobalInfo.gblMessage.ShowMessage("Closing " + LableText);
