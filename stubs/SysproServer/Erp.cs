@@ -30,6 +30,7 @@ class Erp
     readonly Dictionary<string, string[]> sales = new Dictionary<string, string[]>();  // sales order -> stock, warehouse, ship qty
     readonly Dictionary<string, string> files = new Dictionary<string, string>();  // export and saved files by name
     readonly Dictionary<string, string> stored = new Dictionary<string, string>();  // system/document -> saved file
+    readonly HashSet<string> verified = new HashSet<string>();  // pallets (sales orders) verified
     int document;
     readonly Dictionary<string, List<Unit>> loads = new Dictionary<string, List<Unit>>();
     readonly Dictionary<string, Plate> plates = new Dictionary<string, Plate>();
@@ -150,9 +151,19 @@ class Erp
                     string so = Text(q, "Key/ID");
                     string[] l;
                     if (!sales.TryGetValue(so, out l)) throw new ErpException("Pallet '" + so + "' not found");
-                    var sb = new StringBuilder("<VerifyQuery>" + Tag("SalesOrder", so) + Tag("Status", "Saved"));
+                    var sb = new StringBuilder("<VerifyQuery>" + Tag("SalesOrder", so) + Tag("Status", verified.Contains(so) ? "Verified" : "Saved"));
                     for (int i = 0; i < l.Length; i += 3) sb.Append("<Item>" + Tag("StockCode", l[i]) + Tag("Quantity", l[i + 2]) + "</Item>");
                     return sb + "</VerifyQuery>";
+                }
+            case "EDIQSL":
+                {
+                    // The stock codes asked for, or the whole stock list after StartAfter.
+                    var asked = q.SelectNodes("StockCode").Cast<XmlNode>().Select(n => n.InnerText.Trim()).ToList();
+                    string after = Text(q, "StartAfter");
+                    var sb = new StringBuilder("<InventoryListQuery>");
+                    foreach (var s in stock.Where(s => asked.Count > 0 ? asked.Contains(s.Key) : string.CompareOrdinal(s.Key, after) > 0).OrderBy(s => s.Key, StringComparer.Ordinal))
+                        sb.Append("<StockItem>" + Tag("StockCode", s.Key) + Tag("Description", s.Value.Description) + Tag("UOM", s.Value.Uom) + "</StockItem>");
+                    return sb + Tag("ServerDate", DateTime.Now.ToString("yyyyMMdd")) + Tag("ServerTime", DateTime.Now.ToString("HHmmss")) + Tag("AtEnd", "Yes") + "</InventoryListQuery>";
                 }
             case "EDIRX2":
                 {
@@ -233,6 +244,13 @@ class Erp
                 return "<Get>" + Export("JobIssue", "Order", "Quantity", p.SelectNodes("Order"), jobs) + "</Get>";
             case "EDILSX":
                 return "<LCTReturn>" + Export("LCT", "Shipment", "Quantity", p.SelectNodes("Shipment"), sales) + "</LCTReturn>";
+            case "EDIGCV":
+                {
+                    string so = Text(Parse(xmlIn), "ID");
+                    lock (gate) if (!sales.ContainsKey(so)) throw new ErpException("Pallet '" + so + "' not found");
+                    lock (gate) verified.Add(so);
+                    return "<Verify>" + Tag("Status", "Verified") + "</Verify>";
+                }
             case "EDISCA":
                 lock (gate) files.Remove(Text(p, "File"));
                 return "<ArchiveFile />";

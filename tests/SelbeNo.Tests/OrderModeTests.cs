@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using SelbeNo;
+using Xunit;
+
+namespace SelbeNo.Tests
+{
+    /// <summary>
+    /// The order-list modes, each opened by the run loop for its menu code: a document is loaded from
+    /// the ERP stand-in in gfrmMain, two lines are entered on gfrmItems, Close completes it and Post
+    /// posts it.
+    /// </summary>
+    public class OrderModeTests : IClassFixture<SysproServerFixture>
+    {
+        readonly SysproServerFixture server;
+        readonly List<string> boxes = new List<string>();
+
+        public OrderModeTests(SysproServerFixture server)
+        {
+            this.server = server;
+        }
+
+        static T Field<T>(object o, string name) =>
+            (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+
+        static void Invoke(object o, string name) =>
+            o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, new object[] { o, EventArgs.Empty });
+
+        /// <summary>
+        /// Runs the mode from its menu code: loads Document, enters the lines ("stock quantity") and a
+        /// stock code the document lacks, closes with Yes and posts from the menu. Returns the last
+        /// call of the business object Bo the stand-in received.
+        /// </summary>
+        XmlNode Run(gclsInfo.eProgram program, string document, string bo, params string[] lines)
+        {
+            DirectFormTests.Start();
+            server.ConnectScreens();
+            // The stock list, as the menu downloads it.
+            gmdlStockCodes.UpdateStockCodes();
+            gmdlMain.ExitToProgramForm = false;
+            GlobalInfo.Info.setTextEntry(program, "Full");
+            GlobalInfo.gblProgram = program;
+            boxes.Clear();
+
+            int phase = 0;
+            DateTime end = DateTime.Now.AddSeconds(60);
+            Timer t = new Timer { Interval = 100 };
+            t.Tick += delegate
+            {
+                List<Form> forms = Application.OpenForms.Cast<Form>().Where(f => f.Visible && !f.IsDisposed).ToList();
+                Form box = forms.FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (box != null)
+                {
+                    System.Reflection.FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                    boxes.Add(text == null ? box.Text : (string)text.GetValue(box));
+                    box.DialogResult = DialogResult.Yes;
+                    box.Close();
+                    return;
+                }
+                gfrmMain main = forms.OfType<gfrmMain>().FirstOrDefault();
+                gfrmItems items = forms.OfType<gfrmItems>().FirstOrDefault();
+                gfrmCreate create = forms.OfType<gfrmCreate>().FirstOrDefault();
+                if (DateTime.Now > end) { t.Stop(); boxes.Add("timed out"); if (main != null) main.DialogResult = DialogResult.Cancel; }
+                else if (create != null) create.BeginInvoke(new Action(() => Field<Button>(create, "withEventsField_btnAccept").PerformClick()));
+                else if (phase == 0 && main != null)
+                {
+                    phase = 1;
+                    main.BeginInvoke(new Action(() => main.ProcessInput(document)));
+                }
+                else if (phase == 1 && items != null)
+                {
+                    phase = 2;
+                    items.BeginInvoke(new Action(() =>
+                    {
+                        // The screen takes input once activated, which a window manager would do.
+                        typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(items, new object[] { EventArgs.Empty });
+                        foreach (string[] line in lines.Concat(new[] { "Z999 1" }).Select(l => l.Split(' ')))
+                        {
+                            Field<TextBox>(items, "tbStock").Text = line[0];
+                            Field<TextBox>(items, "withEventsField_tbQty").Text = line[1];
+                            Field<Button>(items, "withEventsField_btnSave").PerformClick();
+                        }
+                        Field<Button>(items, "withEventsField_btnClose").PerformClick();
+                    }));
+                }
+                else if (phase == 1 && main != null && Field<Control>(main, "withEventsField_Verify").Visible)
+                    main.BeginInvoke(new Action(() => Field<Button>(Field<Control>(main, "withEventsField_Verify"), "withEventsField_btnContinue").PerformClick()));
+                else if (phase == 2 && items == null && main != null)
+                {
+                    phase = 3;
+                    main.BeginInvoke(new Action(() =>
+                    {
+                        Invoke(main, "MenuActionsPost_Click");
+                        main.DialogResult = DialogResult.Cancel;
+                    }));
+                }
+            };
+            t.Start();
+            typeof(clsFrmRunLoop).GetMethod("ProgramRunning", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new clsFrmRunLoop(), null);
+            t.Stop();
+            gmdlMain.ExitToProgramForm = true;
+            DirectFormTests.Stop();
+
+            Assert.True(phase == 3, string.Join(" / ", boxes));
+            Assert.Contains(boxes, b => b.ToLower().Contains("stock code"));
+            XmlNode call = server.Received().SelectNodes("//Call[@BusinessObject='" + bo + "']").Cast<XmlNode>().LastOrDefault();
+            Assert.True(call != null, string.Join(" / ", boxes));
+            return call;
+        }
+
+        static XmlDocument Xml(string text)
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml(text);
+            return doc;
+        }
+
+        [Theory]
+        [InlineData(gclsInfo.eProgram.eShipping, "S00001", "Shipment", "A100 5", "B200 10")]
+        [InlineData(gclsInfo.eProgram.ePickToLP, "S00001", "Shipment", "A100 5", "B200 10")]
+        [InlineData(gclsInfo.eProgram.eWavePicking, "S00001", "WavePicking", "A100 5", "B200 10")]
+        [InlineData(gclsInfo.eProgram.eLCTVerification, "S00001", "LCT", "A100 5", "B200 10")]
+        [InlineData(gclsInfo.eProgram.eBulkJobIssues, "J00001", "JobIssues", "A100 2", "B200 4")]
+        [InlineData(gclsInfo.eProgram.eReplenishment, "R1", "Replenishment", "A100 3", "B200 4")]
+        [InlineData(gclsInfo.eProgram.eVMI, "V1", "VMI", "A100 3", "B200 4")]
+        public void ModeLoadsCompletesAndPostsADocument(gclsInfo.eProgram program, string document, string system, params string[] lines)
+        {
+            XmlNode save = Run(program, document, "EDISXF", lines);
+            XmlDocument posted = Xml(save["XMLIn"].InnerText);
+            Assert.Equal(system, posted.DocumentElement.Name);
+            var items = posted.SelectNodes("//Item").Cast<XmlElement>()
+                .Select(i => i.GetAttribute("StockCode") + " " + decimal.Parse(((XmlElement)i.SelectSingleNode(".//Counted")).GetAttribute("Quantity"), CultureInfo.InvariantCulture));
+            Assert.Equal(lines, items);
+            XmlNode post = server.Received().SelectNodes("//Call[@BusinessObject='EDIGCM']").Cast<XmlNode>().Last();
+            Assert.Equal(posted.DocumentElement.GetAttribute("Number"), Xml(post["XMLParameters"].InnerText).SelectSingleNode("//ID").InnerText);
+        }
+
+        [Fact]
+        public void VerifyPostsTheCountsOfAPallet()
+        {
+            XmlDocument posted = Xml(Run(gclsInfo.eProgram.eVerify, "S00001", "EDIGCV", "A100 5", "B200 10")["XMLIn"].InnerText);
+            Assert.Equal("S00001", posted.SelectSingleNode("/Verify/ID").InnerText);
+            Assert.Equal(new[] { "A100 5", "B200 10" }, posted.SelectNodes("//Item").Cast<XmlElement>()
+                .Select(i => i["StockCode"].InnerText + " " + decimal.Parse(i["Quantity"].InnerText, CultureInfo.InvariantCulture)));
+        }
+    }
+}
