@@ -111,7 +111,10 @@ namespace SelbeNo
         /// <returns>System.String.</returns>
         public override string DoPost(string BO, string XMLParameters, string XMLIn)
         {
-            sPostResult = ReadDemo(BO).ToString();
+            // A post two modes make with different requests (EDIGCX) answers from
+            // "Demo_<BO>_<request>.xml" when there is one.
+            string request = System.Text.RegularExpressions.Regex.Match(XMLParameters ?? string.Empty, "<([A-Za-z][^ />]*)").Groups[1].Value;
+            sPostResult = ReadDemo(request.Length > 0 && File.Exists("Demo_" + BO + "_" + request + ".xml") ? BO + "_" + request : BO).ToString();
             return sPostResult;
         }
 

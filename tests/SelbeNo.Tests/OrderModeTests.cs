@@ -96,7 +96,7 @@ namespace SelbeNo.Tests
                     main.BeginInvoke(new Action(() =>
                     {
                         Invoke(main, "MenuActionsPost_Click");
-                        main.DialogResult = DialogResult.Cancel;
+                        Field<Button>(main, "withEventsField_btnExit").PerformClick();
                     }));
                 }
             };
