@@ -1,5 +1,6 @@
 using System;
-using System.IO;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -9,88 +10,131 @@ using Xunit;
 
 namespace SelbeNo.Tests
 {
-    /// <summary>The order-list modes that GlobalInfo.OpenDatabases makes for the run loop's gfrmMain programs.</summary>
+    /// <summary>
+    /// The order-list modes that GlobalInfo.OpenDatabases makes for the run loop's gfrmMain programs,
+    /// each opened by the run loop for its menu code: a document is loaded from the ERP stand-in in
+    /// gfrmMain, two lines are entered on gfrmItems, Close completes it and Post posts it.
+    /// </summary>
     public class ModeTests : IClassFixture<SysproServerFixture>
     {
         readonly SysproServerFixture server;
+        readonly List<string> boxes = new List<string>();
 
         public ModeTests(SysproServerFixture server)
         {
             this.server = server;
         }
 
-        static object Call(string name, params object[] args) =>
-            typeof(gmdlMain).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
-
         static T Field<T>(object o, string name) =>
             (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 
-        /// <summary>Typed input, as the screen's entry box queues it.</summary>
-        static void Enter(FormBase frm, params string[] inputs)
-        {
-            foreach (string input in inputs)
-            {
-                GlobalInfo.gblScans.AddToQueue(input);
-                frm.ProcessScans();
-                Application.DoEvents();
-            }
-        }
-
-        /// <summary>Xvfb runs no window manager, so a screen gets the activation one would give it.</summary>
-        static void Activate(Form frm) =>
-            typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(frm, new object[] { EventArgs.Empty });
+        static void Invoke(object o, string name) =>
+            o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, new object[] { o, EventArgs.Empty });
 
         /// <summary>
-        /// The mode's menu code opened as the run loop opens it (OpenDatabases, then gfrmMain); the
-        /// document is entered in gfrmMain and continued to gfrmItems, where the lines are entered and
-        /// Close is answered Yes. Returns the document the stand-in received for posting.
+        /// Runs the mode from its menu code: loads Document, enters the lines ("stock quantity") and a
+        /// stock code the document lacks, closes with Yes and posts from the menu. Returns the last
+        /// call of the business object Bo the stand-in received.
         /// </summary>
-        XmlElement Posted(gclsInfo.eProgram program, string document, params string[] lines)
+        XmlNode Run(gclsInfo.eProgram program, string document, string bo, params string[] lines)
         {
             DirectFormTests.Start();
             server.ConnectScreens();
-            GlobalInfo.gblProgram = program;
-            GlobalInfo.Info.Program = program;
-            GlobalInfo.Info.Read();
-            Assert.True(GlobalInfo.OpenDatabases(false));
-            // The run loop clears the screen before it opens it for the program, and its Exit
-            // clears the items screen.
-            My.MyProject.Forms.gfrmMain = null;
+            // The stock list, as the menu downloads it.
+            gmdlStockCodes.UpdateStockCodes();
+            gmdlMain.ExitToProgramForm = false;
+            // As the run loop's Exit from an earlier screen leaves it.
             My.MyProject.Forms.gfrmItems = null;
-            gfrmMain main = My.MyProject.Forms.gfrmMain;
-            gfrmItems items = My.MyProject.Forms.gfrmItems;
-            items.Shown += delegate
+            GlobalInfo.Info.setTextEntry(program, "Full");
+            GlobalInfo.gblProgram = program;
+            boxes.Clear();
+
+            int phase = 0;
+            DateTime end = DateTime.Now.AddSeconds(60);
+            Timer t = new Timer { Interval = 100 };
+            t.Tick += delegate
             {
-                Activate(items);
-                Enter(items, lines);
-                Field<Button>(items, "withEventsField_btnClose").PerformClick();
+                List<Form> forms = Application.OpenForms.Cast<Form>().Where(f => f.Visible && !f.IsDisposed).ToList();
+                Form box = forms.FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (box != null)
+                {
+                    System.Reflection.FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                    boxes.Add(text == null ? box.Text : (string)text.GetValue(box));
+                    box.DialogResult = DialogResult.Yes;
+                    box.Close();
+                    return;
+                }
+                gfrmMain main = forms.OfType<gfrmMain>().FirstOrDefault();
+                gfrmItems items = forms.OfType<gfrmItems>().FirstOrDefault();
+                gfrmCreate create = forms.OfType<gfrmCreate>().FirstOrDefault();
+                if (DateTime.Now > end) { t.Stop(); boxes.Add("timed out"); if (main != null) main.DialogResult = DialogResult.Cancel; }
+                else if (create != null) create.BeginInvoke(new Action(() => Field<Button>(create, "withEventsField_btnAccept").PerformClick()));
+                else if (phase == 0 && main != null)
+                {
+                    phase = 1;
+                    main.BeginInvoke(new Action(() => main.ProcessInput(document)));
+                }
+                else if (phase == 1 && items != null)
+                {
+                    phase = 2;
+                    items.BeginInvoke(new Action(() =>
+                    {
+                        // The screen takes input once activated, which a window manager would do.
+                        typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(items, new object[] { EventArgs.Empty });
+                        foreach (string[] line in lines.Concat(new[] { "Z999 1" }).Select(l => l.Split(' ')))
+                        {
+                            Field<TextBox>(items, "tbStock").Text = line[0];
+                            Field<TextBox>(items, "withEventsField_tbQty").Text = line[1];
+                            Field<Button>(items, "withEventsField_btnSave").PerformClick();
+                        }
+                        Field<Button>(items, "withEventsField_btnClose").PerformClick();
+                    }));
+                }
+                else if (phase == 1 && main != null && Field<Control>(main, "withEventsField_Verify").Visible)
+                    main.BeginInvoke(new Action(() => Field<Button>(Field<Control>(main, "withEventsField_Verify"), "withEventsField_btnContinue").PerformClick()));
+                else if (phase == 2 && items == null && main != null)
+                {
+                    phase = 3;
+                    main.BeginInvoke(new Action(() =>
+                    {
+                        Invoke(main, "MenuActionsPost_Click");
+                        Field<Button>(main, "withEventsField_btnExit").PerformClick();
+                    }));
+                }
             };
-            DirectFormTests.Run(main, delegate
-            {
-                Activate(main);
-                Enter(main, document);
-                Field<Button>(Field<gcntlVerify>(main, "withEventsField_Verify"), "withEventsField_btnContinue").PerformClick();
-                main.Close();
-            });
+            t.Start();
+            typeof(clsFrmRunLoop).GetMethod("ProgramRunning", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new clsFrmRunLoop(), null);
+            t.Stop();
+            gmdlMain.ExitToProgramForm = true;
+            // The menu's screen is current again once the mode's screens are closed.
+            gmdlMain.CurrentForm = string.Empty;
             DirectFormTests.Stop();
-            // The wrong stock code is refused, and Close asks before it completes the document.
-            Assert.Equal(new[] { "No Match Found", "Input Complete?", "Confirm completion with open items?" }, DirectFormTests.Boxes.Take(3));
-            XmlDocument received = server.Received();
-            Assert.NotNull(received.SelectSingleNode("//Call[@BusinessObject='EDIGCM']"));
-            var posted = new XmlDocument();
-            posted.LoadXml(received.SelectNodes("//Call[@BusinessObject='EDISXF']/XMLIn").Cast<XmlElement>().Last().InnerText);
-            return posted.DocumentElement;
+
+            Assert.True(phase == 3, string.Join(" / ", boxes));
+            Assert.Contains(boxes, b => b.ToLower().Contains("stock code"));
+            XmlNode call = server.Received().SelectNodes("//Call[@BusinessObject='" + bo + "']").Cast<XmlNode>().LastOrDefault();
+            Assert.True(call != null, string.Join(" / ", boxes));
+            return call;
         }
 
-        static string Counted(XmlElement posted, string stock) =>
-            posted.SelectSingleNode(".//Item[@StockCode='" + stock + "']/Counted/@Quantity")?.Value;
+        static XmlDocument Xml(string text)
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml(text);
+            return doc;
+        }
+
+        static XmlDocument Saved(XmlNode save) => Xml(save["XMLIn"].InnerText);
+
+        static string Counted(XmlDocument posted, string stock) =>
+            posted.SelectSingleNode("//Item[@StockCode='" + stock + "']/Counted/@Quantity")?.Value;
 
         [Fact]
         public void ReceiverIsCountedCompletedAndPosted()
         {
-            XmlElement posted = Posted(gclsInfo.eProgram.eReceipt, "P00002", "A100", "10", "X999", "B200", "15");
-            Assert.Equal("Complete", posted.GetAttribute("Status"));
-            Assert.Equal("P00002", posted.SelectSingleNode("Order/@Number").Value);
+            XmlDocument posted = Saved(Run(gclsInfo.eProgram.eReceipt, "P00002", "EDISXF", "A100 10", "B200 15"));
+            Assert.Equal("Complete", posted.DocumentElement.GetAttribute("Status"));
+            Assert.Equal("P00002", posted.SelectSingleNode("/*/Order/@Number").Value);
             Assert.Equal("10", Counted(posted, "A100"));
             Assert.Equal("15", Counted(posted, "B200"));
         }
@@ -98,38 +142,38 @@ namespace SelbeNo.Tests
         [Fact]
         public void TakeIsCountedCompletedAndPosted()
         {
-            XmlElement posted = Posted(gclsInfo.eProgram.eStockTake, "FG", "A100", "70", "X999", "B200", "180");
-            Assert.Equal("Complete", posted.GetAttribute("Status"));
+            XmlDocument posted = Saved(Run(gclsInfo.eProgram.eStockTake, "FG", "EDISXF", "A100 70", "B200 180"));
+            Assert.Equal("Complete", posted.DocumentElement.GetAttribute("Status"));
             Assert.Equal("70", Counted(posted, "A100"));
             Assert.Equal("180", Counted(posted, "B200"));
         }
 
         [Theory]
-        [InlineData(gclsInfo.eProgram.eVMI, typeof(VMI), "VMI")]
-        [InlineData(gclsInfo.eProgram.ePickToLP, typeof(PickToLP), "Shipment")]
-        public void ModeOpensItsSystemDatabaseAndKeepsAnItem(gclsInfo.eProgram program, Type mode, string system)
+        [InlineData(gclsInfo.eProgram.eShipping, "S00001", "Shipment", "A100 5", "B200 10")]
+        [InlineData(gclsInfo.eProgram.ePickToLP, "S00001", "Shipment", "A100 5", "B200 10")]
+        [InlineData(gclsInfo.eProgram.eWavePicking, "S00001", "WavePicking", "A100 5", "B200 10")]
+        [InlineData(gclsInfo.eProgram.eLCTVerification, "S00001", "LCT", "A100 5", "B200 10")]
+        [InlineData(gclsInfo.eProgram.eBulkJobIssues, "J00001", "JobIssues", "A100 2", "B200 4")]
+        [InlineData(gclsInfo.eProgram.eReplenishment, "R1", "Replenishment", "A100 3", "B200 4")]
+        [InlineData(gclsInfo.eProgram.eVMI, "V1", "VMI", "A100 3", "B200 4")]
+        public void ModeLoadsCompletesAndPostsADocument(gclsInfo.eProgram program, string document, string system, params string[] lines)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "selbeno-mode-" + Guid.NewGuid().ToString("N"));
-            Call("SetCmdOptions", (object)new[] { "/data=" + dir, "/temp=" + dir + "-temp" });
-            Assert.True((bool)Call("SetDataDirectory"));
-            GlobalInfo.gblMessage = new clsMessage();
-            GlobalInfo.Translation = new clsTranslate();
-            Assert.True(gmdlMain.InitializeInfoDatabase());
+            XmlDocument posted = Saved(Run(program, document, "EDISXF", lines));
+            Assert.Equal(system, posted.DocumentElement.Name);
+            var items = posted.SelectNodes("//Item").Cast<XmlElement>()
+                .Select(i => i.GetAttribute("StockCode") + " " + Counted(posted, i.GetAttribute("StockCode")));
+            Assert.Equal(lines, items);
+            XmlNode post = server.Received().SelectNodes("//Call[@BusinessObject='EDIGCM']").Cast<XmlNode>().Last();
+            Assert.Equal(posted.DocumentElement.GetAttribute("Number"), Xml(post["XMLParameters"].InnerText).SelectSingleNode("//ID").InnerText);
+        }
 
-            GlobalInfo.gblProgram = program;
-            Assert.True(GlobalInfo.OpenDatabases(true));
-            Assert.IsType(mode, GlobalInfo.Individual);
-            Assert.Equal(system, GlobalInfo.gblSystem);
-
-            GlobalInfo.Items.Clear();
-            GlobalInfo.Items.ID = "000000007";
-            GlobalInfo.Items.StockCode = "A100";
-            GlobalInfo.Items.Warehouse = "FG";
-            GlobalInfo.Items.Expected = 4m;
-            GlobalInfo.Items.AddNew();
-            GlobalInfo.Status.Current = "000000007";
-            Assert.True(GlobalInfo.Items.LookUp("A100"));
-            Assert.Equal(1, GlobalInfo.SystemDB.ExecuteScalerInteger("SELECT COUNT(*) FROM Items WHERE ID='000000007'"));
+        [Fact]
+        public void VerifyPostsTheCountsOfAPallet()
+        {
+            XmlDocument posted = Xml(Run(gclsInfo.eProgram.eVerify, "S00001", "EDIGCV", "A100 5", "B200 10")["XMLIn"].InnerText);
+            Assert.Equal("S00001", posted.SelectSingleNode("/Verify/ID").InnerText);
+            Assert.Equal(new[] { "A100 5", "B200 10" }, posted.SelectNodes("//Item").Cast<XmlElement>()
+                .Select(i => i["StockCode"].InnerText + " " + decimal.Parse(i["Quantity"].InnerText, CultureInfo.InvariantCulture)));
         }
     }
 }
