@@ -34,6 +34,11 @@ class Erp
     readonly Dictionary<string, string[]> lots = new Dictionary<string, string[]>();  // lot -> stock, warehouse, bin, qty
     readonly Dictionary<string, string[]> serials = new Dictionary<string, string[]>();  // serial -> stock, warehouse
     readonly Dictionary<string, string[]> transits = new Dictionary<string, string[]>();  // GIT reference -> from and to warehouse, stock, outstanding qty
+    readonly Dictionary<string, string[]> sales = new Dictionary<string, string[]>();  // sales orders picked for shipping -> stock, warehouse, ship qty per line
+    readonly Dictionary<string, string> files = new Dictionary<string, string>();  // export and saved files by name
+    readonly Dictionary<string, string> stored = new Dictionary<string, string>();  // system/document -> saved file
+    readonly HashSet<string> verified = new HashSet<string>();  // pallets (sales orders) verified
+    int document;
     readonly Dictionary<string, List<Unit>> loads = new Dictionary<string, List<Unit>>();
     readonly Dictionary<string, Plate> plates = new Dictionary<string, Plate>();
     readonly Dictionary<string, string[]> queue = new Dictionary<string, string[]>();  // id -> BO, parameters, XMLIn, reply
@@ -60,6 +65,8 @@ class Erp
         serials["SN0001"] = new[] { "K300", "FG" };
         transits["GIT001"] = new[] { "FG", "RM", "A100", "5" };
         loads["100"] = Enumerable.Range(1, 3).Select(n => new Unit { Number = n, Serial = "S100-" + n }).ToList();
+        orders["P00002"] = new[] { "A100", "FG", "10", "B200", "FG", "20" };
+        sales["S00001"] = new[] { "A100", "FG", "5", "B200", "FG", "10" };
         AddPlate(1, "", "FG", "A1", "A100", "10");
         AddPlate(2, "", "FG", "A1", "B200", "5");
         AddPlate(3, LicensePlate(1), "FG", "A1", "A100", "4");
@@ -285,6 +292,62 @@ class Erp
                 throw new ErpException("Registration refused: this stand-in server registers no handhelds");
             case "EDILPQ":
                 return PlateQuery(q);
+            case "EDIRCO":
+                {
+                    string po = Text(q, "PurchaseOrder");
+                    return "<CheckOrderReturn>" + (orders.ContainsKey(po) ? "" : Tag("Error", "Purchase order '" + po + "' not found")) + "</CheckOrderReturn>";
+                }
+            case "EDITCO":
+                {
+                    string wh = Text(q, "Warehouse");
+                    return "<WarehouseCheckReturn>" + (warehouses.ContainsKey(wh) ? "" : Tag("Error", "Warehouse '" + wh + "' not found")) + "</WarehouseCheckReturn>";
+                }
+            case "EDISCO":
+                {
+                    string so = Text(q, "Order");
+                    return "<CheckOrderReturn>" + (sales.ContainsKey(so) ? "" : Tag("Error", "Sales order '" + so + "' not found")) + "</CheckOrderReturn>";
+                }
+            case "EDIGCO":
+                {
+                    string job = Text(q, "Job");
+                    return "<Check>" + (jobs.ContainsKey(job) ? "" : Tag("Error", "Job '" + job + "' not found")) + "</Check>";
+                }
+            case "EDIQVF":
+                {
+                    // A pallet to verify is a sales order with the quantities to ship.
+                    string so = Text(q, "Key/ID");
+                    string[] l;
+                    if (!sales.TryGetValue(so, out l)) throw new ErpException("Pallet '" + so + "' not found");
+                    var sb = new StringBuilder("<VerifyQuery>" + Tag("SalesOrder", so) + Tag("Status", verified.Contains(so) ? "Verified" : "Saved"));
+                    for (int i = 0; i < l.Length; i += 3) sb.Append("<Item>" + Tag("StockCode", l[i]) + Tag("Quantity", l[i + 2]) + "</Item>");
+                    return sb + "</VerifyQuery>";
+                }
+            case "EDIGCR":
+                {
+                    // The document's saved file, as its last save stored it.
+                    string doc = Text(q, "ID"), split = Text(q, "Split"), file, data = null;
+                    lock (gate) if (stored.TryGetValue(Text(q, "System") + "/" + doc, out file)) files.TryGetValue(file, out data);
+                    if (data == null) return "<FileInformation>" + Tag("Error", "NoFile") + "</FileInformation>";
+                    XmlElement saved = Parse(data);
+                    return "<FileInformation><Info>" + Tag("ID", split.Length > 0 ? doc + "/" + split : doc) + Tag("Date", saved.GetAttribute("Date"))
+                        + Tag("Handheld", saved.GetAttribute("Handheld")) + Tag("File", file) + Tag("Bytes", data.Length.ToString()) + "</Info></FileInformation>";
+                }
+            case "EDIQSL":
+                {
+                    // The stock codes asked for, or the whole stock list after StartAfter.
+                    var asked = q.SelectNodes("StockCode").Cast<XmlNode>().Select(n => n.InnerText.Trim()).ToList();
+                    string after = Text(q, "StartAfter");
+                    var sb = new StringBuilder("<InventoryListQuery>");
+                    foreach (var s in stock.Where(s => asked.Count > 0 ? asked.Contains(s.Key) : string.CompareOrdinal(s.Key, after) > 0).OrderBy(s => s.Key, StringComparer.Ordinal))
+                        sb.Append("<StockItem>" + Tag("StockCode", s.Key) + Tag("Description", s.Value.Description) + Tag("UOM", s.Value.Uom) + "</StockItem>");
+                    return sb + Tag("ServerDate", DateTime.Now.ToString("yyyyMMdd")) + Tag("ServerTime", DateTime.Now.ToString("HHmmss")) + Tag("AtEnd", "Yes") + "</InventoryListQuery>";
+                }
+            case "EDIRX2":
+                {
+                    string name = Text(q, "FileName"), data;
+                    lock (gate) if (!files.TryGetValue(name, out data)) throw new ErpException("File '" + name + "' does not exist");
+                    return "<ReadFileResponse>" + Tag("Status", "Found") + "<FileData><![CDATA[" + data + "]]></FileData></ReadFileResponse>";
+                }
             case "EDIQWL":
                 return "<WarehouseListQuery>" + string.Concat(warehouses.Select(w =>
                     "<Warehouse>" + Tag("WarehouseCode", w.Key) + Tag("Description", w.Value) + Tag("Bins", "Y") + "</Warehouse>")) + "</WarehouseListQuery>";
@@ -379,8 +442,55 @@ class Erp
 
     string DoPost(string bo, string parameters, string xmlIn)
     {
-        if (bo == "EDIGCM") return "<Post>" + Tag("Message", "Document " + Text(Parse(parameters), "ID") + " posted") + "</Post>";
+        if (bo == "EDIGCM") return "<Post>" + Tag("Display", "Document " + Text(Parse(parameters), "ID") + " posted") + "</Post>";
         if (bo == "EDIQRY") return QueryPage(Text(Parse(parameters), "Query"), Parse(xmlIn));
+        XmlElement p = new[] { "EDISCX", "EDIGCX", "EDILSX", "EDIRCX", "EDITCX", "EDISCA", "EDISXF", "EDIGCS", "EDIGCU" }.Contains(bo) ? Parse(parameters) : null;
+        switch (bo)
+        {
+            case "EDIRCX":
+                return "<ReceiverReturn>" + Export("Receiver", "Order", "Quantity", p.SelectNodes("Order"), orders) + "</ReceiverReturn>";
+            case "EDITCX":
+                return "<CreateTakeReturn>" + Take(Text(p, "Warehouse")) + "</CreateTakeReturn>";
+            case "EDISCX":
+                return "<ShipmentReturn>" + Export("Shipment", "Order", "ShipQty", p.SelectNodes("Order"), sales) + "</ShipmentReturn>";
+            case "EDIGCX":
+                if (p.Name == "CreateWavePick")
+                    return "<WavePickReturn>" + Export("WavePick", "Order", "ShipQty", p.SelectNodes("WavePick"), sales) + "</WavePickReturn>";
+                return "<Get>" + Export("JobIssue", "Order", "Quantity", p.SelectNodes("Order"), jobs) + "</Get>";
+            case "EDILSX":
+                return "<LCTReturn>" + Export("LCT", "Shipment", "Quantity", p.SelectNodes("Shipment"), sales) + "</LCTReturn>";
+            case "EDIGCV":
+                {
+                    string so = Text(Parse(xmlIn), "ID");
+                    lock (gate) if (!sales.ContainsKey(so)) throw new ErpException("Pallet '" + so + "' not found");
+                    lock (gate) verified.Add(so);
+                    return "<Verify>" + Tag("Status", "Verified") + "</Verify>";
+                }
+            case "EDISCA":
+                lock (gate) files.Remove(Text(p, "File"));
+                return "<ArchiveFile />";
+            case "EDISXF":
+                {
+                    // A saved document, sent in parts: the first part names the file, later parts append to it.
+                    string name = Text(p, "FileName");
+                    lock (gate)
+                    {
+                        if (Text(p, "Append") != "Yes") name = "Save" + (++document).ToString("D9") + ".xml";
+                        else if (!files.ContainsKey(name)) throw new ErpException("File '" + name + "' does not exist");
+                        files[name] = (Text(p, "Append") == "Yes" ? files[name] : "") + xmlIn;
+                    }
+                    return "<SaveXMLResponse>" + Tag("FileName", name) + "</SaveXMLResponse>";
+                }
+            case "EDIGCS":
+                lock (gate)
+                {
+                    if (!files.ContainsKey(Text(p, "File"))) throw new ErpException("File '" + Text(p, "File") + "' does not exist");
+                    if (Text(p, "Type") == "Save") stored[Text(p, "System") + "/" + Text(p, "ID")] = Text(p, "File");
+                }
+                return "<Store>" + Tag("Status", "Stored") + "</Store>";
+            case "EDIGCU":
+                return "<UpdateStatus>" + Tag("Status", Text(p, "Status")) + "</UpdateStatus>";
+        }
         XmlElement root = Parse(xmlIn);
         int processed = 0, invalid = 0;
         var sb = new StringBuilder("<" + root.Name + ">");
@@ -402,6 +512,47 @@ class Erp
             sb.Append("</Item>");
         }
         return sb + "<StatusOfItems>" + Tag("ItemsProcessed", processed.ToString()) + Tag("ItemsInvalid", invalid.ToString()) + "</StatusOfItems></" + root.Name + ">";
+    }
+
+    /// <summary>
+    /// A new document for the orders (sales orders or jobs) asked, written as an export file in the
+    /// form the handheld loads (kinds/kind/group/Line); returns the File, or the Error, of the reply.
+    /// </summary>
+    string Export(string kind, string group, string qtyTag, XmlNodeList asked, Dictionary<string, string[]> source)
+    {
+        var sb = new StringBuilder();
+        lock (gate)
+        {
+            foreach (XmlNode a in asked)
+            {
+                string[] l;
+                if (!source.TryGetValue(a.InnerText.Trim(), out l)) return Tag("Error", group + " '" + a.InnerText.Trim() + "' not found");
+                sb.Append("<" + group + " Number=\"" + SecurityElement.Escape(a.InnerText.Trim()) + "\">");
+                for (int i = 0; i < l.Length; i += 3)
+                    sb.Append("<Line Number=\"" + (i / 3 + 1) + "\">" + Tag("StockCode", l[i]) + Tag("Warehouse", l[i + 1]) + Tag("Description", stock[l[i]].Description)
+                        + Tag(qtyTag, l[i + 2]) + Tag("UOM", stock[l[i]].Uom) + "</Line>");
+                sb.Append("</" + group + ">");
+            }
+            if (sb.Length == 0) return Tag("Error", "No " + group.ToLower() + " given");
+            string number = (++document).ToString("D9"), name = kind + number + ".xml";
+            files[name] = "<" + kind + "s><" + kind + " Number=\"" + number + "\">" + Tag("Company", "0") + sb + "</" + kind + "></" + kind + "s>";
+            return Tag("File", name);
+        }
+    }
+
+    /// <summary>A stock take of the warehouse: an export file with each stock code stocked there and its
+    /// quantity on hand; returns the File, or the Error, of the reply.</summary>
+    string Take(string warehouse)
+    {
+        if (!warehouses.ContainsKey(warehouse)) return Tag("Error", "Warehouse '" + warehouse + "' not found");
+        lock (gate)
+        {
+            string number = (++document).ToString("D9"), name = "Take" + number + ".xml";
+            files[name] = "<Takes><Take Number=\"" + number + "\" Warehouse=\"" + SecurityElement.Escape(warehouse) + "\">" + Tag("Company", "0")
+                + string.Concat(stock.Where(s => s.Value.Bins.ContainsKey(warehouse)).Select(s => "<Item>" + Tag("StockCode", s.Key) + Tag("Description", s.Value.Description)
+                    + Tag("Quantity", Qty(s.Value.Bins[warehouse].Values.Sum())) + Tag("UOM", s.Value.Uom) + "</Item>")) + "</Take></Takes>";
+            return Tag("File", name);
+        }
     }
 
     /// <summary>An inventory adjustment: adds the quantity to the bin; returns the error text, or null.</summary>

@@ -169,7 +169,7 @@ namespace SelbeNo.Tests
                 Assert.Equal(new[] { "Adjustments", "Back Flushing", "Bin Transfers", "Job Issues", "Job Receipts", "Warehouse Transfers" }, modules.Take(6));
                 Assert.Contains("Receiving", modules);
                 Assert.Contains("License Plates", modules);
-                Assert.Equal(31, modules.Count);
+                Assert.Equal(39, modules.Count);
                 Assert.Equal(new[] { 2, 2, 1 }, loaded);
             }
             finally
