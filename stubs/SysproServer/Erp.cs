@@ -29,7 +29,6 @@ class Erp
     readonly Dictionary<string, string[]> orders = new Dictionary<string, string[]>();  // purchase order -> stock, warehouse, outstanding qty
     readonly Dictionary<string, string[]> sales = new Dictionary<string, string[]>();  // sales order -> stock, warehouse, ship qty
     readonly Dictionary<string, string> files = new Dictionary<string, string>();  // export and saved files by name
-    readonly Dictionary<string, string> stored = new Dictionary<string, string>();  // system/document -> saved file
     readonly HashSet<string> verified = new HashSet<string>();  // pallets (sales orders) verified
     int document;
     readonly Dictionary<string, List<Unit>> loads = new Dictionary<string, List<Unit>>();
@@ -262,7 +261,7 @@ class Erp
             case "EDIGCV":
                 {
                     string so = Text(Parse(xmlIn), "ID");
-                    lock (gate) if (!sales.ContainsKey(so)) throw new ErpException("Pallet '" + so + "' not found");
+                    if (!sales.ContainsKey(so)) throw new ErpException("Pallet '" + so + "' not found");
                     lock (gate) verified.Add(so);
                     return "<Verify>" + Tag("Status", "Verified") + "</Verify>";
                 }
@@ -282,11 +281,7 @@ class Erp
                     return "<SaveXMLResponse>" + Tag("FileName", name) + "</SaveXMLResponse>";
                 }
             case "EDIGCS":
-                lock (gate)
-                {
-                    if (!files.ContainsKey(Text(p, "File"))) throw new ErpException("File '" + Text(p, "File") + "' does not exist");
-                    stored[Text(p, "System") + "/" + Text(p, "ID")] = Text(p, "File");
-                }
+                lock (gate) if (!files.ContainsKey(Text(p, "File"))) throw new ErpException("File '" + Text(p, "File") + "' does not exist");
                 return "<Store>" + Tag("Status", "Stored") + "</Store>";
             case "EDIGCU":
                 return "<UpdateStatus>" + Tag("Status", Text(p, "Status")) + "</UpdateStatus>";
