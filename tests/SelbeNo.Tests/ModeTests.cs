@@ -124,7 +124,14 @@ namespace SelbeNo.Tests
             return doc;
         }
 
-        static XmlDocument Saved(XmlNode save) => Xml(save["XMLIn"].InnerText);
+        /// <summary>Runs the mode (see Run) and returns the document it stored for posting, which was then posted.</summary>
+        XmlDocument Posted(gclsInfo.eProgram program, string document, params string[] lines)
+        {
+            XmlDocument posted = Xml(Run(program, document, "EDISXF", lines)["XMLIn"].InnerText);
+            XmlNode post = server.Received().SelectNodes("//Call[@BusinessObject='EDIGCM']").Cast<XmlNode>().Last();
+            Assert.Equal(posted.DocumentElement.GetAttribute("Number"), Xml(post["XMLParameters"].InnerText).SelectSingleNode("//ID").InnerText);
+            return posted;
+        }
 
         static string Counted(XmlDocument posted, string stock) =>
             posted.SelectSingleNode("//Item[@StockCode='" + stock + "']/Counted/@Quantity")?.Value;
@@ -132,7 +139,7 @@ namespace SelbeNo.Tests
         [Fact]
         public void ReceiverIsCountedCompletedAndPosted()
         {
-            XmlDocument posted = Saved(Run(gclsInfo.eProgram.eReceipt, "P00002", "EDISXF", "A100 10", "B200 15"));
+            XmlDocument posted = Posted(gclsInfo.eProgram.eReceipt, "P00002", "A100 10", "B200 15");
             Assert.Equal("Complete", posted.DocumentElement.GetAttribute("Status"));
             Assert.Equal("P00002", posted.SelectSingleNode("/*/Order/@Number").Value);
             Assert.Equal("10", Counted(posted, "A100"));
@@ -142,7 +149,7 @@ namespace SelbeNo.Tests
         [Fact]
         public void TakeIsCountedCompletedAndPosted()
         {
-            XmlDocument posted = Saved(Run(gclsInfo.eProgram.eStockTake, "FG", "EDISXF", "A100 70", "B200 180"));
+            XmlDocument posted = Posted(gclsInfo.eProgram.eStockTake, "FG", "A100 70", "B200 180");
             Assert.Equal("Complete", posted.DocumentElement.GetAttribute("Status"));
             Assert.Equal("70", Counted(posted, "A100"));
             Assert.Equal("180", Counted(posted, "B200"));
@@ -158,13 +165,11 @@ namespace SelbeNo.Tests
         [InlineData(gclsInfo.eProgram.eVMI, "V1", "VMI", "A100 3", "B200 4")]
         public void ModeLoadsCompletesAndPostsADocument(gclsInfo.eProgram program, string document, string system, params string[] lines)
         {
-            XmlDocument posted = Saved(Run(program, document, "EDISXF", lines));
+            XmlDocument posted = Posted(program, document, lines);
             Assert.Equal(system, posted.DocumentElement.Name);
             var items = posted.SelectNodes("//Item").Cast<XmlElement>()
                 .Select(i => i.GetAttribute("StockCode") + " " + Counted(posted, i.GetAttribute("StockCode")));
             Assert.Equal(lines, items);
-            XmlNode post = server.Received().SelectNodes("//Call[@BusinessObject='EDIGCM']").Cast<XmlNode>().Last();
-            Assert.Equal(posted.DocumentElement.GetAttribute("Number"), Xml(post["XMLParameters"].InnerText).SelectSingleNode("//ID").InnerText);
         }
 
         [Fact]
