@@ -29,6 +29,7 @@ class Erp
     readonly Dictionary<string, string[]> orders = new Dictionary<string, string[]>();  // purchase order -> stock, warehouse, outstanding qty
     readonly Dictionary<string, string[]> sales = new Dictionary<string, string[]>();  // sales order -> stock, warehouse, ship qty
     readonly Dictionary<string, string> files = new Dictionary<string, string>();  // export and saved files by name
+    readonly Dictionary<string, string> stored = new Dictionary<string, string>();  // system/document -> saved file
     readonly HashSet<string> verified = new HashSet<string>();  // pallets (sales orders) verified
     int document;
     readonly Dictionary<string, List<Unit>> loads = new Dictionary<string, List<Unit>>();
@@ -175,6 +176,16 @@ class Erp
                         sb.Append("<StockItem>" + Tag("StockCode", s.Key) + Tag("Description", s.Value.Description) + Tag("UOM", s.Value.Uom) + "</StockItem>");
                     return sb + Tag("ServerDate", DateTime.Now.ToString("yyyyMMdd")) + Tag("ServerTime", DateTime.Now.ToString("HHmmss")) + Tag("AtEnd", "Yes") + "</InventoryListQuery>";
                 }
+            case "EDIGCR":
+                {
+                    // The document's saved file, as its last save stored it.
+                    string doc = Text(q, "ID"), split = Text(q, "Split"), file, data = null;
+                    lock (gate) if (stored.TryGetValue(Text(q, "System") + "/" + doc, out file)) files.TryGetValue(file, out data);
+                    if (data == null) return "<FileInformation>" + Tag("Error", "NoFile") + "</FileInformation>";
+                    XmlElement saved = Parse(data);
+                    return "<FileInformation><Info>" + Tag("ID", split.Length > 0 ? doc + "/" + split : doc) + Tag("Date", saved.GetAttribute("Date"))
+                        + Tag("Handheld", saved.GetAttribute("Handheld")) + Tag("File", file) + Tag("Bytes", data.Length.ToString()) + "</Info></FileInformation>";
+                }
             case "EDIRX2":
                 {
                     string name = Text(q, "FileName"), data;
@@ -281,7 +292,11 @@ class Erp
                     return "<SaveXMLResponse>" + Tag("FileName", name) + "</SaveXMLResponse>";
                 }
             case "EDIGCS":
-                lock (gate) if (!files.ContainsKey(Text(p, "File"))) throw new ErpException("File '" + Text(p, "File") + "' does not exist");
+                lock (gate)
+                {
+                    if (!files.ContainsKey(Text(p, "File"))) throw new ErpException("File '" + Text(p, "File") + "' does not exist");
+                    if (Text(p, "Type") == "Save") stored[Text(p, "System") + "/" + Text(p, "ID")] = Text(p, "File");
+                }
                 return "<Store>" + Tag("Status", "Stored") + "</Store>";
             case "EDIGCU":
                 return "<UpdateStatus>" + Tag("Status", Text(p, "Status")) + "</UpdateStatus>";
