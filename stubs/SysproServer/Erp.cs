@@ -166,16 +166,6 @@ class Erp
                     for (int i = 0; i < l.Length; i += 3) sb.Append("<Item>" + Tag("StockCode", l[i]) + Tag("Quantity", l[i + 2]) + "</Item>");
                     return sb + "</VerifyQuery>";
                 }
-            case "EDIQSL":
-                {
-                    // The stock codes asked for, or the whole stock list after StartAfter.
-                    var asked = q.SelectNodes("StockCode").Cast<XmlNode>().Select(n => n.InnerText.Trim()).ToList();
-                    string after = Text(q, "StartAfter");
-                    var sb = new StringBuilder("<InventoryListQuery>");
-                    foreach (var s in stock.Where(s => asked.Count > 0 ? asked.Contains(s.Key) : string.CompareOrdinal(s.Key, after) > 0).OrderBy(s => s.Key, StringComparer.Ordinal))
-                        sb.Append("<StockItem>" + Tag("StockCode", s.Key) + Tag("Description", s.Value.Description) + Tag("UOM", s.Value.Uom) + "</StockItem>");
-                    return sb + Tag("ServerDate", DateTime.Now.ToString("yyyyMMdd")) + Tag("ServerTime", DateTime.Now.ToString("HHmmss")) + Tag("AtEnd", "Yes") + "</InventoryListQuery>";
-                }
             case "EDIGCR":
                 {
                     // The document's saved file, as its last save stored it.
@@ -185,6 +175,16 @@ class Erp
                     XmlElement saved = Parse(data);
                     return "<FileInformation><Info>" + Tag("ID", split.Length > 0 ? doc + "/" + split : doc) + Tag("Date", saved.GetAttribute("Date"))
                         + Tag("Handheld", saved.GetAttribute("Handheld")) + Tag("File", file) + Tag("Bytes", data.Length.ToString()) + "</Info></FileInformation>";
+                }
+            case "EDIQSL":
+                {
+                    // The stock codes asked for, or the whole stock list after StartAfter.
+                    var asked = q.SelectNodes("StockCode").Cast<XmlNode>().Select(n => n.InnerText.Trim()).ToList();
+                    string after = Text(q, "StartAfter");
+                    var sb = new StringBuilder("<InventoryListQuery>");
+                    foreach (var s in stock.Where(s => asked.Count > 0 ? asked.Contains(s.Key) : string.CompareOrdinal(s.Key, after) > 0).OrderBy(s => s.Key, StringComparer.Ordinal))
+                        sb.Append("<StockItem>" + Tag("StockCode", s.Key) + Tag("Description", s.Value.Description) + Tag("UOM", s.Value.Uom) + "</StockItem>");
+                    return sb + Tag("ServerDate", DateTime.Now.ToString("yyyyMMdd")) + Tag("ServerTime", DateTime.Now.ToString("HHmmss")) + Tag("AtEnd", "Yes") + "</InventoryListQuery>";
                 }
             case "EDIRX2":
                 {
@@ -272,7 +272,7 @@ class Erp
             case "EDIGCV":
                 {
                     string so = Text(Parse(xmlIn), "ID");
-                    if (!sales.ContainsKey(so)) throw new ErpException("Pallet '" + so + "' not found");
+                    lock (gate) if (!sales.ContainsKey(so)) throw new ErpException("Pallet '" + so + "' not found");
                     lock (gate) verified.Add(so);
                     return "<Verify>" + Tag("Status", "Verified") + "</Verify>";
                 }

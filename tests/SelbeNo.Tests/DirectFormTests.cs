@@ -53,7 +53,7 @@ namespace SelbeNo.Tests
         /// Shows the screen modally, runs Steps once it is shown, and fails if the screen does
         /// not close by itself within ten seconds.
         /// </summary>
-        internal static void Run(Form frm, Action Steps)
+        internal static void Run(DirectForm frm, Action Steps)
         {
             Boxes.Clear();
             Timer boxes = new Timer();
