@@ -133,6 +133,7 @@ namespace SelbeNo
 
             Load += frm_Load;
             Deactivate += frm_Deactivate;
+            Closed += frm_Closed;
 
             InitializeComponent();
         }
@@ -157,6 +158,14 @@ namespace SelbeNo
             GlobalInfo.gblMessage.HideMessage();
             gmdlMain.CurrentForm = this.Name;
             gmdlMain.ReturnForm = this;
+        }
+
+        /// <summary>
+        /// A closed screen is no form to return to.
+        /// </summary>
+        private void frm_Closed(object sender, System.EventArgs e)
+        {
+            if (gmdlMain.ReturnForm == this) gmdlMain.ReturnForm = null;
         }
 
         private void frm_Deactivate(object sender, System.EventArgs e)
