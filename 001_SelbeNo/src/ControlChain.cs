@@ -1782,6 +1782,9 @@ namespace SelbeNo
                             }
                         }
                     }
+                    // The field left is dealt with: focus coming back to this control, as when a
+                    // message box its validation showed closes, does not validate it again.
+                    cePrev = null;
                 }
                 catch (Exception showEx)
                 {
