@@ -29,6 +29,7 @@ namespace SelbeNo
             Load += gfrmSplash_Load;
             Deactivate += gfrmSplash_Deactivate;
             Activated += gfrmSplash_Activated;
+            VisibleChanged += gfrmSplash_VisibleChanged;
 
             // This call is required by the Windows Form Designer.
             InitializeComponent();
@@ -249,6 +250,15 @@ namespace SelbeNo
 
             gmdlMain.CurrentForm = Name;
             Refresh();
+        }
+
+        /// <summary>
+        /// Shown again as a dialog (Help > About), the splash is still an open form, which
+        /// ShowDialog disables with the others; disabled, it would take no click or activation.
+        /// </summary>
+        private void gfrmSplash_VisibleChanged(object sender, EventArgs e)
+        {
+            if (Visible) Enabled = true;
         }
 
         private void gfrmSplash_Deactivate(object sender, EventArgs e)

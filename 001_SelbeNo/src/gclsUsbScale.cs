@@ -4,7 +4,7 @@ namespace SelbeNo
 {
 	sealed class gclsUsbScale
 	{
-		public GlobalInfo.hidDevice[] DeviceList;
+		public GlobalInfo.hidDevice[] DeviceList = new GlobalInfo.hidDevice[0];
 		public string DebugData;
 		public GlobalInfo.scaleWeightType WeightType;
 

@@ -508,6 +508,7 @@ namespace SelbeNo {
 
         public static string DeviceBatteryInfo {
             get {
+                if (Platform() == ePlatform.Unknown) return string.Empty;
                 String sBatteryInfo = string.Empty;
 
                 SYSTEM_POWER_STATUS_EX ss = new SYSTEM_POWER_STATUS_EX();
@@ -525,6 +526,7 @@ namespace SelbeNo {
 
         public static string DeviceBackupBatteryInfo {
             get {
+                if (Platform() == ePlatform.Unknown) return string.Empty;
                 String sBackupBatteryInfo = string.Empty;
 
                 SYSTEM_POWER_STATUS_EX ss = new SYSTEM_POWER_STATUS_EX();
