@@ -38,7 +38,7 @@ namespace SelbeNo.Tests
         }
 
         /// <summary>The demo folder copied to a new folder, which becomes the working folder.</summary>
-        static void StartFolder()
+        internal static void StartFolder()
         {
             string dir = Path.Combine(Path.GetTempPath(), "selbeno-demo-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(dir, "Data"));
@@ -54,7 +54,7 @@ namespace SelbeNo.Tests
             GlobalInfo.Translation = new clsTranslate();
         }
 
-        static void Reset(string cwd)
+        internal static void Reset(string cwd)
         {
             Environment.CurrentDirectory = cwd;
             gmdlMain.Exiting = false;

@@ -1,0 +1,137 @@
+using System;
+using System.Linq;
+using System.Xml;
+using SelbeNo;
+using Xunit;
+
+namespace SelbeNo.Tests
+{
+    /// <summary>
+    /// Screens opened as the run loop opens them on the demo start: the demo back end answers from
+    /// the shipped Demo_&lt;BO&gt;.xml files and the history database keeps what each job posted.
+    /// </summary>
+    public class DemoScreenTests
+    {
+        static void Open(gclsInfo.eProgram program)
+        {
+            DemoStartTests.StartFolder();
+            gmdlMain.CurrentForm = string.Empty;
+            gmdlMain.LoadImages();
+            // Global.ini of the demo start: demo=yes, history=yes.
+            Assert.True(gmdlMain.InitializeSystem());
+            GlobalInfo.Info.WebServices = "http://127.0.0.1/";
+            GlobalInfo.Info.InitializeSyspro();
+            GlobalInfo.gblProgram = program;
+            GlobalInfo.Info.Program = program;
+            GlobalInfo.Info.Read();
+            GlobalInfo.OpenDatabases(false);
+        }
+
+        /// <summary>Runs the screen from the demo start, then closes the system.</summary>
+        static void Run(DirectForm frm, Action Steps)
+        {
+            string cwd = Environment.CurrentDirectory;
+            try
+            {
+                DirectFormTests.Run(frm, Steps);
+            }
+            finally
+            {
+                GlobalInfo.StoreHistory = false;
+                GlobalInfo.HistoryDB.Close();
+                DirectFormTests.Stop();
+                DemoStartTests.Reset(cwd);
+            }
+        }
+
+        /// <summary>What the history database keeps as posted to the business object, or null.</summary>
+        static XmlDocument Posted(string bo)
+        {
+            if (!GlobalInfo.HistoryLog.Lookup(bo)) { return null; }
+            var doc = new XmlDocument();
+            doc.LoadXml(GlobalInfo.HistoryLog.XMLIn);
+            return doc;
+        }
+
+        static void Scans(DirectForm frm, params string[] scans)
+        {
+            for (int i = 0; i < scans.Length; i += 2)
+                DirectFormTests.Scan(frm, scans[i], scans[i + 1]);
+        }
+
+        // The auto-issue's lot dialog closes by itself; back on the screen the job and quantity
+        // are still there for the receipt.
+        [Fact]
+        public void JobReceiptPostsTheJobAfterTheAutoIssue()
+        {
+            Open(gclsInfo.eProgram.eJobReceipt);
+            XmlDocument issue = null, receipt = null;
+            clsFrmJobReceipts frm = My.MyProject.Forms.clsFrmJobReceipts;
+            Run(frm, delegate
+            {
+                Scans(frm, "J", "J00001", "Q", "4", "P", "", "E", "");
+                issue = Posted("WIPTMI");
+                receipt = Posted("WIPTJR");
+            });
+
+            Assert.True(receipt != null, string.Join(" / ", DirectFormTests.Boxes));
+            Assert.Equal("J00001", receipt.SelectSingleNode("//Item/Job").InnerText);
+            Assert.Equal("4", receipt.SelectSingleNode("//Item/Quantity").InnerText);
+            Assert.Equal("B200", issue.SelectSingleNode("//Item/StockCode").InnerText);
+        }
+
+        [Fact]
+        public void KitIssuePostsTheMaterialTheJobNeeds()
+        {
+            Open(gclsInfo.eProgram.eKitIssues);
+            XmlDocument issue = null;
+            clsFrmKitIssues frm = My.MyProject.Forms.clsFrmKitIssues;
+            Run(frm, delegate
+            {
+                Scans(frm, "J", "J00001", "Q", "2", "P", "", "E", "");
+                issue = Posted("WIPTMI");
+            });
+
+            Assert.True(issue != null, string.Join(" / ", DirectFormTests.Boxes));
+            Assert.Equal("J00001", issue.SelectSingleNode("//Item/Job").InnerText);
+            Assert.Equal("B200", issue.SelectSingleNode("//Item/StockCode").InnerText);
+        }
+
+        // The demo recommends a bin for the receipt, with no message to answer.
+        [Fact]
+        public void PurchaseOrderReceiptPostsWithTheRecommendedBin()
+        {
+            Open(gclsInfo.eProgram.eDirectReceipt);
+            XmlDocument receipt = null;
+            clsFrmDirectReceiving frm = My.MyProject.Forms.frmDirectReceiving;
+            Run(frm, delegate
+            {
+                Scans(frm, "O", "P00001", "W", "WH1", "S", "A100", "Q", "5", "P", "", "E", "");
+                receipt = Posted("PORTOR");
+            });
+
+            Assert.Empty(DirectFormTests.Boxes);
+            Assert.Equal("P00001", receipt.SelectSingleNode("//Receipt/PurchaseOrder").InnerText);
+            Assert.Equal("A100", receipt.SelectSingleNode("//Receipt/StockCode").InnerText);
+            Assert.Equal("5", receipt.SelectSingleNode("//Receipt/Quantity").InnerText);
+        }
+
+        // The demo settings load no shipment status: the shipment is refused once, and the
+        // screen can still be left.
+        [Fact]
+        public void RefusedShipmentIsReportedOnce()
+        {
+            Open(gclsInfo.eProgram.eShipmentLoading);
+            clsFrmShipmentLoading frm = My.MyProject.Forms.FrmShipmentLoading;
+            Run(frm, delegate
+            {
+                Scans(frm, "", "1");
+                System.Threading.Thread.Sleep(500);
+                System.Windows.Forms.Application.DoEvents();
+                Scans(frm, "E", "");
+            });
+
+            Assert.Equal(new[] { "Invalid shipment status : Open" }, DirectFormTests.Boxes);
+        }
+    }
+}
