@@ -35,6 +35,94 @@ namespace SelbeNo.Tests
             return top.MenuItems.Cast<MenuItem>().ToDictionary(m => m.Text, m => ClickHandlers(m).Single());
         }
 
+        readonly List<string> Boxes = new List<string>();
+
+        /// <summary>
+        /// Shows a menu screen as the run loop shows its screens and clicks Menu > Item on it. A
+        /// timer answers message boxes, recording their text, gives each dialog the item opens
+        /// the activation a window manager would (Xvfb runs none), then hands it to Leave, which
+        /// leaves it as the user would. An error or ten seconds close the dialog, recorded too.
+        /// </summary>
+        void Click(string menu, string item, Action<Form> Leave)
+        {
+            DirectFormTests.Start();
+            Form frm = new Form();
+            gmdlMenus.CreateMenu(frm);
+            gmdlMenus.AddView(frm);
+            gmdlMenus.AddHelp(frm);
+            DateTime end = DateTime.Now.AddSeconds(10);
+            var activated = new HashSet<Form>();
+            Timer t = new Timer();
+            t.Interval = 100;
+            t.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal && f != frm).ToList())
+                {
+                    if (DateTime.Now > end) { Boxes.Add("timed out"); f.DialogResult = DialogResult.Cancel; }
+                    else if (f.GetType().Name == "MessageBoxForm") { Boxes.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f)); f.Close(); }
+                    else
+                    {
+                        try
+                        {
+                            if (activated.Add(f))
+                                typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { EventArgs.Empty });
+                            else
+                                Leave(f);
+                        }
+                        catch (TargetInvocationException e) { Boxes.Add(e.InnerException.Message); f.DialogResult = DialogResult.Cancel; }
+                    }
+                }
+            };
+            frm.Shown += delegate
+            {
+                gmdlMain.ReturnForm = frm;
+                frm.Menu.MenuItems.Cast<MenuItem>().Single(m => m.Text == menu).MenuItems.Cast<MenuItem>().Single(m => m.Text == item).PerformClick();
+                frm.Close();
+            };
+            t.Start();
+            try
+            {
+                frm.ShowDialog();
+            }
+            finally
+            {
+                t.Stop();
+                DirectFormTests.Stop();
+            }
+        }
+
+        [Fact]
+        public void BinMaintenanceIsNotShownAgainAfterExit()
+        {
+            clsFrmBins bins = My.MyProject.Forms.frmBins;
+            Click("View", "Bin Maintenance", f => DirectFormTests.Scan(bins, "E", string.Empty));
+            bool shown = bins.Visible;
+            bins.Hide();
+            Assert.False(shown);
+            Assert.Empty(Boxes);
+        }
+
+        [Fact]
+        public void AboutShowsTheSplashUntilContinue()
+        {
+            Click("Help", "About", f => ((Splash)f).btnContinue.PerformClick());
+            Assert.Empty(Boxes);
+        }
+
+        [Fact]
+        public void SystemInformationShowsUntilContinue()
+        {
+            Click("Help", "System Information", f => ((SystemInfo)f).btnContinue.PerformClick());
+            Assert.Empty(Boxes);
+        }
+
+        [Fact]
+        public void SetScaleWithNoScaleFoundAsksForACode()
+        {
+            Click("Help", "Set Scale", f => ((InputForm)f).btnCancel.PerformClick());
+            Assert.Empty(Boxes);
+        }
+
         [Fact]
         public void ProgramMenuReachesTheHelpServicesAndViewHandlers()
         {
