@@ -116,6 +116,42 @@ namespace SelbeNo.Tests
             Assert.Equal("5", receipt.SelectSingleNode("//Receipt/Quantity").InnerText);
         }
 
+        // With open shipments loaded and their release asked for, leaving the release dialog
+        // leaves the loading screen current: the next shipment is looked up.
+        [Fact]
+        public void ShipmentLoadingLooksUpTheNextShipmentAfterTheRelease()
+        {
+            Open(gclsInfo.eProgram.eShipmentLoading);
+            GlobalInfo.Info.SaveInfo("StatusOpen", gclsInfo.eProgram.eShipLoading, "Yes");
+            GlobalInfo.Info.SaveInfo("Release", gclsInfo.eProgram.eShipLoading, "Questions");
+            // A new screen reads the settings on its load.
+            My.MyProject.Forms.FrmShipmentLoading = null;
+            clsFrmShipmentLoading frm = My.MyProject.Forms.FrmShipmentLoading;
+            clsFrmShipmentRelease release = My.MyProject.Forms.FrmShipmentRelease;
+            System.Windows.Forms.Timer exit = new System.Windows.Forms.Timer();
+            exit.Interval = 100;
+            exit.Tick += delegate { if (release.Visible) { DirectFormTests.Scan(release, "E", ""); } };
+            bool loaded = false;
+            string[] next = null;
+            Run(frm, delegate
+            {
+                Scans(frm, "", "1", "", "SSCC012345000004711");
+                exit.Start();
+                Scans(frm, "P", "");
+                exit.Stop();
+                loaded = GlobalInfo.HistoryLog.Lookup("EDISLB");
+                Scans(frm, "", "1");
+                next = frm.lbList.Items.Cast<string>().ToArray();
+                Scans(frm, "E", "");
+            });
+            My.MyProject.Forms.FrmShipmentLoading = null;
+
+            Assert.True(loaded, string.Join(" / ", DirectFormTests.Boxes));
+            Assert.Equal(new[] { "SSCC012345000004711" }, next);
+            // From the release dialog, whose statuses are not set.
+            Assert.Equal(new[] { "Invalid shipment status : Open" }, DirectFormTests.Boxes);
+        }
+
         // The demo settings load no shipment status: the shipment is refused once, and the
         // screen can still be left.
         [Fact]
