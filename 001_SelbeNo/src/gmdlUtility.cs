@@ -509,6 +509,7 @@ namespace SelbeNo {
 
         public static string DeviceBatteryInfo {
             get {
+                if (Platform() == ePlatform.Unknown) return string.Empty;
                 String sBatteryInfo = string.Empty;
 
                 SYSTEM_POWER_STATUS_EX ss = new SYSTEM_POWER_STATUS_EX();
@@ -526,6 +527,7 @@ namespace SelbeNo {
 
         public static string DeviceBackupBatteryInfo {
             get {
+                if (Platform() == ePlatform.Unknown) return string.Empty;
                 String sBackupBatteryInfo = string.Empty;
 
                 SYSTEM_POWER_STATUS_EX ss = new SYSTEM_POWER_STATUS_EX();
