@@ -1,6 +1,9 @@
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using System.Xml;
 using SelbeNo;
 using Xunit;
@@ -30,13 +33,19 @@ namespace SelbeNo.Tests
             GlobalInfo.OpenDatabases(false);
         }
 
-        /// <summary>Runs the scans on the screen, posts, closes it, and returns the last post of the business object.</summary>
+        /// <summary>
+        /// Runs the scans on the screen (a code starting "tb" names a box typed into instead), posts,
+        /// closes it, and returns the last post of the business object.
+        /// </summary>
         XmlElement Posted(DirectForm frm, string bo, params string[] scans)
         {
             DirectFormTests.Run(frm, delegate
             {
                 for (int i = 0; i < scans.Length; i += 2)
-                    DirectFormTests.Scan(frm, scans[i], scans[i + 1]);
+                    if (scans[i].StartsWith("tb"))
+                        frm.Controls.Find(scans[i], true).Single().Text = scans[i + 1];
+                    else
+                        DirectFormTests.Scan(frm, scans[i], scans[i + 1]);
                 DirectFormTests.Scan(frm, "P", string.Empty);
                 DirectFormTests.Scan(frm, "E", string.Empty);
             });
@@ -44,6 +53,17 @@ namespace SelbeNo.Tests
             var call = server.Received().SelectNodes("//Call[@BusinessObject='" + bo + "']").Cast<XmlElement>().LastOrDefault();
             Assert.True(call != null, string.Join(" / ", DirectFormTests.Boxes));
             return call;
+        }
+
+        /// <summary>Applies settings elements as a settings download does.</summary>
+        static void Settings(params string[] elements)
+        {
+            foreach (string element in elements)
+            {
+                var doc = new XmlDocument();
+                doc.LoadXml(element);
+                gmdlSettings.SetOne(doc.DocumentElement);
+            }
         }
 
         static string Text(XmlElement call, string part, string path)
@@ -56,6 +76,82 @@ namespace SelbeNo.Tests
         static decimal Number(XmlElement call, string path)
         {
             return decimal.Parse(Text(call, "XMLIn", path), CultureInfo.InvariantCulture);
+        }
+
+        [Fact]
+        public void CycleCountPostsTheQuantityCounted()
+        {
+            Open(gclsInfo.eProgram.eDirectCycleCounting);
+            XmlElement call = Posted(My.MyProject.Forms.frmDirectCycleCounting, "INVTCR", "tbCycleCount", "CC01", "W", "FG", "S", "A100", "Q", "7");
+            Assert.Equal("CC01", Text(call, "XMLParameters", "//Key/CycleCount"));
+            Assert.Equal("A100", Text(call, "XMLIn", "//PostCycleCountCapture/Item/StockCode"));
+            Assert.Equal(7m, Number(call, "//Item/QtyCaptured"));
+        }
+
+        [Fact]
+        public void RequisitionPostsTheStockRequested()
+        {
+            Open(gclsInfo.eProgram.eRequisitions);
+            XmlElement call = Posted(My.MyProject.Forms.frmDirectRequisitions, "PORTRQ", "tbRequisition", "R0001", "S", "B200", "Q", "4");
+            Assert.Equal("R0001", Text(call, "XMLIn", "//PostRequisition/Item/RequisitionNumber"));
+            Assert.Equal("B200", Text(call, "XMLIn", "//Item/StockCode"));
+            Assert.Equal(4m, Number(call, "//Item/Quantity"));
+        }
+
+        [Fact]
+        public void StockChangeMovesTheQuantityToTheNewCode()
+        {
+            Open(gclsInfo.eProgram.eStockChange);
+            XmlElement call = Posted(My.MyProject.Forms.frmStockChange, "INVTMR", "W", "FG", "S", "B200", "Q", "2", "tbtbNewStock", "A100");
+            XmlElement taken = server.Received().SelectNodes("//Call[@BusinessObject='INVTMA']").Cast<XmlElement>().Last();
+            Assert.Equal("B200", Text(taken, "XMLIn", "//Item/StockCode"));
+            Assert.Equal(-2m, decimal.Parse(Text(taken, "XMLIn", "//Item/Quantity"), CultureInfo.InvariantCulture));
+            Assert.Equal("A100", Text(call, "XMLIn", "//PostInvReceipts/Item/StockCode"));
+            Assert.Equal(2m, Number(call, "//Item/Quantity"));
+            // At the old code's cost.
+            Assert.Equal(0.05m, Number(call, "//Item/UnitCost"));
+        }
+
+        [Fact]
+        public void WarehouseTransferPostsToTheOtherWarehouse()
+        {
+            Open(gclsInfo.eProgram.eWarehouse);
+            XmlElement call = Posted(My.MyProject.Forms.frmWarehouse, "INVTMO", "W", "FG", "S", "A100", "Q", "3", "tbToWhse", "RM");
+            Assert.Equal("FG", Text(call, "XMLIn", "//PostInvWhTransferOut/Item/FromWarehouse"));
+            Assert.Equal("RM", Text(call, "XMLIn", "//Item/ToWarehouse"));
+            Assert.Equal("A100", Text(call, "XMLIn", "//Item/StockCode"));
+            Assert.Equal(3m, Number(call, "//Item/Quantity"));
+        }
+
+        [Fact]
+        public void GITInReceivesTheTransferOfItsReference()
+        {
+            Open(gclsInfo.eProgram.eWIPReceipt);
+            // The GIT reference is the screen's first field, which a scan with no code fills.
+            XmlElement call = Posted(My.MyProject.Forms.frmGITIn, "INVTMI", "", "GIT001", "S", "A100", "Q", "3");
+            Assert.Equal("GIT001", Text(call, "XMLIn", "//PostInvWhTransferIn/Item/Reference"));
+            Assert.Equal("A100", Text(call, "XMLIn", "//Item/StockCode"));
+            Assert.Equal(3m, Number(call, "//Item/Quantity"));
+        }
+
+        [Fact]
+        public void LabelPrintsTheLabelsAsked()
+        {
+            Open(gclsInfo.eProgram.eLabels);
+            XmlElement call = Posted(My.MyProject.Forms.frmLabels, "EDISCL", "S", "A100", "Q", "2", "tbLabelQty", "3");
+            Assert.Equal("A100", Text(call, "XMLParameters", "/LabelPrint/StockCode"));
+            Assert.Equal("2", Text(call, "XMLParameters", "/LabelPrint/Quantity"));
+            Assert.Equal("3", Text(call, "XMLParameters", "/LabelPrint/LabelCount"));
+        }
+
+        [Fact]
+        public void DocumentPrintsForTheStockCode()
+        {
+            Open(gclsInfo.eProgram.eDocuments);
+            XmlElement call = Posted(My.MyProject.Forms.frmDocuments, "EDISCL", "S", "B200", "Q", "5", "tbDocumentCode", "PACK");
+            Assert.Equal("B200", Text(call, "XMLParameters", "/LabelPrint/StockCode"));
+            Assert.Equal("5", Text(call, "XMLParameters", "/LabelPrint/Quantity"));
+            Assert.Equal("PACK", Text(call, "XMLParameters", "/LabelPrint/LabelCode"));
         }
 
         [Fact]
@@ -147,6 +243,58 @@ namespace SelbeNo.Tests
             Assert.Equal("FG", Text(call, "XMLParameters", "//Key/WarehouseCode"));
             Assert.Equal("A100", Text(call, "XMLIn", "//StockTakeDetail/Item/StockCode"));
             Assert.Equal(5m, Number(call, "//Item/QtyCaptured"));
+        }
+
+        [Fact]
+        public void SOAllocationReleasesTheBackOrderOfTheOrderLine()
+        {
+            Open(gclsInfo.eProgram.eSOAllocations);
+            XmlElement call = Posted(My.MyProject.Forms.clsFrmSOAllocations, "SORTBO", "O", "100", "S", "A100", "Q", "2");
+            Assert.EndsWith("100", Text(call, "XMLIn", "//Item/SalesOrder"));
+            Assert.Equal("1", Text(call, "XMLIn", "//Item/SalesOrderLine"));
+            Assert.Equal(2m, Number(call, "//Item/Quantity"));
+        }
+
+        [Fact]
+        public void SOTransferMovesTheShipQuantityFromTheSetWarehouse()
+        {
+            Open(gclsInfo.eProgram.eSOTransfer);
+            Settings("<SOTransfers FromWarehouse=\"RM\"/>");
+            XmlElement call = Posted(My.MyProject.Forms.clsFrmSOTransfers, "INVTMO", "O", "101");
+            Assert.Equal("RM", Text(call, "XMLIn", "//Item/FromWarehouse"));
+            Assert.Equal("FG", Text(call, "XMLIn", "//Item/ToWarehouse"));
+            Assert.Equal("B200", Text(call, "XMLIn", "//Item/StockCode"));
+            Assert.Equal(4m, Number(call, "//Item/Quantity"));
+        }
+
+        [Fact]
+        public void ShipmentReleasePostsTheAnswersToItsQuestions()
+        {
+            Open(gclsInfo.eProgram.eShipmentRelease);
+            Settings("<SRL StatusOpen=\"Yes\"/>", "<Release Counter=\"1\" Line=\"TRL\" Question=\"Trailer:\"/>");
+            clsFrmShipmentRelease frm = My.MyProject.Forms.FrmShipmentRelease;
+            // As shipment loading hands its shipment on: looked up on opening, closed by the post.
+            frm.SetShipment("1");
+            XmlElement call = Posted(frm, "EDISRB", "tbTRL", "T-42");
+            Assert.DoesNotContain("Invalid shipment status : Open", DirectFormTests.Boxes);
+            Assert.Equal("1", Text(call, "XMLIn", "//Item/Shipment").TrimStart('0'));
+            Assert.Equal("TRL", Text(call, "XMLIn", "//Question/Line"));
+            Assert.Equal("T-42", Text(call, "XMLIn", "//Question/Response"));
+        }
+
+        [Fact]
+        public void CustomFormPostsItsFieldsToItsFunction()
+        {
+            Open((gclsInfo.eProgram)1000);
+            File.Copy(Path.Combine(DemoStartTests.DemoFolder(), "Data", "Resources", "CustomForms.xml"), gmdlMain.ResourceDir + "CustomForms.xml");
+            gmdlMain.LoadCustomForms();
+            clsFrmCustom frm = My.MyProject.Forms.clsFrmCustom(0);
+            // This screen sets itself up on its first activation, which a window manager gives it.
+            frm.Shown += delegate { typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(frm, new object[] { EventArgs.Empty }); };
+            XmlElement call = Posted(frm, "EDIQCV", "tbStock", "A100", "tbNote", "count again");
+            Assert.Equal("StockNote", Text(call, "XMLIn", "//Function"));
+            Assert.Equal("A100", Text(call, "XMLIn", "//Stock"));
+            Assert.Equal("count again", Text(call, "XMLIn", "//Note"));
         }
     }
 }
