@@ -391,6 +391,8 @@ class Erp
                     var sb = new StringBuilder("<InventoryListQuery>");
                     foreach (var s in stock.Where(s => asked.Count > 0 ? asked.Contains(s.Key) : string.CompareOrdinal(s.Key, after) > 0).OrderBy(s => s.Key, StringComparer.Ordinal))
                         sb.Append("<StockItem>" + Tag("StockCode", s.Key) + Tag("Description", s.Value.Description) + Tag("UOM", s.Value.Uom) + "</StockItem>");
+                    foreach (string code in asked.Where(c => !stock.ContainsKey(c)))
+                        sb.Append(Tag("ErrorMessage", "Stock code '" + code + "' not found"));
                     return sb + Tag("ServerDate", DateTime.Now.ToString("yyyyMMdd")) + Tag("ServerTime", DateTime.Now.ToString("HHmmss")) + Tag("AtEnd", "Yes") + "</InventoryListQuery>";
                 }
             case "EDIRX2":
