@@ -67,6 +67,7 @@ class Erp
         shipments["1"] = "I";
         lots["LOT001"] = new[] { "B200", "FG", "A1", "50" };
         serials["SN0001"] = new[] { "K300", "FG" };
+        serials["MR001"] = new[] { "A100", "FI" };  // a mill roll in finishing
         transits["GIT001"] = new[] { "FG", "RM", "A100", "5" };
         loads["100"] = Enumerable.Range(1, 3).Select(n => new Unit { Number = n, Serial = "S100-" + n }).ToList();
         orders["P00002"] = new[] { "A100", "FG", "10", "B200", "FG", "20" };
@@ -426,6 +427,15 @@ class Erp
                         sb.Append("<PurchaseOrderLine><Merchandise>" + Tag("Line", (i / 3 + 1).ToString()) + Tag("MStockCode", l[i]) + Tag("MWarehouse", l[i + 1])
                             + Tag("MOutstandingQty", l[i + 2]) + Tag("MOrderUom", stock[l[i]].Uom) + Tag("MStockingUom", stock[l[i]].Uom) + "</Merchandise></PurchaseOrderLine>");
                     return sb + "</PorDetail>";
+                }
+            case "INVQSE":
+                {
+                    XmlElement f = q.SelectSingleNode("Filter/SerialNumber") as XmlElement;
+                    string sn = f == null ? "" : f.GetAttribute("FilterValue");
+                    string[] l;
+                    if (!serials.TryGetValue(sn, out l)) throw new ErpException("Serial '" + sn + "' not found");
+                    return "<InvSerialNumberQuery><SerialDetail>" + Tag("SerialNumber", sn) + Tag("StockCode", l[0]) + Tag("Warehouse", l[1])
+                        + Tag("QtyOnHand", "1") + "</SerialDetail></InvSerialNumberQuery>";
                 }
             case "SORQRY":
                 {

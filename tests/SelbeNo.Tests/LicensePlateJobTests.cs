@@ -438,6 +438,26 @@ namespace SelbeNo.Tests
             Assert.Equal("A2", Text(master, "XMLIn", "//LicensePlate/Bin"));
         }
 
+        [Fact]
+        public void FinishingPrintsTheMillRollsLabels()
+        {
+            // Mill roll MR001 of A100 is in the finishing warehouse; sales order 100 is for A100.
+            Run(gclsInfo.eProgram.eLPFinishing, () => My.MyProject.Forms.clsfrmLPFinishing, frm =>
+            {
+                GlobalInfo.Info.Employee = "DEMO";
+                frm.be.Text = "A100";
+                frm.tbSerial.Text = "MR001";
+                frm.tbSO.Text = "100";
+                Scans(frm, "Y", "C1", "F", "DEMO", "Z", "M1", "X", "E1");
+                All(frm).First(c => c.Name == "tbStart").Text = "10";
+                DirectFormTests.Scan(frm, "P", string.Empty);
+            });
+            XmlElement label = Call("EDISCL");
+            Assert.Equal("FINISH", Text(label, "XMLParameters", "//LabelCode"));
+            Assert.Equal("A100", Text(label, "XMLParameters", "//StockCode"));
+            Assert.Equal("10", Text(label, "XMLParameters", "//LabelSequence"));
+        }
+
         /// <summary>Lets the screen work until the condition holds, for at most five seconds.</summary>
         static void WaitFor(Func<bool> condition)
         {
