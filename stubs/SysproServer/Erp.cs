@@ -137,6 +137,18 @@ class Erp
         return lp;
     }
 
+    /// <summary>A job added (WIPTJB Add): the next job number, making the stock code in the warehouse, with no materials yet.</summary>
+    string NewJob(XmlElement job)
+    {
+        lock (gate)
+        {
+            string number = "J" + (made.Count + 1).ToString("D5");
+            made[number] = new[] { Text(job, "Item/StockCode"), Text(job, "Item/Warehouse"), Text(job, "Item/QtyToMake"), "0" };
+            jobs[number] = new string[0];
+            return number;
+        }
+    }
+
     /// <summary>The items on the parent plate of a plate detail post once it is done: its stock lines and plates, with the post's items added or taken off.</summary>
     int Count(XmlElement detail, string action)
     {
@@ -445,7 +457,7 @@ class Erp
                     decimal[] l;
                     lock (gate) l = (decimal[])salesLines[so].Clone();
                     return "<SorDetail>" + Tag("SalesOrder", so) + Tag("Customer", o[0]) + Tag("OrderStatus", "1") + "<SalesOrderLine><Merchandise>" + Tag("SalesOrderLine", "1")
-                        + Tag("MStockCode", o[1]) + Tag("MWarehouse", o[2]) + Tag("MOrderQty", Qty(l[0])) + Tag("MShipQty", Qty(l[1])) + Tag("MStockQtyToShp", Qty(l[1]))
+                        + Tag("MStockCode", o[1]) + Tag("MWarehouse", o[2]) + Tag("MOrderQty", Qty(l[0])) + Tag("MOrderQtyInStockingUm", Qty(l[0])) + Tag("MShipQty", Qty(l[1])) + Tag("MStockQtyToShp", Qty(l[1]))
                         + Tag("MBackOrderQty", Qty(l[2])) + "</Merchandise></SalesOrderLine></SorDetail>";
                 }
             case "EDIQSH":
@@ -558,6 +570,7 @@ class Erp
         int processed = 0, invalid = 0;
         var sb = new StringBuilder("<" + root.Name + ">");
         if (bo == "EDILPM" && Text(Parse(parameters), ".//Action") == "Add") sb.Append(Tag("Plate", NewPlate(root)));
+        if (bo == "WIPTJB" && Text(Parse(parameters), ".//ActionType") == "A") sb.Append(Tag("Job", NewJob(root)));
         if (bo == "EDILPD" && Text(Parse(parameters), ".//Return") == "Count") sb.Append(Tag("Count", Count(root, Text(Parse(parameters), ".//Action")).ToString()));
         foreach (XmlElement item in root.SelectNodes("Item"))
         {

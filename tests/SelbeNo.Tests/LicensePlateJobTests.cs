@@ -458,6 +458,35 @@ namespace SelbeNo.Tests
             Assert.Equal("10", Text(label, "XMLParameters", "//LabelSequence"));
         }
 
+        [Fact]
+        public void AcceptanceIssuesTheMillRollAndReceivesTheRollOnAPlate()
+        {
+            // Sales order 100 is for A100; mill roll MR001 is in the finishing warehouse.
+            Run(gclsInfo.eProgram.eLPAcceptance, () =>
+            {
+                GlobalInfo.Info.SaveInfo("CompWhse", gclsInfo.eProgram.eLPAcceptance, "FI");
+                GlobalInfo.Info.SaveInfo("CompName", gclsInfo.eProgram.eLPAcceptance, "Mill Roll");
+                GlobalInfo.Info.SaveInfo("FinishedLPContainer", gclsInfo.eProgram.eLPAcceptance, "CARTON");
+                return My.MyProject.Forms.clsFrmLPAcceptance;
+            }, frm =>
+            {
+                frm.tbSO.Text = "100";
+                All(frm).First(c => c.Name == "tbCustom2").Text = "MR001";
+                All(frm).First(c => c.Name == "tbWeight").Text = "12";
+                DirectFormTests.Scan(frm, "P", string.Empty);
+            });
+            XmlElement job = Call("WIPTJB");
+            Assert.Equal("A100", Text(job, "XMLIn", "//Item/StockCode"));
+            XmlElement issue = Call("WIPTMI");
+            Assert.Equal("MR001", Text(issue, "XMLIn", "//Item/Serials/SerialNumber"));
+            Assert.Equal(12m, Number(Text(issue, "XMLIn", "//Item/QtyIssued")));
+            XmlElement receipt = Call("WIPTJR");
+            Assert.Equal(Text(issue, "XMLIn", "//Item/Job"), Text(receipt, "XMLIn", "//Item/Job"));
+            Assert.Equal(1m, Number(Text(receipt, "XMLIn", "//Item/Quantity")));
+            XmlElement detail = Call("EDILPD");
+            Assert.Equal("A100", Text(detail, "XMLIn", "//Item/StockCode"));
+        }
+
         /// <summary>Lets the screen work until the condition holds, for at most five seconds.</summary>
         static void WaitFor(Func<bool> condition)
         {
