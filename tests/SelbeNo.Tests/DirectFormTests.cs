@@ -77,12 +77,19 @@ namespace SelbeNo.Tests
             frm.Shown += delegate { Steps(); };
             boxes.Start();
             guard.Start();
-            if (Show == null) frm.ShowDialog(); else Show();
-            // The program keeps the screen for its next opening; with no window manager to activate
-            // it then, a test opening it again gets it made afresh.
-            frm.Dispose();
-            boxes.Stop();
-            guard.Stop();
+            try
+            {
+                if (Show == null) frm.ShowDialog(); else Show();
+            }
+            finally
+            {
+                // The program keeps the screen for its next opening; with no window manager to activate
+                // it then, a test opening it again gets it made afresh. A failed step leaves no timer
+                // answering the boxes of the tests after it.
+                frm.Dispose();
+                boxes.Dispose();
+                guard.Dispose();
+            }
             Assert.False(timedOut, "the screen did not close from the chain: " + string.Join(" / ", Boxes));
         }
 

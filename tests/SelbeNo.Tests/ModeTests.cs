@@ -103,8 +103,14 @@ namespace SelbeNo.Tests
                 }
             };
             t.Start();
-            typeof(clsFrmRunLoop).GetMethod("ProgramRunning", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new clsFrmRunLoop(), null);
-            t.Stop();
+            try
+            {
+                typeof(clsFrmRunLoop).GetMethod("ProgramRunning", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new clsFrmRunLoop(), null);
+            }
+            finally
+            {
+                t.Dispose();
+            }
             gmdlMain.ExitToProgramForm = true;
             // The menu's screen is current again once the mode's screens are closed.
             gmdlMain.CurrentForm = string.Empty;
