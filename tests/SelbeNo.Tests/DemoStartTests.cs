@@ -48,8 +48,9 @@ namespace SelbeNo.Tests
             Assert.True((bool)typeof(gmdlMain).GetMethod("SetDataDirectory", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
             Environment.CurrentDirectory = dir;
             GlobalInfo.SYSPRO = null;
-            // A new process has no program open yet.
+            // A new process has no program or screen open yet.
             GlobalInfo.gblProgram = gclsInfo.eProgram.eUnknown;
+            DirectFormTests.NewScreens();
             gmdlMain.CurrentForm = string.Empty;
             gmdlMain.ReturnForm = null;
             GlobalInfo.gblScreenReset = false;

@@ -28,12 +28,23 @@ namespace SelbeNo.Tests
             // The handheld's DataWedge scanner service is not on this machine.
             File.WriteAllText(gmdlMain.DataDir + "Global.ini", "datawedge=no" + Environment.NewLine);
             gmdlMain.Exiting = false;
+            NewScreens();
             gmdlMain.CurrentForm = string.Empty;
             gmdlMain.ReturnForm = null;
             GlobalInfo.gblDemo = GlobalInfo.Demo.No;
             GlobalInfo.SYSPRO = null;
             gmdlMain.LoadImages();
             Assert.True(gmdlMain.InitializeSystem());
+        }
+
+        /// <summary>
+        /// Disposes the screens the program keeps for their next opening (My.MyProject.Forms), so a
+        /// new start makes each afresh, loaded with its own settings.
+        /// </summary>
+        internal static void NewScreens()
+        {
+            foreach (Form frm in My.MyProject.MyForms.Forms.Cast<Form>().ToList()) { frm.Dispose(); }
+            My.MyProject.MyForms.Forms.Clear();
         }
 
         internal static void Stop()

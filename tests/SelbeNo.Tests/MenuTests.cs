@@ -94,8 +94,8 @@ namespace SelbeNo.Tests
         [Fact]
         public void BinMaintenanceIsNotShownAgainAfterExit()
         {
+            Click("View", "Bin Maintenance", f => DirectFormTests.Scan((clsFrmBins)f, "E", string.Empty));
             clsFrmBins bins = My.MyProject.Forms.frmBins;
-            Click("View", "Bin Maintenance", f => DirectFormTests.Scan(bins, "E", string.Empty));
             bool shown = bins.Visible;
             bins.Hide();
             Assert.False(shown);
