@@ -35,6 +35,9 @@ namespace SelbeNo.Tests
             GlobalInfo.SYSPRO = null;
             gmdlMain.LoadImages();
             Assert.True(gmdlMain.InitializeSystem());
+            // Every screen is sized by the display factor of the first screen set up: in the program
+            // the splash, set up on an activation Xvfb (no window manager) does not give it.
+            Window.GlobalFormSetup(My.MyProject.Forms.Splash);
         }
 
         /// <summary>
