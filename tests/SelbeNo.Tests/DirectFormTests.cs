@@ -28,12 +28,26 @@ namespace SelbeNo.Tests
             // The handheld's DataWedge scanner service is not on this machine.
             File.WriteAllText(gmdlMain.DataDir + "Global.ini", "datawedge=no" + Environment.NewLine);
             gmdlMain.Exiting = false;
+            NewScreens();
             gmdlMain.CurrentForm = string.Empty;
             gmdlMain.ReturnForm = null;
             GlobalInfo.gblDemo = GlobalInfo.Demo.No;
             GlobalInfo.SYSPRO = null;
             gmdlMain.LoadImages();
             Assert.True(gmdlMain.InitializeSystem());
+            // Every screen is sized by the display factor of the first screen set up: in the program
+            // the splash, set up on an activation Xvfb (no window manager) does not give it.
+            Window.GlobalFormSetup(My.MyProject.Forms.Splash);
+        }
+
+        /// <summary>
+        /// Disposes the screens the program keeps for their next opening (My.MyProject.Forms), so a
+        /// new start makes each afresh, loaded with its own settings.
+        /// </summary>
+        internal static void NewScreens()
+        {
+            foreach (Form frm in My.MyProject.MyForms.Forms.Cast<Form>().ToList()) { frm.Dispose(); }
+            My.MyProject.MyForms.Forms.Clear();
         }
 
         internal static void Stop()
@@ -77,12 +91,19 @@ namespace SelbeNo.Tests
             frm.Shown += delegate { Steps(); };
             boxes.Start();
             guard.Start();
-            if (Show == null) frm.ShowDialog(); else Show();
-            // The program keeps the screen for its next opening; with no window manager to activate
-            // it then, a test opening it again gets it made afresh.
-            frm.Dispose();
-            boxes.Stop();
-            guard.Stop();
+            try
+            {
+                if (Show == null) frm.ShowDialog(); else Show();
+            }
+            finally
+            {
+                // The program keeps the screen for its next opening; with no window manager to activate
+                // it then, a test opening it again gets it made afresh. A failed step leaves no timer
+                // answering the boxes of the tests after it.
+                frm.Dispose();
+                boxes.Dispose();
+                guard.Dispose();
+            }
             Assert.False(timedOut, "the screen did not close from the chain: " + string.Join(" / ", Boxes));
         }
 
