@@ -29,7 +29,7 @@ namespace SelbeNo
 
         private void btnCancel_Click(object sender, EventArgs e)
         {
-            Hide();
+            Close();
         }
 
         private bool URLTest()
@@ -135,7 +135,7 @@ namespace SelbeNo
             GlobalInfo.Info.EmbeddedLicense = cbEmbedded.Checked;
             GlobalInfo.Info.VelnoviaWCF = cbWCF.Checked;
             GlobalInfo.Info.InitializeSyspro();
-            Hide();
+            Close();
         }
 
         private void gfrmRF_Activated(object sender, EventArgs e)

@@ -180,6 +180,39 @@ namespace SelbeNo.Tests
         }
 
         [Fact]
+        public void FirstStartConnectionScreenGivesTheMenuBack()
+        {
+            Form menu = new Form();
+            try
+            {
+                DirectFormTests.Start();
+                menu.Show();
+                Timer t = new Timer();
+                t.Interval = 100;
+                t.Tick += delegate
+                {
+                    gfrmRF f = Application.OpenForms.OfType<gfrmRF>().FirstOrDefault(x => x.Visible);
+                    if (f == null) { return; }
+                    t.Stop();
+                    f.txtURL.Text = "http://127.0.0.1/SYSPROWebServices/";
+                    f.txtUser.Text = "ADMIN";
+                    f.txtCompany.Text = "0";
+                    f.btnSave.PerformClick();
+                };
+                t.Start();
+                Assert.True(GlobalInfo.Info.CheckRFSetup());
+                t.Dispose();
+                // The form the prompt came from is usable again once the screen is saved.
+                Assert.True(menu.Enabled);
+            }
+            finally
+            {
+                menu.Dispose();
+                DirectFormTests.Stop();
+            }
+        }
+
+        [Fact]
         public void EmployeeCheckRefusesAWrongOrEmptyPassword()
         {
             string cwd = Environment.CurrentDirectory;
