@@ -66,10 +66,14 @@ namespace SelbeNo.Tests
         {
             Open(gclsInfo.eProgram.eJobReceipt);
             XmlDocument issue = null, receipt = null;
+            bool busy = true;
             clsFrmJobReceipts frm = My.MyProject.Forms.clsFrmJobReceipts;
             Run(frm, delegate
             {
-                Scans(frm, "J", "J00001", "Q", "4", "P", "", "E", "");
+                Scans(frm, "J", "J00001", "Q", "4", "P", "");
+                // The auto-issue's "Issuing material" is hidden again once the post is done.
+                busy = frm.msg.Visible;
+                Scans(frm, "E", "");
                 issue = Posted("WIPTMI");
                 receipt = Posted("WIPTJR");
             });
@@ -78,6 +82,7 @@ namespace SelbeNo.Tests
             Assert.Equal("J00001", receipt.SelectSingleNode("//Item/Job").InnerText);
             Assert.Equal("4", receipt.SelectSingleNode("//Item/Quantity").InnerText);
             Assert.Equal("B200", issue.SelectSingleNode("//Item/StockCode").InnerText);
+            Assert.False(busy);
         }
 
         [Fact]
