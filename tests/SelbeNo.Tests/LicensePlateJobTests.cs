@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Xml;
 using SelbeNo;
 using Xunit;
+using static SelbeNo.Tests.SysproServerFixture;
 
 namespace SelbeNo.Tests
 {
@@ -78,13 +79,6 @@ namespace SelbeNo.Tests
         XmlElement[] Calls(string bo)
         {
             return server.Received().SelectNodes("//Call").Cast<XmlElement>().Skip(seen).Where(c => c.GetAttribute("BusinessObject") == bo).ToArray();
-        }
-
-        static string Text(XmlElement call, string part, string path)
-        {
-            var doc = new XmlDocument();
-            doc.LoadXml(call[part].InnerText);
-            return doc.SelectSingleNode(path)?.InnerText;
         }
 
         static decimal Number(string s)

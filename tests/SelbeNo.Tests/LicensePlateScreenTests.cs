@@ -3,6 +3,7 @@ using System.Linq;
 using System.Xml;
 using SelbeNo;
 using Xunit;
+using static SelbeNo.Tests.SysproServerFixture;
 
 namespace SelbeNo.Tests
 {
@@ -26,35 +27,6 @@ namespace SelbeNo.Tests
             GlobalInfo.gblProgram = program;
         }
 
-        /// <summary>Runs the scans on the screen, closes it, and returns the last post of the business object.</summary>
-        XmlElement Posted(DirectForm frm, string bo, params string[] scans)
-        {
-            return Posted(frm, bo, null, scans);
-        }
-
-        XmlElement Posted(DirectForm frm, string bo, Action typed, params string[] scans)
-        {
-            DirectFormTests.Run(frm, delegate
-            {
-                for (int i = 0; i < scans.Length; i += 2)
-                    DirectFormTests.Scan(frm, scans[i], scans[i + 1]);
-                typed?.Invoke();
-                DirectFormTests.Scan(frm, "P", string.Empty);
-                DirectFormTests.Scan(frm, "E", string.Empty);
-            });
-            DirectFormTests.Stop();
-            var call = server.Received().SelectNodes("//Call[@BusinessObject='" + bo + "']").Cast<XmlElement>().LastOrDefault();
-            Assert.True(call != null, string.Join(" / ", DirectFormTests.Boxes));
-            return call;
-        }
-
-        static string Text(XmlElement call, string part, string path)
-        {
-            var doc = new XmlDocument();
-            doc.LoadXml(call[part].InnerText);
-            return doc.SelectSingleNode(path)?.InnerText;
-        }
-
         [Theory]
         [InlineData(gclsInfo.eProgram.eLPHoldOn, "Hold")]
         [InlineData(gclsInfo.eProgram.eLPHoldOff, "UnHold")]
@@ -62,7 +34,7 @@ namespace SelbeNo.Tests
         {
             Open(program);
             DirectForm frm = program == gclsInfo.eProgram.eLPHoldOn ? (DirectForm)My.MyProject.Forms.clsFrmLPHoldOn : My.MyProject.Forms.clsFrmLPHoldOff;
-            XmlElement call = Posted(frm, "EDILPM", "1", "4711");
+            XmlElement call = server.Posted(frm, "EDILPM", "1", "4711");
             Assert.Equal(action, Text(call, "XMLParameters", "//Action"));
             Assert.EndsWith("4711", Text(call, "XMLIn", "//LicensePlate/Plate"));
         }
@@ -71,7 +43,7 @@ namespace SelbeNo.Tests
         public void RemoveStockPostsTheStockTakenOffThePlate()
         {
             Open(gclsInfo.eProgram.eLPDelStock);
-            XmlElement call = Posted(My.MyProject.Forms.clsFrmLPDelStock, "EDILPD", "1", "4711", "S", "A100", "Q", "2");
+            XmlElement call = server.Posted(My.MyProject.Forms.clsFrmLPDelStock, "EDILPD", "1", "4711", "S", "A100", "Q", "2");
             Assert.Equal("Remove", Text(call, "XMLParameters", "//Action"));
             Assert.EndsWith("4711", Text(call, "XMLIn", "//ParentPlate"));
             Assert.Equal("A100", Text(call, "XMLIn", "//Item/StockCode"));
@@ -82,7 +54,7 @@ namespace SelbeNo.Tests
         public void StockTransferPostsFromOnePlateToTheOther()
         {
             Open(gclsInfo.eProgram.eLPStockTransfer);
-            XmlElement call = Posted(My.MyProject.Forms.clsFrmLPStockTransfer, "EDILPD", "1", "4711", "1", "4712");
+            XmlElement call = server.Posted(My.MyProject.Forms.clsFrmLPStockTransfer, "EDILPD", "1", "4711", "1", "4712");
             Assert.Equal("Transfer", Text(call, "XMLParameters", "//Action"));
             Assert.EndsWith("4711", Text(call, "XMLIn", "//CurrentPlate"));
             Assert.EndsWith("4712", Text(call, "XMLIn", "//ParentPlate"));
@@ -93,7 +65,7 @@ namespace SelbeNo.Tests
         {
             Open(gclsInfo.eProgram.eUnknown);
             clsFrmDefaultBin frm = My.MyProject.Forms.frmDefaultBin;
-            XmlElement call = Posted(frm, "EDIGSW", () => frm.tbBin.Text = "B2", "W", "FG", "S", "A100");
+            XmlElement call = server.Posted(frm, "EDIGSW", "W", "FG", "S", "A100", "tbBin", "B2");
             Assert.Equal("Update", Text(call, "XMLParameters", "//Request"));
             Assert.Equal("A100", Text(call, "XMLParameters", "//StockCode"));
             Assert.Equal("B2", Text(call, "XMLIn", "//DefaultBin"));

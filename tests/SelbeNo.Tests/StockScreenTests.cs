@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.Xml;
 using SelbeNo;
 using Xunit;
+using static SelbeNo.Tests.SysproServerFixture;
 
 namespace SelbeNo.Tests
 {
@@ -33,28 +34,6 @@ namespace SelbeNo.Tests
             GlobalInfo.OpenDatabases(false);
         }
 
-        /// <summary>
-        /// Runs the scans on the screen (a code starting "tb" names a box typed into instead), posts,
-        /// closes it, and returns the last post of the business object.
-        /// </summary>
-        XmlElement Posted(DirectForm frm, string bo, params string[] scans)
-        {
-            DirectFormTests.Run(frm, delegate
-            {
-                for (int i = 0; i < scans.Length; i += 2)
-                    if (scans[i].StartsWith("tb"))
-                        frm.Controls.Find(scans[i], true).Single().Text = scans[i + 1];
-                    else
-                        DirectFormTests.Scan(frm, scans[i], scans[i + 1]);
-                DirectFormTests.Scan(frm, "P", string.Empty);
-                DirectFormTests.Scan(frm, "E", string.Empty);
-            });
-            DirectFormTests.Stop();
-            var call = server.Received().SelectNodes("//Call[@BusinessObject='" + bo + "']").Cast<XmlElement>().LastOrDefault();
-            Assert.True(call != null, string.Join(" / ", DirectFormTests.Boxes));
-            return call;
-        }
-
         /// <summary>Applies settings elements as a settings download does.</summary>
         static void Settings(params string[] elements)
         {
@@ -66,13 +45,6 @@ namespace SelbeNo.Tests
             }
         }
 
-        static string Text(XmlElement call, string part, string path)
-        {
-            var doc = new XmlDocument();
-            doc.LoadXml(call[part].InnerText);
-            return doc.SelectSingleNode(path)?.InnerText;
-        }
-
         static decimal Number(XmlElement call, string path)
         {
             return decimal.Parse(Text(call, "XMLIn", path), CultureInfo.InvariantCulture);
@@ -82,7 +54,7 @@ namespace SelbeNo.Tests
         public void CycleCountPostsTheQuantityCounted()
         {
             Open(gclsInfo.eProgram.eDirectCycleCounting);
-            XmlElement call = Posted(My.MyProject.Forms.frmDirectCycleCounting, "INVTCR", "tbCycleCount", "CC01", "W", "FG", "S", "A100", "Q", "7");
+            XmlElement call = server.Posted(My.MyProject.Forms.frmDirectCycleCounting, "INVTCR", "tbCycleCount", "CC01", "W", "FG", "S", "A100", "Q", "7");
             Assert.Equal("CC01", Text(call, "XMLParameters", "//Key/CycleCount"));
             Assert.Equal("A100", Text(call, "XMLIn", "//PostCycleCountCapture/Item/StockCode"));
             Assert.Equal(7m, Number(call, "//Item/QtyCaptured"));
@@ -92,7 +64,7 @@ namespace SelbeNo.Tests
         public void RequisitionPostsTheStockRequested()
         {
             Open(gclsInfo.eProgram.eRequisitions);
-            XmlElement call = Posted(My.MyProject.Forms.frmDirectRequisitions, "PORTRQ", "tbRequisition", "R0001", "S", "B200", "Q", "4");
+            XmlElement call = server.Posted(My.MyProject.Forms.frmDirectRequisitions, "PORTRQ", "tbRequisition", "R0001", "S", "B200", "Q", "4");
             Assert.Equal("R0001", Text(call, "XMLIn", "//PostRequisition/Item/RequisitionNumber"));
             Assert.Equal("B200", Text(call, "XMLIn", "//Item/StockCode"));
             Assert.Equal(4m, Number(call, "//Item/Quantity"));
@@ -102,7 +74,7 @@ namespace SelbeNo.Tests
         public void StockChangeMovesTheQuantityToTheNewCode()
         {
             Open(gclsInfo.eProgram.eStockChange);
-            XmlElement call = Posted(My.MyProject.Forms.frmStockChange, "INVTMR", "W", "FG", "S", "B200", "Q", "2", "tbtbNewStock", "A100");
+            XmlElement call = server.Posted(My.MyProject.Forms.frmStockChange, "INVTMR", "W", "FG", "S", "B200", "Q", "2", "tbtbNewStock", "A100");
             XmlElement taken = server.Received().SelectNodes("//Call[@BusinessObject='INVTMA']").Cast<XmlElement>().Last();
             Assert.Equal("B200", Text(taken, "XMLIn", "//Item/StockCode"));
             Assert.Equal(-2m, decimal.Parse(Text(taken, "XMLIn", "//Item/Quantity"), CultureInfo.InvariantCulture));
@@ -116,7 +88,7 @@ namespace SelbeNo.Tests
         public void WarehouseTransferPostsToTheOtherWarehouse()
         {
             Open(gclsInfo.eProgram.eWarehouse);
-            XmlElement call = Posted(My.MyProject.Forms.frmWarehouse, "INVTMO", "W", "FG", "S", "A100", "Q", "3", "tbToWhse", "RM");
+            XmlElement call = server.Posted(My.MyProject.Forms.frmWarehouse, "INVTMO", "W", "FG", "S", "A100", "Q", "3", "tbToWhse", "RM");
             Assert.Equal("FG", Text(call, "XMLIn", "//PostInvWhTransferOut/Item/FromWarehouse"));
             Assert.Equal("RM", Text(call, "XMLIn", "//Item/ToWarehouse"));
             Assert.Equal("A100", Text(call, "XMLIn", "//Item/StockCode"));
@@ -128,7 +100,7 @@ namespace SelbeNo.Tests
         {
             Open(gclsInfo.eProgram.eWIPReceipt);
             // The GIT reference is the screen's first field, which a scan with no code fills.
-            XmlElement call = Posted(My.MyProject.Forms.frmGITIn, "INVTMI", "", "GIT001", "S", "A100", "Q", "3");
+            XmlElement call = server.Posted(My.MyProject.Forms.frmGITIn, "INVTMI", "", "GIT001", "S", "A100", "Q", "3");
             Assert.Equal("GIT001", Text(call, "XMLIn", "//PostInvWhTransferIn/Item/Reference"));
             Assert.Equal("A100", Text(call, "XMLIn", "//Item/StockCode"));
             Assert.Equal(3m, Number(call, "//Item/Quantity"));
@@ -138,7 +110,7 @@ namespace SelbeNo.Tests
         public void LabelPrintsTheLabelsAsked()
         {
             Open(gclsInfo.eProgram.eLabels);
-            XmlElement call = Posted(My.MyProject.Forms.frmLabels, "EDISCL", "S", "A100", "Q", "2", "tbLabelQty", "3");
+            XmlElement call = server.Posted(My.MyProject.Forms.frmLabels, "EDISCL", "S", "A100", "Q", "2", "tbLabelQty", "3");
             Assert.Equal("A100", Text(call, "XMLParameters", "/LabelPrint/StockCode"));
             Assert.Equal("2", Text(call, "XMLParameters", "/LabelPrint/Quantity"));
             Assert.Equal("3", Text(call, "XMLParameters", "/LabelPrint/LabelCount"));
@@ -148,7 +120,7 @@ namespace SelbeNo.Tests
         public void DocumentPrintsForTheStockCode()
         {
             Open(gclsInfo.eProgram.eDocuments);
-            XmlElement call = Posted(My.MyProject.Forms.frmDocuments, "EDISCL", "S", "B200", "Q", "5", "tbDocumentCode", "PACK");
+            XmlElement call = server.Posted(My.MyProject.Forms.frmDocuments, "EDISCL", "S", "B200", "Q", "5", "tbDocumentCode", "PACK");
             Assert.Equal("B200", Text(call, "XMLParameters", "/LabelPrint/StockCode"));
             Assert.Equal("5", Text(call, "XMLParameters", "/LabelPrint/Quantity"));
             Assert.Equal("PACK", Text(call, "XMLParameters", "/LabelPrint/LabelCode"));
@@ -158,7 +130,7 @@ namespace SelbeNo.Tests
         public void AdjustmentIsNotPostedAsAPhysicalCount()
         {
             Open(gclsInfo.eProgram.eAdjustments);
-            XmlElement call = Posted(My.MyProject.Forms.frmAdjustments, "INVTMA", "W", "FG", "S", "A100", "Q", "2");
+            XmlElement call = server.Posted(My.MyProject.Forms.frmAdjustments, "INVTMA", "W", "FG", "S", "A100", "Q", "2");
             Assert.Equal("N", Text(call, "XMLParameters", "//PhysicalCount"));
             Assert.Equal("FG", Text(call, "XMLIn", "//Item/Warehouse"));
             Assert.Equal("A100", Text(call, "XMLIn", "//Item/StockCode"));
@@ -169,7 +141,7 @@ namespace SelbeNo.Tests
         public void PhysicalPostsAnAdjustmentAsAPhysicalCount()
         {
             Open(gclsInfo.eProgram.ePhysicals);
-            XmlElement call = Posted(My.MyProject.Forms.frmPhysicals, "INVTMA", "W", "FG", "S", "A100", "Q", "5");
+            XmlElement call = server.Posted(My.MyProject.Forms.frmPhysicals, "INVTMA", "W", "FG", "S", "A100", "Q", "5");
             Assert.Equal("Y", Text(call, "XMLParameters", "//PhysicalCount"));
             Assert.Equal("A100", Text(call, "XMLIn", "//Item/StockCode"));
             Assert.Equal(5m, Number(call, "//Item/Quantity"));
@@ -179,7 +151,7 @@ namespace SelbeNo.Tests
         public void ExpensePostsAnExpenseIssue()
         {
             Open(gclsInfo.eProgram.eExpenses);
-            XmlElement call = Posted(My.MyProject.Forms.frmExpenses, "INVTME", "W", "FG", "S", "A100", "Q", "1");
+            XmlElement call = server.Posted(My.MyProject.Forms.frmExpenses, "INVTME", "W", "FG", "S", "A100", "Q", "1");
             Assert.Equal("FG", Text(call, "XMLIn", "//PostInvExpenseIssues/Item/Warehouse"));
             Assert.Equal("A100", Text(call, "XMLIn", "//Item/StockCode"));
             Assert.Equal(1m, Number(call, "//Item/Quantity"));
@@ -189,7 +161,7 @@ namespace SelbeNo.Tests
         public void ReceiptPostsAReceipt()
         {
             Open(gclsInfo.eProgram.eReceipts);
-            XmlElement call = Posted(My.MyProject.Forms.frmReceipts, "INVTMR", "W", "FG", "S", "A100", "Q", "3");
+            XmlElement call = server.Posted(My.MyProject.Forms.frmReceipts, "INVTMR", "W", "FG", "S", "A100", "Q", "3");
             Assert.Equal("FG", Text(call, "XMLIn", "//PostInvReceipts/Item/Warehouse"));
             Assert.Equal("A100", Text(call, "XMLIn", "//Item/StockCode"));
             Assert.Equal(3m, Number(call, "//Item/Quantity"));
@@ -199,7 +171,7 @@ namespace SelbeNo.Tests
         public void BackFlushPostsTheStockForTheJob()
         {
             Open(gclsInfo.eProgram.eBackflush);
-            XmlElement call = Posted(My.MyProject.Forms.frmBackFlush, "INVTBF", "J", "J00001", "S", "A100", "W", "FG", "Q", "1");
+            XmlElement call = server.Posted(My.MyProject.Forms.frmBackFlush, "INVTBF", "J", "J00001", "S", "A100", "W", "FG", "Q", "1");
             Assert.Equal("FG", Text(call, "XMLIn", "//PostInvBackflushing/Item/Warehouse"));
             Assert.Equal("A100", Text(call, "XMLIn", "//Item/StockCode"));
             Assert.Equal(1m, Number(call, "//Item/Quantity"));
@@ -209,7 +181,7 @@ namespace SelbeNo.Tests
         public void BinTransferPostsToTheSecondBin()
         {
             Open(gclsInfo.eProgram.eBinTransfer);
-            XmlElement call = Posted(My.MyProject.Forms.frmBinTransfer, "INVTMB", "W", "FG", "S", "A100", "B", "B1", "B", "B2", "Q", "1");
+            XmlElement call = server.Posted(My.MyProject.Forms.frmBinTransfer, "INVTMB", "W", "FG", "S", "A100", "B", "B1", "B", "B2", "Q", "1");
             Assert.Equal("A100", Text(call, "XMLIn", "//PostInvBinTransfers/Item/StockCode"));
             Assert.Equal("B2", Text(call, "XMLIn", "//Item/ToBin"));
             Assert.Equal(1m, Number(call, "//Item/Quantity"));
@@ -219,7 +191,7 @@ namespace SelbeNo.Tests
         public void JobIssuePostsTheMaterialToTheJob()
         {
             Open(gclsInfo.eProgram.eIssues);
-            XmlElement call = Posted(My.MyProject.Forms.frmJobIssues, "WIPTMI", "J", "J00001", "S", "A100", "W", "FG", "Q", "1");
+            XmlElement call = server.Posted(My.MyProject.Forms.frmJobIssues, "WIPTMI", "J", "J00001", "S", "A100", "W", "FG", "Q", "1");
             Assert.Equal("J00001", Text(call, "XMLIn", "//PostMaterial/Item/Job"));
             Assert.Equal("A100", Text(call, "XMLIn", "//Item/StockCode"));
             Assert.Equal(1m, Number(call, "//Item/QtyIssued"));
@@ -229,7 +201,7 @@ namespace SelbeNo.Tests
         public void JobAllocationPostsTheMaterialRequiredByTheJob()
         {
             Open(gclsInfo.eProgram.eTickets);
-            XmlElement call = Posted(My.MyProject.Forms.frmJobAllocations, "WIPTJM", "J", "J00001", "S", "A100", "W", "FG", "Q", "1");
+            XmlElement call = server.Posted(My.MyProject.Forms.frmJobAllocations, "WIPTJM", "J", "J00001", "S", "A100", "W", "FG", "Q", "1");
             Assert.Equal("J00001", Text(call, "XMLIn", "//PostMaterialAllocations/Item/Job"));
             Assert.Equal("A100", Text(call, "XMLIn", "//Item/StockCode"));
             Assert.Equal(1m, Number(call, "//Item/QtyReqd"));
@@ -239,7 +211,7 @@ namespace SelbeNo.Tests
         public void StockTakePostsTheQuantityCounted()
         {
             Open(gclsInfo.eProgram.eDirectStockTake);
-            XmlElement call = Posted(My.MyProject.Forms.frmDirectStockTake, "INVTSC", "W", "FG", "S", "A100", "Q", "5");
+            XmlElement call = server.Posted(My.MyProject.Forms.frmDirectStockTake, "INVTSC", "W", "FG", "S", "A100", "Q", "5");
             Assert.Equal("FG", Text(call, "XMLParameters", "//Key/WarehouseCode"));
             Assert.Equal("A100", Text(call, "XMLIn", "//StockTakeDetail/Item/StockCode"));
             Assert.Equal(5m, Number(call, "//Item/QtyCaptured"));
@@ -249,7 +221,7 @@ namespace SelbeNo.Tests
         public void SOAllocationReleasesTheBackOrderOfTheOrderLine()
         {
             Open(gclsInfo.eProgram.eSOAllocations);
-            XmlElement call = Posted(My.MyProject.Forms.clsFrmSOAllocations, "SORTBO", "O", "100", "S", "A100", "Q", "2");
+            XmlElement call = server.Posted(My.MyProject.Forms.clsFrmSOAllocations, "SORTBO", "O", "100", "S", "A100", "Q", "2");
             Assert.EndsWith("100", Text(call, "XMLIn", "//Item/SalesOrder"));
             Assert.Equal("1", Text(call, "XMLIn", "//Item/SalesOrderLine"));
             Assert.Equal(2m, Number(call, "//Item/Quantity"));
@@ -260,7 +232,7 @@ namespace SelbeNo.Tests
         {
             Open(gclsInfo.eProgram.eSOTransfer);
             Settings("<SOTransfers FromWarehouse=\"RM\"/>");
-            XmlElement call = Posted(My.MyProject.Forms.clsFrmSOTransfers, "INVTMO", "O", "101");
+            XmlElement call = server.Posted(My.MyProject.Forms.clsFrmSOTransfers, "INVTMO", "O", "101");
             Assert.Equal("RM", Text(call, "XMLIn", "//Item/FromWarehouse"));
             Assert.Equal("FG", Text(call, "XMLIn", "//Item/ToWarehouse"));
             Assert.Equal("B200", Text(call, "XMLIn", "//Item/StockCode"));
@@ -275,7 +247,7 @@ namespace SelbeNo.Tests
             clsFrmShipmentRelease frm = My.MyProject.Forms.FrmShipmentRelease;
             // As shipment loading hands its shipment on: looked up on opening, closed by the post.
             frm.SetShipment("1");
-            XmlElement call = Posted(frm, "EDISRB", "tbTRL", "T-42");
+            XmlElement call = server.Posted(frm, "EDISRB", "tbTRL", "T-42");
             Assert.DoesNotContain("Invalid shipment status : Open", DirectFormTests.Boxes);
             Assert.Equal("1", Text(call, "XMLIn", "//Item/Shipment").TrimStart('0'));
             Assert.Equal("TRL", Text(call, "XMLIn", "//Question/Line"));
@@ -291,7 +263,7 @@ namespace SelbeNo.Tests
             clsFrmCustom frm = My.MyProject.Forms.clsFrmCustom(0);
             // This screen sets itself up on its first activation, which a window manager gives it.
             frm.Shown += delegate { typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(frm, new object[] { EventArgs.Empty }); };
-            XmlElement call = Posted(frm, "EDIQCV", "tbStock", "A100", "tbNote", "count again");
+            XmlElement call = server.Posted(frm, "EDIQCV", "tbStock", "A100", "tbNote", "count again");
             Assert.Equal("StockNote", Text(call, "XMLIn", "//Function"));
             Assert.Equal("A100", Text(call, "XMLIn", "//Stock"));
             Assert.Equal("count again", Text(call, "XMLIn", "//Note"));

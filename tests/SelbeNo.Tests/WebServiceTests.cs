@@ -1,9 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Windows.Forms;
 using System.Xml;
 using SelbeNo;
 using Xunit;
@@ -64,6 +66,38 @@ namespace SelbeNo.Tests
             GlobalInfo.Info.InitializeSyspro();
             GlobalInfo.SYSPRO.DisableRegistrationCheck();
             GlobalInfo.Info.SetStockTable("Ask");
+        }
+
+        /// <summary>
+        /// Runs the scans on the screen (a code starting "tb" names a box typed into instead: a
+        /// control of that name, or else the screen's field), posts, closes it, and returns the last
+        /// post of the business object.
+        /// </summary>
+        public XmlElement Posted(DirectForm frm, string bo, params string[] scans)
+        {
+            DirectFormTests.Run(frm, delegate
+            {
+                for (int i = 0; i < scans.Length; i += 2)
+                    if (scans[i].StartsWith("tb"))
+                        (frm.Controls.Find(scans[i], true).SingleOrDefault()
+                            ?? (Control)frm.GetType().GetField(scans[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(frm)).Text = scans[i + 1];
+                    else
+                        DirectFormTests.Scan(frm, scans[i], scans[i + 1]);
+                DirectFormTests.Scan(frm, "P", string.Empty);
+                DirectFormTests.Scan(frm, "E", string.Empty);
+            });
+            DirectFormTests.Stop();
+            var call = Received().SelectNodes("//Call[@BusinessObject='" + bo + "']").Cast<XmlElement>().LastOrDefault();
+            Assert.True(call != null, string.Join(" / ", DirectFormTests.Boxes));
+            return call;
+        }
+
+        /// <summary>The text at the path in a part (XMLIn, XMLParameters, XMLOut) of a recorded call.</summary>
+        public static string Text(XmlElement call, string part, string path)
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml(call[part].InnerText);
+            return doc.SelectSingleNode(path)?.InnerText;
         }
 
         public void Dispose()
