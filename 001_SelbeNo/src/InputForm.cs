@@ -9,6 +9,8 @@ namespace SelbeNo
     {
         protected bool ProcessingScans;
         protected System.EventHandler ScanEventHandler;
+        // The handler that held the scanner before this form took it, given back when it leaves.
+        private System.EventHandler PrevScanEventHandler;
 
         private string DefaultInput;
 
@@ -238,8 +240,9 @@ namespace SelbeNo
 
         private void InputForm_Activated(object sender, EventArgs e)
         {
-            // The scanner is bound on activate and released on deactivate, so only the active
-            // input form gets scans.
+            // The scanner is bound on activate and handed back on deactivate, so only the active
+            // input form gets scans; under Mono the form below gets no Activated to take it back.
+            if (Scanning.MyEventHandler != ScanEventHandler) { PrevScanEventHandler = Scanning.MyEventHandler; }
             Scanning.MyEventHandler = ScanEventHandler;
             Scanning.StartRead();
             tbInput.Focus();
@@ -247,8 +250,8 @@ namespace SelbeNo
 
         private void InputForm_Deactivated(object sender, EventArgs e)
         {
-            Scanning.MyEventHandler = null;
-            Scanning.StopRead();
+            Scanning.MyEventHandler = PrevScanEventHandler;
+            if (PrevScanEventHandler == null) { Scanning.StopRead(); }
         }
 
         private void InputForm_Load(object sender, EventArgs e)

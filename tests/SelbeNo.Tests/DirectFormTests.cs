@@ -140,5 +140,46 @@ namespace SelbeNo.Tests
             Assert.Contains("Unable to query sales order", Boxes);
             Assert.Equal(string.Empty, afterReset);
         }
+
+        static void Raise(Form frm, string on)
+        {
+            typeof(Form).GetMethod(on, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(frm, new object[] { EventArgs.Empty });
+        }
+
+        // Scan Entry, from the screen's context menu: the input form takes the scanner while it is
+        // up and gives it back to the screen, which under Mono is not activated again.
+        [Fact]
+        public void ScanEntryReachesTheScreenBelowTheInputForm()
+        {
+            Start();
+            string so = null;
+            try
+            {
+                Scanning.InitReader();
+                GlobalInfo.gblProgram = gclsInfo.eProgram.eSOTransfer;
+                clsFrmSOTransfers frm = My.MyProject.Forms.clsFrmSOTransfers;
+                InputForm input = My.MyProject.Forms.InputForm;
+                // The activations Mono gives under a window manager: the screen, the input form,
+                // the input form's deactivation as it closes, and nothing more for the screen.
+                EventHandler shown = delegate { Raise(input, "OnActivated"); input.tbInput.Text = GlobalInfo.Info.ScanStart + "O" + GlobalInfo.Info.ScanEnd + "123"; input.btnOk.PerformClick(); };
+                FormClosedEventHandler closed = delegate { Raise(input, "OnDeactivate"); };
+                input.Shown += shown;
+                input.FormClosed += closed;
+                Run(frm, delegate
+                {
+                    Raise(frm, "OnActivated");
+                    frm.ContextMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Scan Entry").PerformClick();
+                    so = frm.tbSO.Text;
+                    Scan(frm, "E", string.Empty);
+                });
+                input.Shown -= shown;
+                input.FormClosed -= closed;
+            }
+            finally
+            {
+                Stop();
+            }
+            Assert.Equal("123", so);
+        }
     }
 }
