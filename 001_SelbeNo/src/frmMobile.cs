@@ -91,7 +91,7 @@ namespace SelbeNo
             tbLot.Enabled = true;
             // The G/L code returns to its default only on a full clear or when GLReset is set;
             // otherwise it carries over between posts.
-            ClearTB(tbGL, sGLDefault, bGLReset || ClearAll);
+            if (bGLReset || ClearAll) { ClearTB(tbGL, sGLDefault); }
             ClearTB(tbLP);
             ClearNoteAndReference(ClearAll);
 

@@ -174,5 +174,26 @@ namespace SelbeNo.Tests
 
             Assert.Equal(new[] { "Invalid shipment status : Open" }, DirectFormTests.Boxes);
         }
+
+        // With the default quantity not One, the quantity posted is emptied for the next line.
+        [Fact]
+        public void DocumentPostLeavesNoQuantityForTheNextLine()
+        {
+            Open(gclsInfo.eProgram.eDocuments);
+            XmlDocument print = null;
+            string left = null;
+            clsFrmDocuments frm = My.MyProject.Forms.frmDocuments;
+            Run(frm, delegate
+            {
+                frm.Controls.Find("tbDocumentCode", true).Single().Text = "DOC1";
+                Scans(frm, "W", "WH1", "S", "A100", "Q", "3", "P", "");
+                print = Posted("EDISCL");
+                left = frm.tbQuantity.Text;
+                Scans(frm, "E", "");
+            });
+
+            Assert.True(print != null, string.Join(" / ", DirectFormTests.Boxes));
+            Assert.Equal(string.Empty, left);
+        }
     }
 }
