@@ -813,7 +813,7 @@ namespace SelbeNo
 			}
 		}
 		/// <summary>
-		/// Same-warehouse entry shows an error but does not cancel validation.
+		/// A same-warehouse or refused route cancels validation and empties the destination.
 		/// </summary>
 		private void tbToWh_Validating(object sender, CancelEventArgs e)
 		{
@@ -832,6 +832,8 @@ namespace SelbeNo
 			if (sWh == sToWh)
 			{
 				Window.mBoxError("From and to warehouses must be different!");
+				e.Cancel = true;
+				tbToWhse.Text = string.Empty;
 				return;
 			}
 			e.Cancel = CheckTransfers();

@@ -95,6 +95,32 @@ namespace SelbeNo.Tests
             Assert.Equal(3m, Number(call, "//Item/Quantity"));
         }
 
+        // Leaving the destination with the source warehouse in it empties it, so nothing goes
+        // from a warehouse to itself.
+        [Fact]
+        public void WarehouseTransferRefusesTheSameWarehouse()
+        {
+            Open(gclsInfo.eProgram.eWarehouse);
+            clsFrmWarehouse frm = My.MyProject.Forms.frmWarehouse;
+            DirectFormTests.Run(frm, delegate
+            {
+                DirectFormTests.Scan(frm, "W", "FG");
+                DirectFormTests.Scan(frm, "S", "A100");
+                DirectFormTests.Scan(frm, "Q", "3");
+                Control to = frm.Controls.Find("tbToWhse", true).Single();
+                to.Focus();
+                to.Text = "FG";
+                frm.tbQuantity.Focus();
+                Application.DoEvents();
+                DirectFormTests.Scan(frm, "P", string.Empty);
+                DirectFormTests.Scan(frm, "E", string.Empty);
+            });
+            DirectFormTests.Stop();
+            Assert.Contains("From and to warehouses must be different!", DirectFormTests.Boxes);
+            Assert.DoesNotContain(server.Received().SelectNodes("//Call[@BusinessObject='INVTMO']").Cast<XmlElement>(),
+                c => Text(c, "XMLIn", "//Item/FromWarehouse") == "FG" && Text(c, "XMLIn", "//Item/ToWarehouse") == "FG");
+        }
+
         [Fact]
         public void GITInReceivesTheTransferOfItsReference()
         {
