@@ -474,13 +474,14 @@ namespace SelbeNo
         private void tbWH_LostFocus(object sender, EventArgs e)
         {
             // Only physicals check bins; counts are refused on multi-bin warehouses and focus
-            // returns to the warehouse.
+            // returns to the emptied warehouse, so the screen can still be posted or left.
             if (EProgram != gclsInfo.eProgram.ePhysicals) return;
             if (bd.Empty) return;
             GlobalInfo.WhseLookup.Lookup(bd.Text);
             if (GlobalInfo.WhseLookup.Bins)
             {
                 Window.mBoxError("Physicals not allowed on multi-bin warehouses");
+                bd.Clear();
                 cChain.ForceFocus(bd);
             }
         }

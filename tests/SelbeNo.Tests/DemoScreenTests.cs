@@ -195,5 +195,36 @@ namespace SelbeNo.Tests
             Assert.True(print != null, string.Join(" / ", DirectFormTests.Boxes));
             Assert.Equal(string.Empty, left);
         }
+
+        // A warehouse with bins is refused and emptied, so leaving it again asks nothing; the
+        // demo's warehouse without bins is counted.
+        [Fact]
+        public void PhysicalCountsInTheWarehouseWithoutBins()
+        {
+            Open(gclsInfo.eProgram.ePhysicals);
+            // As the demo settings and the warehouse list download give them.
+            GlobalInfo.Info.Bins = true;
+            Assert.True(gmdlWarehouses.UpdateWarehouseList());
+            XmlDocument count = null;
+            clsFrmPhysicals frm = My.MyProject.Forms.frmPhysicals;
+            Run(frm, delegate
+            {
+                System.Windows.Forms.Control stock = frm.Controls.Find("tbStock", true).Single();
+                foreach (string wh in new[] { "WH1", "", "WH3" })
+                {
+                    frm.bd.Focus();
+                    if (wh.Length > 0) { frm.bd.Text = wh; }
+                    stock.Focus();
+                    System.Windows.Forms.Application.DoEvents();
+                }
+                Scans(frm, "S", "A100", "Q", "5", "P", "");
+                count = Posted("INVTMA");
+                Scans(frm, "E", "");
+            });
+
+            Assert.Equal(new[] { "Physicals not allowed on multi-bin warehouses" }, DirectFormTests.Boxes);
+            Assert.Equal("WH3", count.SelectSingleNode("//Item/Warehouse").InnerText);
+            Assert.Equal("5", count.SelectSingleNode("//Item/Quantity").InnerText);
+        }
     }
 }

@@ -171,7 +171,7 @@ namespace SelbeNo.Tests
                 Assert.Contains("Receiving", modules);
                 Assert.Contains("License Plates", modules);
                 Assert.Equal(39, modules.Count);
-                Assert.Equal(new[] { 2, 2, 1 }, loaded);
+                Assert.Equal(new[] { 2, 3, 1 }, loaded);
             }
             finally
             {
