@@ -1753,6 +1753,12 @@ namespace SelbeNo
                         bQtyAutoSet = false;
                         ctrlToFocus = Entry.After;
                     }
+                    else if (ctrlToFocus == null && !Entry.This.Enabled)
+                    {
+                        // The check of the field left disabled this one (a serial box for a stock
+                        // code without serials); under Mono it would keep the focus and the keys.
+                        ctrlToFocus = After(Entry);
+                    }
                     InfoData = "5";
                     // Focus is moved only after this event returns, by posting SetFocus through
                     // BeginInvoke. Within one second of a prefix code, the move is suppressed so

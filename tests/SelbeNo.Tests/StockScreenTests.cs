@@ -253,6 +253,37 @@ namespace SelbeNo.Tests
             Assert.Equal(2m, Number(call, "//Item/Quantity"));
         }
 
+        // Leaving the stock code for the serial box disables the box for a code without serials;
+        // the focus moves on, so what is typed next is the quantity.
+        [Fact]
+        public void SOAllocationTypesTheQuantityPastTheSerialBoxItDisables()
+        {
+            Open(gclsInfo.eProgram.eSOAllocations);
+            Settings("<Option Serials=\"Yes\"/>");
+            clsFrmSOAllocations frm = My.MyProject.Forms.clsFrmSOAllocations;
+            string typedInto = null;
+            DirectFormTests.Run(frm, delegate
+            {
+                Application.DoEvents();
+                frm.tbSO.Focus();
+                frm.tbSO.Text = "100";
+                frm.be.Focus();
+                Application.DoEvents();
+                frm.be.Text = "A100";
+                frm.tbSerial.Focus();
+                Application.DoEvents();
+                typedInto = frm.ActiveControl.Name;
+                frm.ActiveControl.Text = "2";
+                DirectFormTests.Scan(frm, "P", string.Empty);
+                DirectFormTests.Scan(frm, "E", string.Empty);
+            });
+            DirectFormTests.Stop();
+            Assert.True("tbQty" == typedInto, typedInto + ": " + string.Join(" / ", DirectFormTests.Boxes));
+            XmlElement call = server.Received().SelectNodes("//Call[@BusinessObject='SORTBO']").Cast<XmlElement>().Last();
+            Assert.Equal(2m, Number(call, "//Item/Quantity"));
+            Assert.Null(Text(call, "XMLIn", "//SerialNumber"));
+        }
+
         [Fact]
         public void SOTransferMovesTheShipQuantityFromTheSetWarehouse()
         {
