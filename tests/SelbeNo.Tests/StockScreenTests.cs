@@ -278,7 +278,7 @@ namespace SelbeNo.Tests
                 DirectFormTests.Scan(frm, "E", string.Empty);
             });
             DirectFormTests.Stop();
-            Assert.True("tbQty" == typedInto, typedInto + ": " + string.Join(" / ", DirectFormTests.Boxes));
+            Assert.Equal("tbQty", typedInto);
             XmlElement call = server.Received().SelectNodes("//Call[@BusinessObject='SORTBO']").Cast<XmlElement>().Last();
             Assert.Equal(2m, Number(call, "//Item/Quantity"));
             Assert.Null(Text(call, "XMLIn", "//SerialNumber"));
