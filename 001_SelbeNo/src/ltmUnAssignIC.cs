@@ -359,7 +359,7 @@ namespace SelbeNo
             GlobalInfo.gblMessage.ShowMessage("Retrieving Serial #");
             // The "no" call is the lookup; on success ReturnMessage carries the serial number.
             // Post sends the same call with "yes".
-            bool success = ltm.UnassignIC(sIC, "no", GlobalInfo.Info.Employee, "test");
+            bool success = ltm.UnassignIC(sIC, "no", GlobalInfo.Info.Employee, gmdlUtility.DeviceUserName);
             // Hidden before any error box so the progress message does not stay over it.
             GlobalInfo.gblMessage.HideMessage();
             if (!success)
@@ -392,7 +392,7 @@ namespace SelbeNo
             GlobalInfo.gblMessage.ShowMessage("Posting...");
             // sIC is re-read from the box, so posting uses the current text even if it changed
             // after the serial lookup.
-            bool success = ltm.UnassignIC(sIC, "yes", GlobalInfo.Info.Employee, "test");
+            bool success = ltm.UnassignIC(sIC, "yes", GlobalInfo.Info.Employee, gmdlUtility.DeviceUserName);
             GlobalInfo.gblMessage.HideMessage();
             if (success)
             {

@@ -776,6 +776,7 @@ class Erp
                         Unit u = loads.Values.SelectMany(l => l).FirstOrDefault(x => x.IC.Length > 0 && x.IC == p("ICNum"));
                         if (u == null) return LtmRows(1, "IC " + p("ICNum") + " is not assigned");
                         if (p("Unassign_IC") == "no") return LtmRows(0, u.Serial);  // the lookup: the serial of the IC's unit
+                        Record("Ltm", op, "", "<UnAssignIC>" + Tag("ICNum", p("ICNum")) + Tag("DeviceName", p("DeviceName")) + "</UnAssignIC>");
                         u.IC = "";
                         return LtmRows(0, "IC " + p("ICNum") + " unassigned");
                     }

@@ -86,6 +86,9 @@ namespace SelbeNo.Tests
 
             Assert.Equal("S100-2", serial);
             Assert.Equal("IC 000000202 unassigned", message);
+            // The device that unassigned it, as Assign IC names it.
+            var call = (System.Xml.XmlElement)server.Received().SelectSingleNode("//Call[@BusinessObject='UnAssignIC']");
+            Assert.Equal(gmdlUtility.DeviceUserName, SysproServerFixture.Text(call, "XMLIn", "//DeviceName"));
         }
     }
 }
