@@ -754,6 +754,25 @@ namespace SelbeNo
 
         public static void FtpLogFiles()
         {
+            if (!GlobalInfo.Info.InternalFtpExists())
+                return;
+            // The log files: debug.txt, Exception.txt and the web services' errors-<date>.txt. An
+            // empty result means sent; the first failure stops the rest and is shown.
+            List<string> logFiles = new List<string>();
+            foreach (string pattern in new string[] { "debug.txt", "Exception.txt", "errors-*.txt" })
+            {
+                logFiles.AddRange(Directory.GetFiles(DataDir, pattern));
+            }
+            string result = logFiles.Count == 0 ? "No log files found" : string.Empty;
+            foreach (string logFile in logFiles)
+            {
+                if (string.IsNullOrEmpty(result))
+                    result = mdlPost.PostFile(logFile, "Incoming\\Logs\\" + gmdlUtility.DeviceUserName + "-" + Path.GetFileName(logFile));
+            }
+            if (string.IsNullOrEmpty(result))
+                Window.mBox(logFiles.Count + " log files sent");
+            else
+                Window.mBoxError(result);
         }
 
         public static void ShowSystemInfo()

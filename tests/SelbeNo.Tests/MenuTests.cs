@@ -43,9 +43,10 @@ namespace SelbeNo.Tests
         /// the activation a window manager would (Xvfb runs none), then hands it to Leave, which
         /// leaves it as the user would. An error or ten seconds close the dialog, recorded too.
         /// </summary>
-        void Click(string menu, string item, Action<Form> Leave)
+        void Click(string menu, string item, Action<Form> Leave, Action Before = null)
         {
             DirectFormTests.Start();
+            Before?.Invoke();
             Form frm = new Form();
             gmdlMenus.CreateMenu(frm);
             gmdlMenus.AddView(frm);
@@ -121,6 +122,19 @@ namespace SelbeNo.Tests
         {
             Click("Help", "Set Scale", f => ((InputForm)f).btnCancel.PerformClick());
             Assert.Empty(Boxes);
+        }
+
+        // With an internal FTP site set, a web services error log goes to PostFile, whose answer
+        // in this version the user sees.
+        [Fact]
+        public void SupportLogsTellsTheUploadsResult()
+        {
+            Click("Help", "Support Logs", f => { }, delegate
+            {
+                GlobalInfo.Info.SaveInfo("InternalFtp", "localhost");
+                System.IO.File.WriteAllText(gmdlMain.SystemDir + "errors-20261214.txt", "Error occuring at Monday, December 14, 2026");
+            });
+            Assert.Equal(new[] { "Feature not available" }, Boxes);
         }
 
         [Fact]
