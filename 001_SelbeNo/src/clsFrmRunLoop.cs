@@ -532,7 +532,13 @@ namespace SelbeNo
 
             //Custom programs.
             if ((int)GlobalInfo.gblProgram >= 1000)
-                r = MyProject.Forms.clsFrmCustom((int)GlobalInfo.gblProgram - 1000).ShowDialog();
+            {
+                // Only a loaded custom forms file has the forms to build.
+                if (GlobalInfo.gblCustomFormsLoaded)
+                    r = MyProject.Forms.clsFrmCustom((int)GlobalInfo.gblProgram - 1000).ShowDialog();
+                else
+                    Window.mBoxError("Custom forms not loaded");
+            }
             ;
 
             //Post Options.

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Xml;
 using SelbeNo;
 using Xunit;
@@ -28,12 +29,12 @@ namespace SelbeNo.Tests
         }
 
         /// <summary>Runs the screen from the demo start, then closes the system.</summary>
-        static void Run(DirectForm frm, Action Steps)
+        static void Run(DirectForm frm, Action Steps, Action Show = null)
         {
             string cwd = Environment.CurrentDirectory;
             try
             {
-                DirectFormTests.Run(frm, Steps);
+                DirectFormTests.Run(frm, Steps, Show);
             }
             finally
             {
@@ -155,6 +156,30 @@ namespace SelbeNo.Tests
             Assert.Equal(new[] { "SSCC012345000004711" }, next);
             // From the release dialog, whose statuses are not set.
             Assert.Equal(new[] { "Invalid shipment status : Open" }, DirectFormTests.Boxes);
+        }
+
+        // A start that finds no Data/Resources/CustomForms.xml (Services > Updates > Clear > All
+        // deletes it, and the demo's file list brings none) loads no custom forms: the run loop
+        // refuses the demo's Stock Note (1000) and goes back to the menu.
+        [Fact]
+        public void CustomProgramWithoutItsFileIsRefused()
+        {
+            Open((gclsInfo.eProgram)1000);
+            GlobalInfo.gblCustomForms = null;
+            GlobalInfo.gblCustomFormsLoaded = false;
+            // Straight to the program, as after the menu.
+            gmdlMain.ExitToProgramForm = false;
+            try
+            {
+                Run(My.MyProject.Forms.clsFrmCustom(0), delegate { }, () =>
+                    typeof(clsFrmRunLoop).GetMethod("ProgramRunning", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new clsFrmRunLoop(), null));
+            }
+            finally
+            {
+                gmdlMain.ExitToProgramForm = true;
+            }
+
+            Assert.Equal(new[] { "Custom forms not loaded" }, DirectFormTests.Boxes);
         }
 
         // The demo settings load no shipment status: the shipment is refused once, and the
