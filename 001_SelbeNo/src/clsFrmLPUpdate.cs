@@ -126,9 +126,18 @@ namespace SelbeNo
                 return false;
 
             // The weight field reuses the quantity control; its text is converted with
-            // Convert.ToDecimal, which throws on blank or non-numeric text.
+            // Convert.ToDecimal, which throws on non-numeric text.
             if ( tbQuantity != null )
-                Post.Weight = System.Convert.ToDecimal(tbQuantity.Text);
+            {
+                if ( bAskWeight == gclsInfo.eRequired.IsRequired && tbQuantity.Empty )
+                {
+                    Window.mBoxError("Weight is required");
+                    return false;
+                }
+
+                if ( tbQuantity.NotEmpty )
+                    Post.Weight = System.Convert.ToDecimal(tbQuantity.Text);
+            }
 
             if ( tbLength != null )
             {

@@ -432,6 +432,31 @@ namespace SelbeNo.Tests
             Assert.Equal("A2", Text(master, "XMLIn", "//LicensePlate/Bin"));
         }
 
+        [Theory]
+        [InlineData("Optional", null)]
+        [InlineData("Yes", "Weight is required")]
+        public void UpdateSendsAnEmptyWeightOnlyWhenOptional(string askWeight, string refused)
+        {
+            Run(gclsInfo.eProgram.eLPUpdate, () =>
+            {
+                GlobalInfo.Info.SaveInfo("AskWeight", gclsInfo.eProgram.eLPUpdatePlate, askWeight);
+                return My.MyProject.Forms.clsFrmLPUpdate;
+            }, frm =>
+            {
+                frm.tbLP.Focus();
+                Scans(frm, "1", "2");
+                frm.tbQuantity.Text = string.Empty;
+                DirectFormTests.Scan(frm, "P", string.Empty);
+            });
+            if (refused == null)
+                Assert.EndsWith("2", Text(Call("EDILPM"), "XMLIn", "//LicensePlate/Plate"));
+            else
+            {
+                Assert.Contains(refused, DirectFormTests.Boxes);
+                Assert.Empty(Calls("EDILPM"));
+            }
+        }
+
         [Fact]
         public void FinishingPrintsTheMillRollsLabels()
         {
