@@ -933,10 +933,7 @@ namespace SelbeNo
                 bValid = false;
                 Display = "Serial Number Required";
             }
-
-            bValid = ValidateSerial(ref Serial);
-
-            if (!bValid)
+            else if (!string.IsNullOrEmpty(Serial) && !ValidateSerial(ref Serial))
             {
                 bValid = false;
                 Display = "Invalid Serial Number";

@@ -367,12 +367,15 @@ namespace SelbeNo.Tests
             Run(gclsInfo.eProgram.eLPJobReceipt, () =>
             {
                 GlobalInfo.Info.SaveInfo("CartonContainer", gclsInfo.eProgram.eUnknown, "CARTON");
+                // A site that keeps serials: the serial box is open, and left empty for K300, which has none.
+                GlobalInfo.Info.Serials = true;
                 return My.MyProject.Forms.clsFrmLPJobReceipt;
             }, frm =>
             {
                 frm.tbJob.Focus();
                 ScansAndPost(frm, "J", "J00001", "B", "B1");
             });
+            Assert.Empty(DirectFormTests.Boxes);
             XmlElement receipt = Call("WIPTJR");
             Assert.EndsWith("J00001", Text(receipt, "XMLIn", "//Item/Job"));
             Assert.Equal(1m, Number(Text(receipt, "XMLIn", "//Item/Quantity")));
