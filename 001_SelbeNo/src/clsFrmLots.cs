@@ -163,7 +163,9 @@ namespace SelbeNo
 
             if (OnBins)
             {
-                if (!gmdlChecks.CheckBin(tbInput)) return false;
+                // Only checked: the bin goes into cList, not into the screen's Post.Bin.
+                string sBin = string.Empty;
+                if (!gmdlChecks.TestBin(tbInput, ref sBin, Post.Warehouse)) return false;
             }
 
             string sAccept = tbInput.Text;

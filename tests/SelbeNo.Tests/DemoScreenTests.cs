@@ -12,7 +12,7 @@ namespace SelbeNo.Tests
     /// </summary>
     public class DemoScreenTests
     {
-        static void Open(gclsInfo.eProgram program)
+        internal static void Open(gclsInfo.eProgram program)
         {
             DemoStartTests.StartFolder();
             gmdlMain.CurrentForm = string.Empty;
@@ -28,7 +28,7 @@ namespace SelbeNo.Tests
         }
 
         /// <summary>Runs the screen from the demo start, then closes the system.</summary>
-        static void Run(DirectForm frm, Action Steps)
+        internal static void Run(DirectForm frm, Action Steps)
         {
             string cwd = Environment.CurrentDirectory;
             try
@@ -45,7 +45,7 @@ namespace SelbeNo.Tests
         }
 
         /// <summary>What the history database keeps as posted to the business object, or null.</summary>
-        static XmlDocument Posted(string bo)
+        internal static XmlDocument Posted(string bo)
         {
             if (!GlobalInfo.HistoryLog.Lookup(bo)) { return null; }
             var doc = new XmlDocument();

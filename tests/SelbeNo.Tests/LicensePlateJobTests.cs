@@ -403,6 +403,37 @@ namespace SelbeNo.Tests
         }
 
         [Fact]
+        public void JobReceiptByPlateReceivesIntoTheScreensBinNotTheIssuesBin()
+        {
+            // On the demo start, whose auto-issue asks the bin of the material it issues.
+            DemoScreenTests.Open(gclsInfo.eProgram.eLPJobReceiptByLP);
+            // The demo's settings and warehouses: WH1 keeps its stock in bins.
+            GlobalInfo.Info.Bins = true;
+            GlobalInfo.WhseLookup.Warehouse = "WH1";
+            GlobalInfo.WhseLookup.Description = "Main";
+            GlobalInfo.WhseLookup.Bins = true;
+            Assert.True(GlobalInfo.WhseLookup.Add());
+            clsFrmLPJobReceiptByLP frm = My.MyProject.Forms.clsFrmLPJobReceiptByLP;
+            clsFrmLots bins = My.MyProject.Forms.frmLots;
+            Timer issue = new Timer { Interval = 100 };
+            issue.Tick += delegate { if (bins.Visible) { bins.tbInput.Text = "A-01"; bins.Accept(); } };
+            issue.Start();
+            XmlDocument material = null, receipt = null, plate = null;
+            DemoScreenTests.Run(frm, delegate
+            {
+                Scans(frm, "1", "LP1", "B", "A-02", "P", "", "E", "");
+                material = DemoScreenTests.Posted("WIPTMI");
+                receipt = DemoScreenTests.Posted("EDITJR");
+                plate = DemoScreenTests.Posted("EDILPM");
+            });
+            issue.Dispose();
+            Assert.True(plate != null, string.Join(" / ", DirectFormTests.Boxes));
+            Assert.Equal("A-01", material.SelectSingleNode("//Bins/BinLocation").InnerText);
+            Assert.Equal("A-02", receipt.SelectSingleNode("//BinLocation").InnerText);
+            Assert.Equal("A-02", plate.SelectSingleNode("//LicensePlate/Bin").InnerText);
+        }
+
+        [Fact]
         public void SplitMovesTheStockToANewPlate()
         {
             Run(gclsInfo.eProgram.eLPSplit, () => My.MyProject.Forms.clsFrmLPSplit, frm => ScansAndPost(frm, "1", "1", "S", "A100", "Q", "4"));
