@@ -446,6 +446,7 @@ namespace SelbeNo
             Post.Reference = tbReject.Text;
             Post.Basis = sBasis;
             Post.Lot = string.Empty;
+            Post.ClearSerials();
             gmdlUtility.WriteDebug("Post.PerformJobReceipt");
             Post.PerformJobReceipt();
 

@@ -536,6 +536,8 @@ namespace SelbeNo.Tests
             XmlElement receipt = Call("WIPTJR");
             Assert.Equal(Text(issue, "XMLIn", "//Item/Job"), Text(receipt, "XMLIn", "//Item/Job"));
             Assert.Equal(1m, Number(Text(receipt, "XMLIn", "//Item/Quantity")));
+            // The roll's serial goes with its issue, not with the finished goods.
+            Assert.Null(Text(receipt, "XMLIn", "//Item/Serials"));
             XmlElement detail = Call("EDILPD");
             Assert.Equal("A100", Text(detail, "XMLIn", "//Item/StockCode"));
         }
