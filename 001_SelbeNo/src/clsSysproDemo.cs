@@ -72,8 +72,9 @@ namespace SelbeNo
         public override string DoQuery(string BO, string XMLIn)
         {
             // A file read answers from "Demo_<BO>_<FileName>.xml" when there is one, so each
-            // document a demo answer names reads back as itself.
-            string file = System.Text.RegularExpressions.Regex.Match(XMLIn ?? string.Empty, "<FileName>([^<]+)</FileName>").Groups[1].Value;
+            // document a demo answer names reads back as itself; a plate query likewise from
+            // "Demo_<BO>_<Plate>.xml".
+            string file = System.Text.RegularExpressions.Regex.Match(XMLIn ?? string.Empty, "<(?:FileName|Plate)>([^<]+)</").Groups[1].Value;
             sQueryResult = ReadDemo(file.Length > 0 && File.Exists("Demo_" + BO + "_" + file + ".xml") ? BO + "_" + file : BO).ToString();
             return sQueryResult;
         }

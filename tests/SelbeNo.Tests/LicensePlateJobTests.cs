@@ -240,6 +240,27 @@ namespace SelbeNo.Tests
         }
 
         [Fact]
+        public void PurchaseOrderReceiptReceivesTheDemosPlateEnRoute()
+        {
+            // On the demo start: plate 2 is en route on purchase order P00001.
+            DemoScreenTests.Open(gclsInfo.eProgram.eLPPOReceiptByLP);
+            GlobalInfo.Info.Bins = true;
+            clsFrmLPPOReceiptByLP frm = My.MyProject.Forms.clsFrmLPPOReceiptByLP;
+            XmlDocument receipt = null, plate = null;
+            DemoScreenTests.Run(frm, delegate
+            {
+                Scans(frm, "O", "P00001", "1", "LP2", "B", "A-01", "P", "", "E", "");
+                receipt = DemoScreenTests.Posted("PORTOR");
+                plate = DemoScreenTests.Posted("EDILPM");
+            });
+            Assert.True(plate != null, string.Join(" / ", DirectFormTests.Boxes));
+            Assert.NotNull(receipt);
+            Assert.EndsWith("2", plate.SelectSingleNode("//LicensePlate/Plate").InnerText);
+            Assert.Equal("A-01", plate.SelectSingleNode("//LicensePlate/Bin").InnerText);
+            Assert.Equal("A", plate.SelectSingleNode("//LicensePlate/Status").InnerText);
+        }
+
+        [Fact]
         public void StatusChangePostsTheChosenStatusAndReason()
         {
             Run(gclsInfo.eProgram.eLPStatusChange, () => My.MyProject.Forms.clsFrmLPStatusChange, frm =>
