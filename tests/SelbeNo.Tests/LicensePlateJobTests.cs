@@ -240,6 +240,27 @@ namespace SelbeNo.Tests
         }
 
         [Fact]
+        public void PurchaseOrderReceiptReceivesTheDemosPlateEnRoute()
+        {
+            // On the demo start: plate 2 is en route on purchase order P00001.
+            DemoScreenTests.Open(gclsInfo.eProgram.eLPPOReceiptByLP);
+            GlobalInfo.Info.Bins = true;
+            clsFrmLPPOReceiptByLP frm = My.MyProject.Forms.clsFrmLPPOReceiptByLP;
+            XmlDocument receipt = null, plate = null;
+            DemoScreenTests.Run(frm, delegate
+            {
+                Scans(frm, "O", "P00001", "1", "LP2", "B", "A-01", "P", "", "E", "");
+                receipt = DemoScreenTests.Posted("PORTOR");
+                plate = DemoScreenTests.Posted("EDILPM");
+            });
+            Assert.True(plate != null, string.Join(" / ", DirectFormTests.Boxes));
+            Assert.NotNull(receipt);
+            Assert.EndsWith("2", plate.SelectSingleNode("//LicensePlate/Plate").InnerText);
+            Assert.Equal("A-01", plate.SelectSingleNode("//LicensePlate/Bin").InnerText);
+            Assert.Equal("A", plate.SelectSingleNode("//LicensePlate/Status").InnerText);
+        }
+
+        [Fact]
         public void StatusChangePostsTheChosenStatusAndReason()
         {
             Run(gclsInfo.eProgram.eLPStatusChange, () => My.MyProject.Forms.clsFrmLPStatusChange, frm =>
@@ -367,12 +388,15 @@ namespace SelbeNo.Tests
             Run(gclsInfo.eProgram.eLPJobReceipt, () =>
             {
                 GlobalInfo.Info.SaveInfo("CartonContainer", gclsInfo.eProgram.eUnknown, "CARTON");
+                // A site that keeps serials: the serial box is open, and left empty for K300, which has none.
+                GlobalInfo.Info.Serials = true;
                 return My.MyProject.Forms.clsFrmLPJobReceipt;
             }, frm =>
             {
                 frm.tbJob.Focus();
                 ScansAndPost(frm, "J", "J00001", "B", "B1");
             });
+            Assert.Empty(DirectFormTests.Boxes);
             XmlElement receipt = Call("WIPTJR");
             Assert.EndsWith("J00001", Text(receipt, "XMLIn", "//Item/Job"));
             Assert.Equal(1m, Number(Text(receipt, "XMLIn", "//Item/Quantity")));
@@ -397,6 +421,37 @@ namespace SelbeNo.Tests
             XmlElement detail = Call("EDILPD");
             Assert.Equal("Update", Text(detail, "XMLParameters", "//Action"));
             Assert.EndsWith("7", Text(detail, "XMLIn", "//ParentPlate"));
+        }
+
+        [Fact]
+        public void JobReceiptByPlateReceivesIntoTheScreensBinNotTheIssuesBin()
+        {
+            // On the demo start, whose auto-issue asks the bin of the material it issues.
+            DemoScreenTests.Open(gclsInfo.eProgram.eLPJobReceiptByLP);
+            // The demo's settings and warehouses: WH1 keeps its stock in bins.
+            GlobalInfo.Info.Bins = true;
+            GlobalInfo.WhseLookup.Warehouse = "WH1";
+            GlobalInfo.WhseLookup.Description = "Main";
+            GlobalInfo.WhseLookup.Bins = true;
+            Assert.True(GlobalInfo.WhseLookup.Add());
+            clsFrmLPJobReceiptByLP frm = My.MyProject.Forms.clsFrmLPJobReceiptByLP;
+            clsFrmLots bins = My.MyProject.Forms.frmLots;
+            Timer issue = new Timer { Interval = 100 };
+            issue.Tick += delegate { if (bins.Visible) { bins.tbInput.Text = "A-01"; bins.Accept(); } };
+            issue.Start();
+            XmlDocument material = null, receipt = null, plate = null;
+            DemoScreenTests.Run(frm, delegate
+            {
+                Scans(frm, "1", "LP1", "B", "A-02", "P", "", "E", "");
+                material = DemoScreenTests.Posted("WIPTMI");
+                receipt = DemoScreenTests.Posted("EDITJR");
+                plate = DemoScreenTests.Posted("EDILPM");
+            });
+            issue.Dispose();
+            Assert.True(plate != null, string.Join(" / ", DirectFormTests.Boxes));
+            Assert.Equal("A-01", material.SelectSingleNode("//Bins/BinLocation").InnerText);
+            Assert.Equal("A-02", receipt.SelectSingleNode("//BinLocation").InnerText);
+            Assert.Equal("A-02", plate.SelectSingleNode("//LicensePlate/Bin").InnerText);
         }
 
         [Fact]
@@ -430,6 +485,31 @@ namespace SelbeNo.Tests
             Assert.Equal("Update", Text(master, "XMLParameters", "//Action"));
             Assert.EndsWith("2", Text(master, "XMLIn", "//LicensePlate/Plate"));
             Assert.Equal("A2", Text(master, "XMLIn", "//LicensePlate/Bin"));
+        }
+
+        [Theory]
+        [InlineData("Optional", null)]
+        [InlineData("Yes", "Weight is required")]
+        public void UpdateSendsAnEmptyWeightOnlyWhenOptional(string askWeight, string refused)
+        {
+            Run(gclsInfo.eProgram.eLPUpdate, () =>
+            {
+                GlobalInfo.Info.SaveInfo("AskWeight", gclsInfo.eProgram.eLPUpdatePlate, askWeight);
+                return My.MyProject.Forms.clsFrmLPUpdate;
+            }, frm =>
+            {
+                frm.tbLP.Focus();
+                Scans(frm, "1", "2");
+                frm.tbQuantity.Text = string.Empty;
+                DirectFormTests.Scan(frm, "P", string.Empty);
+            });
+            if (refused == null)
+                Assert.EndsWith("2", Text(Call("EDILPM"), "XMLIn", "//LicensePlate/Plate"));
+            else
+            {
+                Assert.Contains(refused, DirectFormTests.Boxes);
+                Assert.Empty(Calls("EDILPM"));
+            }
         }
 
         [Fact]
@@ -477,6 +557,8 @@ namespace SelbeNo.Tests
             XmlElement receipt = Call("WIPTJR");
             Assert.Equal(Text(issue, "XMLIn", "//Item/Job"), Text(receipt, "XMLIn", "//Item/Job"));
             Assert.Equal(1m, Number(Text(receipt, "XMLIn", "//Item/Quantity")));
+            // The roll's serial goes with its issue, not with the finished goods.
+            Assert.Null(Text(receipt, "XMLIn", "//Item/Serials"));
             XmlElement detail = Call("EDILPD");
             Assert.Equal("A100", Text(detail, "XMLIn", "//Item/StockCode"));
         }
