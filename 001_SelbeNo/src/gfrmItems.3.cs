@@ -920,9 +920,11 @@ namespace SelbeNo
             Cartons = 1m;
             var InputBox = new gfrmInputMany(this, GlobalInfo.Translation.Translate("Item Details for") + " " + GlobalInfo.Items.StockCode, delegate ()
             {
+                EnableMenu();
                 SaveQuantity();
             }, delegate ()
             {
+                EnableMenu();
                 GlobalInfo.gblMessage.ShowMessage("Entry Cancelled");
             });
             AskBinInputs(InputBox);

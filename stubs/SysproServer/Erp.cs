@@ -416,7 +416,7 @@ class Erp
                 }
             case "EDIQWL":
                 return "<WarehouseListQuery>" + string.Concat(warehouses.Select(w =>
-                    "<Warehouse>" + Tag("WarehouseCode", w.Key) + Tag("Description", w.Value) + Tag("Bins", "Y") + "</Warehouse>")) + "</WarehouseListQuery>";
+                    "<Warehouse>" + Tag("WarehouseCode", w.Key) + Tag("Description", w.Value) + Tag("Bins", "Yes") + "</Warehouse>")) + "</WarehouseListQuery>";
             case "INVQGT":
                 {
                     string gtr = Text(q, "Key/GtrReference");

@@ -19,6 +19,9 @@ namespace SelbeNo.Tests
     {
         readonly SysproServerFixture server;
         readonly List<string> boxes = new List<string>();
+        // With entries set, Run types them in the simple entry style instead, one a tick, each into
+        // what the screen asks for: the item details box, the quantity box, or else the input box.
+        Queue<string> entries;
 
         public ModeTests(SysproServerFixture server)
         {
@@ -42,10 +45,16 @@ namespace SelbeNo.Tests
             server.ConnectScreens();
             // The stock list, as the menu downloads it.
             gmdlStockCodes.UpdateStockCodes();
+            if (entries != null)
+            {
+                // Typed as on the demo start, whose site keeps bins: each line asks for its bin.
+                GlobalInfo.Info.Bins = true;
+                gmdlWarehouses.UpdateWarehouseList();
+            }
             gmdlMain.ExitToProgramForm = false;
             // As the run loop's Exit from an earlier screen leaves it.
             My.MyProject.Forms.gfrmItems = null;
-            GlobalInfo.Info.setTextEntry(program, "Full");
+            GlobalInfo.Info.setTextEntry(program, entries == null ? "Full" : "Simple");
             GlobalInfo.gblProgram = program;
             boxes.Clear();
 
@@ -67,7 +76,12 @@ namespace SelbeNo.Tests
                 gfrmMain main = forms.OfType<gfrmMain>().FirstOrDefault();
                 gfrmItems items = forms.OfType<gfrmItems>().FirstOrDefault();
                 gfrmCreate create = forms.OfType<gfrmCreate>().FirstOrDefault();
-                if (DateTime.Now > end) { t.Stop(); boxes.Add("timed out"); if (main != null) main.DialogResult = DialogResult.Cancel; }
+                if (DateTime.Now > end)
+                {
+                    t.Stop();
+                    boxes.Add("timed out");
+                    foreach (Form f in new Form[] { items, main }.Where(f => f != null)) f.DialogResult = DialogResult.Cancel;
+                }
                 else if (create != null) create.BeginInvoke(new Action(() => Field<Button>(create, "withEventsField_btnAccept").PerformClick()));
                 else if (phase == 0 && main != null)
                 {
@@ -81,6 +95,7 @@ namespace SelbeNo.Tests
                     {
                         // The screen takes input once activated, which a window manager would do.
                         typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(items, new object[] { EventArgs.Empty });
+                        if (entries != null) return;
                         foreach (string[] line in lines.Concat(new[] { "Z999 1" }).Select(l => l.Split(' ')))
                         {
                             Field<TextBox>(items, "tbStock").Text = line[0];
@@ -90,6 +105,8 @@ namespace SelbeNo.Tests
                         Field<Button>(items, "withEventsField_btnClose").PerformClick();
                     }));
                 }
+                else if (phase == 2 && items != null && entries != null)
+                    items.BeginInvoke(new Action(() => Enter(items, forms.FirstOrDefault(f => f.GetType().Name == "gfrmInputMany"))));
                 else if (phase == 1 && main != null && Field<Control>(main, "withEventsField_Verify").Visible)
                     main.BeginInvoke(new Action(() => Field<Button>(Field<Control>(main, "withEventsField_Verify"), "withEventsField_btnContinue").PerformClick()));
                 else if (phase == 2 && items == null && main != null)
@@ -117,10 +134,32 @@ namespace SelbeNo.Tests
             DirectFormTests.Stop();
 
             Assert.True(phase == 3, string.Join(" / ", boxes));
-            Assert.Contains(boxes, b => b.ToLower().Contains("stock code"));
+            Assert.Contains(boxes, b => b.ToLower().Contains("stock code") || b == "No Match Found");
             XmlNode call = server.Received().SelectNodes("//Call[@BusinessObject='" + bo + "']").Cast<XmlNode>().LastOrDefault();
             Assert.True(call != null, string.Join(" / ", boxes));
             return call;
+        }
+
+        void Enter(gfrmItems items, Form details)
+        {
+            if (entries.Count == 0) { entries = null; Field<Button>(items, "withEventsField_btnClose").PerformClick(); return; }
+            gcntlQty qty = Field<gcntlQty>(items, "withEventsField_Qty");
+            if (details != null)
+            {
+                object item = ((System.Collections.IList)details.GetType().GetField("Items").GetValue(details))[0];
+                Field<TextBox>(item, "itemControl").Text = entries.Dequeue();
+                details.GetType().GetMethod("Accept_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(details, new object[] { details, EventArgs.Empty });
+            }
+            else if (qty.Visible)
+            {
+                Field<TextBox>(qty, "withEventsField_txtInput").Text = entries.Dequeue();
+                qty.Accept();
+            }
+            else
+            {
+                Field<TextBox>(items, "withEventsField_txtInput").Text = entries.Dequeue();
+                Field<Button>(items, "withEventsField_btnGo").PerformClick();
+            }
         }
 
         static XmlDocument Xml(string text)
@@ -140,7 +179,7 @@ namespace SelbeNo.Tests
         }
 
         static string Counted(XmlDocument posted, string stock) =>
-            posted.SelectSingleNode("//Item[@StockCode='" + stock + "']/Counted/@Quantity")?.Value;
+            posted.SelectSingleNode("//Item[@StockCode='" + stock + "']//Counted/@Quantity")?.Value;
 
         [Fact]
         public void ReceiverIsCountedCompletedAndPosted()
@@ -176,6 +215,15 @@ namespace SelbeNo.Tests
             var items = posted.SelectNodes("//Item").Cast<XmlElement>()
                 .Select(i => i.GetAttribute("StockCode") + " " + Counted(posted, i.GetAttribute("StockCode")));
             Assert.Equal(lines, items);
+        }
+
+        [Fact]
+        public void ReceiverTypedWithBinsIsClosedAndPosted()
+        {
+            entries = new Queue<string>(new[] { "A100", "10", "A1", "B200", "15", "A1", "Z999" });
+            XmlDocument posted = Posted(gclsInfo.eProgram.eReceipt, "P00002");
+            Assert.Equal("10", Counted(posted, "A100"));
+            Assert.Equal("15", Counted(posted, "B200"));
         }
 
         [Fact]
