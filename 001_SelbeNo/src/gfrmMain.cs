@@ -1348,8 +1348,12 @@ namespace SelbeNo {
 
 			My.MyProject.Forms.gfrmItems.AllowTap = 0;
 
-			// Under Mono this form gets no Activated when the items dialog closes, so the list is
-			// reloaded here to show the document's new state.
+			// Under Mono this form gets no Activated when the items dialog closes, so it is made
+			// current again here with its message control, and the list is reloaded to show the
+			// document's new state.
+			gmdlMain.CurrentForm = Name;
+			gmdlMain.ReturnForm = this;
+			GlobalInfo.gblMessage.Msg = msg;
 			LoadData( );
 		}
 

@@ -22,6 +22,9 @@ namespace SelbeNo.Tests
         // With entries set, Run types them in the simple entry style instead, one a tick, each into
         // what the screen asks for: the item details box, the quantity box, or else the input box.
         Queue<string> entries;
+        // With rowPost set, Run posts from the row menu of the list (on its worker thread) instead of
+        // the Actions menu, once the list has its message control back.
+        bool rowPost, msgBack;
 
         public ModeTests(SysproServerFixture server)
         {
@@ -58,7 +61,7 @@ namespace SelbeNo.Tests
             GlobalInfo.gblProgram = program;
             boxes.Clear();
 
-            int phase = 0;
+            int phase = 0, posts = 0;
             DateTime end = DateTime.Now.AddSeconds(60);
             Timer t = new Timer { Interval = 100 };
             t.Tick += delegate
@@ -114,9 +117,23 @@ namespace SelbeNo.Tests
                     phase = 3;
                     main.BeginInvoke(new Action(() =>
                     {
-                        Invoke(main, "MenuActionsPost_Click");
+                        msgBack = Field<gcntlMsg>(GlobalInfo.gblMessage, "cMsg") == Field<gcntlMsg>(main, "msg");
+                        if (rowPost && msgBack)
+                        {
+                            posts = Posts();
+                            typeof(gfrmMain).GetField("ClickRow", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main, 0);
+                            Invoke(main, "cMenuItemPost_Click");
+                            return;
+                        }
+                        if (!rowPost) Invoke(main, "MenuActionsPost_Click");
                         Field<Button>(main, "withEventsField_btnExit").PerformClick();
                     }));
+                }
+                else if (phase == 3 && posts > 0 && Posts() > posts)
+                {
+                    posts = 0;
+                    // The worker thread reloads the list once it has posted.
+                    main.BeginInvoke(new Action(() => { System.Threading.Thread.Sleep(1000); Field<Button>(main, "withEventsField_btnExit").PerformClick(); }));
                 }
             };
             t.Start();
@@ -161,6 +178,8 @@ namespace SelbeNo.Tests
                 Field<Button>(items, "withEventsField_btnGo").PerformClick();
             }
         }
+
+        int Posts() => server.Received().SelectNodes("//Call[@BusinessObject='EDIGCM']").Count;
 
         static XmlDocument Xml(string text)
         {
@@ -224,6 +243,16 @@ namespace SelbeNo.Tests
             XmlDocument posted = Posted(gclsInfo.eProgram.eReceipt, "P00002");
             Assert.Equal("10", Counted(posted, "A100"));
             Assert.Equal("15", Counted(posted, "B200"));
+        }
+
+        [Fact]
+        public void ReceiverCompletedOnTheItemsScreenIsPostedFromTheRowMenu()
+        {
+            rowPost = true;
+            int before = Posts();
+            Run(gclsInfo.eProgram.eReceipt, "P00002", "EDISXF", "A100 10", "B200 15");
+            Assert.True(msgBack, "the list's message control is not back after the items screen");
+            Assert.True(Posts() > before + 1);
         }
 
         [Fact]
