@@ -300,6 +300,7 @@ namespace SelbeNo
         private void Qty_Accepted()
         {
             EnableMenu();
+            CurrentField = eCurrentField.NoField;
             // Only quantities above 1 are treated as a "simple" multi-unit entry. Serial capture
             // then loops once per unit, saving each serial with quantity 1.
             if (Qty.Quantity > 1m)
@@ -320,6 +321,7 @@ namespace SelbeNo
         private void Qty_Cancelled()
         {
             EnableMenu();
+            CurrentField = eCurrentField.NoField;
             txtInput.Focus();
         }
 

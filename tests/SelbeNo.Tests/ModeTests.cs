@@ -20,7 +20,7 @@ namespace SelbeNo.Tests
         readonly SysproServerFixture server;
         readonly List<string> boxes = new List<string>();
         // With entries set, Run types them in the simple entry style instead, one a tick, each into
-        // what the screen asks for: the item details box, the quantity box, or else the input box.
+        // what the screen asks for: the item details box, the quantity box ("Escape" cancels it), or else the input box.
         Queue<string> entries;
         // With rowPost set, Run posts from the row menu of the list (on its worker thread) instead of
         // the Actions menu, once the list has its message control back.
@@ -167,6 +167,11 @@ namespace SelbeNo.Tests
                 Field<TextBox>(item, "itemControl").Text = entries.Dequeue();
                 details.GetType().GetMethod("Accept_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(details, new object[] { details, EventArgs.Empty });
             }
+            else if (qty.Visible && entries.Peek() == "Escape")
+            {
+                entries.Dequeue();
+                qty.Cancel();
+            }
             else if (qty.Visible)
             {
                 Field<TextBox>(qty, "withEventsField_txtInput").Text = entries.Dequeue();
@@ -243,6 +248,18 @@ namespace SelbeNo.Tests
             XmlDocument posted = Posted(gclsInfo.eProgram.eReceipt, "P00002");
             Assert.Equal("10", Counted(posted, "A100"));
             Assert.Equal("15", Counted(posted, "B200"));
+        }
+
+        [Fact]
+        public void TakeRefusesAnOverQuantityOrAnEscapedOneAndTakesTheNextLine()
+        {
+            // The quantity box closes on a refused quantity as on Escape; the next entry is a stock code.
+            entries = new Queue<string>(new[] { "B200", "201", "A100", "Escape", "A100", "70", "A1", "B200", "180", "A1", "Z999" });
+            XmlDocument posted = Posted(gclsInfo.eProgram.eStockTake, "FG");
+            Assert.Contains("Quantity remaining exceeded", boxes);
+            Assert.DoesNotContain("Invalid Quantity", boxes);
+            Assert.Equal("70", Counted(posted, "A100"));
+            Assert.Equal("180", Counted(posted, "B200"));
         }
 
         [Fact]
