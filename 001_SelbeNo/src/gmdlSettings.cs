@@ -1035,6 +1035,8 @@ namespace SelbeNo
                 case "Verify": return gclsInfo.eProgram.eVerify;
                 case "LCT": return gclsInfo.eProgram.eLCTVerification;
                 case "PickToLP": return gclsInfo.eProgram.ePickToLP;
+                case "Replenishment": return gclsInfo.eProgram.eReplenishment;
+                case "VMI": return gclsInfo.eProgram.eVMI;
                 case "LPA": return gclsInfo.eProgram.eLPAcceptance;
                 case "LPJR": return gclsInfo.eProgram.eLPJobReceipt;
                 case "LPCP": return gclsInfo.eProgram.eLPLabels;

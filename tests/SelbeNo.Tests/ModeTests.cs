@@ -273,6 +273,38 @@ namespace SelbeNo.Tests
         }
 
         [Fact]
+        public void DemoSettingsGiveReplenishmentAndVMITheFullEntryStyle()
+        {
+            // Services > Settings on the demo start; the simple style matches only a document's lines,
+            // and a new Replenishment or VMI document has none.
+            string cwd = Environment.CurrentDirectory;
+            try
+            {
+                DemoStartTests.StartFolder();
+                gmdlMain.LoadImages();
+                Assert.True(gmdlMain.InitializeSystem());
+                GlobalInfo.Info.WebServices = "http://127.0.0.1/";
+                GlobalInfo.Info.InitializeSyspro();
+                // "New settings loaded" is answered.
+                using (Timer t = new Timer { Interval = 100 })
+                {
+                    t.Tick += delegate { Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm")?.Close(); };
+                    t.Start();
+                    gmdlSettings.UpdateSettings();
+                }
+                foreach (gclsInfo.eProgram program in new[] { gclsInfo.eProgram.eReplenishment, gclsInfo.eProgram.eVMI })
+                {
+                    GlobalInfo.Info.Program = program;
+                    Assert.Equal(gclsInfo.eTextEntry.eFull, GlobalInfo.Info.TextEntry);
+                }
+            }
+            finally
+            {
+                DemoStartTests.Reset(cwd);
+            }
+        }
+
+        [Fact]
         public void VerifyPostsTheCountsOfAPallet()
         {
             XmlDocument posted = Xml(Run(gclsInfo.eProgram.eVerify, "S00001", "EDIGCV", "A100 5", "B200 10")["XMLIn"].InnerText);
