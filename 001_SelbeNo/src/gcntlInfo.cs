@@ -87,7 +87,7 @@ namespace SelbeNo
             Top = 2;
             Left = 1;
             Width = Parent.ClientSize.Width - 2;
-            Height = Parent.Height - 4;
+            Height = Parent.ClientSize.Height - 4;
 
             lblmsg.Top = 10;
             lblmsg.Left = 3;
@@ -141,6 +141,8 @@ namespace SelbeNo
 
         public void Show(string Message, bool emptyNotice)
         {
+            // Laid out again as it is shown, from the parent's size at that time.
+            Setup();
 
             // The wait cursor is turned off at the end on both the empty and non-empty paths.
             Window.Waiting(true);

@@ -25,6 +25,9 @@ namespace SelbeNo.Tests
         // With rowPost set, Run posts from the row menu of the list (on its worker thread) instead of
         // the Actions menu, once the list has its message control back.
         bool rowPost, msgBack;
+        // With view set, Run first opens the row menu's View, notes whether its Return button is
+        // within the list's client area, and returns from it.
+        bool view, returnShown;
 
         public ModeTests(SysproServerFixture server)
         {
@@ -118,10 +121,17 @@ namespace SelbeNo.Tests
                     main.BeginInvoke(new Action(() =>
                     {
                         msgBack = Field<gcntlMsg>(GlobalInfo.gblMessage, "cMsg") == Field<gcntlMsg>(main, "msg");
+                        typeof(gfrmMain).GetField("ClickRow", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main, 0);
+                        if (view)
+                        {
+                            Invoke(main, "cMenuItemView_Click");
+                            Button back = Field<Button>(Field<gcntlInfo>(main, "DisplayInfo"), "btnReturn");
+                            returnShown = main.ClientRectangle.Contains(main.RectangleToClient(back.RectangleToScreen(back.ClientRectangle)));
+                            back.PerformClick();
+                        }
                         if (rowPost && msgBack)
                         {
                             posts = Posts();
-                            typeof(gfrmMain).GetField("ClickRow", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main, 0);
                             Invoke(main, "cMenuItemPost_Click");
                             return;
                         }
@@ -302,6 +312,14 @@ namespace SelbeNo.Tests
             {
                 DemoStartTests.Reset(cwd);
             }
+        }
+
+        [Fact]
+        public void RowMenuViewShowsItsReturnButton()
+        {
+            view = true;
+            Run(gclsInfo.eProgram.eReceipt, "P00002", "EDISXF", "A100 10", "B200 15");
+            Assert.True(returnShown);
         }
 
         [Fact]
