@@ -19,6 +19,15 @@ namespace SelbeNo.Tests
     {
         readonly SysproServerFixture server;
         readonly List<string> boxes = new List<string>();
+        // With entries set, Run types them in the simple entry style instead, one a tick, each into
+        // what the screen asks for: the item details box, the quantity box ("Escape" cancels it), or else the input box.
+        Queue<string> entries;
+        // With rowPost set, Run posts from the row menu of the list (on its worker thread) instead of
+        // the Actions menu, once the list has its message control back.
+        bool rowPost, msgBack;
+        // With view set, Run first opens the row menu's View, notes whether its Return button is
+        // within the list's client area, and returns from it.
+        bool view, returnShown;
 
         public ModeTests(SysproServerFixture server)
         {
@@ -42,14 +51,20 @@ namespace SelbeNo.Tests
             server.ConnectScreens();
             // The stock list, as the menu downloads it.
             gmdlStockCodes.UpdateStockCodes();
+            if (entries != null)
+            {
+                // Typed as on the demo start, whose site keeps bins: each line asks for its bin.
+                GlobalInfo.Info.Bins = true;
+                gmdlWarehouses.UpdateWarehouseList();
+            }
             gmdlMain.ExitToProgramForm = false;
             // As the run loop's Exit from an earlier screen leaves it.
             My.MyProject.Forms.gfrmItems = null;
-            GlobalInfo.Info.setTextEntry(program, "Full");
+            GlobalInfo.Info.setTextEntry(program, entries == null ? "Full" : "Simple");
             GlobalInfo.gblProgram = program;
             boxes.Clear();
 
-            int phase = 0;
+            int phase = 0, posts = 0;
             DateTime end = DateTime.Now.AddSeconds(60);
             Timer t = new Timer { Interval = 100 };
             t.Tick += delegate
@@ -67,7 +82,12 @@ namespace SelbeNo.Tests
                 gfrmMain main = forms.OfType<gfrmMain>().FirstOrDefault();
                 gfrmItems items = forms.OfType<gfrmItems>().FirstOrDefault();
                 gfrmCreate create = forms.OfType<gfrmCreate>().FirstOrDefault();
-                if (DateTime.Now > end) { t.Stop(); boxes.Add("timed out"); if (main != null) main.DialogResult = DialogResult.Cancel; }
+                if (DateTime.Now > end)
+                {
+                    t.Stop();
+                    boxes.Add("timed out");
+                    foreach (Form f in new Form[] { items, main }.Where(f => f != null)) f.DialogResult = DialogResult.Cancel;
+                }
                 else if (create != null) create.BeginInvoke(new Action(() => Field<Button>(create, "withEventsField_btnAccept").PerformClick()));
                 else if (phase == 0 && main != null)
                 {
@@ -81,6 +101,7 @@ namespace SelbeNo.Tests
                     {
                         // The screen takes input once activated, which a window manager would do.
                         typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(items, new object[] { EventArgs.Empty });
+                        if (entries != null) return;
                         foreach (string[] line in lines.Concat(new[] { "Z999 1" }).Select(l => l.Split(' ')))
                         {
                             Field<TextBox>(items, "tbStock").Text = line[0];
@@ -90,6 +111,8 @@ namespace SelbeNo.Tests
                         Field<Button>(items, "withEventsField_btnClose").PerformClick();
                     }));
                 }
+                else if (phase == 2 && items != null && entries != null)
+                    items.BeginInvoke(new Action(() => Enter(items, forms.FirstOrDefault(f => f.GetType().Name == "gfrmInputMany"))));
                 else if (phase == 1 && main != null && Field<Control>(main, "withEventsField_Verify").Visible)
                     main.BeginInvoke(new Action(() => Field<Button>(Field<Control>(main, "withEventsField_Verify"), "withEventsField_btnContinue").PerformClick()));
                 else if (phase == 2 && items == null && main != null)
@@ -97,9 +120,30 @@ namespace SelbeNo.Tests
                     phase = 3;
                     main.BeginInvoke(new Action(() =>
                     {
-                        Invoke(main, "MenuActionsPost_Click");
+                        msgBack = Field<gcntlMsg>(GlobalInfo.gblMessage, "cMsg") == Field<gcntlMsg>(main, "msg");
+                        typeof(gfrmMain).GetField("ClickRow", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main, 0);
+                        if (view)
+                        {
+                            Invoke(main, "cMenuItemView_Click");
+                            Button back = Field<Button>(Field<gcntlInfo>(main, "DisplayInfo"), "btnReturn");
+                            returnShown = main.ClientRectangle.Contains(main.RectangleToClient(back.RectangleToScreen(back.ClientRectangle)));
+                            back.PerformClick();
+                        }
+                        if (rowPost && msgBack)
+                        {
+                            posts = Posts();
+                            Invoke(main, "cMenuItemPost_Click");
+                            return;
+                        }
+                        if (!rowPost) Invoke(main, "MenuActionsPost_Click");
                         Field<Button>(main, "withEventsField_btnExit").PerformClick();
                     }));
+                }
+                else if (phase == 3 && posts > 0 && Posts() > posts)
+                {
+                    posts = 0;
+                    // The worker thread reloads the list once it has posted.
+                    main.BeginInvoke(new Action(() => { System.Threading.Thread.Sleep(1000); Field<Button>(main, "withEventsField_btnExit").PerformClick(); }));
                 }
             };
             t.Start();
@@ -117,11 +161,40 @@ namespace SelbeNo.Tests
             DirectFormTests.Stop();
 
             Assert.True(phase == 3, string.Join(" / ", boxes));
-            Assert.Contains(boxes, b => b.ToLower().Contains("stock code"));
+            Assert.Contains(boxes, b => b.ToLower().Contains("stock code") || b == "No Match Found");
             XmlNode call = server.Received().SelectNodes("//Call[@BusinessObject='" + bo + "']").Cast<XmlNode>().LastOrDefault();
             Assert.True(call != null, string.Join(" / ", boxes));
             return call;
         }
+
+        void Enter(gfrmItems items, Form details)
+        {
+            if (entries.Count == 0) { entries = null; Field<Button>(items, "withEventsField_btnClose").PerformClick(); return; }
+            gcntlQty qty = Field<gcntlQty>(items, "withEventsField_Qty");
+            if (details != null)
+            {
+                object item = ((System.Collections.IList)details.GetType().GetField("Items").GetValue(details))[0];
+                Field<TextBox>(item, "itemControl").Text = entries.Dequeue();
+                details.GetType().GetMethod("Accept_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(details, new object[] { details, EventArgs.Empty });
+            }
+            else if (qty.Visible && entries.Peek() == "Escape")
+            {
+                entries.Dequeue();
+                qty.Cancel();
+            }
+            else if (qty.Visible)
+            {
+                Field<TextBox>(qty, "withEventsField_txtInput").Text = entries.Dequeue();
+                qty.Accept();
+            }
+            else
+            {
+                Field<TextBox>(items, "withEventsField_txtInput").Text = entries.Dequeue();
+                Field<Button>(items, "withEventsField_btnGo").PerformClick();
+            }
+        }
+
+        int Posts() => server.Received().SelectNodes("//Call[@BusinessObject='EDIGCM']").Count;
 
         static XmlDocument Xml(string text)
         {
@@ -140,7 +213,7 @@ namespace SelbeNo.Tests
         }
 
         static string Counted(XmlDocument posted, string stock) =>
-            posted.SelectSingleNode("//Item[@StockCode='" + stock + "']/Counted/@Quantity")?.Value;
+            posted.SelectSingleNode("//Item[@StockCode='" + stock + "']//Counted/@Quantity")?.Value;
 
         [Fact]
         public void ReceiverIsCountedCompletedAndPosted()
@@ -176,6 +249,77 @@ namespace SelbeNo.Tests
             var items = posted.SelectNodes("//Item").Cast<XmlElement>()
                 .Select(i => i.GetAttribute("StockCode") + " " + Counted(posted, i.GetAttribute("StockCode")));
             Assert.Equal(lines, items);
+        }
+
+        [Fact]
+        public void ReceiverTypedWithBinsIsClosedAndPosted()
+        {
+            entries = new Queue<string>(new[] { "A100", "10", "A1", "B200", "15", "A1", "Z999" });
+            XmlDocument posted = Posted(gclsInfo.eProgram.eReceipt, "P00002");
+            Assert.Equal("10", Counted(posted, "A100"));
+            Assert.Equal("15", Counted(posted, "B200"));
+        }
+
+        [Fact]
+        public void TakeRefusesAnOverQuantityOrAnEscapedOneAndTakesTheNextLine()
+        {
+            // The quantity box closes on a refused quantity as on Escape; the next entry is a stock code.
+            entries = new Queue<string>(new[] { "B200", "201", "A100", "Escape", "A100", "70", "A1", "B200", "180", "A1", "Z999" });
+            XmlDocument posted = Posted(gclsInfo.eProgram.eStockTake, "FG");
+            Assert.Contains("Quantity remaining exceeded", boxes);
+            Assert.DoesNotContain("Invalid Quantity", boxes);
+            Assert.Equal("70", Counted(posted, "A100"));
+            Assert.Equal("180", Counted(posted, "B200"));
+        }
+
+        [Fact]
+        public void ReceiverCompletedOnTheItemsScreenIsPostedFromTheRowMenu()
+        {
+            rowPost = true;
+            int before = Posts();
+            Run(gclsInfo.eProgram.eReceipt, "P00002", "EDISXF", "A100 10", "B200 15");
+            Assert.True(msgBack, "the list's message control is not back after the items screen");
+            Assert.True(Posts() > before + 1);
+        }
+
+        [Fact]
+        public void DemoSettingsGiveReplenishmentAndVMITheFullEntryStyle()
+        {
+            // Services > Settings on the demo start; the simple style matches only a document's lines,
+            // and a new Replenishment or VMI document has none.
+            string cwd = Environment.CurrentDirectory;
+            try
+            {
+                DemoStartTests.StartFolder();
+                gmdlMain.LoadImages();
+                Assert.True(gmdlMain.InitializeSystem());
+                GlobalInfo.Info.WebServices = "http://127.0.0.1/";
+                GlobalInfo.Info.InitializeSyspro();
+                // "New settings loaded" is answered.
+                using (Timer t = new Timer { Interval = 100 })
+                {
+                    t.Tick += delegate { Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm")?.Close(); };
+                    t.Start();
+                    gmdlSettings.UpdateSettings();
+                }
+                foreach (gclsInfo.eProgram program in new[] { gclsInfo.eProgram.eReplenishment, gclsInfo.eProgram.eVMI })
+                {
+                    GlobalInfo.Info.Program = program;
+                    Assert.Equal(gclsInfo.eTextEntry.eFull, GlobalInfo.Info.TextEntry);
+                }
+            }
+            finally
+            {
+                DemoStartTests.Reset(cwd);
+            }
+        }
+
+        [Fact]
+        public void RowMenuViewShowsItsReturnButton()
+        {
+            view = true;
+            Run(gclsInfo.eProgram.eReceipt, "P00002", "EDISXF", "A100 10", "B200 15");
+            Assert.True(returnShown);
         }
 
         [Fact]
