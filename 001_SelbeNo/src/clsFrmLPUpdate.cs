@@ -125,8 +125,8 @@ namespace SelbeNo
                 ( bAskJob == gclsInfo.eRequired.IsOptional && tbJob.NotEmpty ) ) && !gmdlChecks.CheckJob(tbJob) )
                 return false;
 
-            // The weight field reuses the quantity control; its text is converted with
-            // Convert.ToDecimal, which throws on non-numeric text.
+            // The weight field reuses the quantity control, which works the text out (2x3 is 6)
+            // and marks text that is no number invalid.
             if ( tbQuantity != null )
             {
                 if ( bAskWeight == gclsInfo.eRequired.IsRequired && tbQuantity.Empty )
@@ -135,8 +135,14 @@ namespace SelbeNo
                     return false;
                 }
 
+                if ( tbQuantity.NotEmpty && !tbQuantity.Valid )
+                {
+                    Window.mBoxError("Invalid weight");
+                    return false;
+                }
+
                 if ( tbQuantity.NotEmpty )
-                    Post.Weight = System.Convert.ToDecimal(tbQuantity.Text);
+                    Post.Weight = tbQuantity.Quantity;
             }
 
             if ( tbLength != null )

@@ -488,9 +488,11 @@ namespace SelbeNo.Tests
         }
 
         [Theory]
-        [InlineData("Optional", null)]
-        [InlineData("Yes", "Weight is required")]
-        public void UpdateSendsAnEmptyWeightOnlyWhenOptional(string askWeight, string refused)
+        [InlineData("Optional", "", null)]
+        [InlineData("Yes", "", "Weight is required")]
+        [InlineData("Optional", "abc", "Invalid weight")]
+        [InlineData("Optional", "2x3", null)]
+        public void UpdateSendsTheWeightAsTheBoxWorksItOut(string askWeight, string weight, string refused)
         {
             Run(gclsInfo.eProgram.eLPUpdate, () =>
             {
@@ -500,11 +502,16 @@ namespace SelbeNo.Tests
             {
                 frm.tbLP.Focus();
                 Scans(frm, "1", "2");
-                frm.tbQuantity.Text = string.Empty;
+                frm.tbQuantity.Text = weight;
                 DirectFormTests.Scan(frm, "P", string.Empty);
             });
             if (refused == null)
-                Assert.EndsWith("2", Text(Call("EDILPM"), "XMLIn", "//LicensePlate/Plate"));
+            {
+                XmlElement master = Call("EDILPM");
+                Assert.EndsWith("2", Text(master, "XMLIn", "//LicensePlate/Plate"));
+                if (weight != string.Empty)
+                    Assert.Equal(6m, Number(Text(master, "XMLIn", "//LicensePlate/Weight")));
+            }
             else
             {
                 Assert.Contains(refused, DirectFormTests.Boxes);
