@@ -67,7 +67,6 @@ namespace SelbeNo
             if (lbList.Items.Count == 0)
             {
                 if (!gmdlChecks.CheckLP(tbLP)) { return false; }
-                AddToList(tbLP.Text);
             }
 
             // Check Operation ---------------------------------------
@@ -134,6 +133,10 @@ namespace SelbeNo
 
             // JobComplete
             Post.AddExtraXMLIn("JobComplete", complete);
+
+            // The plate in the field is queued only once every check has passed, so a refused
+            // post leaves nothing queued.
+            if (lbList.Items.Count == 0) { AddToList(tbLP.Text); }
 
             // 21-May-2014 New - post job as each plate or total jobs
             if (lbList.Items.Count > 0)

@@ -27,13 +27,10 @@ namespace SelbeNo
 
         private bool PerformChecks()
         {
-            // With an empty list the scanned plate is added so PerformActions always has at least
-            // one plate.
             if (lbList.Items.Count == 0)
             {
                 if (!gmdlChecks.CheckLP(this.tbLP))
                     return false;
-                AddToList(this.tbLP.Text);
             }
             if (!gmdlChecks.CheckPO(tbPO))
                 return false;
@@ -43,6 +40,10 @@ namespace SelbeNo
                 return false;
             if (!gmdlChecks.CheckNote(tbNote))
                 return false;
+            // With an empty list the scanned plate is added so PerformActions always has at least
+            // one plate; only once every check has passed, so a refused post queues nothing.
+            if (lbList.Items.Count == 0)
+                AddToList(this.tbLP.Text);
             return true;
         }
 

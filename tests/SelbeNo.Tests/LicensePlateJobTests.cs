@@ -261,6 +261,23 @@ namespace SelbeNo.Tests
         }
 
         [Fact]
+        public void ReceiptsByPlatePostThePlateOnScreenAfterARefusedPost()
+        {
+            // A post refused for its empty bin leaves no plate queued for the next post.
+            Run(gclsInfo.eProgram.eLPJobReceiptByLP, () =>
+            {
+                GlobalInfo.Info.SaveInfo("AutoIssue", gclsInfo.eProgram.eJobReceipts, "No");
+                return My.MyProject.Forms.clsFrmLPJobReceiptByLP;
+            }, frm => ScansAndPost(frm, "1", "1", "P", "", "1", "7", "B", "A2"));
+            Assert.EndsWith("7", Text(Call("EDILPD"), "XMLIn", "//ParentPlate"));
+            Run(gclsInfo.eProgram.eLPPOReceiptByLP, () => My.MyProject.Forms.clsFrmLPPOReceiptByLP,
+                frm => ScansAndPost(frm, "O", "P00001", "1", "1", "P", "", "1", "6", "B", "A2"));
+            XmlElement[] masters = Calls("EDILPM");
+            Assert.NotEmpty(masters);
+            Assert.All(masters, m => Assert.EndsWith("6", Text(m, "XMLIn", "//LicensePlate/Plate")));
+        }
+
+        [Fact]
         public void StatusChangePostsTheChosenStatusAndReason()
         {
             Run(gclsInfo.eProgram.eLPStatusChange, () => My.MyProject.Forms.clsFrmLPStatusChange, frm =>
