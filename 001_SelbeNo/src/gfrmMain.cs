@@ -1411,8 +1411,8 @@ namespace SelbeNo {
 						callPost = postData;
 					}
 
-					// postData runs on this new thread and shows message boxes and calls LoadData
-					// from there; any change to postData has to allow for that.
+					// postData runs on this new thread and shows message boxes from there, and
+					// reloads the list on the UI thread; any change to postData has to allow for that.
 					new System.Threading.Thread( callPost ).Start( );
 
 					break;
@@ -2072,7 +2072,8 @@ namespace SelbeNo {
 
 			mdlPost.PostData( useException, continueOn, true );
 
-			LoadData( );
+			// postData runs on DoAction's worker thread, and the grid belongs to the UI thread.
+			Invoke( new CallPost( LoadData ) );
 		}
 
 		/// <summary>

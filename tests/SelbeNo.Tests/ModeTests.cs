@@ -24,7 +24,7 @@ namespace SelbeNo.Tests
         Queue<string> entries;
         // With rowPost set, Run posts from the row menu of the list (on its worker thread) instead of
         // the Actions menu, once the list has its message control back.
-        bool rowPost, msgBack;
+        bool rowPost, msgBack, reloadedOffTheUIThread;
         // With view set, Run first opens the row menu's View, notes whether its Return button is
         // within the list's client area, and returns from it.
         bool view, returnShown;
@@ -132,6 +132,7 @@ namespace SelbeNo.Tests
                         if (rowPost && msgBack)
                         {
                             posts = Posts();
+                            main.dgMain.DataSourceChanged += delegate { reloadedOffTheUIThread |= main.InvokeRequired; };
                             Invoke(main, "cMenuItemPost_Click");
                             return;
                         }
@@ -142,7 +143,7 @@ namespace SelbeNo.Tests
                 else if (phase == 3 && posts > 0 && Posts() > posts)
                 {
                     posts = 0;
-                    // The worker thread reloads the list once it has posted.
+                    // The worker thread has the list reloaded once it has posted.
                     main.BeginInvoke(new Action(() => { System.Threading.Thread.Sleep(1000); Field<Button>(main, "withEventsField_btnExit").PerformClick(); }));
                 }
             };
@@ -280,6 +281,7 @@ namespace SelbeNo.Tests
             Run(gclsInfo.eProgram.eReceipt, "P00002", "EDISXF", "A100 10", "B200 15");
             Assert.True(msgBack, "the list's message control is not back after the items screen");
             Assert.True(Posts() > before + 1);
+            Assert.False(reloadedOffTheUIThread, "the list was reloaded on the post's worker thread");
         }
 
         [Fact]
