@@ -1195,6 +1195,19 @@ namespace SelbeNo
             }
         }
 
+        /// <summary>
+        /// Shown again, the screen does not load again and under Mono gets no Activated, so it is
+        /// activated here, as Load activates its first showing.
+        /// </summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (Visible && frmLoaded && gmdlMain.CurrentForm != Name)
+            {
+                OnActivated(e);
+            }
+        }
+
         private void frm_Deactivate(object sender, EventArgs e)
         {
             SaveFocus();

@@ -28,6 +28,10 @@ namespace SelbeNo.Tests
         // With view set, Run first opens the row menu's View, notes whether its Return button is
         // within the list's client area, and returns from it.
         bool view, returnShown;
+        // With reopen set, Run enters the first line, closes with No, selects the document's row
+        // again and enters the other lines on the items screen shown again.
+        bool reopen;
+        int itemsShown;
 
         public ModeTests(SysproServerFixture server)
         {
@@ -75,7 +79,7 @@ namespace SelbeNo.Tests
                 {
                     System.Reflection.FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                     boxes.Add(text == null ? box.Text : (string)text.GetValue(box));
-                    box.DialogResult = DialogResult.Yes;
+                    box.DialogResult = reopen && itemsShown == 1 && boxes.Last() == "Input Complete?" ? DialogResult.No : DialogResult.Yes;
                     box.Close();
                     return;
                 }
@@ -97,12 +101,15 @@ namespace SelbeNo.Tests
                 else if (phase == 1 && items != null)
                 {
                     phase = 2;
+                    bool again = itemsShown++ > 0;
                     items.BeginInvoke(new Action(() =>
                     {
-                        // The screen takes input once activated, which a window manager would do.
-                        typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(items, new object[] { EventArgs.Empty });
+                        // The screen takes input once activated, which a window manager would do;
+                        // shown again, it gets no Activated under Mono.
+                        if (!again) typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(items, new object[] { EventArgs.Empty });
                         if (entries != null) return;
-                        foreach (string[] line in lines.Concat(new[] { "Z999 1" }).Select(l => l.Split(' ')))
+                        IEnumerable<string> part = !reopen ? lines : again ? lines.Skip(1) : lines.Take(1);
+                        foreach (string[] line in (reopen && !again ? part : part.Concat(new[] { "Z999 1" })).Select(l => l.Split(' ')))
                         {
                             Field<TextBox>(items, "tbStock").Text = line[0];
                             Field<TextBox>(items, "withEventsField_tbQty").Text = line[1];
@@ -115,6 +122,16 @@ namespace SelbeNo.Tests
                     items.BeginInvoke(new Action(() => Enter(items, forms.FirstOrDefault(f => f.GetType().Name == "gfrmInputMany"))));
                 else if (phase == 1 && main != null && Field<Control>(main, "withEventsField_Verify").Visible)
                     main.BeginInvoke(new Action(() => Field<Button>(Field<Control>(main, "withEventsField_Verify"), "withEventsField_btnContinue").PerformClick()));
+                else if (phase == 2 && items == null && main != null && reopen && itemsShown == 1)
+                {
+                    phase = 1;
+                    main.BeginInvoke(new Action(() =>
+                    {
+                        typeof(gfrmMain).GetField("ClickRow", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main, 0);
+                        main.GetType().GetMethod("DoAction", BindingFlags.NonPublic | BindingFlags.Instance)
+                            .Invoke(main, new[] { Enum.Parse(typeof(gfrmMain).GetNestedType("eAction", BindingFlags.NonPublic), "ActionSelect") });
+                    }));
+                }
                 else if (phase == 2 && items == null && main != null)
                 {
                     phase = 3;
@@ -282,6 +299,16 @@ namespace SelbeNo.Tests
             Assert.True(msgBack, "the list's message control is not back after the items screen");
             Assert.True(Posts() > before + 1);
             Assert.False(reloadedOffTheUIThread, "the list was reloaded on the post's worker thread");
+        }
+
+        [Fact]
+        public void VMIReopenedAfterCloseNoTakesTheOtherLinesAndPostsThemAll()
+        {
+            reopen = true;
+            XmlDocument posted = Posted(gclsInfo.eProgram.eVMI, "V1", "A100 3", "B200 4");
+            Assert.Equal(2, itemsShown);
+            Assert.Equal("3", Counted(posted, "A100"));
+            Assert.Equal("4", Counted(posted, "B200"));
         }
 
         [Fact]
