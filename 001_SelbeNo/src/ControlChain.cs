@@ -3442,6 +3442,13 @@ namespace SelbeNo
             }
             else if (DirectMove)
             {
+                // A field filled without the focus (Scan Entry's box took it, and under Mono gives
+                // it no focus back) takes it first, so that moving on leaves the field and checks it
+                // as a scan into the focused field.
+                if (!Entry.This.Focused)
+                {
+                    Entry.This.Focus();
+                }
                 ctrlToFocus = After();
                 SetFocus();
             }

@@ -141,7 +141,7 @@ namespace SelbeNo.Tests
             Assert.Equal(string.Empty, afterReset);
         }
 
-        static void Raise(Form frm, string on)
+        internal static void Raise(Form frm, string on)
         {
             typeof(Form).GetMethod(on, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(frm, new object[] { EventArgs.Empty });
         }

@@ -243,6 +243,40 @@ namespace SelbeNo.Tests
             Assert.Equal(5m, Number(call, "//Item/QtyCaptured"));
         }
 
+        // Scan Entry's box takes the focus and, under Mono, gives the stock code no focus back; a code
+        // entered in the box, or read by the scanner after the box is cancelled, is still checked on
+        // moving on, as a scan into the focused field is.
+        [Theory]
+        [InlineData("A100")]
+        [InlineData("")]
+        public void StockTakeChecksAStockCodeScannedAfterScanEntry(string entered)
+        {
+            Open(gclsInfo.eProgram.eDirectStockTake);
+            Settings("<Option Serials=\"Yes\"/>");
+            GlobalInfo.Info.setScannerType = "Intermec";
+            Scanning.InitReader();
+            clsFrmDirectStockTake frm = My.MyProject.Forms.frmDirectStockTake;
+            InputForm input = My.MyProject.Forms.InputForm;
+            bool serialEnabled = true;
+            EventHandler shown = delegate { input.tbInput.Text = entered; input.btnOk.PerformClick(); };
+            input.Shown += shown;
+            DirectFormTests.Run(frm, delegate
+            {
+                DirectFormTests.Raise(frm, "OnActivated");
+                DirectFormTests.Scan(frm, "W", "FG");
+                Application.DoEvents();
+                frm.ContextMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Scan Entry").PerformClick();
+                if (entered == string.Empty) Assert.True(Intermec.DataCollection2.BarcodeReader.Trigger("A100"));
+                Application.DoEvents();
+                serialEnabled = frm.tbSerial.Enabled;
+                DirectFormTests.Scan(frm, "E", string.Empty);
+            });
+            input.Shown -= shown;
+            Scanning.TermReader();
+            DirectFormTests.Stop();
+            Assert.False(serialEnabled);
+        }
+
         [Fact]
         public void SOAllocationReleasesTheBackOrderOfTheOrderLine()
         {
