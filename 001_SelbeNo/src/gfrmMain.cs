@@ -1404,16 +1404,17 @@ namespace SelbeNo {
 				case eAction.ActionPost:
 					reload = false;
 
-					// Posting is handed to a worker thread so the grid's context-menu handler can
+					// Posting is queued on the UI thread so the grid's context-menu handler can
 					// return at once. reload is false here because postData calls LoadData itself
 					// once posting finishes.
 					if( callPost == null ) {
 						callPost = postData;
 					}
 
-					// postData runs on this new thread and shows message boxes from there, and
-					// reloads the list on the UI thread; any change to postData has to allow for that.
-					new System.Threading.Thread( callPost ).Start( );
+					// postData shows message boxes and reloads the list, and under Mono a window
+					// touched, or messages pumped, off the UI thread can hang the screen; the post
+					// keeps the screen answering by pumping messages while it waits.
+					BeginInvoke( callPost );
 
 					break;
 
@@ -2072,8 +2073,7 @@ namespace SelbeNo {
 
 			mdlPost.PostData( useException, continueOn, true );
 
-			// postData runs on DoAction's worker thread, and the grid belongs to the UI thread.
-			Invoke( new CallPost( LoadData ) );
+			LoadData( );
 		}
 
 		/// <summary>

@@ -22,7 +22,7 @@ namespace SelbeNo.Tests
         // With entries set, Run types them in the simple entry style instead, one a tick, each into
         // what the screen asks for: the item details box, the quantity box ("Escape" cancels it), or else the input box.
         Queue<string> entries;
-        // With rowPost set, Run posts from the row menu of the list (on its worker thread) instead of
+        // With rowPost set, Run posts from the row menu of the list instead of
         // the Actions menu, once the list has its message control back.
         bool rowPost, msgBack, reloadedOffTheUIThread;
         // With view set, Run first opens the row menu's View, notes whether its Return button is
@@ -160,7 +160,7 @@ namespace SelbeNo.Tests
                 else if (phase == 3 && posts > 0 && Posts() > posts)
                 {
                     posts = 0;
-                    // The worker thread has the list reloaded once it has posted.
+                    // The list is reloaded once the post is done.
                     main.BeginInvoke(new Action(() => { System.Threading.Thread.Sleep(1000); Field<Button>(main, "withEventsField_btnExit").PerformClick(); }));
                 }
             };
@@ -298,7 +298,7 @@ namespace SelbeNo.Tests
             Run(gclsInfo.eProgram.eReceipt, "P00002", "EDISXF", "A100 10", "B200 15");
             Assert.True(msgBack, "the list's message control is not back after the items screen");
             Assert.True(Posts() > before + 1);
-            Assert.False(reloadedOffTheUIThread, "the list was reloaded on the post's worker thread");
+            Assert.False(reloadedOffTheUIThread, "the list was reloaded off the UI thread");
         }
 
         [Fact]
