@@ -22,8 +22,8 @@ namespace SelbeNo.Tests
         // With entries set, Run types them in the simple entry style instead, one a tick, each into
         // what the screen asks for: the item details box, the quantity box ("Escape" cancels it), or else the input box.
         Queue<string> entries;
-        // With rowPost set, Run posts from the row menu of the list instead of
-        // the Actions menu, once the list has its message control back.
+        // With rowPost set, Run posts from the row menu of the list instead of the Actions menu, once
+        // the list has its message control back.
         bool rowPost, msgBack, reloadedOffTheUIThread;
         // With view set, Run first opens the row menu's View, notes whether its Return button is
         // within the list's client area, and returns from it.
