@@ -3434,6 +3434,13 @@ namespace SelbeNo
                 }
                 return;
             }
+            // A current field without the focus (Scan Entry's box took it, and under Mono gives it
+            // no focus back) takes it first, so that moving on leaves the field and checks it as a
+            // scan into the focused field.
+            if ((DirectFound || DirectMove) && !Entry.This.Focused)
+            {
+                Entry.This.Focus();
+            }
             // After any routed scan, focus goes to the first enabled text box that is still empty.
             // Otherwise it advances from the current entry.
             if (DirectFound)
@@ -3442,13 +3449,6 @@ namespace SelbeNo
             }
             else if (DirectMove)
             {
-                // A field filled without the focus (Scan Entry's box took it, and under Mono gives
-                // it no focus back) takes it first, so that moving on leaves the field and checks it
-                // as a scan into the focused field.
-                if (!Entry.This.Focused)
-                {
-                    Entry.This.Focus();
-                }
                 ctrlToFocus = After();
                 SetFocus();
             }

@@ -274,6 +274,9 @@ namespace SelbeNo {
 			if (GlobalInfo.Info.TextEntry == gclsInfo.eTextEntry.eFull) {
                 SetupFullEntry();
             }
+            // Only full entry fills the holder; an empty one, shown again, covers the grid under
+            // Mono.
+            mainPanelHolder.Visible = GlobalInfo.Info.TextEntry == gclsInfo.eTextEntry.eFull;
 
             if (GlobalInfo.Info.TextEntry == gclsInfo.eTextEntry.eNone || GlobalInfo.Info.TextEntry == gclsInfo.eTextEntry.eFull)
             {

@@ -301,6 +301,10 @@ namespace SelbeNo
         {
             EnableMenu();
             CurrentField = eCurrentField.NoField;
+            // The entry box takes the keys back from the hidden quantity box, its text selected
+            // for the next code.
+            txtInput.Focus();
+            txtInput.SelectAll();
             // Only quantities above 1 are treated as a "simple" multi-unit entry. Serial capture
             // then loops once per unit, saving each serial with quantity 1.
             if (Qty.Quantity > 1m)
@@ -323,6 +327,7 @@ namespace SelbeNo
             EnableMenu();
             CurrentField = eCurrentField.NoField;
             txtInput.Focus();
+            txtInput.SelectAll();
         }
 
         private void btnGo_Click(System.Object sender, System.EventArgs e)

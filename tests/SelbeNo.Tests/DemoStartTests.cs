@@ -37,12 +37,15 @@ namespace SelbeNo.Tests
             return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
-        /// <summary>The demo folder copied to a new folder, which becomes the working folder.</summary>
+        /// <summary>
+        /// The demo folder copied to a new folder, which becomes the working folder. Of the data
+        /// folder only the shipped Global.ini: a demo start leaves its databases and logs there.
+        /// </summary>
         internal static void StartFolder()
         {
             string dir = Path.Combine(Path.GetTempPath(), "selbeno-demo-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(dir, "Data"));
-            foreach (string f in Directory.GetFiles(DemoFolder()).Concat(Directory.GetFiles(Path.Combine(DemoFolder(), "Data"))))
+            foreach (string f in Directory.GetFiles(DemoFolder()).Concat(new[] { Path.Combine(DemoFolder(), "Data", "Global.ini") }))
                 File.Copy(f, f.Replace(DemoFolder(), dir));
             typeof(gmdlMain).GetMethod("SetCmdOptions", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new[] { "/data=" + Path.Combine(dir, "Data"), "/temp=" + Path.Combine(dir, "temp") } });
             Assert.True((bool)typeof(gmdlMain).GetMethod("SetDataDirectory", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));

@@ -508,7 +508,7 @@ namespace SelbeNo.Tests
         [InlineData("Optional", "", null)]
         [InlineData("Yes", "", "Weight is required")]
         [InlineData("Optional", "abc", "Invalid weight")]
-        [InlineData("Optional", "2x3", null)]
+        [InlineData("Optional", "2x.5", null)]
         public void UpdateSendsTheWeightAsTheBoxWorksItOut(string askWeight, string weight, string refused)
         {
             Run(gclsInfo.eProgram.eLPUpdate, () =>
@@ -519,7 +519,10 @@ namespace SelbeNo.Tests
             {
                 frm.tbLP.Focus();
                 Scans(frm, "1", "2");
-                frm.tbQuantity.Text = weight;
+                // Typed a key at a time, so the box works out "2x." on the way.
+                frm.tbQuantity.Text = string.Empty;
+                foreach (char key in weight)
+                    frm.tbQuantity.Text += key;
                 DirectFormTests.Scan(frm, "P", string.Empty);
             });
             if (refused == null)
@@ -527,7 +530,7 @@ namespace SelbeNo.Tests
                 XmlElement master = Call("EDILPM");
                 Assert.EndsWith("2", Text(master, "XMLIn", "//LicensePlate/Plate"));
                 if (weight != string.Empty)
-                    Assert.Equal(6m, Number(Text(master, "XMLIn", "//LicensePlate/Weight")));
+                    Assert.Equal(1m, Number(Text(master, "XMLIn", "//LicensePlate/Weight")));
             }
             else
             {

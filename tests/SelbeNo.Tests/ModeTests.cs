@@ -32,6 +32,9 @@ namespace SelbeNo.Tests
         // again and enters the other lines on the items screen shown again.
         bool reopen;
         int itemsShown;
+        // The first code typed is clicked into the input box; entryUnfocused is set when a later one
+        // finds the focus elsewhere.
+        bool clicked, entryUnfocused;
 
         public ModeTests(SysproServerFixture server)
         {
@@ -207,7 +210,11 @@ namespace SelbeNo.Tests
             }
             else
             {
-                Field<TextBox>(items, "withEventsField_txtInput").Text = entries.Dequeue();
+                TextBox input = Field<TextBox>(items, "withEventsField_txtInput");
+                if (!clicked) input.Focus();
+                clicked = true;
+                entryUnfocused |= items.ActiveControl != input;
+                input.Text = entries.Dequeue();
                 Field<Button>(items, "withEventsField_btnGo").PerformClick();
             }
         }
@@ -276,6 +283,7 @@ namespace SelbeNo.Tests
             XmlDocument posted = Posted(gclsInfo.eProgram.eReceipt, "P00002");
             Assert.Equal("10", Counted(posted, "A100"));
             Assert.Equal("15", Counted(posted, "B200"));
+            Assert.False(entryUnfocused, "a stock code was typed with the focus off the input box");
         }
 
         [Fact]

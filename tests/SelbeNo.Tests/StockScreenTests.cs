@@ -244,10 +244,11 @@ namespace SelbeNo.Tests
         }
 
         // Scan Entry's box takes the focus and, under Mono, gives the stock code no focus back; a code
-        // entered in the box, or read by the scanner after the box is cancelled, is still checked on
-        // moving on, as a scan into the focused field is.
+        // entered in the box, plain or with its field's code, or read by the scanner after the box is
+        // cancelled, is still checked on moving on, as a scan into the focused field is.
         [Theory]
         [InlineData("A100")]
+        [InlineData("<S>A100")]
         [InlineData("")]
         public void StockTakeChecksAStockCodeScannedAfterScanEntry(string entered)
         {

@@ -428,7 +428,7 @@ namespace SelbeNo.myControls
             {
                 chr = textQty.Substring(i, 1);
 				// Digits, '-' and '.' build the current number. A bad combination such as "1-2"
-				// makes Convert.ToDecimal throw in calcQty.
+				// is no number, and calcQty marks the entry invalid.
 				if (GlobalInfo.TryParseInt32(chr) || chr == "-" || chr == ".")
 					value = value + chr;
                 else
@@ -475,8 +475,16 @@ namespace SelbeNo.myControls
             if (Func != 0 && Value.Trim().Length > 0)
             {
                 decimal mqty = 0;
-                if (Value.Trim().Length > 0)
+                if (GlobalInfo.TryParseDecimal(Value.Trim()))
                     mqty = System.Convert.ToDecimal(Value.Trim());
+                else
+                {
+                    if (GlobalInfo.gblUseControlStyling)
+                        IsValid = false;
+                    else
+                        BackColor = Color.Red;
+                    lclValid = false;
+                }
 
                 switch (Func)
                 {
