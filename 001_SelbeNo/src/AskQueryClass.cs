@@ -1553,7 +1553,7 @@ namespace SelbeNo
 			Query.AddTag("OpenBracket", "(");
 			Query.AddTag("Column", "StockCode");
 			Query.AddTag("Value", Key);
-			Query.AddTag("CloseBracket", "}");
+			Query.AddTag("CloseBracket", ")");
 			Query.Close();
 			ParseXML.XML = GlobalInfo.SYSPRO.Query("COMFND", Query.ToString());
 			ParseXML.Load();
