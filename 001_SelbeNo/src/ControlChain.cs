@@ -968,7 +968,7 @@ namespace SelbeNo
         }
 
         /// <summary>
-        /// Disables every enabled chained control and remembers them, so EnableEntry re-enables
+        /// Disables every enabled chained text box and remembers them, so EnableEntry re-enables
         /// only those. Controls that were already disabled stay disabled.
         /// </summary>
         public void DisableEntry()
@@ -977,7 +977,7 @@ namespace SelbeNo
             DisabledEntries = new List<TextBox>();
             foreach (ChainEntry ce in EntryFields.Values)
             {
-                if (ce.This.Enabled)
+                if (ce.This.Enabled && ce.This is TextBox)
                 {
                     ce.This.Enabled = false;
                     DisabledEntries.Add((TextBox)ce.This);
@@ -1940,7 +1940,7 @@ namespace SelbeNo
             {
                 DateTime dtNow = DateTime.Now;
                 TimeSpan ts = dtNow.Subtract(dtKeyboardDrain);
-                if (ts.Milliseconds > 50)
+                if (ts.TotalMilliseconds > 50)
                 {
                     bDrainKeyboard = false;
                 }
