@@ -55,7 +55,7 @@ namespace SelbeNo
 
         public bool RetrieveNew()
         {
-            return RetrieveNew(null);
+            return RetrieveNew(new System.Collections.Generic.List<string>());
         }
         public bool RetrieveNew(System.Collections.Generic.List<string> cNew)
         {
