@@ -145,10 +145,9 @@ namespace SelbeNo
         public static char Esc = Convert.ToChar(27);
         public static string CrLf = Cr + Convert.ToChar(10).ToString();
         /// <summary>
-        /// Character 8 is backspace, not tab (9), so any text built with this field gets
-        /// backspaces.
+        /// Character 9 is the horizontal tab, used as a separator when building text.
         /// </summary>
-        public static char Tab = Convert.ToChar(8);
+        public static char Tab = Convert.ToChar(9);
         public static string Quote = Convert.ToChar(34).ToString();
         public static char GS = Convert.ToChar(29);
         public static string gblTitle = "<Employee>";
