@@ -1187,11 +1187,11 @@ namespace SelbeNo
             var properties = this.GetType().GetProperties(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
             foreach (var property in properties)
             {
-                var defaultValue = property.GetValue(newPD, null);
+                var defaultValue = property.GetValue(this, null);
                 var pType = property.PropertyType.Name;
                 if (!pType.StartsWith("List`"))
                 {
-                    property.SetValue(this, defaultValue, null);
+                    property.SetValue(newPD, defaultValue, null);
                 }
             }
             // The lists must be non-null on both objects. Items are added as the same object
