@@ -131,20 +131,28 @@ namespace SelbeNo
             tbInput.Text = defaultInput;
             this.Refresh();
 
-            // These handlers are added on every call and never removed, so reusing the same form
-            // stacks them up.
+            // The list handler is added on every call and never removed, so reusing the same form
+            // stacks it up.
             lstInput.SelectedIndexChanged += new EventHandler(LocalListBox_SelectedIndexChanged);
+            System.EventHandler optionsCheck = null;
             if (FromOptionsOnly)
             {
                 // With FromOptionsOnly, OK is enabled only while the text exactly matches an
                 // option (case-sensitive); picking from the list enables it directly.
                 btnOk.Enabled = Options.Contains(tbInput.Text);
-                tbInput.TextChanged += new System.EventHandler((s, e) => 
+                optionsCheck = new System.EventHandler((s, e) => 
                     { btnOk.Enabled = Options.Contains(tbInput.Text); });
+                tbInput.TextChanged += optionsCheck;
             }
 
             tbInput.Focus();
-            if (this.ShowDialog() == DialogResult.OK)
+            bool accepted = this.ShowDialog() == DialogResult.OK;
+            if (optionsCheck != null)
+            {
+                tbInput.TextChanged -= optionsCheck;
+                btnOk.Enabled = true;
+            }
+            if (accepted)
             {
                 tbInput.Visible = true;
                 lstInput.Visible = false;
