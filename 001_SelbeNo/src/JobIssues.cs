@@ -629,7 +629,7 @@ namespace SelbeNo
             }
 
             // Check to see if that job/sequence is already loaded
-            if (GlobalInfo.Status.FindByExtra(Item))
+            if (GlobalInfo.Status.FindByExtra(Split.GetLength(0) == 2 ? sJob + "/" + Split[1] : sJob))
             {
                 Window.mBoxError("Job already loaded", GlobalInfo.gblSystemNameLocal);
                 return false;
