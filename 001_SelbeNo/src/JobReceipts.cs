@@ -50,10 +50,9 @@ namespace SelbeNo
             gclsXML.AddTag("Return", "File");
 
             string OrderNumber=null;
-            // cNew must not be null: the parameterless overload passes null, and foreach over null
-            // throws here. Each entry adds its own Order tag, so one request can cover several
-            // orders.
-            foreach(string cAssignment in cNew)
+            // A null cNew, as passed by the parameterless overload, adds no Order tag. Each entry
+            // adds its own Order tag, so one request can cover several orders.
+            foreach(string cAssignment in cNew ?? new List<string>())
             {
       			OrderNumber =cAssignment;
                gclsXML.AddTag("Order", OrderNumber);
