@@ -46,9 +46,8 @@ namespace SelbeNo
 			RetrieveXML.AddTag("Return", "File");
 
 			string RetrieveId = null;
-			// cNew must not be null here, so the parameterless overload would throw when it
-			// reaches this loop; each entered shipment becomes its own Shipment tag.
-			foreach (string Shipment in cNew)
+			// A null cNew adds no Shipment tags; each entered shipment becomes its own Shipment tag.
+			foreach (string Shipment in cNew ?? new List<string>())
 			{
 				RetrieveId = Shipment;
 				RetrieveXML.AddTag("Shipment", RetrieveId);
