@@ -6,6 +6,7 @@ using System.Collections;
 using System.Data.SqlServerCe;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 namespace SelbeNo
 {
@@ -266,11 +267,9 @@ namespace SelbeNo
                                                 break;
 
                                             case "QtyPer":
-                                                // Convert.ToDecimal uses the device's current
-                                                // culture, so a reply such as "1.5" can parse
-                                                // differently or throw FormatException on another
-                                                // locale.
-                                                Quantity = Convert.ToDecimal(eNode.InnerText);
+                                                // Parsed with the invariant culture, so a reply
+                                                // such as "1.5" reads the same on every locale.
+                                                Quantity = Convert.ToDecimal(eNode.InnerText, CultureInfo.InvariantCulture);
                                                 break;
 
                                             case "Warehouse":
