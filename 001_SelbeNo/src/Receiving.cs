@@ -51,9 +51,9 @@ namespace SelbeNo
             sXML = new gclsXML("CreateReceiver");
 
             string sOrder = null;
-            // The foreach throws on a null list, so the parameterless overload above only works if
-            // cNew is never dereferenced; callers are expected to pass the chosen orders.
-            foreach (string cOrder in cNew)
+            // A null list is treated as empty, so the parameterless overload above sends no
+            // orders; callers are expected to pass the chosen orders.
+            foreach (string cOrder in cNew ?? new List<string>())
             {
                 sOrder = cOrder;
                 // Each order repeats its own Warehouse and Return tags, so the request holds one
@@ -533,9 +533,9 @@ namespace SelbeNo
                         GlobalInfo.Items.Warehouse = xmlN.InnerText;
                         break;
                     case "Quantity":
-                        // Convert uses the device's current culture, so the decimal separator in
-                        // the file has to match it.
-                        GlobalInfo.Items.Expected = Convert.ToDecimal(xmlN.InnerText);
+                        // Convert uses the invariant culture, so the file's dot decimal separator
+                        // is read the same on every device.
+                        GlobalInfo.Items.Expected = Convert.ToDecimal(xmlN.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case "UOM":
                         GlobalInfo.Items.UOM = xmlN.InnerText;
