@@ -289,7 +289,7 @@ namespace System.Windows.Forms
                     // Example: client width 300, Fixed children totalling 106 with margins, margin
                     // Horizontal 6 gives 188; it is clamped to at least 1 below.
                     int widthRemaining = (this.ClientRectangle.Width - (totalWidth + iMargin.Horizontal));
-                    int height = base.Height;
+                    int height = this.ClientRectangle.Height;
                     // Height of the border and non-client area, added back when the panel is
                     // resized to fit its tallest child.
                     int heightOffset = (base.Height - this.ClientRectangle.Height);
@@ -335,7 +335,7 @@ namespace System.Windows.Forms
 
                                 case LayoutModes.SizeToContents:
                                     {
-                                        height3 = current.Height;
+                                        height3 = GetSize(current).Height;
                                         break;
                                     }
 
