@@ -525,7 +525,7 @@ namespace SelbeNo
             // The modulus gives the position within the current container, so an exact multiple
             // comes out as zero, the same as a container that has just been closed.
             if (PerCarton > 0) CartonCount = (Quantity % PerCarton);
-            if (PerPallet > 0) PalletCount = (Quantity % PerPallet);
+            if (PerPallet > 0) PalletCount = (PerCarton > 0) ? (((Quantity + PerCarton - 1) / PerCarton) % PerPallet) : (Quantity % PerPallet);
         }
 
         public static bool CreatePlate()
@@ -571,9 +571,9 @@ namespace SelbeNo
                     Post.Container   = CartonType;
                     Post.ParentPlate = string.Empty;
                     Post.Plate       = string.Empty;
-                    // CreatePlate's result is not checked; after the call, the new plate is read
+                    // When CreatePlate fails nothing is linked; after the call, the new plate is read
                     // from Post.ParentPlate.
-                    CreatePlate();
+                    if (!CreatePlate()) return false;
                     CartonPlate = Post.ParentPlate;
                 }
                 if ((PerPallet > 0) && (PalletCount == 0))
@@ -581,25 +581,25 @@ namespace SelbeNo
                     Post.Container   = PalletType;
                     Post.ParentPlate = string.Empty;
                     Post.Plate       = string.Empty;
-                    CreatePlate();
+                    if (!CreatePlate()) return false;
                     PalletPlate = Post.ParentPlate;
                 }
             }
             if (PerCarton > 0)
             {
-                AddPlateToCarton();
+                if (!AddPlateToCarton()) { Post.StockCode = pStockCode; return false; }
                 CartonCount++;
                 // A carton is linked to the pallet only when its first plate goes in, so the
                 // pallet count is counted in cartons, not plates.
                 if ((PerPallet > 0) && (CartonCount == 1))
                 {
-                    AddCartonToPallet();
+                    if (!AddCartonToPallet()) { Post.StockCode = pStockCode; return false; }
                     PalletCount++;
                 }
             }
             else if (PerPallet > 0)
             {
-                AddPlateToPallet();
+                if (!AddPlateToPallet()) { Post.StockCode = pStockCode; return false; }
                 PalletCount++;
             }
 
@@ -671,11 +671,13 @@ namespace SelbeNo
             {
                 Level = Palletize.eLevel.Pallet;
                 Post.ParentPlate = PalletPlate;
+                Post.Plate       = Plate;
             }
             else if (PalletPlate.Length == 0)
             {
                 Level = Palletize.eLevel.Carton;
                 Post.ParentPlate = CartonPlate;
+                Post.Plate       = Plate;
             }
             else
             {
