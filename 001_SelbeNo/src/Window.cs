@@ -485,6 +485,7 @@ namespace SelbeNo
 				newWidthPercentage = Screen.PrimaryScreen.WorkingArea.Width / 250;
 				if (newPercentage > newWidthPercentage) { GlobalInfo.gblDisplayMultiplier = newWidthPercentage; }
 				else { GlobalInfo.gblDisplayMultiplier = newPercentage; }
+				if (GlobalInfo.gblDisplayMultiplier < 1) { GlobalInfo.gblDisplayMultiplier = 1; }
 	        }
 	        // The display factor is worked out only once, from the first form set up, and is then
 	        // reused for every button and label. It is the form's auto-scale DPI relative to 96,
@@ -910,16 +911,15 @@ namespace SelbeNo
 			{
 				foreach (Control C in CC.Cast<Control>())
 				{
-					// The match uses the full type name, so the short names such as "TextBox" and
-					// "Button" only match types that have no namespace. Child collections are
-					// always visited, so nested containers are covered.
+					// The match uses the full type name, including the namespace. Child
+					// collections are always visited, so nested containers are covered.
 					switch (C.GetType().ToString())
 					{
 						case "SelbeNo.myControls.QuantityTextBox":
 						case "SelbeNo.myControls.myTextbox":
-						case "TextBox":
-						case "Button":
-						case "CheckBox":
+						case "System.Windows.Forms.TextBox":
+						case "System.Windows.Forms.Button":
+						case "System.Windows.Forms.CheckBox":
 							C.Enabled = Enabled;
 							break;
 					}
@@ -942,14 +942,14 @@ namespace SelbeNo
 				foreach (Control C in CC.Cast<Control>())
 				{
 					gmdlUtility.WriteDebug("Window.SetbackColor", C.Name + " - " + C.Text + " - " + C.GetType().ToString());
-					// The full type name is compared against short names here as well. Only
-					// controls whose background equals the old form colour are repainted, which
-					// keeps deliberately coloured controls unchanged.
+					// The full type name is matched here as well. Only controls whose background
+					// equals the old form colour are repainted, which keeps deliberately coloured
+					// controls unchanged.
 					switch (C.GetType().ToString())
 					{
-						case "Panel":
-						case "Label":
-						case "TextBox":
+						case "System.Windows.Forms.Panel":
+						case "System.Windows.Forms.Label":
+						case "System.Windows.Forms.TextBox":
 							if (C.BackColor == OldColor) { C.BackColor = NewColor; }
 							break;
 					}
