@@ -4,6 +4,7 @@ using System.Xml;
 using System.Drawing;
 using System.Data;
 using System.Data.SqlServerCe;
+using System.Globalization;
 
 namespace SelbeNo
 
@@ -287,8 +288,7 @@ namespace SelbeNo
                     cSQL = $"SELECT COUNT(*) FROM Details WHERE ID = '{SqlText(sID)}' AND Item = {iItem} AND Tare={iTare} AND Pack={iPack} " +
                         $"AND Lot='{SqlText(sLot)}' AND Bin='{SqlText(sBin)}' AND Serial='{SqlText(sSerial)}' AND TareScan='{SqlText(sTareScan)}' AND PackScan='{SqlText(sPackScan)}'";
                     // The count matches on the tare and pack scans as well. UpdateQuantity's
-                    // filter leaves the scans out, so every row that matches on ID, item, tare,
-                    // pack, lot, bin and serial has its quantity changed.
+                    // filter matches on the same fields and changes only the first matching row.
                     if (ExecuteScaler(cSQL))
                     {
                         switch (GlobalInfo.Info.Combine)
@@ -334,13 +334,16 @@ namespace SelbeNo
         {
             // This is done in little steps to show the operation better
             string cFilter = " WHERE ID = '" + SqlText(sID) + "' AND Item = " + iItem + " AND Tare=" + Tare + " AND Pack=" + Pack +
-                " AND Lot='" + SqlText(sLot) + "' AND Bin='" + SqlText(sBin) + "' AND Serial='" + SqlText(sSerial) + "'";
+                " AND Lot='" + SqlText(sLot) + "' AND Bin='" + SqlText(sBin) + "' AND Serial='" + SqlText(sSerial) + "'" +
+                " AND TareScan='" + SqlText(sTareScan) + "' AND PackScan='" + SqlText(sPackScan) + "'";
+            // Only the first matching record is changed.
+            cFilter += " AND Counter=" + db.ExecuteScalerInteger("SELECT MIN(Counter) FROM Details" + cFilter);
             string cSQL = "SELECT Quantity FROM Details" + cFilter;
-            decimal dQuantity = db.ExecuteScalerInteger(cSQL);
+            decimal dQuantity = db.ExecuteScalerDecimal(cSQL);
             // The delta is added to the stored value. For example, 5 stored plus a delta of -2
             // leaves 3. This is how Remove works with a negative quantity.
             dQuantity += Quantity;
-            cSQL = "UPDATE Details SET Quantity=" + dQuantity.ToString() + cFilter;
+            cSQL = "UPDATE Details SET Quantity=" + dQuantity.ToString(CultureInfo.InvariantCulture) + cFilter;
             if (ExecuteNonQuery(cSQL))
             {
                 // A stocking quantity of zero means only Quantity is changed.
@@ -350,9 +353,9 @@ namespace SelbeNo
                     return true;
                 }
                 cSQL = "SELECT StockingQty FROM Details" + cFilter;
-                dQuantity = db.ExecuteScalerInteger(cSQL);
+                dQuantity = db.ExecuteScalerDecimal(cSQL);
                 dQuantity += StockingQty;
-                cSQL = "UPDATE Details SET StockingQty=" + dQuantity.ToString() + cFilter;
+                cSQL = "UPDATE Details SET StockingQty=" + dQuantity.ToString(CultureInfo.InvariantCulture) + cFilter;
                 return ExecuteNonQuery(cSQL);
             }
             return false;
@@ -580,8 +583,8 @@ namespace SelbeNo
 
         public bool LookUpEnteredBin(int Line, string Bin, string Lot)
         {
-            string cSQL = "select ID, EnteredBin, Lot, Line, sum(Quantity) as Quantity from Details where ID='" + SqlText(GlobalInfo.Status.Current) + "'" +
-                            " and Line=" + Line + " and Bin='" + SqlText(Bin) + "' Group by ID, Line, EnteredBin, Lot ";
+            string cSQL = "select ID, Bin, EnteredBin, Lot, Line, sum(Quantity) as Quantity from Details where ID='" + SqlText(GlobalInfo.Status.Current) + "'" +
+                            " and Line=" + Line + " and Bin='" + SqlText(Bin) + "' Group by ID, Line, Bin, EnteredBin, Lot ";
             bMinLookup = true;
             return StartLookup(cSQL);
         }
@@ -692,6 +695,13 @@ namespace SelbeNo
             // Reading any other column here would throw, so the method stops early.
             if (bMinLookup)
             {
+                for (int i = 0; i < dr.FieldCount; i++)
+                {
+                    if (dr.GetName(i) == "EnteredBin")
+                    {
+                        EnteredBin = dr["EnteredBin"].ToString();
+                    }
+                }
                 return;
             }
             EnteredBin = dr["EnteredBin"].ToString();
@@ -726,12 +736,12 @@ namespace SelbeNo
             }
             string cSQL = "INSERT INTO Details (ID, Item, Counter, Quantity, Tare, Pack, TareScan, PackScan, Lot, Bin, " +
                 "Serial, Weight, StockingQty, StockScan, EnteredBin, Line, Employee ) ";
-            // Numeric values are concatenated through ToString, so decimals follow the current
-            // culture's number format.
+            // Numeric values are concatenated through ToString, and decimals use the invariant
+            // number format.
             cSQL += "values ('" + SqlText(sID) + "', ";             // Folder part
             cSQL += iItem + ", ";
             cSQL += iCounter + ", ";
-            cSQL += dQuantity + ", ";
+            cSQL += dQuantity.ToString(CultureInfo.InvariantCulture) + ", ";
             cSQL += iTare + ", ";
             cSQL += iPack + ", '";
             cSQL += SqlText(sTareScan) + "', '";
@@ -739,8 +749,8 @@ namespace SelbeNo
             cSQL += SqlText(sLot) + "', '";
             cSQL += SqlText(sBin) + "', '";
             cSQL += SqlText(sSerial) + "',";
-            cSQL += dWeight + ",";
-            cSQL += dStockingQty + ",'";
+            cSQL += dWeight.ToString(CultureInfo.InvariantCulture) + ",";
+            cSQL += dStockingQty.ToString(CultureInfo.InvariantCulture) + ",'";
             cSQL += SqlText(sStockScan) + "','";
             cSQL += SqlText(EnteredBin) + "',";
             cSQL += Line + ",'";
@@ -1104,14 +1114,14 @@ namespace SelbeNo
         public decimal ExecuteSum(string cText)
         {
             CmdResponse = 0;
-            CmdResponse = db.ExecuteScalerInteger(cText);
+            decimal dSum = db.ExecuteScalerDecimal(cText);
             if (db.Exception)
             {
-                CmdResponse = 0;
+                dSum = 0;
                 db.DisplayError("Detail");
             }
-            // The scalar is returned as an integer value, and 0 is returned after an error.
-            return CmdResponse;
+            // The scalar is returned as a decimal value, and 0 is returned after an error.
+            return dSum;
         }
         
         public SqlCeCommand Command
