@@ -214,7 +214,7 @@ namespace SelbeNo
 				if (Post.CheckWarnings())
 				{
 					Post.ForceIgnoreWarnings = true;
-					Post.PerformBinTransfer();
+					SelectPost();
 				}
 				else
 					return false;
@@ -417,7 +417,7 @@ namespace SelbeNo
 			if (tbStockCode.Empty)
 				return;
 
-			if (bWhseToUse)
+			if (bWhseToUse && (bd is object))
 			{
 				// With WhseToUse, the warehouse comes from the last stock lookup.
 				bd.Text = GlobalInfo.StockLookup.WarehouseToUse;
@@ -463,11 +463,14 @@ namespace SelbeNo
 			if (string.IsNullOrEmpty(sWhse))
 				return;
 
+			if (!GlobalInfo.TryParseDecimal(tbQuantity.Text))
+				return;
+
 			GlobalInfo.gblMessage.ShowMessage("Requesting Bin");
 			gclsXML strXML = null;
 			// Bins already suggested are sent along so each Next press asks for a different bin;
-			// the quantity must be whole or Convert throws.
-			strXML = AskQuery.NextBinQuery(sWhse, tbStockCode.Text, Convert.ToInt32(tbQuantity.Text), BinList);
+			// with no quantity, no bin is requested.
+			strXML = AskQuery.NextBinQuery(sWhse, tbStockCode.Text, Convert.ToDecimal(tbQuantity.Text), BinList);
 			ParseXML.XML = GlobalInfo.SYSPRO.Query("EDIQRB", strXML.XMLString);
 			GlobalInfo.gblMessage.HideMessage();
 
