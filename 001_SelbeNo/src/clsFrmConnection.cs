@@ -544,6 +544,7 @@ namespace SelbeNo
 				case "WCF":
 
 					cbVelnoviaWCF.Checked = true;
+					SetPathAndPort();
 					Valid = true;
 
 					break;
