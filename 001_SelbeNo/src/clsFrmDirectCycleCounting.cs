@@ -384,19 +384,20 @@ namespace SelbeNo
 			{
 				return;
 			}
+			string whse = bd != null ? bd.Text : (GlobalInfo.StockLookup.WarehouseToUse ?? string.Empty);
 			// Repeat lookups for the same warehouse and stock code are skipped.
-			if (tbStock_LostFocus_lastWhse == bd.Text && tbStock_LostFocus_lastStk == tbStockCode.Text)
+			if (tbStock_LostFocus_lastWhse == whse && tbStock_LostFocus_lastStk == tbStockCode.Text)
 			{
 				// v6.1
 				return;
 			}
-			// bd is read here, so this relies on the warehouse field existing whenever the current
-			// quantity is shown.
-			if (bd.Text.Trim().Length == 0 || tbStockCode.Text.Trim().Length == 0)
+			// The warehouse comes from the warehouse field, or from the warehouse to use when that
+			// field is not shown.
+			if (whse.Trim().Length == 0 || tbStockCode.Text.Trim().Length == 0)
 			{
 				return;
 			}
-			tbStock_LostFocus_lastWhse = bd.Text.Trim();
+			tbStock_LostFocus_lastWhse = whse.Trim();
 			tbStock_LostFocus_lastStk = tbStockCode.Text.Trim();
 			tbCurrentQty.Text = GlobalInfo.StockLookup.QuantityToString(AskQuery.StockInWhse(tbStock_LostFocus_lastStk, tbStock_LostFocus_lastWhse));
 		}
