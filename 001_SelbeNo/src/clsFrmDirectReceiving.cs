@@ -958,7 +958,7 @@ namespace SelbeNo
 			}
 			
 			// check SYSPRO for stock usage in PO
-			if (!bNeedLookup && (tbWarehouse == null || tbWarehouse.Text != "**")) {
+			if (!bNeedLookup && tbWarehouse != null && tbWarehouse.Text != "**") {
 				return;
 			}
 			
@@ -1040,11 +1040,14 @@ namespace SelbeNo
 				return;
 			}
 			
+			if (!GlobalInfo.TryParseDecimal(tbQuantity.Text)) {
+				return;
+			}
 			GlobalInfo.gblMessage.ShowMessage("Requesting Bin");
 			
 			gclsXML xQuery = null;
-			// Throws if the quantity is not a whole number.
-			xQuery = AskQuery.NextBinQuery(sWhse, be.Text, Convert.ToInt32(tbQuantity.Text), BinList);
+			// The quantity is sent as entered, a fractional one too.
+			xQuery = AskQuery.NextBinQuery(sWhse, be.Text, Convert.ToDecimal(tbQuantity.Text), BinList);
 			
 			ParseXML.XML = GlobalInfo.SYSPRO.Query("EDIQRB", xQuery.XMLString);
 			GlobalInfo.gblMessage.HideMessage();
