@@ -169,10 +169,11 @@ namespace SelbeNo
             if (!showCurrent) { return; }
             // The server is asked for the current quantity only when the warehouse or stock code
             // has changed and both are filled.
-            if (tbStock_LostFocus_lastWhse == bd.Text && tbStock_LostFocus_lastStk == tbStockCode.Text) { return; }
-            if (bd.Text.Trim().Length == 0 || tbStockCode.Text.Trim().Length == 0) { return; }
+            String sWhse = bd != null ? bd.Text : (GlobalInfo.StockLookup.WarehouseToUse ?? String.Empty);
+            if (tbStock_LostFocus_lastWhse == sWhse && tbStock_LostFocus_lastStk == tbStockCode.Text) { return; }
+            if (sWhse.Trim().Length == 0 || tbStockCode.Text.Trim().Length == 0) { return; }
 
-            tbStock_LostFocus_lastWhse = bd.Text.Trim();
+            tbStock_LostFocus_lastWhse = sWhse.Trim();
             tbStock_LostFocus_lastStk = tbStockCode.Text.Trim();
 
             tbCurrentQty.Text = GlobalInfo.StockLookup.QuantityToString(AskQuery.StockInWhse(tbStock_LostFocus_lastStk, tbStock_LostFocus_lastWhse));
