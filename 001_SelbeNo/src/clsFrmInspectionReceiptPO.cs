@@ -286,8 +286,12 @@ namespace SelbeNo
 					Post.LabelCode = tbLabelCode.Text;
 				}
 				if (tbLabelQty != null) {
-					// Convert.ToInt32 throws if the label quantity field holds non-numeric text.
-					Post.LabelCount = Convert.ToInt32(tbLabelQty.Text);
+					// The label quantity must be a whole number.
+					int labelCount;
+					if (!gmdlChecks.CheckInteger(tbLabelQty, true, out labelCount)) {
+						return false;
+					}
+					Post.LabelCount = labelCount;
 				}
 			}
 			
@@ -401,6 +405,7 @@ namespace SelbeNo
 			
 			if (!Window.mBoxPostError())
 			{
+				PerformPost = true;
 				AfterPost();
 				if (bGRNDisplay & !string.IsNullOrEmpty(sGRN))
 				{
