@@ -469,7 +469,7 @@ namespace SelbeNo
             // Marks the operation as not complete when this receipt doesn't clear the outstanding
             // quantity. For example, 10 outstanding and 4 received leaves OperCompleted as "N", so
             // the job still expects more.
-            if (dLineQty != Post.Quantity)
+            if (Post.Quantity < dLineQty)
             {
                 ElementList = doc.GetElementsByTagName("OperCompleted");
                 ElementList.Item(0).InnerText = "N";
