@@ -73,7 +73,7 @@ namespace SelbeNo
        
             be.Clear();
             tbQuantity.Clear();
-            tbBin.Clear();
+            if (tbBin != null) { tbBin.Clear(); }
             if (tbBin != null) { tbBin.Text=sDefaultBin; }
             tbLot.Clear();
             if (tbHierarchy != null) { tbHierarchy.Text = sHierarchy; }
@@ -217,11 +217,10 @@ namespace SelbeNo
                                     {
                                         dReqd = dReqd + dLineReqd;
                                         dIssued = dIssued + dLineIssued;
-                                        // Uses the running totals, not this line's own values. For
-                                        // example, reqd 10/issued 4 then reqd 5/issued 5 gives 6
-                                        // and then 6, so dAvail becomes 12. The returned value is
-                                        // the last running difference.
-                                        dQtyReqdAvail = dReqd - dIssued;
+                                        // Uses this line's own values. For example, reqd 10/issued
+                                        // 4 then reqd 5/issued 5 gives 6 and then 0, so dAvail
+                                        // becomes 6.
+                                        dQtyReqdAvail = dLineReqd - dLineIssued;
 
                                         if (dQtyReqdAvail > 0) { dAvail = dAvail + dQtyReqdAvail; }
                                         
@@ -261,9 +260,9 @@ namespace SelbeNo
                 Post.Hierarchy = sHierarchy;
             }
 
-            // Prefers the job-unit remainder. It falls back to the stocking-unit remainder of the
-            // last matching line when the job-unit remainder is zero or negative.
-            if (dQtyReqdAvail > 0) { return dQtyReqdAvail; }
+            // Prefers the job-unit total available. It falls back to the stocking-unit remainder of
+            // the last matching line when the job-unit total is zero.
+            if (dAvail > 0) { return dAvail; }
             else { return dStkQtyAvail; }
         }
 
@@ -287,6 +286,7 @@ namespace SelbeNo
 
             string sStockCode = string.Empty;
             string sLine = string.Empty;
+            string sWhse = string.Empty;
             decimal dQtyAvail = 0;
             decimal dQtyReqd = 0;
             decimal dQtyIss = 0;
@@ -303,6 +303,7 @@ namespace SelbeNo
                         // The stocking quantities and sLine are not reset per line, so a line
                         // without them inherits the previous line's values.
                         sStockCode = string.Empty;
+                        sWhse = string.Empty;
                         dQtyReqd = 0;
                         dQtyIss = 0;
 
@@ -316,6 +317,10 @@ namespace SelbeNo
 
                                 case "Line":
                                     sLine = item.InnerText;
+                                    break;
+
+                                case "Warehouse":
+                                    sWhse = item.InnerText;
                                     break;
 
                                 case "StockingTotalQtyReqd":
@@ -340,7 +345,7 @@ namespace SelbeNo
                             }
                         }
 
-                        if (sStockCode == Post.StockCode && dQty>0)
+                        if (sStockCode == Post.StockCode && sWhse == Post.Warehouse && dQty>0)
                         {
                             dQtyAvail = dStockQtyReqd - dStockQtyIss;
 
@@ -533,7 +538,7 @@ namespace SelbeNo
                 dAvail = QueryMaterial();
 
                 bQuery = true;
-                // Zero available asks to allocate the whole quantity. Available equal to the
+                // Zero available asks to allocate the whole quantity. Available below the
                 // quantity asks to allocate the rest. Any other amount splits without asking.
                 if (dAvail == 0)
                 {
@@ -541,7 +546,7 @@ namespace SelbeNo
 
                     bAsk = bAskOverIssue;
                 }
-                else if (dAvail == dQty)
+                else if (dAvail < dQty)
                 {
                     sMsg = "Only " + dAvail.ToString("#0.###") + " currently allocated - Allocate remaining?";
                     bAsk = bAskOverIssue;
@@ -833,9 +838,9 @@ namespace SelbeNo
             // ok ask for bin ...
             if (sBinFlag != "Warehouse") {           return;  }
 
-            // bd is null when the warehouse is restricted, so this line assumes the warehouse
-            // field exists in "Warehouse" bin mode.
-            string sWhs =bd.Trimmed;
+            // bd is null when the warehouse is restricted, and the default warehouse is then
+            // used.
+            string sWhs = (bd != null) ? bd.Trimmed : sDefaultWhse;
             if (string.IsNullOrEmpty(sWhs)) {        return;  }
 
             GlobalInfo.gblMessage.ShowMessage("Looking up Default Bin");
