@@ -2070,11 +2070,11 @@ namespace SelbeNo
 			{
 				if (!CreatePalletLP())
 					return;
-				Post.WriteCFF("JOB", sPalletPlateCF, sPalletPlate, tbJob.Text);
+				Post.WriteCFF("JOB", sPalletPlateCF, sPalletPlate, tbJob != null ? tbJob.Text : Post.Job);
 			}
 
 			if ((string.IsNullOrEmpty(sLastPalletJob)))
-				sLastPalletJob = tbJob.Text;
+				sLastPalletJob = tbJob != null ? tbJob.Text : Post.Job;
 			if ((string.IsNullOrEmpty(sCartonPlate)))
 				AddStockToPlate();
 			else
@@ -2226,7 +2226,8 @@ namespace SelbeNo
 			{
 				Post.Warehouse = Post.DestinationWarehouse;
 			}
-			Post.Job = tbJob.Text;
+			if (tbJob != null)
+				Post.Job = tbJob.Text;
 			Post.Weight = Convert.ToDecimal(tbQuantity.Text);
 			Post.PerformLPMaster();
 			sCartonPlate = Post.ParentPlate;
@@ -2257,7 +2258,8 @@ namespace SelbeNo
 			{
 				Post.Warehouse = Post.DestinationWarehouse;
 			}
-			Post.Job = tbJob.Text;
+			if (tbJob != null)
+				Post.Job = tbJob.Text;
 			Post.PerformLPMaster();
 			sPalletPlate = Post.ParentPlate;
 			Post.ParentPlate = string.Empty;
@@ -2281,7 +2283,7 @@ namespace SelbeNo
 			bPalletLPDoesNotExist = false;
 			if (!Result)
 			{
-				if (((bPalletLPCreate) && LP.ErrorMessage.Contains("not found")))
+				if (((bPalletLPCreate) && LP.ErrorMessage.Contains("not found") && (tbPalletLP != null) && (Plate == tbPalletLP.Text)))
 					bPalletLPDoesNotExist = true;
 				else
 				{
