@@ -171,13 +171,19 @@ namespace SelbeNo
 			}
 			// Labour is booked only after a good issue, and scrap only after both issue and labour
 			// succeed.
-			if (PerformAutoIssue() && Job.PerformAutoLabor())
+			bool bIssued = PerformAutoIssue();
+			if (bIssued && Job.PerformAutoLabor())
 			{
 				Job.PerformScrap();
 			}
 			cChain.LastVisible = true;
 
 			if (Window.mBoxPostError())
+			{
+				tbJob.Focus();
+				return false;
+			}
+			if (!bIssued)
 			{
 				tbJob.Focus();
 				return false;
