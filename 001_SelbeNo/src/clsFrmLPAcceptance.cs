@@ -315,7 +315,12 @@ namespace SelbeNo
                 dSpliceAmount = 0;
                 if (tbSpliceLength.NotEmpty)
                 {
-                    dSpliceAmount = Convert.ToDecimal(tbSpliceLength.Text);
+                    if (!decimal.TryParse(tbSpliceLength.Text, out dSpliceAmount))
+                    {
+                        Window.mBoxError("Invalid splice length");
+                        cChain.ForceFocus(tbSpliceLength);
+                        return false;
+                    }
                     if (dSpliceAmount > 0)
                     {
                         if (dSpliceAmount > dLength)
@@ -408,6 +413,10 @@ namespace SelbeNo
                 // validated.
                 if (!CheckRoll(tbSplice))
                     return false;
+                Post.StockCode = Scan.StockCode;
+                Post.ClearSerials();
+                if (RollTracking == Tracking.Serial)
+                    Post.AddSerial(tbSplice.Text, tmpAlloc);
                 // The splice roll takes the remainder of the allocation. With tmpAlloc 500 and a
                 // fraction of 0.25 this issues 375, after 125 went to the first roll. The total
                 // issued still equals tmpAlloc times tmpQty.
@@ -464,6 +473,8 @@ namespace SelbeNo
                 // failure, but rolls already labelled stay posted.
                 for (int i = 1; (Convert.ToDecimal(i) <= tmpQty) & bContinue; i++)
                     bContinue = ProcessGood();
+                if (bContinue)
+                    Clear(true);
             }
 
             gmdlUtility.WriteDebug("Post.WriteDelayedCFF");
@@ -649,7 +660,6 @@ namespace SelbeNo
             }
             gmdlUtility.WriteDebug("ProcessGood - 6");
             Post.WriteCFF(sSOCFFType, sSOLastCTNCFF, iCtnLast, SO, SOInitLine);
-            Clear(true);
 			return true;
 		}
 
@@ -800,13 +810,19 @@ namespace SelbeNo
             if (bInProcess)
 				return;
 			bInProcess = true;
-			this.BackColor = System.Drawing.Color.Red;
-            cChain.IgnoreKeyboard = true;
-			DoPosting();
-			cChain.DrainKeyboard();
-			cChain.IgnoreKeyboard = false;
-			this.BackColor = GlobalInfo.gblBackColor;
-			bInProcess = false;
+			try
+			{
+				this.BackColor = System.Drawing.Color.Red;
+				cChain.IgnoreKeyboard = true;
+				DoPosting();
+				cChain.DrainKeyboard();
+			}
+			finally
+			{
+				cChain.IgnoreKeyboard = false;
+				this.BackColor = GlobalInfo.gblBackColor;
+				bInProcess = false;
+			}
         }
 
 
@@ -1093,6 +1109,9 @@ namespace SelbeNo
 			// carton quantity of 10 makes cartons of 3.
 			if (iCtnQty > dQtyToMake)
 				iCtnQty = (int)dQtyToMake;
+			// A line for less than one still makes cartons of one.
+			if (iCtnQty < 1)
+				iCtnQty = 1;
 			iPltQty = AskQuery.CFFInteger(sSTKPalletQtyCFF);
             // The roll length is read as a whole number, so a fractional length on the stock item
             // is truncated.
