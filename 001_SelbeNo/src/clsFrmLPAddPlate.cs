@@ -281,6 +281,12 @@ namespace SelbeNo {
                     return;
                 }
                 break;
+            case eInputs.PO:
+                sPO = Input.Text;
+                break;
+            case eInputs.Job:
+                sJob = Input.Text;
+                break;
             case eInputs.User1:
                 sUser1 = Input.Text;
                 break;
@@ -412,6 +418,8 @@ namespace SelbeNo {
         }
 
         Post.SO = sSO;
+        Post.PO = sPO;
+        Post.Job = sJob;
         Post.AddExtraXMLIn("User1", sUser1);
         Post.AddExtraXMLIn("User2", sUser2);
         Post.AddExtraXMLIn("User3", sUser3);
