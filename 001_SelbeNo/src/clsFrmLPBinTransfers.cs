@@ -60,20 +60,21 @@ namespace SelbeNo
 	    private bool PerformActions()
 	    {
 	        string lp;
+	        bool bAllPosted = true;
 	        if (lbList.Items.Count > 0)
 	        {
 	            lp = "";
-	            // Posting goes through each plate in list order. The result of PostOne is ignored,
-	            // so a failed plate does not stop the later ones, and the method still returns
-	            // true.
+	            // Posting goes through each plate in list order. A posted plate leaves the list; a
+	            // failed one stays, does not stop the later ones, and the method then returns false.
 	            for (int ctr = 1; ctr <= lbList.Items.Count; ctr++)
 	            {
 	                lp = lbList.Items[ctr - 1].ToString();
 	                GlobalInfo.gblMessage.ShowMessage("Checking Plate " + lp);
-	                PostOne(lp);
+	                if (PostOne(lp)) { lbList.Items.RemoveAt(ctr - 1); ctr--; }
+	                else bAllPosted = false;
 	            }
 	        }
-	        return true;
+	        return bAllPosted;
 	    }
 
 	    public override bool PerformPost()
