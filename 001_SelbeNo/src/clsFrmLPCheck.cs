@@ -316,12 +316,14 @@ namespace SelbeNo
                 return;
             }
             string s = string.Empty;
+            string parent = Post.ParentPlate;
             int i;
             for (i = 1; (i <= PlateList.Items.Count); i++)
             {
                 s = PlateList.Items[i - 1].ToString();
                 if (s.StartsWith("M"))
                 {
+                    Post.ParentPlate = parent;
                     LPRemove(s.Substring(3));
                 }
             }
@@ -569,11 +571,18 @@ namespace SelbeNo
         private void btnAdd_Click(object sender, System.EventArgs e)
         {
             // The entry is accepted if it is either a valid stock code or a valid plate.
-            if (!gmdlChecks.CheckStk(be, false, false) && !gmdlChecks.CheckLP(tbLP, false))
+            bool bStock = gmdlChecks.CheckStk(be, false, false);
+            if (!bStock && !gmdlChecks.CheckLP(be, false))
             {
                 // nothing was found
                 Window.mBoxError("Invalid stock code or plate");
                 be.Focus();
+                return;
+            }
+            // A plate is listed as a plate, as LookupStock lists it.
+            if (!bStock)
+            {
+                CheckList("P: " + be.Text);
                 return;
             }
             if (!gmdlChecks.CheckQty(tbQuantity))
