@@ -224,6 +224,7 @@ namespace SelbeNo
 			cChain.LastVisible = true;	//Dont revert back after post
 			if(Window.mBoxPostError(string.Empty, "Error performing job receipt")) { tbJob.Focus(); return false; }
 
+			int iPostedQty = (int)Post.Quantity;
 			CreateStockLP();
 			AddStockToCarton(Force);
 			// A combined carton counts as a full carton quantity of manufactured units, whatever
@@ -234,7 +235,7 @@ namespace SelbeNo
 				iCnt = 0;
 				bCombining = false;
 			} else {
-				dQtyManufactured += (int)Post.Quantity;
+				dQtyManufactured += iPostedQty;
 			}
 			return true;
 		}
