@@ -139,6 +139,7 @@ namespace SelbeNo
             if (lbList.Items.Count == 0) { AddToList(tbLP.Text); }
 
             // 21-May-2014 New - post job as each plate or total jobs
+            bool[] bPlateOK = new bool[lbList.Items.Count];
             if (lbList.Items.Count > 0)
             {
                 string pp = string.Empty;
@@ -147,9 +148,8 @@ namespace SelbeNo
                     pp = lbList.Items[i - 1].ToString();
 
                     GlobalInfo.gblMessage.ShowMessage("Checking plate " + pp);
-                    // The result is ignored, so a plate that fails lookup or posting is skipped
-                    // and the rest still post.
-                    PostOne(pp);
+                    // A plate that fails lookup or posting is skipped and the rest still post.
+                    bPlateOK[i - 1] = PostOne(pp);
                     GlobalInfo.gblMessage.HideMessage();
                 }
             }
@@ -165,6 +165,7 @@ namespace SelbeNo
                 {
                     pp = lbList.Items[i - 1].ToString();
 
+                    if (!bPlateOK[i - 1]) { continue; }
                     GlobalInfo.gblMessage.ShowMessage("Updating plate " + pp);
                     PostLP(pp);
                     GlobalInfo.gblMessage.HideMessage();
