@@ -322,7 +322,7 @@ namespace SelbeNo
                 bError = CreatePlateSet(iPosted);
             }
             GlobalInfo.gblMessage.HideMessage();
-            return true;
+            return bError;
         }
 
         // ================================================================
