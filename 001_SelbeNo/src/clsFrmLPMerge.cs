@@ -93,7 +93,7 @@ namespace SelbeNo
 
             // The reprint prints the parent plate, using the fixed label code or otherwise the
             // container from the post.
-            if (bReprint)
+            if (bReprint && (cbReprint == null || cbReprint.Checked))
             {
                 Post.Plate = tbLPParent.Text;
                 if (LabelFlag == eLabelFlag.Fixed)
