@@ -60,14 +60,13 @@ namespace SelbeNo
         /// </summary>
         private bool PerformChecks()
         {
-            // With an empty list, the plate in the entry box is checked and added, so a single
-            // scanned plate can be posted without listing it first.
-            if (lbList.Items.Count == 0)
+            // With an empty list, the plate in the entry box is checked here and added once all
+            // checks pass, so a single scanned plate can be posted without listing it first.
+            bool bAddEntryPlate = lbList.Items.Count == 0;
+            if (bAddEntryPlate)
             {
                 if (!gmdlChecks.CheckLP(tbLP))
                     return false;
-
-                AddToList(tbLP.Text);
             }
 
             if (!gmdlChecks.CheckDestinationWH(bd))
@@ -113,6 +112,9 @@ namespace SelbeNo
             // PerformActions runs.
             AskQuery.DestinationWarehouse = Post.DestinationWarehouse;
             AskQuery.DestinationBin = Post.DestinationBin;
+
+            if (bAddEntryPlate)
+                AddToList(tbLP.Text);
 
             return true;
         }
