@@ -171,8 +171,13 @@ namespace SelbeNo
             string sAccept = tbInput.Text;
             if (GlobalInfo.Info.GetCaseFlag) { sAccept = sAccept.ToUpper(); };
 
-            // Convert.ToDecimal throws if tbQty holds text that is not numeric.
-            decimal decQty = Convert.ToDecimal(tbQty.Text);
+            // The quantity must be numeric and positive. The sign is applied below from bNegative.
+            decimal decQty;
+            if (!decimal.TryParse(tbQty.Text, out decQty) || decQty <= 0)
+            {
+                Window.mBoxError("Invalid quantity!");
+                return false;
+            }
 
             if (decQty > iQty)
             {
