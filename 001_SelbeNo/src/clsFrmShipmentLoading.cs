@@ -308,9 +308,10 @@ namespace SelbeNo
 			}
 
 			// The shipment returned by the query replaces what was typed, for example when it was
-			// found from a pallet. sLastShipment keeps that value for the repeat check.
+			// found from a pallet. sLastShipment keeps that value for the repeat check once the
+			// start of loading has been posted.
 			tbShipment.Text = AskQuery.Shipment;
-			sLastShipment = tbShipment.Text;
+			lbList.Items.Clear();
 			foreach (string str in AskQuery.ShipmentMarks)
 			{
 				AddToList(str);
@@ -329,6 +330,7 @@ namespace SelbeNo
 			{
 				return false;
 			}
+			sLastShipment = tbShipment.Text;
 			GlobalInfo.gblMessage.HideMessage();
 
 			return true;
