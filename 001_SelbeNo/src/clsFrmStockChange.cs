@@ -288,8 +288,19 @@ namespace SelbeNo
             }
 
             WhReturn = xmlBalance.GetElementsByTagName("Current");
-            // Throws if no Current element exists or its text is not a number.
-            Post.Cost = decimal.Parse(WhReturn.Item(0).InnerText);
+            // Returns false if no Current element exists or its text is not a number.
+            if (WhReturn.Count == 0)
+            {
+                return false;
+            }
+            try
+            {
+                Post.Cost = decimal.Parse(WhReturn.Item(0).InnerText);
+            }
+            catch
+            {
+                return false;
+            }
 
             return true;
         }
