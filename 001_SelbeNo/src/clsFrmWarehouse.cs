@@ -347,7 +347,11 @@ namespace SelbeNo
 		private bool ExpenseAfterTransfer()
 		{
 			bool ExpenseEntered = false;
-			if (!gmdlChecks.CheckWH(tbToWhse))
+			if (bToWhseFlag)
+			{
+				Post.Warehouse = sDefaultToWhse;
+			}
+			else if (!gmdlChecks.CheckWH(tbToWhse))
 				return ExpenseEntered;
 			if (!gmdlChecks.CheckBin(tbToBin))
 				return ExpenseEntered;
