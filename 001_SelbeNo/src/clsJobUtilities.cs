@@ -280,6 +280,9 @@ namespace SelbeNo
         {
             clsLSInfo LSInfo = new clsLSInfo();
             bool Result = LSInfo.LoadBOM(StockCode, Post.Route);
+            if (!Result)
+                Window.mBoxError(LSInfo.ErrorMessage, "Build Job Issue Via BOM");
+
 
             gclsXML XML = new gclsXML("IssueDetails", false);
             foreach (BOMComponent BOM in LSInfo.BOM)
@@ -351,7 +354,15 @@ namespace SelbeNo
 
             if (UseBOM)
             {
-                BuildJobIssueViaBOM(ref IssueXML, Factor);
+                if (!BuildJobIssueViaBOM(ref IssueXML, Factor))
+                {
+                    GlobalInfo.gblMessage.HideMessage();
+                    if (bNegIssue)
+                    {
+                        Post.Quantity = -Post.Quantity;
+                    }
+                    return AutoIssueResponse.eError;
+                }
             }
             else
             {
@@ -364,10 +375,18 @@ namespace SelbeNo
             // NoMaterialOK is set; any other post error is shown and ends the issue.
             if (NoMaterialOK && Post.ErrorExists(300186))
             {
+                if (bNegIssue)
+                {
+                    Post.Quantity = -Post.Quantity;
+                }
                 return AutoIssueResponse.eNoMaterial;
             }
             if (Window.mBoxPostError())
             {
+                if (bNegIssue)
+                {
+                    Post.Quantity = -Post.Quantity;
+                }
                 return AutoIssueResponse.eError;
             }
 
@@ -395,13 +414,22 @@ namespace SelbeNo
             }
             catch
             {
+                if (bNegIssue)
+                {
+                    Post.Quantity = -Post.Quantity;
+                }
                 return AutoIssueResponse.eError;
             }
             // Each item whose issued quantity is zero is either filled in from the parent, when
             // the component is the parent itself, or its Item node is removed from the post.
             // Converting a non-numeric quantity throws here.
             XmlNodeList nodes = XMLDoc.GetElementsByTagName("QtyIssued");
-            foreach (XmlNode x in nodes)
+            List<XmlNode> nodeCopy = new List<XmlNode>();
+            foreach (XmlNode n in nodes)
+            {
+                nodeCopy.Add(n);
+            }
+            foreach (XmlNode x in nodeCopy)
             {
                 if (Convert.ToDecimal(x.InnerText) == 0)
                 {
@@ -431,6 +459,10 @@ namespace SelbeNo
                                 NewQty = (NewQty / AskQuery.QtyToMake) * Post.Quantity;
                                 x.InnerText = NewQty.ToString();
                             }
+                            if (bNegIssue && NewQty != 0)
+                            {
+                                x.InnerText = "-" + x.InnerText.Trim();
+                            }
 
                         }
                         catch (Exception ex)
@@ -440,8 +472,8 @@ namespace SelbeNo
                     }
                     else
                     {
-                        // The Item node is removed while the live GetElementsByTagName list is
-                        // being iterated, which changes that list as it goes.
+                        // The Item node is removed; the loop runs over a copy of the
+                        // GetElementsByTagName list, so the removal does not disturb it.
                         x.ParentNode.ParentNode.RemoveChild(x.ParentNode);
                     }
                 }
@@ -455,8 +487,8 @@ namespace SelbeNo
                     }
                 }
             }
-            // Post.Quantity is only restored on the eOk path; the earlier returns for no material
-            // or a load error leave it positive.
+            // Post.Quantity is restored here on the eOk path; the earlier returns restore it
+            // before returning.
             if (bNegIssue)
             {
                 Post.Quantity = -Post.Quantity;
