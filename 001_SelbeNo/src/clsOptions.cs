@@ -1668,6 +1668,7 @@ namespace SelbeNo
                     lclDefaultQty = (eYesNo)I1;
                     break;
                 case "AutoQtyButton":
+                case "AutoQtyBtn":
                     lclAutoQtyBtn = B1;
                     break;
                 case "LastCode":
