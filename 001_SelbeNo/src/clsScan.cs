@@ -1,5 +1,6 @@
 using System;
 using System.Data.SqlServerCe;
+using System.Globalization;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -352,8 +353,8 @@ namespace SelbeNo
 
 
         /// <summary>
-        /// Numbers are joined using the current culture's ToString. A comma decimal separator would
-        /// break the decimal values in this statement. Serial must not be null here, unlike the
+        /// Whole numbers are joined using the current culture's ToString. Decimal values use the
+        /// invariant culture so the statement keeps a dot separator. Serial must not be null here, unlike the
         /// fields passed through SqlText.
         /// </summary>
         public bool Add()
@@ -379,7 +380,7 @@ namespace SelbeNo
                     ", '" +
                     SqlText(this.StockCode) +
                     "', " +
-                    this.Quantity +
+                    this.Quantity.ToString(CultureInfo.InvariantCulture) +
                     ", '" +
                     SqlText(this.Extra) +
                     "', " +
@@ -393,7 +394,7 @@ namespace SelbeNo
                     "', '" +
                     SqlText(this.Bin) +
                     "', " +
-                    this.ToShip +
+                    this.ToShip.ToString(CultureInfo.InvariantCulture) +
                     ", " +
                     Convert.ToInt32(this.DetailPick) +
                     ", " +
@@ -401,7 +402,7 @@ namespace SelbeNo
                     ", '" +
                     this.Serial.ToSqlString() +
                     "'," +
-                    this.Weight +
+                    this.Weight.ToString(CultureInfo.InvariantCulture) +
                     ",'" +
                     SqlText(this.StockInfo) +
                     "')";
@@ -512,7 +513,7 @@ namespace SelbeNo
                         break;
 
                     case "Quantity":
-                        sValue = this.Quantity.ToString();
+                        sValue = this.Quantity.ToString(CultureInfo.InvariantCulture);
                         break;
 
                     case "Extra":
@@ -540,7 +541,7 @@ namespace SelbeNo
                         break;
 
                     case "ToShip":
-                        sValue = this.ToShip.ToString();
+                        sValue = this.ToShip.ToString(CultureInfo.InvariantCulture);
                         break;
 
                     case "DetailPick":
@@ -556,7 +557,7 @@ namespace SelbeNo
                         break;
 
                     case "Weight":
-                        sValue = this.Weight.ToString();
+                        sValue = this.Weight.ToString(CultureInfo.InvariantCulture);
                         break;
 
                 }//switch
@@ -767,11 +768,6 @@ namespace SelbeNo
                 db.Add("Scans", "Weight", 18, 3);
                 db.Update("Scans", "Weight", 0m);
             }
-
-            // Every construction overwrites Weight with zero in every stored row, not only when
-            // the column is first added, so weights saved earlier are lost each time a clsScan is
-            // built.
-            db.Update("Scans", "Weight", 0m);
 
             // A TareInfo still at 30 characters marks an older layout. TareInfo and StockInfo are
             // both widened to 50 to match CreateTable.
