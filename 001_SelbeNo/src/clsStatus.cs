@@ -277,7 +277,16 @@ namespace SelbeNo
             try
             { myCommand.Fill(myDataSet, sView); }
             catch (Exception e)
-            { db.DisplayError(ColSTATUS, SQLCmd, e.Message); };
+            {
+                db.DisplayError(ColSTATUS, SQLCmd, e.Message);
+                // An empty view with the shown columns, so the grid can still be laid out.
+                DataTable empty = new DataTable(sView);
+                empty.Columns.Add(ColIID, typeof(int));
+                empty.Columns.Add(ColSID);
+                empty.Columns.Add(ColEXTRA);
+                empty.Columns.Add(ColSTATUS);
+                return empty;
+            };
             // The Status column is added after the fill so it can hold the display text for State.
             myDataSet.Tables[sView].Columns.Add(ColSTATUS, System.Type.GetType("System.String"));
 
