@@ -181,10 +181,10 @@ namespace SelbeNo
         {
             byte Byte4 = 0;
 
-            Byte1 = (byte)(BASE64_TABLE.IndexOf(iByte1.ToString()));
-            Byte2 = (byte)(BASE64_TABLE.IndexOf(iByte2.ToString()));
-            Byte3 = (byte)(BASE64_TABLE.IndexOf(iByte3.ToString()));
-            Byte4 = (byte)(BASE64_TABLE.IndexOf(iByte4.ToString()));
+            Byte1 = (byte)(BASE64_TABLE.IndexOf((char)iByte1));
+            Byte2 = (byte)(BASE64_TABLE.IndexOf((char)iByte2));
+            Byte3 = (byte)(BASE64_TABLE.IndexOf((char)iByte3));
+            Byte4 = (byte)(BASE64_TABLE.IndexOf((char)iByte4));
             if (Byte3 == 64)
             {
                 Byte3 = 0;
@@ -536,7 +536,7 @@ namespace SelbeNo
             {
                 try
                 {
-                    tmpReturn = this.DoPost(BO, XMLParameters, XMLIn);
+                    tmpReturn = this.DoPost(this.sBO, this.sXML, XMLIn);
                 }
                 finally
                 { Finished = true; }
@@ -609,7 +609,7 @@ namespace SelbeNo
             this.sLoginDetails = this.sLoginDetails + "<LoginXmlIn>" + this.LogonXMLIn() + "</LoginXmlIn>";
             this.sLoginDetails = this.sLoginDetails + "</LoginDetails>";
 
-            ReturnString = this.DoQueuedPost(BO, XMLParameters, XMLIn);
+            ReturnString = this.DoQueuedPost(this.sBO, this.sXML, XMLIn);
             this.CheckDemo(this.sBO, ReturnString);
             if (GlobalInfo.StoreHistory && (GlobalInfo.HistoryLog != null))
             {
@@ -1127,8 +1127,8 @@ namespace SelbeNo
                                 this.sErrorType = "SoapException: ";
                                 this.sErrorLong = this.sErrorLong + SoapError.Message;
                                 sw.WriteLine(SoapError.StackTrace.ToString());
-                                sw.WriteLine(SoapError.Detail.ToString());
-                                sw.WriteLine(SoapError.Actor.ToString());
+                                sw.WriteLine(SoapError.Detail);
+                                sw.WriteLine(SoapError.Actor);
                                 break;
 
                             case "System.Reflection.TargetInvocationException":
