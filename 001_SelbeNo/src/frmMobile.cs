@@ -81,6 +81,8 @@ namespace SelbeNo
             if (showCurrent)
             {
                 tbCurrentQty.Text = string.Empty;
+                static_tbStock_LostFocus_lastWhse = string.Empty;
+                static_tbStock_LostFocus_lastStk = string.Empty;
             }
             ClearTB(tbQuantity, "1", cChain.CommonParameters.DefaultQty == gclsInfo.eDefaultQty.One);
             tbBin.Clear();
