@@ -121,7 +121,7 @@ namespace SelbeNo
         public bool StartLookup(string BO)
         {
             CloseLookup();
-            dr = gmdlUtility.ExecuteReaderLocked(cmd, "SELECT * FROM Lists WHERE ID='" + SqlText(BO) + "'");
+            dr = gmdlUtility.ExecuteReaderLocked(cmd, "SELECT * FROM " + this.TableName + " WHERE BO='" + SqlText(BO) + "'");
             bActive = true;
             bEOF = !dr.Read();
             if (bEOF)
