@@ -55,7 +55,7 @@ namespace SelbeNo
                     DeleteCmd.Parameters.Add(p);
 
                     SelectCmd = db.Connection.CreateCommand();
-                    SelectCmd.CommandText = "SELECT DISTINCT Entry, Severity, Message FROM Log WHERE Entry >= @Entry ORDER BY Entry";
+                    SelectCmd.CommandText = "SELECT Entry, Severity, Message FROM Log WHERE Entry >= @Entry ORDER BY Entry";
                     SelectCmd.Parameters.Add(p);
 
                     // Setup Insert statement
@@ -85,11 +85,14 @@ namespace SelbeNo
             if (db.Connection.State != ConnectionState.Open)
                 return;
 
-            string sSQL = "CREATE TABLE IF NOT EXISTS Log (Entry datetime, Severity INT, Message TEXT)";
+            if (db.TableExists("Log"))
+                return;
+
+            string sSQL = "CREATE TABLE Log (Entry datetime, Severity INT, Message TEXT)";
             db.Command.CommandText = sSQL;
             gmdlUtility.ExecuteNonQueryLocked(db.Command, sSQL);
 
-            gmdlUtility.ExecuteNonQueryLocked(db.Command, "CREATE INDEX IF NOT EXISTS IdxEntry ON Log (Entry)");
+            gmdlUtility.ExecuteNonQueryLocked(db.Command, "CREATE INDEX IdxEntry ON Log (Entry)");
 
         }
 
