@@ -457,8 +457,8 @@ namespace SelbeNo
 		}
 		/// <summary>
 		/// Only Alternate and Other have conversions; any other unit leaves the value as it is. The
-		/// second switch converts the original Value and not Result, so when both ends are
-		/// non-stocking units the conversion from FromUOM is replaced, not chained.
+		/// second switch converts Result, so when both ends are non-stocking units the two
+		/// conversions are chained.
 		/// </summary>
 		public decimal ConvertUOM(decimal Value, gclsInfo.eUOM FromUOM, gclsInfo.eUOM ToUOM)
 		{
@@ -475,10 +475,10 @@ namespace SelbeNo
 			switch(ToUOM)
 			{
 				case gclsInfo.eUOM.Alternate:
-					Result = ConvertAUOM(Value, true);
+					Result = ConvertAUOM(Result, true);
 					break;
 				case gclsInfo.eUOM.Other:
-					Result = ConvertOUOM(Value, true);
+					Result = ConvertOUOM(Result, true);
 					break;
 			}
 			return Result;
@@ -515,19 +515,19 @@ namespace SelbeNo
 			{
 				Result = ConvertOUOM(Value);
 			}
-			// The target step starts again from Value, so a result from the FromUOM step is
-			// overwritten whenever TOUOM is an alternate or other unit.
+			// The target step starts from the result of the FromUOM step, so the two
+			// conversions are chained.
 			if(TOUOM == sUOM)
 			{
 				;
 			}
 			else if(TOUOM == sAUOM)
 			{
-				Result = ConvertAUOM(Value, true);
+				Result = ConvertAUOM(Result, true);
 			}
 			else if(TOUOM == sOUOM)
 			{
-				Result = ConvertOUOM(Value, true);
+				Result = ConvertOUOM(Result, true);
 			}
 			return Result;
 		}
@@ -716,25 +716,34 @@ namespace SelbeNo
         {
             if (stockTextBox != null)
             {
+                string sStockCode = stockTextBox.Text.Trim();
+                bool bFound = SelbeNo.GlobalInfo.StockLookup.Lookup(sStockCode);
                 // if stock not found in cache, try to retrieve from server
                 new System.Threading.Thread(
                     delegate()
                     {
                         try
                         {
-                            string sStockCode = stockTextBox.Text.Trim();
-                            bool bFound = SelbeNo.GlobalInfo.StockLookup.Lookup(sStockCode);
                             if (!bFound && (SelbeNo.GlobalInfo.Info.StockTable == gclsInfo.eStockTable.Query))
                             {
                                 bFound = gmdlStockCodes.RetrieveOneCode(sStockCode);
                                 if (bFound)
                                 {
-                                    // When the retrieved code was entered as a scan code, the
-                                    // lookup switches to the real stock code it resolved to.
-                                    if (SelbeNo.GlobalInfo.Codes.ScanCode == sStockCode)
-                                        sStockCode = SelbeNo.GlobalInfo.Codes.StockCode;
-                                    SelbeNo.GlobalInfo.StockLookup.Lookup(sStockCode);
-                                    SelbeNo.gclsStockCodes.update d = new SelbeNo.gclsStockCodes.update(stockTextBox.UpdateSecondary);
+                                    SelbeNo.gclsStockCodes.update d = delegate()
+                                    {
+                                        try
+                                        {
+                                            // When the retrieved code was entered as a scan code, the
+                                            // lookup switches to the real stock code it resolved to.
+                                            if (SelbeNo.GlobalInfo.Codes.ScanCode == sStockCode)
+                                                sStockCode = SelbeNo.GlobalInfo.Codes.StockCode;
+                                            SelbeNo.GlobalInfo.StockLookup.Lookup(sStockCode);
+                                            stockTextBox.UpdateSecondary();
+                                        }
+                                        catch
+                                        {
+                                        }
+                                    };
                                     stockTextBox.BeginInvoke(d);
                                 }
                             }
@@ -980,7 +989,7 @@ namespace SelbeNo
 		/// Creates the table on first run. Otherwise it adds any missing columns one at a time and
 		/// fills existing rows with defaults, so tables from older layouts can still be read by
 		/// ReadValues and written by the insert. The insert is prepared only after the layout is
-		/// complete, because its VALUES list must match the column order.
+		/// complete, because it names every column.
 		/// </summary>
 		public gclsStockCodes(gclsDatabase dbClass)
 		{
@@ -1080,8 +1089,8 @@ namespace SelbeNo
 		private bool bShowLongDesc;
 		public void CreateTable()
 		{
-			// The column order must match the VALUES order in SetupInsertCmd, because the insert
-			// names no columns.
+			// The insert in SetupInsertCmd names its columns, so the column order here does not
+			// need to match it.
 			string sql = "CREATE TABLE StockCodes (StockCode nvarchar (30) NOT NULL, Description nvarchar (50), LotFlag int, SerialFlag int, UOM nvarchar (10), AUOM nvarchar (10), OUOM nvarchar (10), AUOMQuantity numeric(18,6), OUOMQuantity numeric(18,6), ScanQuantity int, Inspection int, AUOMMultiply bit, OUOMMultiply bit, LongDesc nvarchar (100), MUOM nvarchar (10), MUOMQuantity numeric(18,6), MUOMMultiply bit, CtnQuantity int, PltQuantity int, ECC int, LPRequired int, WarehouseToUse nvarchar (10), Decimals int, LPStdQty int)";
 			gmdlUtility.ExecuteNonQueryLocked(cmd, sql);
 			sql = "CREATE UNIQUE INDEX idx_StockCode ON StockCodes (StockCode)";
@@ -1104,7 +1113,7 @@ namespace SelbeNo
 		
 		/// <summary>
 		/// The parameters are looked up by name, so the order they are added in does not matter.
-		/// The VALUES list still follows the table's column order. Returns false when preparing
+		/// The VALUES list follows the named column list. Returns false when preparing
 		/// fails, and Add cannot then be used.
 		/// </summary>
 		public bool SetupInsertCmd()
@@ -1114,7 +1123,7 @@ namespace SelbeNo
 			{
 				insertCmd = db.Connection.CreateCommand();
 				insertCmd.CommandText =
-					"INSERT INTO StockCodes VALUES "
+					"INSERT INTO StockCodes (StockCode, Description, LotFlag, SerialFlag, UOM, AUOM, OUOM, AUOMQuantity, OUOMQuantity, ScanQuantity, Inspection, AUOMMultiply, OUOMMultiply, LongDesc, MUOM, MUOMQuantity, MUOMMultiply, CtnQuantity, PltQuantity, ECC, LPRequired, WarehouseToUse, Decimals, LPStdQty) VALUES "
 					+ "(@StockCode, "
 					+ "@Description, "
 					+ "@LotFlag, "
