@@ -345,6 +345,7 @@ namespace SelbeNo
             int i = 0;
             Brush ib = new SolidBrush(AltForeColor);
             Brush ab = new SolidBrush(AltBackColor);
+            Brush abAlt = ab;
             try
             {
                 Rectangle rIndented = new Rectangle(bounds.Location.X + AltIndent, bounds.Location.Y, bounds.Size.Width - AltIndent, bounds.Size.Height);
@@ -367,8 +368,8 @@ namespace SelbeNo
                 }
                 else
                 {
-                    // The brushes passed in by the grid, and those assigned from them, are
-                    // disposed in finally along with the brushes created here.
+                    // The brushes passed in by the grid stay with the grid; only the brushes
+                    // created here are disposed in finally.
                     ab = backBrush;
                     if (drv.DataView.Table.Columns.Contains("CountedFlag"))
                     {
@@ -385,7 +386,11 @@ namespace SelbeNo
             }
             finally
             {
-                ab.Dispose();
+                abAlt.Dispose();
+                if (ab != backBrush && ab != abAlt)
+                {
+                    ab.Dispose();
+                }
                 ib.Dispose();
             }
         }
