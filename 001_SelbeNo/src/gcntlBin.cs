@@ -315,6 +315,8 @@ namespace SelbeNo
 
 		private void bin_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
+			if (e.Button == MouseButtons.None)
+				return;
 			// The move is relative to the grab point and clamped between 1 and iYMax.
 			this.Top = this.Top + (e.Y - iY);
 			if (this.Top < 1)
