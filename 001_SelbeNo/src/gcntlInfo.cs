@@ -194,7 +194,7 @@ namespace SelbeNo
 
             // With no rows the panel stays hidden, and a notice reading "No " plus the message
             // appears only when emptyNotice is true.
-            if (((DataTable)dgInfo.DataSource).Rows.Count == 0)
+            if (dgInfo.DataSource == null || ((DataTable)dgInfo.DataSource).Rows.Count == 0)
             {
                 if (emptyNotice)
                 {
