@@ -114,7 +114,7 @@ namespace SelbeNo
             set { alternateLineChanged = true; alternateLine = value; }
         }
 
-        public eInfoType Type { set { myType = value; } }
+        public eInfoType Type { set { if (myType != value) { lineChanged = true; } myType = value; } }
         public void Clear()
         {
             // Saves the current widths before the data is dropped, so they come back on the next
@@ -143,9 +143,9 @@ namespace SelbeNo
         }
         public new void Show(string Message)
         {
-            // Refreshes only when Line or AlternateLine was assigned since the last refresh, so
-            // repeated calls for the same line skip the reload; assigning the same value still
-            // counts as a change.
+            // Refreshes only when Line or AlternateLine was assigned, or Type changed, since the
+            // last refresh, so repeated calls for the same line skip the reload; assigning the
+            // same line still counts as a change.
             if (!this.alternateLineChanged && !this.lineChanged) { return; }
             // Both flags are cleared before loading, so a failure further down leaves the panel
             // treated as current until a line is set again.
