@@ -251,6 +251,10 @@ namespace SelbeNo
         /// </summary>
         void gcntlMsg_MouseMove(object sender, MouseEventArgs e)
         {
+    		if (e.Button == MouseButtons.None)
+            {
+                return;
+            }
     		//* Move vertically
     		Top += e.Y - iY;
     		if (Top < 1)
