@@ -475,6 +475,9 @@ namespace SelbeNo
                 case gfrmQuery.eQueryType.Custom5:
                     keyType = SetCustomKey(4, ref sInfo);
                     break;
+                case gfrmQuery.eQueryType.Custom6:
+                    keyType = SetCustomKey(5, ref sInfo);
+                    break;
             }
 
             // Numeric keys are parsed and then passed to the per-type validators. These can
@@ -723,9 +726,9 @@ namespace SelbeNo
 
             AskQuery.XSL = XSL;
             AskQuery.IncludeCustomForms = true;
-            // Types with no case here, such as Customer, Custom6, None or BinBuckets handled
-            // elsewhere, leave xmlIn null. In live mode the Post call below then reads XMLString
-            // from that null.
+            // Types with no case here, such as Customer, None or BinBuckets handled
+            // elsewhere, leave xmlIn null. In live mode nothing is then posted and the error
+            // path below is taken.
             switch (lclQueryType)
             {
                 case gfrmQuery.eQueryType.StockCode:
@@ -846,6 +849,10 @@ namespace SelbeNo
                     sQueryType = "Custom";
                     xmlIn = SetCustomXML(4);
                     break;
+                case gfrmQuery.eQueryType.Custom6:
+                    sQueryType = "Custom";
+                    xmlIn = SetCustomXML(5);
+                    break;
             }
 
             gclsXML xmlParm = new gclsXML("Parameters");
@@ -864,7 +871,7 @@ namespace SelbeNo
                 qFile = gmdlMain.SystemDir + sQueryType + ".html";
                 sXMLOut = "<Dummy/>"; 
             }
-            else
+            else if (xmlIn != null)
             {
                 sXMLOut = GlobalInfo.SYSPRO.Post("EDIQRY", xmlParm.XMLString, xmlIn.XMLString);
             }
@@ -949,7 +956,7 @@ namespace SelbeNo
 
         /// <summary>
         /// Deletes every .html file in the system folder, not only those from this control. In demo
-        /// mode, where the result pages are read from that folder, this includes those pages.
+        /// mode, where the result pages are read from that folder, nothing is deleted.
         /// Deletion errors are ignored.
         /// </summary>
         internal void ResetForm()
@@ -958,6 +965,7 @@ namespace SelbeNo
             this.wbResults.Hide();
 
             //@Aug-8 Delete temp html files
+            if (GlobalInfo.gblDemo != GlobalInfo.Demo.Yes)
             try
             {
                 string[] filters = System.IO.Directory.GetFileSystemEntries(gmdlMain.SystemDir, "*.html");
@@ -1299,13 +1307,12 @@ namespace SelbeNo
                     GlobalInfo.SYSPRO.Logoff();
                     e.Cancel = true;
                     break;
-                // On success the script's XML output is saved as "vbq.html" and shown. The query
-                // type is kept, so the block below also reruns the current query with sSearch.
+                // On success the script's XML output is saved as "vbq.html" and shown. No query
+                // is rerun afterwards.
                 case "vbq":
                     if (PerformVBS(sSearch))
                     {
                         qFile = gmdlSave.SaveToFile(Post.XMLOut, "vbq", "html");
-                        newQueryType = lclQueryType;
                         ShowResults();
                     }
                     GlobalInfo.SYSPRO.Logoff();
