@@ -306,6 +306,8 @@ namespace SelbeNo
 
 		private void serial_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
+			if (e.Button == MouseButtons.None)
+				return;
 			// e.Y is relative to the panel, which has already moved, so each move shifts Top by
 			// how far the pointer has drifted from the grab point.
 			this.Top = this.Top + (e.Y - iY);
