@@ -269,7 +269,7 @@ namespace SelbeNo
 						if (iLocate == Rows && !bStartAtZero)
 						{
 							iLocate = 0;
-							iLastRowToCheck = dgDetails.CurrentRowIndex;
+							iLastRowToCheck = dgDetails.CurrentRowIndex + 1;
 						}
 					}
 				}
