@@ -194,7 +194,8 @@ namespace SelbeNo
                     FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
                     // The stream is closed right after the bitmap is built; a file that fails to
                     // open or decode is skipped silently.
-                    frmImage = new Bitmap(fs);
+                    using (Bitmap loaded = new Bitmap(fs))
+                        frmImage = new Bitmap(loaded);
                     fs.Close();
                     ImageStore img = new ImageStore(Path.GetFileName(filename), frmImage);
                     lstImages.Items.Add(img);
@@ -335,9 +336,14 @@ namespace SelbeNo
         	this.AddImage.Click += new System.EventHandler(this.AddImage_Click);
         	this.DelImage.Click += new System.EventHandler(this.DelImage_Click);
         	this.lstImages.SelectedIndexChanged += new System.EventHandler(this.lstImages_SelectedIndexChanged);
-            // Subscribes to a static event with no matching removal shown, so the handler stays
-            // attached after the form closes.
+            // Subscribes to a static event; the handler is removed when the form is disposed.
             System.Windows.Forms.Imaging.PictureTaken += PictureTaken;
+            this.Disposed += new System.EventHandler(this.gfrmImages_Disposed);
+        }
+
+        private void gfrmImages_Disposed(System.Object sender, System.EventArgs e)
+        {
+            System.Windows.Forms.Imaging.PictureTaken -= PictureTaken;
         }
 
         /// <summary>
