@@ -1072,11 +1072,13 @@ namespace SelbeNo
                 }
 
                 bool foundLook = false;
+                string matchedCode = string.Empty;
                 do
                 {
                     foundLook = GlobalInfo.Items.LookUp(GlobalInfo.Codes.StockCode);
                     if (foundLook)
                     {
+                        matchedCode = GlobalInfo.Codes.StockCode;
                         gmdlUtility.WriteLog("LookupStockInItems Items.LookUp found: " + GlobalInfo.Codes.ScanCode);
                     }
                     else
@@ -1085,8 +1087,8 @@ namespace SelbeNo
                     }
 
                     // The cursor is advanced even after a match, so the matching stock code has to
-                    // be read before NextMatch moves past it. After the loop, the code read is
-                    // whatever the cursor now points to.
+                    // be read before NextMatch moves past it. After the loop, the saved code is
+                    // used rather than whatever the cursor now points to.
                     GlobalInfo.Codes.NextMatch();
                 }
                 while (!foundLook && !GlobalInfo.Codes.EOF);
@@ -1094,7 +1096,7 @@ namespace SelbeNo
                 GlobalInfo.Codes.CloseLookup();
                 if (foundLook)
                 {
-                    NewCode = GlobalInfo.Codes.StockCode;
+                    NewCode = matchedCode;
                     gmdlUtility.WriteLog("LookupStockInItems NewCode =  " + GlobalInfo.Codes.ScanCode);
                     return true;
                 }
