@@ -30,7 +30,7 @@ namespace SelbeNo
 
 
         /// <summary>
-        /// Keeps the user name and old password for the layout code, so they must be set before
+        /// Keeps the user name and old password for use by the form, so they must be set before
         /// InitializeComponent runs.
         /// </summary>
         public gfrmPasswordUpdate(string userName, string oldPassword)
@@ -86,7 +86,7 @@ namespace SelbeNo
             this.lblOldPwd.Name = "lblOldPwd";
             this.lblOldPwd.Size = new System.Drawing.Size(234, 52);
             this.lblOldPwd.TabIndex = 1;
-            this.lblOldPwd.Text = OldPassword;
+            this.lblOldPwd.Text = GlobalInfo.Translation.Translate("Old Password") + ":";
             this.lblOldPwd.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
             // tbOldPwd
@@ -94,7 +94,7 @@ namespace SelbeNo
             this.tbOldPwd.Name = "tbOldPwd";
             this.tbOldPwd.Size = new System.Drawing.Size(181, 20);
             this.tbOldPwd.TabIndex = 2;
-            this.tbOldPwd.Text = "tbOldPwd";
+            this.tbOldPwd.Text = string.Empty;
             // 
             // lblNewPwd1
             // 
@@ -109,7 +109,7 @@ namespace SelbeNo
             this.tbNewPwd1.Name = "tbNewPwd1";
             this.tbNewPwd1.Size = new System.Drawing.Size(181, 20);
             this.tbNewPwd1.TabIndex = 2;
-            this.tbNewPwd1.Text = "tbNewPwd1";
+            this.tbNewPwd1.Text = string.Empty;
             // 
             // lblNewPwd2
             // 
@@ -125,7 +125,7 @@ namespace SelbeNo
             this.tbNewPwd2.Name = "tbNewPwd2";
             this.tbNewPwd2.Size = new System.Drawing.Size(181, 20);
             this.tbNewPwd2.TabIndex = 2;
-            this.tbNewPwd2.Text = "tbNewPwd2";
+            this.tbNewPwd2.Text = string.Empty;
 
             // 
             // btnAccept
@@ -135,7 +135,7 @@ namespace SelbeNo
             this.btnAccept.Size = System.Drawing.Scaling.Scaled(new System.Drawing.Size(100, 24));
             this.btnAccept.TabIndex = 1;
             this.btnAccept.Text = GlobalInfo.Translation.Translate(R.gcAccept);
-            this.btnAccept.Enabled = false;
+            this.btnAccept.Enabled = true;
             this.btnAccept.Click += new System.EventHandler(this.btnAccept_Click);
             // 
             // btnCancel
@@ -198,10 +198,16 @@ namespace SelbeNo
         }
 
         /// <summary>
-        /// Only the first new-password box is returned, and the second box is never compared here.
+        /// The first new-password box is returned once the old password and both new boxes match.
         /// </summary>
         private void btnAccept_Click(object sender, System.EventArgs e)
         {
+            if (tbOldPwd.Text != OldPassword || tbNewPwd1.Text != tbNewPwd2.Text)
+            {
+                this.DialogResult = DialogResult.None;
+                MessageBox.Show(GlobalInfo.Translation.Translate("Password Update"));
+                return;
+            }
             NewPassword = tbNewPwd1.Text;
             Cancelled = false;
             this.Close();
