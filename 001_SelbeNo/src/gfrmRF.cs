@@ -244,6 +244,12 @@ namespace SelbeNo
                 Dictionary<string, string> dict = gmdlScan.ParseScan(ss);
                 if (dict.Count > 0)
                 {
+                    // WCF is applied before the URL, so CheckURL adds the suffix for the service
+                    // type given in the same scan.
+                    if (dict.ContainsKey("WCF"))
+                    {
+                        UpdateFromScan(eCurrentField.WCF, dict["WCF"].ToString());
+                    }
                     if (dict.ContainsKey("WS"))
                     {
                         UpdateFromScan(eCurrentField.URL, dict["WS"].ToString());
@@ -273,12 +279,6 @@ namespace SelbeNo
                     if (dict.ContainsKey("E"))
                     {
                         UpdateFromScan(eCurrentField.Embedded, dict["E"].ToString());
-                    }
-                    // WCF is applied after the URL, so a WCF value in the same scan does not
-                    // change the suffix CheckURL has just added.
-                    if (dict.ContainsKey("WCF"))
-                    {
-                        UpdateFromScan(eCurrentField.WCF, dict["WCF"].ToString());
                     }
                 }
                 else
@@ -377,9 +377,9 @@ namespace SelbeNo
                 Suffix = WCFDefault;
             }
 
-            // Only text that does not already start with "http:" (any case) gets the scheme and
-            // suffix added. Empty text is left alone here.
-            if ((!url.StartsWith("HTTP:", StringComparison.CurrentCultureIgnoreCase)) && (url.Length > 0))
+            // Only text that does not already start with "http:" or "https:" (any case) gets the
+            // scheme and suffix added. Empty text is left alone here.
+            if ((!url.StartsWith("HTTP:", StringComparison.CurrentCultureIgnoreCase)) && (!url.StartsWith("HTTPS:", StringComparison.CurrentCultureIgnoreCase)) && (url.Length > 0))
             {
                 url = "http://" + url + "/" + ((Suffix.Length > 0) ? Suffix + "/" : "");
             }
