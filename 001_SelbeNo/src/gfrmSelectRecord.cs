@@ -300,9 +300,9 @@ namespace SelbeNo
                 EnableButtons(false);
                 if (OnAccept != null)
                 {
-                    // Row is the grid index used directly on the DataTable, so it matches only
-                    // while the grid shows rows in table order.
-                    OnAccept(drSource.Rows[Row], Column);
+                    // Row is the grid index, so it is looked up through the bound view, which
+                    // follows the grid's current sort order.
+                    OnAccept(drSource.DefaultView[Row].Row, Column);
                 }
                 Window.SaveColumnWidths(dgItems.TableStyles[0], Name + GlobalInfo.gblSystem);
                 EnableButtons(true);
@@ -313,6 +313,8 @@ namespace SelbeNo
             catch (System.Exception er)
             {
                 string sMsg = er.Message;
+                EnableButtons(true);
+                MessageBox.Show(sMsg);
             }
         }
         #endregion
