@@ -193,6 +193,7 @@ namespace SelbeNo
             // Both buttons start at the same point, so Reset Forms is placed under Reset Grids
             // after centring.
             bntResetForms.Top = Window.Below(bntResetGrids);
+            PanelEntry.Height = bntResetForms.Bottom;
         }
         #endregion
         #region Form/Control Events
@@ -202,6 +203,7 @@ namespace SelbeNo
             // bActive is set only after the chain exists, so resizes before the first activation
             // are ignored.
             bActive = true;
+            ResizeForm();
             // This records which form owns the chain events; the chain handlers below act only
             // when this name matches.
             gmdlMain.CurrentForm = this.Name;
