@@ -109,7 +109,7 @@ namespace SelbeNo
             // Only the text before any opening parenthesis is parsed as a date, so a trailing note
             // in brackets such as "(build 3)" is dropped rather than breaking Convert.ToDateTime.
             l_parts = "October 29, 2025".Split('(');
-            var dt = System.Convert.ToDateTime(l_parts[0]);
+            var dt = System.Convert.ToDateTime(l_parts[0], System.Globalization.CultureInfo.InvariantCulture);
             // The label reads "Program ( MM/dd/yyyy )", replacing the when-updated suffix that
             // SetupOne wrote a line earlier.
             l_message = l_message + dt.ToString("MM/dd/yyyy") + " )";
