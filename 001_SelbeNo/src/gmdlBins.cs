@@ -60,6 +60,7 @@ namespace SelbeNo
 						{
 							// An import exception is shown but does not stop the loop; AtEnd was
 							// already set true at the start of ImportBins, so paging ends.
+							ErrMsg = err.Message;
 							Window.mBox(err.Message);
 						}
 				}
