@@ -74,6 +74,7 @@ namespace SelbeNo {
                 }
 
             } catch (Exception Ex) {
+                ErrMsg = Ex.Message;
                 Window.mBox(Ex.Message);
             } finally {
                 if (bIsOpen)   GlobalInfo.Codes.SetTransactionOn(false);
@@ -84,10 +85,11 @@ namespace SelbeNo {
             // run is fully retried rather than treated as current.
             if (String.IsNullOrEmpty(ErrMsg)){
                 GlobalInfo.Info.Updated("ScanCodes");      // Update that we did update
+                Success = true;
             } else {
                 Window.mBoxError(ErrMsg);
             }
-            // Success is never set to true on any path shown, so callers always receive false.
+            // Success is true only when every block was retrieved and imported without error.
             return Success;
         }
 
@@ -110,6 +112,7 @@ namespace SelbeNo {
                     doc.Load(new StringReader(XMLReturn));
                 } catch (Exception Ex) {
                     gmdlUtility.WriteDebug("ImportScanCodes", Ex.Message);  // Log This One
+                    ErrMsg = "Import Scan Code Error: " + Ex.Message;
                     Window.mBoxError("Import Scan Code Error: " + Ex.Message);
                     return false;
                 }
@@ -135,6 +138,7 @@ namespace SelbeNo {
                                     if (GlobalInfo.Codes.DropTable()) {
                                         GlobalInfo.Codes.CreateTable();
                                     } else {
+                                        ErrMsg = "Unable to drop Scan Code table";
                                         MessageBox.Show("Unable to drop Scan Code table", "Scan Code Import", 
                                                                 MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                         return false;
