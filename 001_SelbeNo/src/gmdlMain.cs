@@ -1711,6 +1711,7 @@ namespace SelbeNo
             gclsProcess.EnumWindowsCallback callback = new gclsProcess.EnumWindowsCallback(CheckHwnd);
             IntPtr callbackPointer = Marshal.GetFunctionPointerForDelegate(callback);
             gclsProcess.EnumWindows(callbackPointer, 0);
+            GC.KeepAlive(callback);
         }
 
         private static int CheckHwnd(int hWnd, int lParam)
@@ -2232,8 +2233,9 @@ namespace SelbeNo
                         break;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Result = ex;
             }
 
             if (Result != null)
