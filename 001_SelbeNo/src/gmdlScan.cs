@@ -251,9 +251,8 @@ namespace SelbeNo
             {
                 if (Code.Length > GlobalInfo.Info.TareCodeLen)
                 {
-                    // This skips one character more than the pack branch does, so the character
-                    // right after the tare prefix is not part of the number.
-                    Pack = Convert.ToInt32(Code.Substring(GlobalInfo.Info.TareCodeLen + 1));
+                    // As in the pack branch, the number is the text right after the tare prefix.
+                    Pack = Convert.ToInt32(Code.Substring(GlobalInfo.Info.TareCodeLen));
                 }
 
                 if (Pack == 0)
