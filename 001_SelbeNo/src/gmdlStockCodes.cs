@@ -134,9 +134,11 @@ namespace SelbeNo
                         }
                         catch (Exception ex)
                         {
-                            // An exception from one batch is shown, but the loop goes on and
-                            // requests the next batch from the current StartAfter.
+                            // An exception from one batch is shown and ends the loop with an
+                            // error, so the update date is not saved.
                             Window.mBox(ex.Message);
+                            ErrMsg = ex.Message;
+                            AtEnd = true;
                         }
                     }
                 }
@@ -213,8 +215,9 @@ namespace SelbeNo
             catch (Exception ex)
             {
                 gmdlUtility.WriteDebug("ImportCodes",ex.Message);
-                // A parse failure returns false without setting ErrMsg. UpdateStockCodes will then
-                // still treat the run as successful.
+                // A parse failure sets ErrMsg and returns false, so UpdateStockCodes treats the
+                // run as failed.
+                ErrMsg = "Invalid Information Returned";
                 return false;
             }
 
