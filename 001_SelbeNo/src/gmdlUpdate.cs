@@ -430,7 +430,7 @@ namespace SelbeNo
                     {
                         bFile.Close();
                         bFile = null;
-                        if (KillRemote)
+                        if (KillRemote && recvnum != 0)
                         {
                             KillRemoteFile(RemoteFile);
                         }
@@ -440,6 +440,12 @@ namespace SelbeNo
                             Decompress(TempFile);
                         }
                     }
+                }
+
+                if (bFile != null)
+                {
+                    bFile.Close();
+                    bFile = null;
                 }
 
                 GlobalInfo.SYSPRO.StayConnected = false;
@@ -454,6 +460,11 @@ namespace SelbeNo
             }
             catch (Exception ex)
             {
+                if (bFile != null)
+                {
+                    bFile.Close();
+                    bFile = null;
+                }
                 return gmdlUtility.HandleFileAccessError(ex);
             }
 
