@@ -53,7 +53,7 @@ namespace SelbeNo {
         [System.Runtime.InteropServices.DllImportAttribute("coredll.dll")]
         public static extern bool SystemParametersInfo(uint uiAction, uint uiParam, System.Text.StringBuilder pvParam, uint fWinIni);
 
-        [System.Runtime.InteropServices.DllImportAttribute("coredll.dll")]
+        [System.Runtime.InteropServices.DllImportAttribute("coredll.dll", SetLastError = true)]
         public static extern bool KernelIoControl(
             Int32 dwIoControlCode,
             IntPtr lpInBuf,
@@ -388,8 +388,8 @@ namespace SelbeNo {
                            IOCTL_HAL_GET_DEVICEID, IntPtr.Zero, 0,
                                          outBuffer, cb, ref bytesReturned);
                 if (ret == false) {
-                    // The extern for KernelIoControl is not declared with SetLastError, so this
-                    // value depends on what the runtime last recorded.
+                    // The extern for KernelIoControl is declared with SetLastError, so this
+                    // value is the error recorded by the call above.
                     Int32 error = System.Runtime.InteropServices.Marshal.GetLastWin32Error();
 
                     switch (error) {
