@@ -167,7 +167,7 @@ namespace SelbeNo
             string tmpString = UpdateString.Trim();
             if (tmpString.Length > 0)
             {
-                if (!tmpString.StartsWith("HTTP:", StringComparison.CurrentCultureIgnoreCase))
+                if (!tmpString.StartsWith("HTTP:", StringComparison.CurrentCultureIgnoreCase) && !tmpString.StartsWith("HTTPS:", StringComparison.CurrentCultureIgnoreCase))
                 {
                     tmpString = "http://" + tmpString + "/" + (sDefault.Length > 0 ? sDefault + "/" : string.Empty);
                 }
