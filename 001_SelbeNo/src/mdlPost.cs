@@ -991,9 +991,10 @@ namespace SelbeNo
       string Err = string.Empty;
 
       // Err records which step was running so a logged exception names the step. After a caught
-      // exception the code still tries to parse sXMLOut, which may hold the previous call's reply.
+      // exception the reply is parsed only when this call already received one.
       try
       {
+        sXMLOut = string.Empty;
         Err = "Write XML In:";
         using (StreamWriter o = new StreamWriter(gmdlMain.SystemDir + BO + "-In.xml"))
         {
@@ -1037,6 +1038,17 @@ namespace SelbeNo
       catch (Exception ex)
       {
         gmdlUtility.WriteLog("Post Error " + Err + ex.Message);
+        // With no reply the error is shown and nothing is parsed, as for an empty reply.
+        if (string.IsNullOrEmpty(sXMLOut))
+        {
+          if (ShowingMessage)
+          {
+            GlobalInfo.gblMessage.HideMessage();
+            ShowingMessage = false;
+          }
+          Window.mBoxError(ex.Message, "Posting Error");
+          return false;
+        }
       }
 
       // XMLDoc is replaced on every call, so GetTag, XMLReturn and the journal check always read
@@ -1817,7 +1829,8 @@ namespace SelbeNo
       xmlXML.AddTag("Pieces");
       xmlXML.AddTag("PasswordForLedgerCode");
       xmlXML.AddTag("Notation", Notation);
-      AddSerials(xmlXML, Quantity);
+      if (!GlobalInfo.Info.GIT)
+        AddSerials(xmlXML, Quantity);
       xmlXML.Close();
       return xmlXML.XMLString;
     }
@@ -2096,7 +2109,6 @@ namespace SelbeNo
       xmlXML.AddIgnoreWarnings(true);
       xmlXML.AddTransactionDate();
       xmlXML.AddTagYN("UncompleteNonMile", (Quantity < 0));
-      xmlXML.AddTag("UncompleteNonMile", "N");
       xmlXML.AddTag("UpdateQtyToMakeWithScrap", "N");
       AddExtrasToParameters(xmlXML);
       xmlXML.Close();
@@ -3781,7 +3793,7 @@ namespace SelbeNo
       if (!string.IsNullOrEmpty(sXMLOut))
       {
         xmlXML.AddLevel("XMLOut");
-        xmlXML.AddCDATA(sXMLIn);
+        xmlXML.AddCDATA(sXMLOut);
         xmlXML.EndLevel();
       }
       xmlXML.Close();
