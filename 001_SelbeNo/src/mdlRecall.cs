@@ -63,9 +63,10 @@ namespace SelbeNo
 
         static public bool Recall(String sID, bool CheckForExport, bool Force, bool Update, bool Clear)
         {
-            // When the ID cannot be split but a current ID exists, the base ID, split and level
-            // code come from the current status instead; otherwise the values left by the previous
-            // call are kept.
+            // When the ID cannot be split but a current ID exists, the base ID and split come from
+            // the current status instead; otherwise the values left by the previous call are kept.
+            // The level code always comes from the current options.
+            chkLevelCode = GlobalInfo.Options.LevelCode;
             if (!GlobalInfo.Status.SplitID(sID, ref chkID, ref chkSplit)
                 && GlobalInfo.Status.ID != null && GlobalInfo.Status.ID.Length > 0)
             {
@@ -545,9 +546,8 @@ namespace SelbeNo
                 if (GlobalInfo.Status.SplitID(IDitem, ref ID, ref Split))
                 {
                     gclsXMLQuery.AddTag("ID", ID);
-                    // For a splittable ID the split sent is the current option value, not the
-                    // split parsed from that item.
-                    gclsXMLQuery.AddTag("Split", GlobalInfo.Options.Split);
+                    // For a splittable ID the split sent is the one parsed from that item.
+                    gclsXMLQuery.AddTag("Split", Split);
                 }
                 else
                 {
