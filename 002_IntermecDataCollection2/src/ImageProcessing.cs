@@ -151,7 +151,7 @@ namespace Intermec.DataCollection2
         #region Constructor/Destructor
         /// <summary>
         /// Copies the template command so later edits never touch the caller's array.
-        /// InputCommandSize must not exceed InputSettingCommand.Length, or CopyTo throws. The
+        /// InputCommandSize must not exceed InputSettingCommand.Length, or the copy throws. The
         /// template must already contain an entry for every ID that will be set, because
         /// UpdateImageConditioningCommand only rewrites existing entries and never inserts new
         /// ones.
@@ -159,7 +159,7 @@ namespace Intermec.DataCollection2
         public ImageConditioning(byte[] InputSettingCommand, int InputCommandSize, Byte InputGID, Byte InputFID)
         {
             ImageSettingCommand = new byte[InputCommandSize];
-            InputSettingCommand.CopyTo(ImageSettingCommand, 0);
+            Array.Copy(InputSettingCommand, ImageSettingCommand, InputCommandSize);
             SettingCommandSize = InputCommandSize;
             GIDData = InputGID;
             FIDData = InputFID;
@@ -189,9 +189,9 @@ namespace Intermec.DataCollection2
                 // Every setter follows the same order: validate, store the field, patch the
                 // buffer, then send it. On a send failure, the fields are re-read from the device
                 // and the buffer is re-patched from them, so the cache and the command go back to
-                // the device state before the exception is raised. SetImageConditioningValue has
-                // already thrown on failure, though, so this recovery branch is reached only if
-                // that earlier throw is removed.
+                // the device state before the exception is raised. SetImageConditioningValue only
+                // records its failure code without throwing, so this recovery branch is reached
+                // on every failed send.
                 if (TestValues((int)value, (int)ContrastEnhancementValue.None, (int)ContrastEnhancementValue.White_text_on_black_background, "ContrastEnhancement"))
                 {
                     this.ConstrastEnhancementData = value;
@@ -850,7 +850,7 @@ namespace Intermec.DataCollection2
             if (bretval == false)
             {
                 // Failed ...
-                ImageConditioningResult = ErrorCode.FAILED_TO_SET_IMAGE_CONDITIONING_COMMAND;
+                LastResultData = ErrorCode.FAILED_TO_SET_IMAGE_CONDITIONING_COMMAND;
             }
             return bretval;
         }
