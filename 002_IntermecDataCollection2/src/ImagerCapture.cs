@@ -879,6 +879,10 @@ namespace Intermec.DataCollection2
 				
 				if (ERes != SUCCESS)
 				{
+					if (CalledDispose)
+					{
+						ReleaseVideoBitmaps();
+					}
 					return;
 				}
 				Int32 i_switchOn = (Int32) MsgType;
@@ -996,6 +1000,46 @@ namespace Intermec.DataCollection2
                 {
                     ex.Message.GetType();
                 }
+			}
+		}
+		/// <summary>
+		/// Runs on the video thread once its read ends during Dispose; clears the PictureBox on
+		/// the UI thread and then releases the frame bitmaps.
+		/// </summary>
+		private void ReleaseVideoBitmaps()
+		{
+			lock (PicLock)
+			{
+				if (CurrentPictureBox != null)
+				{
+					try
+					{
+						FormsCtrl.Invoke(new EventHandler(PictureBoxClear));
+					}
+					catch (Exception ex)
+					{
+						ex.Message.GetType();
+					}
+				}
+				for (Int32 ind = 0; ind < bmp.Length; ind++)
+				{
+					if (bmp[ind] != null)
+					{
+						bmp[ind].Dispose();
+						bmp[ind] = null;
+					}
+				}
+			}
+		}
+		private void PictureBoxClear(System.Object mySender, System.EventArgs myArgs)
+		{
+			try
+			{
+				CurrentPictureBox.Image = null;
+			}
+			catch (Exception ex)
+			{
+				ex.Message.GetType();
 			}
 		}
 
@@ -1809,6 +1853,7 @@ namespace Intermec.DataCollection2
 		{
 			if (disposing & ImageOpenSuccess == true)
 			{
+				CalledDispose = true;
                 try
                 {
                     if (SupportSnapShot)
@@ -1818,13 +1863,6 @@ namespace Intermec.DataCollection2
                         // Turns snapshot notification off (0) before closing, so the native side
                         // stops writing files for this instance.
                         DllImportWrapper.ITCIMAGER_SetAttribute((int)CaptureAttributeID.SNAPSHOT_NOTIFICATION, SetNoStr);
-                        for (Int32 ind = 0; ind < bmp.Length; ind++)
-                        {
-                            if (bmp[ind] != null)
-                            {
-                                bmp[ind].Dispose();
-                            }
-                        }
                     }
                 }
                 catch (Exception ex)
@@ -1845,6 +1883,12 @@ namespace Intermec.DataCollection2
                 catch (Exception ex)
                 {
                     ex.ToString();
+                }
+                // The video thread releases the bitmaps when its read ends; if it has already
+                // ended, they are released here.
+                if (VideoWorkerThread == null || !VideoWorkerThread.IsAlive)
+                {
+                    ReleaseVideoBitmaps();
                 }
                 try
                 {
@@ -1877,6 +1921,8 @@ namespace Intermec.DataCollection2
                 }
 				isVideoRunning = false;
 				numberOfInstance = numberOfInstance - 1;
+				ImageOpenSuccess = false;
+				this._InstanceHandle = 0;
 				// These support flags are static, so disposing one instance clears them for any
 				// other live instance.
 				SupportSnapShotData = false;
