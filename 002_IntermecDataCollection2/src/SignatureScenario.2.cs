@@ -37,6 +37,7 @@ namespace Intermec.DataCollection2
         private int xpoint;
         private int ypoint;
         private Label SignatureDateLabel;
+        private TextBox noteBox = new TextBox();
 
         public SignatureScenario(int tmpSigIndex)
         {
@@ -104,11 +105,11 @@ namespace Intermec.DataCollection2
         {
             myPen.Dispose();
             erase.Dispose();
-            myCancelPic.Dispose();
-            commentIcon.Dispose();
-            myNextPicture.Dispose();
-            myPreviousPicture.Dispose();
-            oriBackgroundImage.Dispose();
+            if (myCancelPic != null) myCancelPic.Dispose();
+            if (commentIcon != null) commentIcon.Dispose();
+            if (myNextPicture != null) myNextPicture.Dispose();
+            if (myPreviousPicture != null) myPreviousPicture.Dispose();
+            if (oriBackgroundImage != null) oriBackgroundImage.Dispose();
             GC.SuppressFinalize(this);
         }
 
@@ -333,7 +334,8 @@ namespace Intermec.DataCollection2
         {
             if (myIxOut.SignatureNoteEnable)
             {
-                mySender.Controls.Add(new TextBox());
+                if (noteBox.IsDisposed) noteBox = new TextBox();
+                if (!mySender.Controls.Contains(noteBox)) mySender.Controls.Add(noteBox);
             }
         }
 
