@@ -386,9 +386,9 @@ namespace SelbeNo
 
                         break;
                     case "Quantity":
-                        // Convert.ToDecimal follows the current culture, so the decimal separator
-                        // in the file must match the device's; non-numeric text throws.
-                        GlobalInfo.Items.Expected = System.Convert.ToDecimal(Node.InnerText);
+                        // Convert.ToDecimal uses the invariant culture, so the file's dot decimal
+                        // separator is read the same on every device; non-numeric text throws.
+                        GlobalInfo.Items.Expected = System.Convert.ToDecimal(Node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 
                         break;
                     case "Lots":

@@ -431,7 +431,7 @@ namespace SelbeNo
                         GlobalInfo.Items.Description = myNode.InnerText;
                         break;
                     case "Quantity":
-                        GlobalInfo.Items.Expected = Convert.ToDecimal(myNode.InnerText);
+                        GlobalInfo.Items.Expected = Convert.ToDecimal(myNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case "UOM":
                         GlobalInfo.Items.UOM = myNode.InnerText;

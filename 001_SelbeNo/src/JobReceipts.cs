@@ -429,9 +429,9 @@ namespace SelbeNo
                         break;
 
                     case "ShipQty":
-                        // Convert.ToDecimal uses the current culture, so the quantity text must
-                        // match the device's decimal separator.
-                        GlobalInfo.Items.Expected = System.Convert.ToDecimal(nodeL1.InnerText);
+                        // Convert.ToDecimal uses the invariant culture, so the file's dot decimal
+                        // separator is read the same on every device.
+                        GlobalInfo.Items.Expected = System.Convert.ToDecimal(nodeL1.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                         break; 
 
                     case "UOM":

@@ -379,7 +379,7 @@ namespace SelbeNo
 						GlobalInfo.Items.Description = childNode.InnerText;
 						break;
 					case "Quantity":
-						GlobalInfo.Items.Expected = Convert.ToDecimal(childNode.InnerText);
+						GlobalInfo.Items.Expected = Convert.ToDecimal(childNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 						break;
 					case "UOM":
 						GlobalInfo.Items.UOM = childNode.InnerText;

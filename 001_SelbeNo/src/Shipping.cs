@@ -617,7 +617,7 @@ namespace SelbeNo
                         GlobalInfo.Items.Description = xItem.InnerText;
                         break;
                     case "ShipQty":
-                        GlobalInfo.Items.Expected = Convert.ToDecimal(xItem.InnerText);
+                        GlobalInfo.Items.Expected = Convert.ToDecimal(xItem.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case "UOM":
                         GlobalInfo.Items.UOM = xItem.InnerText;
@@ -629,7 +629,7 @@ namespace SelbeNo
                         GlobalInfo.Items.Lot = xItem.InnerText;
                         break;
                     case "PackQty":
-                        GlobalInfo.Items.PackQty = Convert.ToDecimal(xItem.InnerText);
+                        GlobalInfo.Items.PackQty = Convert.ToDecimal(xItem.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case "Lots":
                         GlobalInfo.Items.Lots = gclsInfo.eYesNo.Yes;
@@ -671,7 +671,7 @@ namespace SelbeNo
                         GlobalInfo.Items.Kit = LastKit;
                         break;
                     case "QtyPer":
-                        GlobalInfo.Items.QuantityPer = Convert.ToDecimal(xItem.InnerText);
+                        GlobalInfo.Items.QuantityPer = Convert.ToDecimal(xItem.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                         break;
                 }
             }

@@ -87,7 +87,7 @@ namespace SelbeNo {
                                             break;
                                         case "Quantity":
                                             // A non-numeric Quantity throws FormatException here.
-                                            GlobalInfo.Items.Expected = System.Convert.ToDecimal(Item.InnerText);
+                                            GlobalInfo.Items.Expected = System.Convert.ToDecimal(Item.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                                             break;
                                     }
                                 }
