@@ -109,13 +109,13 @@ namespace SelbeNo
             xFields.AddTag("Return", "File");
             xFields.AddTag("Comments", "Yes");
             xFields.AddTag("Kits", "Yes");
-            // A pending shipment from Check overrides the list of orders, so cNew may be null only
-            // when sShipment is set. Otherwise the foreach throws.
+            // A pending shipment from Check overrides the list of orders; a null cNew with no
+            // pending shipment adds no Order tag.
             if (sShipment.Length > 0)
                 xFields.AddTag("Shipment", sShipment);
             else
             {
-                foreach (string sOrder in cNew)
+                foreach (string sOrder in cNew ?? new List<string>())
                 {
                     // In shipment mode or update mode, each entry is sent as a shipment number
                     // rather than as an order.
