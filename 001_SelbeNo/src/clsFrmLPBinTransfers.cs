@@ -43,17 +43,17 @@ namespace SelbeNo
 
 	    private bool PerformChecks()
 	    {
-	        // With an empty list, the plate in tbLP is checked and added here. Because of this,
-	        // PerformActions always has at least one plate to post.
+	        // With an empty list, the plate in tbLP is checked here and added once every check has
+	        // passed. Because of this, PerformActions always has at least one plate to post.
 	        if (lbList.Items.Count == 0)
 	        {
 	            if (!gmdlChecks.CheckLP(tbLP)) return false;
-	            AddToList(tbLP.Text);
 	        }
 
 	        if (!gmdlChecks.CheckDestinationBin(tbBin, AskQuery.Warehouse)) return false;
 	        if (!gmdlChecks.CheckRef(bf)) return false;
 	        if (!gmdlChecks.CheckNote(tbNote)) return false;
+	        if (lbList.Items.Count == 0) AddToList(tbLP.Text);
 	        return true;
 	    }
 

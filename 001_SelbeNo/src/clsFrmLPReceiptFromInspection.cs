@@ -31,16 +31,16 @@ namespace SelbeNo
         #region Events
         bool PerformChecks()
         {
-            // When the list is empty, the plate in the text box is checked and added so that a
-            // single scan can be posted.
+            // When the list is empty, the plate in the text box is checked, and added once every
+            // check has passed, so that a single scan can be posted.
             if (lbList.Items.Count == 0)
             {
                 if (!gmdlChecks.CheckLP(tbLP))
                     return false;
-                AddToList(tbLP.Text);
             }
             if (!gmdlChecks.CheckInspectionReference(tbInspectionReference)) return false;
             if (!gmdlChecks.CheckNote(tbNote)) return false;
+            if (lbList.Items.Count == 0) AddToList(tbLP.Text);
             return true;
         }
         /// <summary>
