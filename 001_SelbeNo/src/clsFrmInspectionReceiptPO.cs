@@ -861,14 +861,11 @@ namespace SelbeNo
 			}
 			
 			// A "**" warehouse always forces the PO lookup, since the stock code cannot be
-			// validated against stock.
+			// validated against stock; so does no warehouse field, as the line gives the warehouse.
 			bool bDoPOCheck = bNeedLookup;
-			if (tbWarehouse != null)
+			if (tbWarehouse == null || tbWarehouse.Text == "**")
 			{
-				if (tbWarehouse.Text == "**")
-				{
-					bDoPOCheck = true;
-				}
+				bDoPOCheck = true;
 			}
 			
 			if (bDoPOCheck)

@@ -854,8 +854,9 @@ namespace SelbeNo
             if (gmdlMain.CurrentForm != this.Name) return;
             bool bDisplayInfo = bNeedLookup;
             // A "**" warehouse always needs the PO lookup to find the non-stocked line, even when
-            // no display option asks for it.
-            if (tbWarehouse != null && tbWarehouse.Text == "**")
+            // no display option asks for it; so does no warehouse field, as the line gives the
+            // warehouse.
+            if (tbWarehouse == null || tbWarehouse.Text == "**")
             {
                 bDisplayInfo = true;
             }
