@@ -299,8 +299,12 @@ namespace SelbeNo
 					Post.LabelCode = tbLabelCode.Text;
 				}
 				if (tbLabelQty != null) {
-					// Throws if the label quantity text is not a whole number.
-					Post.LabelCount = Convert.ToInt32(tbLabelQty.Text);
+					// The label quantity must be a whole number.
+					int labelCount;
+					if (!gmdlChecks.CheckInteger(tbLabelQty, true, out labelCount)) {
+						return false;
+					}
+					Post.LabelCount = labelCount;
 				}
 			}
 			

@@ -351,7 +351,13 @@ namespace SelbeNo
 				}
 				if ((tbLabelQty != null))
 				{
-					Post.LabelCount = Convert.ToInt32(tbLabelQty.Text);
+					// The label quantity must be a whole number.
+					int labelCount;
+					if (!gmdlChecks.CheckInteger(tbLabelQty, true, out labelCount))
+					{
+						return false;
+					}
+					Post.LabelCount = labelCount;
 				}
 			}
 			// Completion confirmation defaults to No, so an accidental Enter does not close the
