@@ -637,9 +637,8 @@ namespace SelbeNo
 
 			}
 
-            if (tbLabelQty != null)
+            if (tbLabelQty != null && GlobalInfo.TryParseInt32(tbLabelQty.Text))
             {
-                // Throws if the label quantity is not a whole number.
                 Post.LabelCount = Convert.ToInt32(tbLabelQty.Text);
 			}
 

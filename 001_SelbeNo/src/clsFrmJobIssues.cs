@@ -488,7 +488,7 @@ namespace SelbeNo
                     
                     if (tbLabelCode != null) { Post.LabelCode = tbLabelCode.Text; }
 
-                    if (tbLabelQty != null) { Post.LabelCount = Convert.ToInt32(tbLabelQty.Text); }
+                    if (tbLabelQty != null && GlobalInfo.TryParseInt32(tbLabelQty.Text)) { Post.LabelCount = Convert.ToInt32(tbLabelQty.Text); }
 
                     Post.PerformEDISCL();
 

@@ -1442,7 +1442,7 @@ namespace SelbeNo
 					if ((tbLabelCode != null))
 						Post.LabelCode = tbLabelCode.Text;
 					Post.LabelCount = 1;
-					if ((tbLabelQty != null))
+					if ((tbLabelQty != null) && GlobalInfo.TryParseInt32(tbLabelQty.Text))
 						Post.LabelCount = Convert.ToInt32(tbLabelQty.Text);
 					Post.PerformEDISCL();
 					GlobalInfo.gblMessage.HideMessage();
@@ -1993,7 +1993,7 @@ namespace SelbeNo
 			if ((tbLabelCode != null))
 				Post.LabelCode = tbLabelCode.Text;
 			Post.LabelCount = 1;
-			if ((tbLabelQty != null))
+			if ((tbLabelQty != null) && GlobalInfo.TryParseInt32(tbLabelQty.Text))
 				Post.LabelCount = Convert.ToInt32(tbLabelQty.Text);
 			Post.PerformEDISCL();
 			return !(Window.mBoxPostError());
