@@ -475,7 +475,7 @@ namespace SelbeNo
 			
 			// A partial receipt marks the operation as not completed, e.g. 4 received on a line
 			// with 10 outstanding.
-			if (dLineQty != Post.Quantity) {
+			if (Post.Quantity < dLineQty) {
 				nlXml = xDoc.GetElementsByTagName("OperCompleted");
 				nlXml[0].InnerText = "N";
 			}

@@ -467,7 +467,7 @@ namespace SelbeNo
 			
 			// A partial receipt leaves the operation open. For example, outstanding 10 and
 			// received 4 gives OperCompleted set to N.
-			if (dLineQty != Post.Quantity)
+			if (Post.Quantity < dLineQty)
 			{
 				XmlNodeList nodes = doc.GetElementsByTagName("OperCompleted");
 				nodes.Item(0).InnerText = "N";
