@@ -1275,7 +1275,7 @@ namespace SelbeNo
 
             CmdDecimal = db.ExecuteScalerDecimal("SELECT Counted FROM Items WHERE ID='" + db.Fix(sID) + "' and Line=" + ParentView.ToString());
             ++CmdDecimal;
-            cText = "UPDATE Items SET Counted=" + CmdDecimal.ToString() + " WHERE ID='" + db.Fix(sID) + "' and Line=" + ParentView.ToString();
+            cText = "UPDATE Items SET Counted=" + CmdDecimal.ToString(System.Globalization.CultureInfo.InvariantCulture) + " WHERE ID='" + db.Fix(sID) + "' and Line=" + ParentView.ToString();
             ExecuteNonQuery(cText);
 
             ParentView = 0; //clear view
@@ -1312,10 +1312,10 @@ namespace SelbeNo
 
             String cText = "INSERT INTO Items (ID, Extra, StockCode, UOM, Warehouse, Line, Item, Expected, Counted, ScanQty, Bin, PackQty, Bins, Lots, Serials, Description, Code, Decimals, Lot, CatchWeight, Parent, ParentLine,QuantityPer,KitCounted,Kit,CountedFlag) " +
                 "values ('" + db.Fix(sID) + "', '" + db.Fix(sExtra) + "', '" + db.Fix(sStockCode) + "', '" + db.Fix(sUOM) + "', '" + db.Fix(sWarehouse) + "', " + iLine.ToString() +
-                ", " + iItem.ToString() + ", " + dExpected.ToString() + ", " + dCounted.ToString() + ", 0, '" + db.Fix(sBin) + "'," + PackQty.ToString() + ","
+                ", " + iItem.ToString() + ", " + dExpected.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", " + dCounted.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", 0, '" + db.Fix(sBin) + "'," + PackQty.ToString(System.Globalization.CultureInfo.InvariantCulture) + ","
                 + ((int)iBins).ToString() + "," + ((int)iLots).ToString() + "," + ((int)iSerials).ToString() + ",'" + db.Fix(sDescription) + "','" + db.Fix(sCode) +
                 "'," + iDecimals.ToString() + ",'" + db.Fix(sLot) + "'," + iCatch.ToString() + "," + ((Parent) ? "1" : "0") + "," + ParentLine.ToString() +
-                "," + QuantityPer.ToString() + "," + KitCounted.ToString() + "," + ((Kit) ? "1" : "0") + ",0)";
+                "," + QuantityPer.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + KitCounted.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + ((Kit) ? "1" : "0") + ",0)";
 
             return ExecuteNonQuery(cText);
         }
