@@ -66,8 +66,12 @@ namespace SelbeNo
 			if (!bRetainBin || ClearAll)
 				tbBin.Clear();
 			if (showCurrent)
+			{
 				// v6.0
 				tbCurrentQty.Text = string.Empty;
+				tbStock_LostFocus_lastWhse = string.Empty;
+				tbStock_LostFocus_lastStk = string.Empty;
+			}
 			tbQuantity.Clear();
 			// v6.6 
 			tbSerial.Clear();

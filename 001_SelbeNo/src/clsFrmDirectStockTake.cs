@@ -191,7 +191,7 @@ namespace SelbeNo
             if (!bRetainStk || ClearAll) { tbStockCode.Clear(); }
             if (!bRetainBin || ClearAll) { tbBin.Clear(); }
 
-            if (showCurrent) { tbCurrentQty.Text = String.Empty; }
+            if (showCurrent) { tbCurrentQty.Text = String.Empty; tbStock_LostFocus_lastWhse = String.Empty; tbStock_LostFocus_lastStk = String.Empty; }
 
             tbQuantity.Clear();
 
