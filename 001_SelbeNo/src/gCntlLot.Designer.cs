@@ -233,6 +233,8 @@ namespace SelbeNo
 		}
 		private void lot_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
+			if (e.Button == System.Windows.Forms.MouseButtons.None)
+				return;
 			this.Top = this.Top + (e.Y - iY);
 			if (this.Top < 1) {
 				this.Top = 1;
