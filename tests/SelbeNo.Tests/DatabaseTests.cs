@@ -153,6 +153,19 @@ namespace SelbeNo.Tests
 
             GlobalInfo.Details.Lot = "L1";
             Assert.True(GlobalInfo.Details.Save(4, 4));
+            // A combined detail keeps its fraction: 1.5 and 1.5 of lot L2 make 3.
+            gclsInfo.eCombine combine = GlobalInfo.Info.Combine;
+            GlobalInfo.Info.Combine = gclsInfo.eCombine.CombineItems;
+            GlobalInfo.Details.Lot = "L2";
+            Assert.True(GlobalInfo.Details.Save(1.5m, 1.5m));
+            Assert.True(GlobalInfo.Details.Save(1.5m, 1.5m));
+            Assert.Equal(3m, GlobalInfo.Details.LotQuantity("L2", "WIDGET"));
+            GlobalInfo.Info.Combine = combine;
+            // A tare scan opens the tare numbered after its prefix, a single digit too.
+            GlobalInfo.Info.TareCode = "T";
+            Assert.True(gmdlScan.CheckScanForTareOrPack("T5"));
+            Assert.Equal(5, GlobalInfo.Options.CurrentTare);
+            GlobalInfo.Info.TareCode = string.Empty;
             Assert.True(GlobalInfo.Lots.Save("L1", 4));
             clsScan scan = GlobalInfo.Scans;
             scan.Clear();
