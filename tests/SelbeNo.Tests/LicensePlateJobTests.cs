@@ -127,6 +127,9 @@ namespace SelbeNo.Tests
         {
             Run(gclsInfo.eProgram.eLPWhseTransfer, () => My.MyProject.Forms.clsFrmLPWhseTransfers, frm =>
             {
+                // A post refused for its empty warehouse leaves plate 1 off the list, so the next
+                // post takes the plate then on screen.
+                ScansAndPost(frm, "1", "1");
                 Scans(frm, "1", "2");
                 All(frm).First(c => c.Name == "tbWH").Text = "RM";
                 All(frm).First(c => c.Name == "tbBin").Text = "R1";

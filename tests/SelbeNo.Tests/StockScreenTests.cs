@@ -221,6 +221,11 @@ namespace SelbeNo.Tests
             Assert.Equal("J00001", Text(call, "XMLIn", "//PostMaterial/Item/Job"));
             Assert.Equal("A100", Text(call, "XMLIn", "//Item/StockCode"));
             Assert.Equal(1m, Number(call, "//Item/QtyIssued"));
+            // A bin restricted to its default leaves the screen without a bin field; it issues from that bin.
+            Open(gclsInfo.eProgram.eIssues);
+            Settings("<JobIssues BinFlag=\"Restrict\" BinDefault=\"A-01\"/>");
+            call = server.Posted(My.MyProject.Forms.frmJobIssues, "WIPTMI", "J", "J00001", "S", "A100", "W", "FG", "Q", "1");
+            Assert.Equal("A-01", Text(call, "XMLIn", "//Item/Bins/BinLocation"));
         }
 
         [Fact]
