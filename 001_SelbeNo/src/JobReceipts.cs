@@ -50,10 +50,9 @@ namespace SelbeNo
             gclsXML.AddTag("Return", "File");
 
             string OrderNumber=null;
-            // cNew must not be null: the parameterless overload passes null, and foreach over null
-            // throws here. Each entry adds its own Order tag, so one request can cover several
-            // orders.
-            foreach(string cAssignment in cNew)
+            // A null cNew, as passed by the parameterless overload, adds no Order tag. Each entry
+            // adds its own Order tag, so one request can cover several orders.
+            foreach(string cAssignment in cNew ?? new List<string>())
             {
       			OrderNumber =cAssignment;
                gclsXML.AddTag("Order", OrderNumber);
@@ -430,9 +429,9 @@ namespace SelbeNo
                         break;
 
                     case "ShipQty":
-                        // Convert.ToDecimal uses the current culture, so the quantity text must
-                        // match the device's decimal separator.
-                        GlobalInfo.Items.Expected = System.Convert.ToDecimal(nodeL1.InnerText);
+                        // Convert.ToDecimal uses the invariant culture, so the file's dot decimal
+                        // separator is read the same on every device.
+                        GlobalInfo.Items.Expected = System.Convert.ToDecimal(nodeL1.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                         break; 
 
                     case "UOM":

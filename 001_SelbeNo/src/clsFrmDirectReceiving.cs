@@ -299,8 +299,12 @@ namespace SelbeNo
 					Post.LabelCode = tbLabelCode.Text;
 				}
 				if (tbLabelQty != null) {
-					// Throws if the label quantity text is not a whole number.
-					Post.LabelCount = Convert.ToInt32(tbLabelQty.Text);
+					// The label quantity must be a whole number.
+					int labelCount;
+					if (!gmdlChecks.CheckInteger(tbLabelQty, true, out labelCount)) {
+						return false;
+					}
+					Post.LabelCount = labelCount;
 				}
 			}
 			
@@ -471,7 +475,7 @@ namespace SelbeNo
 			
 			// A partial receipt marks the operation as not completed, e.g. 4 received on a line
 			// with 10 outstanding.
-			if (dLineQty != Post.Quantity) {
+			if (Post.Quantity < dLineQty) {
 				nlXml = xDoc.GetElementsByTagName("OperCompleted");
 				nlXml[0].InnerText = "N";
 			}
@@ -958,7 +962,7 @@ namespace SelbeNo
 			}
 			
 			// check SYSPRO for stock usage in PO
-			if (!bNeedLookup && (tbWarehouse == null || tbWarehouse.Text != "**")) {
+			if (!bNeedLookup && tbWarehouse != null && tbWarehouse.Text != "**") {
 				return;
 			}
 			
@@ -1040,11 +1044,14 @@ namespace SelbeNo
 				return;
 			}
 			
+			if (!GlobalInfo.TryParseDecimal(tbQuantity.Text)) {
+				return;
+			}
 			GlobalInfo.gblMessage.ShowMessage("Requesting Bin");
 			
 			gclsXML xQuery = null;
-			// Throws if the quantity is not a whole number.
-			xQuery = AskQuery.NextBinQuery(sWhse, be.Text, Convert.ToInt32(tbQuantity.Text), BinList);
+			// The quantity is sent as entered, a fractional one too.
+			xQuery = AskQuery.NextBinQuery(sWhse, be.Text, Convert.ToDecimal(tbQuantity.Text), BinList);
 			
 			ParseXML.XML = GlobalInfo.SYSPRO.Query("EDIQRB", xQuery.XMLString);
 			GlobalInfo.gblMessage.HideMessage();

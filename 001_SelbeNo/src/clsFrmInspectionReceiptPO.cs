@@ -286,8 +286,12 @@ namespace SelbeNo
 					Post.LabelCode = tbLabelCode.Text;
 				}
 				if (tbLabelQty != null) {
-					// Convert.ToInt32 throws if the label quantity field holds non-numeric text.
-					Post.LabelCount = Convert.ToInt32(tbLabelQty.Text);
+					// The label quantity must be a whole number.
+					int labelCount;
+					if (!gmdlChecks.CheckInteger(tbLabelQty, true, out labelCount)) {
+						return false;
+					}
+					Post.LabelCount = labelCount;
 				}
 			}
 			
@@ -401,6 +405,7 @@ namespace SelbeNo
 			
 			if (!Window.mBoxPostError())
 			{
+				PerformPost = true;
 				AfterPost();
 				if (bGRNDisplay & !string.IsNullOrEmpty(sGRN))
 				{
@@ -462,7 +467,7 @@ namespace SelbeNo
 			
 			// A partial receipt leaves the operation open. For example, outstanding 10 and
 			// received 4 gives OperCompleted set to N.
-			if (dLineQty != Post.Quantity)
+			if (Post.Quantity < dLineQty)
 			{
 				XmlNodeList nodes = doc.GetElementsByTagName("OperCompleted");
 				nodes.Item(0).InnerText = "N";
@@ -856,14 +861,11 @@ namespace SelbeNo
 			}
 			
 			// A "**" warehouse always forces the PO lookup, since the stock code cannot be
-			// validated against stock.
+			// validated against stock; so does no warehouse field, as the line gives the warehouse.
 			bool bDoPOCheck = bNeedLookup;
-			if (tbWarehouse != null)
+			if (tbWarehouse == null || tbWarehouse.Text == "**")
 			{
-				if (tbWarehouse.Text == "**")
-				{
-					bDoPOCheck = true;
-				}
+				bDoPOCheck = true;
 			}
 			
 			if (bDoPOCheck)

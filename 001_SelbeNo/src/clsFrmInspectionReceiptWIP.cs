@@ -311,7 +311,13 @@ namespace SelbeNo
                 }
                 if (tbLabelQty != null)
                 {
-                    Post.LabelCount = Convert.ToInt32(tbLabelQty.Text);
+                    // The label quantity must be a whole number.
+                    int labelCount;
+                    if (!gmdlChecks.CheckInteger(tbLabelQty, true, out labelCount))
+                    {
+                        return false;
+                    }
+                    Post.LabelCount = labelCount;
                 }
             }
             return true;
@@ -469,7 +475,7 @@ namespace SelbeNo
             // Marks the operation as not complete when this receipt doesn't clear the outstanding
             // quantity. For example, 10 outstanding and 4 received leaves OperCompleted as "N", so
             // the job still expects more.
-            if (dLineQty != Post.Quantity)
+            if (Post.Quantity < dLineQty)
             {
                 ElementList = doc.GetElementsByTagName("OperCompleted");
                 ElementList.Item(0).InnerText = "N";
@@ -854,8 +860,9 @@ namespace SelbeNo
             if (gmdlMain.CurrentForm != this.Name) return;
             bool bDisplayInfo = bNeedLookup;
             // A "**" warehouse always needs the PO lookup to find the non-stocked line, even when
-            // no display option asks for it.
-            if (tbWarehouse != null && tbWarehouse.Text == "**")
+            // no display option asks for it; so does no warehouse field, as the line gives the
+            // warehouse.
+            if (tbWarehouse == null || tbWarehouse.Text == "**")
             {
                 bDisplayInfo = true;
             }

@@ -351,7 +351,13 @@ namespace SelbeNo
 				}
 				if ((tbLabelQty != null))
 				{
-					Post.LabelCount = Convert.ToInt32(tbLabelQty.Text);
+					// The label quantity must be a whole number.
+					int labelCount;
+					if (!gmdlChecks.CheckInteger(tbLabelQty, true, out labelCount))
+					{
+						return false;
+					}
+					Post.LabelCount = labelCount;
 				}
 			}
 			// Completion confirmation defaults to No, so an accidental Enter does not close the
@@ -1436,7 +1442,7 @@ namespace SelbeNo
 					if ((tbLabelCode != null))
 						Post.LabelCode = tbLabelCode.Text;
 					Post.LabelCount = 1;
-					if ((tbLabelQty != null))
+					if ((tbLabelQty != null) && GlobalInfo.TryParseInt32(tbLabelQty.Text))
 						Post.LabelCount = Convert.ToInt32(tbLabelQty.Text);
 					Post.PerformEDISCL();
 					GlobalInfo.gblMessage.HideMessage();
@@ -1987,7 +1993,7 @@ namespace SelbeNo
 			if ((tbLabelCode != null))
 				Post.LabelCode = tbLabelCode.Text;
 			Post.LabelCount = 1;
-			if ((tbLabelQty != null))
+			if ((tbLabelQty != null) && GlobalInfo.TryParseInt32(tbLabelQty.Text))
 				Post.LabelCount = Convert.ToInt32(tbLabelQty.Text);
 			Post.PerformEDISCL();
 			return !(Window.mBoxPostError());
@@ -2070,11 +2076,11 @@ namespace SelbeNo
 			{
 				if (!CreatePalletLP())
 					return;
-				Post.WriteCFF("JOB", sPalletPlateCF, sPalletPlate, tbJob.Text);
+				Post.WriteCFF("JOB", sPalletPlateCF, sPalletPlate, tbJob != null ? tbJob.Text : Post.Job);
 			}
 
 			if ((string.IsNullOrEmpty(sLastPalletJob)))
-				sLastPalletJob = tbJob.Text;
+				sLastPalletJob = tbJob != null ? tbJob.Text : Post.Job;
 			if ((string.IsNullOrEmpty(sCartonPlate)))
 				AddStockToPlate();
 			else
@@ -2226,7 +2232,8 @@ namespace SelbeNo
 			{
 				Post.Warehouse = Post.DestinationWarehouse;
 			}
-			Post.Job = tbJob.Text;
+			if (tbJob != null)
+				Post.Job = tbJob.Text;
 			Post.Weight = Convert.ToDecimal(tbQuantity.Text);
 			Post.PerformLPMaster();
 			sCartonPlate = Post.ParentPlate;
@@ -2257,7 +2264,8 @@ namespace SelbeNo
 			{
 				Post.Warehouse = Post.DestinationWarehouse;
 			}
-			Post.Job = tbJob.Text;
+			if (tbJob != null)
+				Post.Job = tbJob.Text;
 			Post.PerformLPMaster();
 			sPalletPlate = Post.ParentPlate;
 			Post.ParentPlate = string.Empty;
@@ -2281,7 +2289,7 @@ namespace SelbeNo
 			bPalletLPDoesNotExist = false;
 			if (!Result)
 			{
-				if (((bPalletLPCreate) && LP.ErrorMessage.Contains("not found")))
+				if (((bPalletLPCreate) && LP.ErrorMessage.Contains("not found") && (tbPalletLP != null) && (Plate == tbPalletLP.Text)))
 					bPalletLPDoesNotExist = true;
 				else
 				{

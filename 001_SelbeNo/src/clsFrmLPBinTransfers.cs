@@ -43,37 +43,38 @@ namespace SelbeNo
 
 	    private bool PerformChecks()
 	    {
-	        // With an empty list, the plate in tbLP is checked and added here. Because of this,
-	        // PerformActions always has at least one plate to post.
+	        // With an empty list, the plate in tbLP is checked here and added once every check has
+	        // passed. Because of this, PerformActions always has at least one plate to post.
 	        if (lbList.Items.Count == 0)
 	        {
 	            if (!gmdlChecks.CheckLP(tbLP)) return false;
-	            AddToList(tbLP.Text);
 	        }
 
 	        if (!gmdlChecks.CheckDestinationBin(tbBin, AskQuery.Warehouse)) return false;
 	        if (!gmdlChecks.CheckRef(bf)) return false;
 	        if (!gmdlChecks.CheckNote(tbNote)) return false;
+	        if (lbList.Items.Count == 0) AddToList(tbLP.Text);
 	        return true;
 	    }
 
 	    private bool PerformActions()
 	    {
 	        string lp;
+	        bool bAllPosted = true;
 	        if (lbList.Items.Count > 0)
 	        {
 	            lp = "";
-	            // Posting goes through each plate in list order. The result of PostOne is ignored,
-	            // so a failed plate does not stop the later ones, and the method still returns
-	            // true.
+	            // Posting goes through each plate in list order. A posted plate leaves the list; a
+	            // failed one stays, does not stop the later ones, and the method then returns false.
 	            for (int ctr = 1; ctr <= lbList.Items.Count; ctr++)
 	            {
 	                lp = lbList.Items[ctr - 1].ToString();
 	                GlobalInfo.gblMessage.ShowMessage("Checking Plate " + lp);
-	                PostOne(lp);
+	                if (PostOne(lp)) { lbList.Items.RemoveAt(ctr - 1); ctr--; }
+	                else bAllPosted = false;
 	            }
 	        }
-	        return true;
+	        return bAllPosted;
 	    }
 
 	    public override bool PerformPost()
