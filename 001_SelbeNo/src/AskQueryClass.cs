@@ -973,9 +973,9 @@ namespace SelbeNo
 		{
 			gclsXML MyXML = new gclsXML("Query");
 			MyXML.AddLevel("Key");
-			// The key is the StockCode field, not the Info argument. A return type other than the
-			// two shown adds no option tag.
-			MyXML.AddTag("StockCode", StockCode);
+			// The key is the stock code asked for. A return type other than the two shown adds no
+			// option tag.
+			MyXML.AddTag("StockCode", Info);
 			MyXML.EndLevel();
 			MyXML.AddLevel("Option");
 			switch (ReturnType)

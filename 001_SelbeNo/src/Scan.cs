@@ -213,9 +213,8 @@ namespace SelbeNo
                             Quantity = GotQtyOnHand;
                             mvarMethod = PromotedMethod;
 
-                            // Dictionary.Add throws ArgumentException if the same warehouse has
-                            // stock in two rows.
-                            Warehouses.Add(GotWarehouse, GotQtyOnHand);
+                            // A warehouse with stock in two rows keeps the later row's quantity.
+                            Warehouses[GotWarehouse] = GotQtyOnHand;
 
                             // Stop at the wanted warehouse. With an empty CheckWhse this only
                             // matches a row whose warehouse is empty.
@@ -281,7 +280,7 @@ namespace SelbeNo
             string GotStockCode = string.Empty;
             string GotWarehouse = string.Empty; ;
             string GotBin = string.Empty;
-            string GotLot = string.Empty;
+            string GotLot = CheckLot;
             decimal GotQtyOnHand = 0;
             Method GotMethod = Method.Unknown;
 
@@ -363,8 +362,7 @@ namespace SelbeNo
                             StockCode = GotStockCode;
                             Warehouse = GotWarehouse;
                             Bin = GotBin;
-                            // GotLot is never read from the response, so this always sets Lot back
-                            // to empty and the scanned lot is lost.
+                            // The reply is for the lot asked, so the lot stays the one looked up.
                             Lot = GotLot;
                             Quantity = GotQtyOnHand;
                             mvarMethod = GotMethod;
@@ -407,7 +405,7 @@ namespace SelbeNo
             string GotStockCode = string.Empty;
             string GotWarehouse = string.Empty; ;
             string GotBin = string.Empty;
-            string GotLot = string.Empty;
+            string GotLot = CheckLot;
             decimal GotQtyOnHand = 0;
             Method GotMethod = Method.Unknown;
 

@@ -245,15 +245,15 @@ namespace SelbeNo
 		private void frm_Activated(System.Object sender, System.EventArgs e)
 		{
 			NetworkStatus.Image = imgSignal;
+			// Deactivate stopped the reader, so it starts again each time the form comes back.
+			Scanning.MyEventHandler = ScanEventHandler;
+			Scanning.StartTestRead();
 
 			// Activated fires every time the form comes back to the front. This check stops the
-			// reader from being restarted and the list from being cleared while this form is
-			// already current.
+			// list from being cleared while this form is already current.
 			if (gmdlMain.CurrentForm == Name)
 				return;
 			gmdlMain.CurrentForm = Name;
-			Scanning.MyEventHandler = ScanEventHandler;
-			Scanning.StartTestRead();
 			dt.Clear();
 		}
 

@@ -274,11 +274,15 @@ namespace SelbeNo
 					cbIssueFrom.Checked = bIssueFrom;
 				}
 
+				// Refreshes the lookup for the default warehouse, so the Control values follow
+				// that warehouse.
+				GlobalInfo.WhseLookup.Lookup(sWH);
+
 				// Issue From Whse
 				if (bIssueWhse)
 				{
-					// Control mode: the issue warehouse and route come from the last warehouse
-					// lookup.
+					// Control mode: the issue warehouse and route come from the default
+					// warehouse's lookup.
 					dIssueWH = GlobalInfo.WhseLookup.CompWhse;
 				}
 
@@ -302,10 +306,6 @@ namespace SelbeNo
 				{
 					tbWarehouse.Text = sWH;
 				}
-
-				// Refreshes the lookup for the default warehouse, so the Control values follow
-				// that warehouse.
-				GlobalInfo.WhseLookup.Lookup(sWH);
 			}
 
 			cChain.FirstFocus(true);
@@ -464,7 +464,7 @@ namespace SelbeNo
 			}
 			else
 			{
-				Post.BFIssue = false;
+				Post.BFIssue = bIssueFrom;
 			}
 
             // An issue warehouse is needed only when not issuing from the warehouse in use.

@@ -820,14 +820,20 @@ namespace SelbeNo
                 }
             }
 
-            if (!PostVerify()) return;
+            if (!PostVerify())
+            {
+                ChainAddToPost = false;
+                return;
+            }
 
             CheckList(ListItemDetail.eItemType.StockCode);
 
+            // The flag stays set through the chained post, so it posts the list rather than adding
+            // the scan box again.
             if (ChainAddToPost)
             {
-                ChainAddToPost = false;
                 PerformPost();
+                ChainAddToPost = false;
             }
         }
 

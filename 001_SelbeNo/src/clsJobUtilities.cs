@@ -567,10 +567,13 @@ namespace SelbeNo
             {
                 Query.LoadXml(QueryResult);
             }
-            catch { }
-            // Only the first default bin seen for each stock code is kept. If the query reply
-            // cannot be parsed, the dictionary stays empty and the lookup below throws for the
-            // first item.
+            catch (Exception ex)
+            {
+                // A failed query is shown, and the items go on without default bins.
+                Window.mBoxError(string.IsNullOrEmpty(GlobalInfo.SYSPRO.ErrorString) ? ex.Message : GlobalInfo.SYSPRO.ExtractError(), "Warehouse Default Bins");
+                return;
+            }
+            // Only the first default bin seen for each stock code is kept.
             XmlNodeList nodes = Query.GetElementsByTagName("Item");
             foreach (XmlNode n in nodes)
             {

@@ -203,9 +203,9 @@ namespace SelbeNo {
                 // Servers at 2.3 or above take ExtendedPost with device details (employee, trace
                 // ID). Older servers get the plain Post.
                 if (vVersion >= Version2_3) {
-                    sPostResult = CheckForException(VelnoviaService.ExtendedPost(sUserID, sBO, sXML, XMLIn, DeviceDetails()));
+                    sPostResult = CheckForException(VelnoviaService.ExtendedPost(sUserID, BO, XMLParameters, XMLIn, DeviceDetails()));
                 } else {
-                    sPostResult = CheckForException(VelnoviaService.Post(sUserID, sBO, sXML, XMLIn));
+                    sPostResult = CheckForException(VelnoviaService.Post(sUserID, BO, XMLParameters, XMLIn));
                 }
 
                 if (string.IsNullOrEmpty(sPostResult) && string.IsNullOrEmpty(sErrorString)) {
@@ -231,7 +231,7 @@ namespace SelbeNo {
             try {
                 // Queued posts are sent with sLoginDetails rather than a session ID, so they do
                 // not need an active logon.
-                sPostResult = CheckForException(VelnoviaService.QueuePost(sLoginDetails, sBO, sXML, XMLIn));
+                sPostResult = CheckForException(VelnoviaService.QueuePost(sLoginDetails, BO, XMLParameters, XMLIn));
 
                 if (string.IsNullOrEmpty(sPostResult) && string.IsNullOrEmpty(sErrorString)) {
                     gmdlUtility.WriteLog("DoQueuedPost EMPTY Result ");

@@ -238,13 +238,13 @@ namespace SelbeNo {
             try
             {
 
-                sPostResult = SYSPROTransaction.Post(sUserID, sBO, sXML, XMLIn);
+                sPostResult = SYSPROTransaction.Post(sUserID, BO, XMLParameters, XMLIn);
 
                 if (string.IsNullOrEmpty(sPostResult))
                 {
                     Logoff();
                     Logon();
-                    sPostResult = SYSPROTransaction.Post(sUserID, sBO, sXML, XMLIn);
+                    sPostResult = SYSPROTransaction.Post(sUserID, BO, XMLParameters, XMLIn);
 
                 }
             }
@@ -261,13 +261,13 @@ namespace SelbeNo {
             try
             {
 
-                sPostResult = SYSPROTransaction.Post(sUserID, sBO, sXML, XMLIn);
+                sPostResult = SYSPROTransaction.Post(sUserID, BO, XMLParameters, XMLIn);
 
                 if (string.IsNullOrEmpty(sPostResult))
                 {
                     Logoff();
                     Logon();
-                    sPostResult = SYSPROTransaction.Post(sUserID, sBO, sXML, XMLIn);
+                    sPostResult = SYSPROTransaction.Post(sUserID, BO, XMLParameters, XMLIn);
 
                 }
             }

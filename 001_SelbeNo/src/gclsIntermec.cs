@@ -31,15 +31,16 @@ namespace SelbeNo
 
 		public bool InitReader()
         {
-            _MyStatus = false;
             // The global scan queue is replaced on every call, even when the reader already exists
-            // and the method returns false, so queued scans are dropped.
+            // and the method returns false, so queued scans are dropped. The reader and its status
+            // are then left as they are.
             GlobalInfo.gblScans = new ScanQueue<string>();
 
             if (_MyReader != null)
             {
                 return false;
             }
+            _MyStatus = false;
 
             bool MyRet = false;
 

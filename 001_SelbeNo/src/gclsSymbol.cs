@@ -14,8 +14,8 @@ namespace SelbeNo
 {
     /// <summary>
     /// Wraps the Symbol barcode reader behind IScanner. Reader, reader data and status are static,
-    /// so every instance shares one physical reader and constructing a new instance resets that
-    /// shared state.
+    /// so every instance shares one physical reader and constructing a new instance closes and
+    /// resets that shared state.
     /// </summary>
     public class gclsSymbol : IScanner
     {
@@ -50,11 +50,11 @@ namespace SelbeNo
         private static string _LastData = null;
 
         /// <summary>
-        /// Clears the shared static fields without disposing them, so a reader opened through an
-        /// earlier instance is dropped here rather than closed by TermReader.
+        /// Closes a reader opened through an earlier instance, then clears the shared static fields.
         /// </summary>
         public gclsSymbol()
         {
+            TermReader();
             _MyScans = null;
             _MyReader = null;
             _MyReaderData = null;
@@ -76,13 +76,13 @@ namespace SelbeNo
         {
             Boolean rtnValue = false;
             GlobalInfo.gblScans = new ScanQueue<string>();
-            _MyStatus = false;
-            // A second call while a reader exists returns false and leaves _MyStatus false, so
-            // Status() then reports the reader as unavailable even though it is still allocated.
+            // A second call while a reader exists returns false and leaves the reader and its
+            // status as they are.
             if (_MyReader != null)
             {
                 return (false); //Already allocated
             }
+            _MyStatus = false;
             // On desktop Windows there is no Symbol hardware, so initialization stops before the
             // Symbol library is touched.
             if (gmdlUtility.Platform() == gmdlUtility.ePlatform.Win32NT)
@@ -137,11 +137,12 @@ namespace SelbeNo
             {
                 return;
             }
-            // The handler is attached on every call, including the re-arm from ReadNotify, so
-            // handlers accumulate. StopRead removes only one of them.
+            // The handler is attached once, whatever the number of calls, including the re-arm
+            // from ReadNotify, so StopRead removes it.
             if (_MyReader != null && _MyReaderData != null)
             {
                 //Subscribes the "ReadNotify" event
+                _MyReader.ReadNotify -= new EventHandler(this.ReadNotify);
                 _MyReader.ReadNotify += new EventHandler(this.ReadNotify);
                 //Calls "Read" if "IsPending" is false, otherwise it will cause an exception.
                 if (_MyReaderData.IsPending == false)

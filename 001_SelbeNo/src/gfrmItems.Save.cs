@@ -190,9 +190,7 @@ namespace SelbeNo
 				this.Quantity = this.tmpQty;
 				this.QuantityPer = this.tmpQtyPer;
 				this.StockingQty = this.tmpStkQty;
-				// StockingQtyPer takes the scaled total here, not the per-carton value saved in
-				// tmpStkQtyPer.
-				this.StockingQtyPer = this.StockingQty;
+				this.StockingQtyPer = this.tmpStkQtyPer;
 				this.Cartons = this.tmpCartons;
 				GlobalInfo.Details.Lot = tmpLot;
 				GlobalInfo.Details.Bin = tmpBin;
@@ -292,6 +290,12 @@ namespace SelbeNo
 								this.SaveQuantity(false);
 							}
 						}
+					}
+					else
+					{
+						// FindItemLine has shown "No Open Lines!": nothing is saved.
+						isFalse();
+						return;
 					}
 				}
 				else if (this.AllowNewItem(this.tmpCode))

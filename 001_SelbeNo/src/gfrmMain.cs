@@ -1556,7 +1556,7 @@ namespace SelbeNo {
 		/// prompt, and Cancel there aborts before anything is removed.
 		/// </summary>
 		private void RemoveData( clsStatus.eState? State, string Message, bool askToCancel ) {
-			DialogResult  mResult;
+			DialogResult  mResult = DialogResult.No;
 			List<string> orderNumbers;
 
 			if( MessageBoxF.Show( "Remove " + Message + "?", "Remove Requested", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1 ) == DialogResult.No ) {
@@ -1576,14 +1576,14 @@ namespace SelbeNo {
 			}
 
 			// RemoveAll and Clean both return the numbers of the removed documents, so they can
-			// then be marked Cancelled in one call.
+			// then be marked Cancelled in one call when Yes was answered.
 			if( State == null ) {
 				orderNumbers = GlobalInfo.Status.RemoveAll( );
 			} else {
 				orderNumbers = GlobalInfo.Status.Clean( ( clsStatus.eState )State, 0 );
 			}
 
-			if( askToCancel ) {
+			if( mResult == DialogResult.Yes ) {
 				mdlRecall.UpdateStatus( "Cancelled", false, orderNumbers );
 			}
 
@@ -2052,8 +2052,8 @@ namespace SelbeNo {
 			bool useException = true;
 			bool continueOn = false;
 
-			// A document already in error asks first. Cancel stops the post; any other answer
-			// posts with continueOn set.
+			// A document already in error asks first. Cancel stops the post; Yes and No post with
+			// continueOn set, ignoring warnings or not.
 			if( GlobalInfo.Status.State == clsStatus.eState.eStateError ) {
 				switch( MessageBoxF.Show( "Ignore SYSPRO Warning during posting", "Previous Posting errors exist", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2 ) ) {
 					case DialogResult.Cancel:
@@ -2061,6 +2061,11 @@ namespace SelbeNo {
 
 					case DialogResult.Yes:
 						useException = true;
+
+						break;
+
+					case DialogResult.No:
+						useException = false;
 
 						break;
 				}

@@ -17,7 +17,7 @@ namespace SelbeNo.Tests
         /// <summary>
         /// Runs the action while closing every message box it opens; returns how many it closed.
         /// </summary>
-        static int ClosingMessageBoxes(Action a)
+        internal static int ClosingMessageBoxes(Action a)
         {
             int n = 0;
             using (Timer t = new Timer { Interval = 100 })
@@ -79,6 +79,25 @@ namespace SelbeNo.Tests
                 Qty.Accept();
                 Assert.Equal(2, accepted);
                 Assert.Equal(2.25m, Qty.Quantity);
+            }
+        }
+
+        // A quantity set on a screen's quantity box keeps the decimals the item allows.
+        [Fact]
+        public void QuantityBoxShowsAQuantitySetToTheItemsDecimals()
+        {
+            DirectFormTests.Start();
+            try
+            {
+                var tb = new SelbeNo.myControls.QuantityTextBox();
+                tb.Decimals = 2;
+                tb.Quantity = 1.25m;
+                Assert.Equal(1.25m.ToString(), tb.Text);
+                Assert.Equal(1.25m, tb.Quantity);
+            }
+            finally
+            {
+                DirectFormTests.Stop();
             }
         }
     }

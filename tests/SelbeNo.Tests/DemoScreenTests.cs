@@ -84,6 +84,20 @@ namespace SelbeNo.Tests
             Assert.Equal("4", receipt.SelectSingleNode("//Item/Quantity").InnerText);
             Assert.Equal("B200", issue.SelectSingleNode("//Item/StockCode").InnerText);
             Assert.False(busy);
+
+            // The demo answers no default bins of the warehouse: that is reported, and the issue
+            // and the receipt still post.
+            Open(gclsInfo.eProgram.eJobReceipt);
+            GlobalInfo.Info.SaveInfo("IssueUseWhseBin", gclsInfo.eProgram.eJobReceipt, "Yes");
+            frm = My.MyProject.Forms.clsFrmJobReceipts;
+            receipt = null;
+            Run(frm, delegate
+            {
+                Scans(frm, "J", "J00001", "Q", "4", "P", "", "E", "");
+                receipt = Posted("WIPTJR");
+            });
+            Assert.Single(DirectFormTests.Boxes);
+            Assert.True(receipt != null);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using SelbeNo;
 using Xunit;
@@ -51,6 +52,9 @@ namespace SelbeNo.Tests
             Assert.True(Symbol.Barcode.Reader.Trigger("A100"));
             Assert.True(Symbol.Barcode.Reader.Trigger("B200"));
             Assert.Equal(2, scans);
+            // Re-arming keeps the one read handler on the reader.
+            object reader = typeof(gclsSymbol).GetField("_MyReader", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.Single(((Delegate)typeof(Symbol.Barcode.Reader).GetField("ReadNotify", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(reader)).GetInvocationList());
             Assert.Equal("A100", GlobalInfo.gblScans.Dequeue());
             Assert.Equal("B200", GlobalInfo.gblScans.Dequeue());
 
@@ -58,6 +62,23 @@ namespace SelbeNo.Tests
             Scanning.StopRead();
             Assert.False(Symbol.Barcode.Reader.Trigger("C300"));
             Assert.Equal(0, GlobalInfo.gblScans.Count);
+        }
+
+        // Help > Scan Test: a message box over the screen stops the reader, which reads again once
+        // the screen is back.
+        [Fact]
+        public void ScanTestListsAScanReadAfterTheScreenComesBack()
+        {
+            GlobalInfo.myAssembly = typeof(gmdlMain).Assembly;
+            gmdlMain.CurrentForm = string.Empty;
+            Start("Symbol");
+            ScanTest frm = My.MyProject.Forms.ScanTest;
+            frm.Show();
+            foreach (string on in new[] { "OnActivated", "OnDeactivate", "OnActivated" })
+                DirectFormTests.Raise(frm, on);
+            Assert.True(Symbol.Barcode.Reader.Trigger("A100"));
+            Assert.Equal("A100", ((System.Data.DataTable)frm.dgInfo.DataSource).Rows[0][0]);
+            frm.Dispose();
         }
 
         [Fact]

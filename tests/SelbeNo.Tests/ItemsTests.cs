@@ -31,6 +31,8 @@ namespace SelbeNo.Tests
 
             GlobalInfo.gblProgram = gclsInfo.eProgram.eReceiving;
             GlobalInfo.Info.setTextEntry(GlobalInfo.gblProgram, "Full");
+            // Cartons with a stocking quantity.
+            GlobalInfo.Info.setInputCartons(GlobalInfo.gblProgram, "Yes");
             Assert.True(GlobalInfo.OpenDatabases(true));
 
             // A receiver with one line, as RetrieveNew leaves it.
@@ -49,6 +51,7 @@ namespace SelbeNo.Tests
             GlobalInfo.Items.Expected = 5m;
             GlobalInfo.Items.AddNew();
             GlobalInfo.Status.Current = "000000001";
+            GlobalInfo.Options.SplitUOM = clsOptions.eSplitUOM.Yes;
 
             // gfrmMain opens the items screen for the chosen document.
             GlobalInfo.gblFormStart = true;
@@ -58,7 +61,9 @@ namespace SelbeNo.Tests
 
             var tbStock = Field<TextBox>(items, "tbStock");
             var tbQty = Field<TextBox>(items, "withEventsField_tbQty");
+            var tbStkQty = Field<TextBox>(items, "tbStkQty");
             tbStock.Text = "A100";
+            tbStkQty.Text = "3";
             tbQty.Text = "3";
             Field<Button>(items, "withEventsField_btnSave").PerformClick();
             Application.DoEvents();
@@ -66,6 +71,23 @@ namespace SelbeNo.Tests
             Assert.True(GlobalInfo.Items.LookUp("A100"));
             Assert.Equal(3m, GlobalInfo.Items.Counted);
             Assert.Equal(1, GlobalInfo.SystemDB.ExecuteScalerInteger("SELECT COUNT(*) FROM Details WHERE ID='000000001' AND Quantity=3"));
+
+            // Each carton is saved with the quantities of one carton.
+            tbStock.Text = "A100";
+            tbStkQty.Text = "4";
+            tbQty.Text = "1";
+            Field<TextBox>(items, "tbCartons").Text = "2";
+            Field<Button>(items, "withEventsField_btnSave").PerformClick();
+            Assert.Equal(2, GlobalInfo.SystemDB.ExecuteScalerInteger("SELECT COUNT(*) FROM Details WHERE ID='000000001' AND Quantity=1 AND StockingQty=4"));
+
+            // With the line's 5 counted, one more finds no open line: nothing is saved and the entry
+            // stays for the user.
+            tbStock.Text = "A100";
+            tbStkQty.Text = "4";
+            tbQty.Text = "1";
+            Assert.Equal(1, ControlTests.ClosingMessageBoxes(() => { Field<Button>(items, "withEventsField_btnSave").PerformClick(); Application.DoEvents(); }));
+            Assert.Equal("1", tbQty.Text);
+            Assert.Equal(3, GlobalInfo.SystemDB.ExecuteScalerInteger("SELECT COUNT(*) FROM Details WHERE ID='000000001'"));
 
             // Closing the items screen brings back gfrmMain, whose list shows the receiver.
             typeof(gfrmItems).GetMethod("CloseConfirmed", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(items, null);

@@ -166,6 +166,16 @@ namespace SelbeNo.Tests
             Assert.EndsWith("2", Text(detail, "XMLIn", "//ParentPlate"));
             Assert.Equal("B200", Text(detail, "XMLIn", "//Item/StockCode"));
             Assert.Equal(3m, Number(Text(detail, "XMLIn", "//Item/Quantity")));
+            // A post with the scan box repeating a listed line reports it and posts the list.
+            Run(gclsInfo.eProgram.eLPAddStock, () => My.MyProject.Forms.clsFrmLPAddStock, frm =>
+            {
+                Scans(frm, "1", "2", "S", "B200", "Q", "3");
+                All(frm).OfType<Button>().First(b => b.Text == "Add").PerformClick();
+                ScansAndPost(frm, "S", "B200", "Q", "3");
+            });
+            Assert.Equal(new[] { "Already on the list" }, DirectFormTests.Boxes);
+            Assert.Single(Calls("EDILPD"));
+            Assert.Equal(3m, Number(Text(Call("EDILPD"), "XMLIn", "//Item/Quantity")));
         }
 
         [Fact]

@@ -25,6 +25,9 @@ namespace SelbeNo.Tests
         // With rowPost set, Run posts from the row menu of the list instead of the Actions menu, once
         // the list has its message control back.
         bool rowPost, msgBack, reloadedOffTheUIThread;
+        // With errorPost set too, the row posted is in error and No answers whether to ignore the
+        // warnings; once posted, all is removed, answering No to cancelling.
+        bool errorPost;
         // With view set, Run first opens the row menu's View, notes whether its Return button is
         // within the list's client area, and returns from it.
         bool view, returnShown;
@@ -82,7 +85,8 @@ namespace SelbeNo.Tests
                 {
                     System.Reflection.FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                     boxes.Add(text == null ? box.Text : (string)text.GetValue(box));
-                    box.DialogResult = reopen && itemsShown == 1 && boxes.Last() == "Input Complete?" ? DialogResult.No : DialogResult.Yes;
+                    box.DialogResult = (reopen && itemsShown == 1 && boxes.Last() == "Input Complete?")
+                        || (errorPost && (boxes.Last().StartsWith("Ignore SYSPRO") || boxes.Last().StartsWith("Cancel "))) ? DialogResult.No : DialogResult.Yes;
                     box.Close();
                     return;
                 }
@@ -153,6 +157,11 @@ namespace SelbeNo.Tests
                         {
                             posts = Posts();
                             main.dgMain.DataSourceChanged += delegate { reloadedOffTheUIThread |= main.InvokeRequired; };
+                            if (errorPost)
+                            {
+                                GlobalInfo.Status.Current = main.dgMain[0, 1].ToString();
+                                GlobalInfo.Status.UpdateState = clsStatus.eState.eStateError;
+                            }
                             Invoke(main, "cMenuItemPost_Click");
                             return;
                         }
@@ -164,7 +173,12 @@ namespace SelbeNo.Tests
                 {
                     posts = 0;
                     // The list is reloaded once the post is done.
-                    main.BeginInvoke(new Action(() => { System.Threading.Thread.Sleep(1000); Field<Button>(main, "withEventsField_btnExit").PerformClick(); }));
+                    main.BeginInvoke(new Action(() =>
+                    {
+                        System.Threading.Thread.Sleep(1000);
+                        if (errorPost) Invoke(main, "MenuActionRemoveAll_Click");
+                        Field<Button>(main, "withEventsField_btnExit").PerformClick();
+                    }));
                 }
             };
             t.Start();
@@ -307,6 +321,17 @@ namespace SelbeNo.Tests
             Assert.True(msgBack, "the list's message control is not back after the items screen");
             Assert.True(Posts() > before + 1);
             Assert.False(reloadedOffTheUIThread, "the list was reloaded off the UI thread");
+        }
+
+        [Fact]
+        public void ReceiverInErrorPostsWithWarningsOnNoAndIsRemovedUncancelledOnNo()
+        {
+            rowPost = errorPost = true;
+            XmlNode post = Run(gclsInfo.eProgram.eReceipt, "P00002", "EDIGCM", "A100 10", "B200 15");
+            Assert.Contains("Ignore SYSPRO Warning during posting", boxes);
+            Assert.Equal("No", Xml(post["XMLParameters"].InnerText).SelectSingleNode("//IgnoreWarnings").InnerText);
+            Assert.Contains(boxes, b => b.StartsWith("Cancel "));
+            Assert.DoesNotContain(server.Received().SelectNodes("//Call[@BusinessObject='EDIGCU']").Cast<XmlNode>(), c => c["XMLParameters"].InnerText.Contains("Cancelled"));
         }
 
         [Fact]

@@ -67,6 +67,8 @@ namespace SelbeNo.Tests
             Assert.True(page != null, string.Join(" / ", DirectFormTests.Boxes));
             Assert.Contains("<h3>Job J00001</h3>", page);
             Assert.Contains("<td>B200</td><td>FG</td><td>4</td>", page);
+            // The FIFO buckets query asks for the stock code entered.
+            Assert.Contains("<StockCode>A100</StockCode>", new AskQueryClass().WhereReferenced("A100", "FIFOBuckets").XMLString);
         }
     }
 }

@@ -201,6 +201,35 @@ namespace SelbeNo.Tests
             Assert.Equal("FG", Text(call, "XMLIn", "//PostInvBackflushing/Item/Warehouse"));
             Assert.Equal("A100", Text(call, "XMLIn", "//Item/StockCode"));
             Assert.Equal(1m, Number(call, "//Item/Quantity"));
+            // Issuing from the warehouse in use, fixed, hides its box and still issues from it.
+            Open(gclsInfo.eProgram.eBackflush);
+            GlobalInfo.Info.SaveInfo("IssueFrom", gclsInfo.eProgram.eBackflush, "F-Whse");
+            call = server.Posted(My.MyProject.Forms.frmBackFlush, "INVTBF", "J", "J00001", "S", "A100", "W", "FG", "Q", "1");
+            Assert.Equal("Y", Text(call, "XMLParameters", "//IssueFromComponentWarehouseToUse"));
+            // The issue warehouse fixed by the warehouse's component warehouse: after another
+            // warehouse was entered, Reset goes back to the default warehouse's.
+            Open(gclsInfo.eProgram.eBackflush);
+            GlobalInfo.Info.SaveInfo("IssueFrom", gclsInfo.eProgram.eBackflush, "F-Control");
+            GlobalInfo.Info.SaveInfo("Whse", gclsInfo.eProgram.eBackflush, "FG");
+            foreach (string[] w in new[] { new[] { "FG", "RM" }, new[] { "RM", "FG" } })
+            {
+                GlobalInfo.WhseLookup.Warehouse = w[0];
+                GlobalInfo.WhseLookup.CompWhse = w[1];
+                GlobalInfo.WhseLookup.Add();
+            }
+            clsFrmBackFlush frm = My.MyProject.Forms.frmBackFlush;
+            DirectFormTests.Run(frm, delegate
+            {
+                TextBox wh = (TextBox)typeof(clsFrmBackFlush).GetField("_tbWH", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(frm);
+                wh.Focus();
+                wh.Text = "RM";
+                frm.tbQuantity.Focus();
+                Application.DoEvents();
+                foreach (string[] scan in new[] { new[] { "R", "" }, new[] { "J", "J00001" }, new[] { "S", "A100" }, new[] { "W", "FG" }, new[] { "Q", "1" }, new[] { "P", "" }, new[] { "E", "" } })
+                    DirectFormTests.Scan(frm, scan[0], scan[1]);
+            });
+            call = server.Received().SelectNodes("//Call[@BusinessObject='INVTBF']").Cast<XmlElement>().Last();
+            Assert.Equal("RM", Text(call, "XMLParameters", "//ComponentWarehouseToIssueFrom"));
         }
 
         [Fact]

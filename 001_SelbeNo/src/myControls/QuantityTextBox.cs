@@ -150,8 +150,8 @@ namespace SelbeNo.myControls
                 lclQty = value;
 
                 // The default shows up to three decimals. For Decimals = 2 the format is
-                // "#.######".Substring(0, 3) = "#.#", so with a positive setting one fewer place
-                // than the setting is shown. With "#", a zero quantity displays as empty text.
+                // "#.######".Substring(0, 4) = "#.##", so up to the setting's places are shown.
+                // With "#", a zero quantity displays as empty text.
                 string decPlace = "#.###";
                 //for no decimals
                 if (lclDecimals == 0)
@@ -159,7 +159,7 @@ namespace SelbeNo.myControls
                 if (lclDecimals > 0)
                 {
                     string str = "#.######";
-                    decPlace = str.Substring(0, lclDecimals + 1);
+                    decPlace = str.Substring(0, lclDecimals + 2);
                 }
                 // Setting Text runs OnTextChanged, which parses the text and sets lclQty again
                 // from it.
